@@ -1,0 +1,35 @@
+using UnityEngine;
+#if UNITY_ANDROID
+#endif
+
+public class PushNotificationManager : Singleton<PushNotificationManager>
+{
+	public static string m_devToken = string.Empty;
+	protected static AndroidJavaClass m_plugin;
+
+	protected override void Awake()
+	{
+		base.Awake();
+
+		if (Instance != null)
+		{
+			DontDestroyOnLoad(gameObject);
+		}
+
+        m_plugin = new AndroidJavaClass("jp.co.acquire.PushNotification.PushManager");
+
+        AndroidJavaObject instance = m_plugin.CallStatic<AndroidJavaObject>("getInstance");
+        instance.Call<bool>("init");
+	}
+
+    public static string GetNotificationId()
+    {
+        string devToken = m_plugin.CallStatic<string>("getNotificationId");
+        return devToken;
+    }
+
+    void Callback(string str)
+    {
+        m_devToken = str;
+    }
+}
