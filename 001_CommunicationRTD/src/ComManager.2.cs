@@ -5,7 +5,6 @@ using System.Net.Sockets;
 using System.Xml.XPath;
 using System.Xml.Serialization;
 using LitJson;
-using P31RestKit;
 
 public partial class ComManager : Singleton<ComManager>
 {

@@ -1,4 +1,3 @@
-using allarel;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

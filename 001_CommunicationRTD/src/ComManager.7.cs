@@ -9,7 +9,6 @@ using LitJson;
 using CommunicationRTD;
 using ServerDataDefine;
 
-using Network;
 
 
 

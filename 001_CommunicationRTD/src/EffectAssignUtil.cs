@@ -1,4 +1,3 @@
-using _Enemy.Define._Effect;
 using System;
 using System.Xml;
 using UnityEngine;

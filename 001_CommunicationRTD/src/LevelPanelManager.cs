@@ -1,15 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using GameTable;
 using System.Linq;
-using PlayerStatus;
-using EffectConst;
-using MiniJSON;
 using CommunicationRTD;
 using MasterDataRTD;
-using GameParameters;
-using AccessoryParameters;
 
 public class LevelPanelManager : Singleton<LevelPanelManager>
 {

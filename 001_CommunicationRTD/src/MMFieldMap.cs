@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Linq;
-using PixelLab.Common;
 							
 /// <summary>
 /// Field map menu driven by a per-frame state machine in Update; m_Mode holds one of the constants

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using PixelLab.Common;
 
 /// <summary>
 /// Friend request list: each request can be removed one at a time, or all at once with the batch

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;      // For List<T>.
-using Command;
 using System;
 
 public class MMGachaMenu : UIMenuCtrl

@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 
-using Network;
 using GlobalDefine;
-using UIWIDGET_CALLBACK;
 
 /// <summary>
 /// メインメニュー ユニットリスト

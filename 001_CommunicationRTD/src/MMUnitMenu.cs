@@ -1,8 +1,6 @@
 using UnityEngine;
 
-using Network;
 using GlobalDefine;
-using UIWIDGET_CALLBACK;
 
 
 /// <summary>

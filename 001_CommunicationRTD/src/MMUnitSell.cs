@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Cute;
 
 /// <summary>
 /// Menu controller for selling owned characters. Update runs a mode state machine: 0/50 fetch units

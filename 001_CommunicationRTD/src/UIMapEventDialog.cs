@@ -1,5 +1,4 @@
 using UnityEngine;
-using WebAPIRequest;
 
 /// <summary>
 /// マップのイベントアイコンに触った時に出すダイアログ

@@ -1,6 +1,4 @@
 using System;
-using P31RestKit;
-using MiniJSON;
 namespace CommunicationRTD
 {
 	/// <summary>
