@@ -1172,7 +1172,7 @@ public class ClientData
 		}
         // Persists the new-flag and favorite removals in a single commit, then refreshes the
         // sorted view.
-        MySharedPreferencesCall.Commit();
+        MySharedPrefsCalls_iOS.Commit();
         SortUnit(m_UnitSortKind);
 
     }
@@ -1249,7 +1249,7 @@ public class ClientData
 			
 		}
 
-        MySharedPreferencesCall.Commit();
+        MySharedPrefsCalls_iOS.Commit();
         SortUnit(m_UnitSortKind);
 
     }
@@ -2906,7 +2906,7 @@ public class ClientData
     {
         SaveDataManager.m_QuestFirstSelectFlag.SetBit(no, sw);
         SaveDataManager.SaveBitFlag("QUEST_FIRST_SELECT_FLAG", SaveDataManager.m_QuestFirstSelectFlag);
-        MySharedPreferencesCall.Commit();
+        MySharedPrefsCalls_iOS.Commit();
     }
 
 	///フラグを取得する　[tutorial_flags]
@@ -4981,6 +4981,14 @@ public class ClientData
 	
 	
 	/// <summary>
+    /// ユニット図鑑の取得状態 (UnitCollection.status: 0 未取得, 100 取得)
+    /// </summary>
+    public enum UnitCollectionStatus : byte {
+        ITEM_COLLECTION_STATUS_CLOSE = 0,
+        ITEM_COLLECTION_STATUS_OPEN = 100,
+    }
+
+	/// <summary>
     /// COMPARE TYPE列挙
     /// </summary>
     public enum COMPARE_TYPE : byte {
@@ -5256,7 +5264,7 @@ public class ClientData
     /// <summary>
     /// パーティのHPを取得する
     /// </summary>
-    public static int GetPartyHP(ref List<ClientData.UnitParty> party, int num)
+    public static int GetPartyHP(ref List<ClientData.UnitParty> party, int num = 6)
     {
         if (party.Count < num) { num = party.Count; }
 
@@ -5393,7 +5401,7 @@ public class ClientData
     /// <summary>
     /// パーティの回復力を取得する
     /// </summary>
-    public static int GetPartyRecover(ref List<ClientData.UnitParty> party, int num)
+    public static int GetPartyRecover(ref List<ClientData.UnitParty> party, int num = 6)
     {
         if (party.Count < num) { num = party.Count; }
 
@@ -5522,7 +5530,7 @@ public class ClientData
     /// <summary>
     /// パーティのクラス別攻撃力を取得する
     /// </summary>
-    public static int[] GetPartyClassAttack( List<ClientData.UnitParty> party, int num )
+    public static int[] GetPartyClassAttack( List<ClientData.UnitParty> party, int num = 6 )
     {
         if (party.Count < num) { num = party.Count; }
 

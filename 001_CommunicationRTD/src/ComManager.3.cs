@@ -674,7 +674,7 @@ public partial class ComManager : Singleton<global::ComManager>
     private static Dictionary<string, string> GetGachaCheckMasterHashes()
     {
         var request = new Dictionary<string, string>();
-        AddHashes(ref request, MDB_HASHES_CHECK_DL_MAIN_MENU, addPermanentMaster: false);
+        AddHashes(ref request, MDB_HASHES_CHECK_DL_MAIN_MENU, isClear: false);
         return request;
     }
 

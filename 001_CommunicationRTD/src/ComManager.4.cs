@@ -77,7 +77,7 @@ public partial class ComManager : Singleton<ComManager>
 
     //------------------------------------
 
-    public void GetLevelDataMaster(int questID, bool saveStatic)
+    public void GetLevelDataMaster(int questID, bool saveStatic = false)
     {
         m_QuestID = questID;
         m_LevelMasterStatic = saveStatic;

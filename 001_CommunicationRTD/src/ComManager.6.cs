@@ -418,8 +418,8 @@ public partial class ComManager : Singleton<ComManager> {
 		yield return StartCoroutine (AccessURL (imageUrl, waitTime));
 
 		//	成功確認
-		if (string.IsNullOrEmpty (m_ResultBytes [0].ToString()) || m_ResultBytes [0].ToString() == GlobalDefines.ERROR_CODE_CLIENT) {
-			ChangeReturnValue (null, "download image error.");
+		if (m_ResultBytes == null || m_ResultBytes.Length == 0 || m_ResultBytes [0].ToString() == GlobalDefines.ERROR_CODE_CLIENT) {
+			ChangeReturnValue ((byte[])null, "download image error.");
 			yield break;
 		} else if ( ResBin == true ){
 			m_LastLoadTexBinary = m_ResultBytes;
@@ -514,6 +514,9 @@ public partial class ComManager : Singleton<ComManager> {
 		WWW www = new WWW(accessUrl, form.data, headers);
 		yield return StartCoroutine( CheckTimeOut(www, TimeOut ) );
 
+		// The reply bytes are kept for the caller (DownloadImage reads m_ResultBytes); a timeout or
+		// a transport error keeps none.
+		m_ResultBytes = (isTimeOut || www.error != null) ? null : www.bytes;
 		// After a timeout the WWW is disposed while still running. isTimeOut tells the caller what
 		// happened.
 		www.Dispose();

@@ -790,7 +790,7 @@ public sealed class CommentManager : Singleton<CommentManager>
         if (patterns != null)
         {
             // Patterns are checked in array order, and the first logic line that plays ends the
-            // method. FATAL_DAMAGE deliberately produces no line at battle start.
+            // method. FIRST_DEADLY deliberately produces no line at battle start.
             for (int i = 0; i < patterns.Length; i++)
             {
                 logic = (int)patterns[i];
@@ -802,9 +802,9 @@ public sealed class CommentManager : Singleton<CommentManager>
                             return;
                         }
                         break;
-                    case ((int)Enemy.AttackPattern.FATAL_DAMAGE):
+                    case ((int)Enemy.AttackPattern.FIRST_DEADLY):
                         break;
-                    case ((int)Enemy.AttackPattern.CURSE):
+                    case ((int)Enemy.AttackPattern.FIRST_CURSE):
                         if (PlayMessage(Message_Name.EnemyLogic_Curse))
                         {
                             return;
@@ -881,12 +881,12 @@ public sealed class CommentManager : Singleton<CommentManager>
         }
 
         //ボス、ドラゴン以外について
-        if (Singleton<BattleManager>.Instance.targetEnemy.Type == (int)Enemy.Type.DeathCap)             //デスキャップであれば、しゃべる
+        if (Singleton<BattleManager>.Instance.targetEnemy.Type == (int)Enemy.EnemyType.DeathCap)             //デスキャップであれば、しゃべる
         {
             PlayMessage(Message_Name.BATTLE_START_DEATH);
             return;
         }
-        else if (Singleton<BattleManager>.Instance.targetEnemy.Type == (int)Enemy.Type.GoldBox)       //宝箱であれば、しゃべる
+        else if (Singleton<BattleManager>.Instance.targetEnemy.Type == (int)Enemy.EnemyType.GoldBox)       //宝箱であれば、しゃべる
         {
             PlayMessage(Message_Name.BATTLE_START_TREASURE);
             return;
@@ -1125,7 +1125,7 @@ public sealed class CommentManager : Singleton<CommentManager>
             }
         }
 
-        if (Singleton<BattleManager>.Instance.targetEnemy.Type == (int)Enemy.Type.GoldBox)
+        if (Singleton<BattleManager>.Instance.targetEnemy.Type == (int)Enemy.EnemyType.GoldBox)
         {
             if (PlayMessage(Message_Name.BATTLE_FINISH_TREASURE))
             {

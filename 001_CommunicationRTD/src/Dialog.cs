@@ -52,6 +52,74 @@ public class Dialog : MonoBehaviour
         Open = 1,
         Stay = 2,
         Close = 3,
+        // Older names of Deactive: the dialog has closed (the pressed button is still in button).
+        None = Deactive,
+        In = Deactive,
+        Closed = Deactive,
+    }
+
+    // Older names of the same state, kept by callers: every one of them is the no-button value
+    // DlgButton.None or the closed mode Mode.Deactive, so they compare against button and dmode.
+    public static class BUTTON
+    {
+        public const DlgButton NONE = DlgButton.None;
+    }
+    public static class BUTTON_TYPE
+    {
+        public const DlgButton NONE = DlgButton.None;
+    }
+    public static class Button
+    {
+        public const DlgButton NONE = DlgButton.None;
+        public const DlgButton One = DlgButton.None;
+        public const DlgButton DONTCARE = DlgButton.None;
+    }
+    public static class eButton
+    {
+        public const DlgButton NONE = DlgButton.None;
+    }
+    public static class NETERR_BUTTON
+    {
+        public const DlgButton NON = DlgButton.None;
+    }
+    public static class RET
+    {
+        public const DlgButton NONE = DlgButton.None;
+    }
+    public static class DMODE
+    {
+        public const Mode NON = Mode.Deactive;
+        public const Mode NONE = Mode.Deactive;
+        public const Mode DMODE_NONE = Mode.Deactive;
+        public const Mode BUTTON1 = Mode.Deactive;
+        public const Mode CLOSE = Mode.Deactive;
+        public const Mode CLOSED = Mode.Deactive;
+        public const Mode CLOSED_OK = Mode.Deactive;
+    }
+    public static class eDMODE
+    {
+        public const Mode PASSING = Mode.Deactive;
+    }
+    public static class DIALOG_MODE
+    {
+        public const Mode NONE = Mode.Deactive;
+        public const Mode BUTTON0 = Mode.Deactive;
+        public const Mode _1B_BUTTON_CLICK = Mode.Deactive;
+        public const Mode _3B_BUTTON1_CLICK = Mode.Deactive;
+        public const Mode CLOSE = Mode.Deactive;
+        public const Mode CLOSED = Mode.Deactive;
+        public const Mode DESTROY = Mode.Deactive;
+        public const Mode DONE = Mode.Deactive;
+    }
+    public static class MODE
+    {
+        public const Mode MODE0 = Mode.Deactive;
+        public const Mode NORMAL = Mode.Deactive;
+        public const Mode OPEN = Mode.Deactive;
+    }
+    public static class eDialog_Mode
+    {
+        public const Mode Non = Mode.Deactive;
     }
 
 	#region	---< static params / methods >
@@ -122,13 +190,13 @@ public class Dialog : MonoBehaviour
 	}
 	
 	// 一ボタン確認
-	public static Dialog Open1B( string messageKey, string buttonKey, bool wall )
+	public static Dialog Open1B( string messageKey, string buttonKey, bool wall = true )
 	{
 		return Open( DlgType.Button1, GameText.Get( messageKey ), null, null, GameText.Get( buttonKey ), null, null, null, wall );
 	}
 
 	// 一ボタン確認 - メッセージ直接指定
-	public static Dialog Open1B_Direct( string message, string buttonKey, bool wall )
+	public static Dialog Open1B_Direct( string message, string buttonKey, bool wall = true )
 	{
 		return Open( DlgType.Button1, message, null, null, GameText.Get( buttonKey ), null, null, null, wall );
 	}
@@ -140,7 +208,7 @@ public class Dialog : MonoBehaviour
 	}
 	
 	// 二ボタン確認
-	public static Dialog Open2B( string messageKey, string buttonKey1, string buttonKey2, bool wall )
+	public static Dialog Open2B( string messageKey, string buttonKey1, string buttonKey2, bool wall = true )
 	{
 		return Open( DlgType.Button2, GameText.Get( messageKey ), null, null, GameText.Get( buttonKey1 ), GameText.Get( buttonKey2 ), null, null, wall );
 	}

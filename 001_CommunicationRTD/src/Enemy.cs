@@ -25,6 +25,25 @@ public class Enemy : MonoBehaviour
 		MAX = 15
 	}
 
+	/// <summary>
+	/// The names the battle and comment code give to EnemyData.ENEMY_TYPE values, which Type holds
+	/// as an int. DeathCap and INSECT are the Death type (its start line and the Death-killer skill),
+	/// GoldBox the treasure chest, DVGFIELD_* the mine, gold and nothing field panels. No type in
+	/// that list is the run-past sentry (ARNOLD) or the tower (UNITTOWER); they take TEMP_0, the
+	/// slot the list keeps unused, so no current enemy takes their branches.
+	/// </summary>
+	public enum EnemyType
+	{
+		DeathCap = (int)EnemyData.ENEMY_TYPE.DEATH,
+		INSECT = (int)EnemyData.ENEMY_TYPE.DEATH,
+		GoldBox = (int)EnemyData.ENEMY_TYPE.TREASURE,
+		DVGFIELD_MINE = (int)EnemyData.ENEMY_TYPE.MINE,
+		DVGFIELD_GOLD = (int)EnemyData.ENEMY_TYPE.GOLD,
+		DVGFIELD_NONE = (int)EnemyData.ENEMY_TYPE.NOTHING,
+		ARNOLD = (int)EnemyData.ENEMY_TYPE.TEMP_0,
+		UNITTOWER = (int)EnemyData.ENEMY_TYPE.TEMP_0,
+	}
+
 	public enum MiscFlagBit
 	{
 		POWUP_EFFECT = 1 << 0,

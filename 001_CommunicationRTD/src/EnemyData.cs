@@ -20,60 +20,111 @@ public class EnemyData
     /// </summary>
     public enum ENEMY_TYPE
     {
-        /// <summary>スライム</summary> SLIME = 1,
-        /// <summary>リス</summary> SQUIRREL = 2,
-        /// <summary>オオカミ</summary> WOLF = 3,
-        /// <summary>竜卵</summary> DRAGON_EGG = 4,
-        /// <summary>熊</summary> BEAR = 5,
-        /// <summary>サソリ</summary> SCORPION = 6,
-        /// <summary>赤竜</summary> DRAGON1 = 7,
-        /// <summary>猪</summary> BOAR = 8,
-        /// <summary>橙竜</summary> DRAGON2 = 9,
-        /// <summary>緑竜</summary> DRAGON3 = 10,
-        /// <summary>青竜</summary> DRAGON4 = 11,
-        /// <summary>紫竜</summary> DRAGON5 = 12,
-        /// <summary>死神</summary> DEATH = 13,
-        /// <summary>鋼スライム</summary> SILVER_SLIME = 14,
-        /// <summary>金ムーンスライム</summary> GOLD_SLIME = 15,
+        /// <summary>スライム</summary>
+        SLIME = 1,
+        /// <summary>リス</summary>
+        SQUIRREL = 2,
+        /// <summary>オオカミ</summary>
+        WOLF = 3,
+        /// <summary>竜卵</summary>
+        DRAGON_EGG = 4,
+        /// <summary>熊</summary>
+        BEAR = 5,
+        /// <summary>サソリ</summary>
+        SCORPION = 6,
+        /// <summary>赤竜</summary>
+        DRAGON1 = 7,
+        /// <summary>猪</summary>
+        BOAR = 8,
+        /// <summary>橙竜</summary>
+        DRAGON2 = 9,
+        /// <summary>緑竜</summary>
+        DRAGON3 = 10,
+        /// <summary>青竜</summary>
+        DRAGON4 = 11,
+        /// <summary>紫竜</summary>
+        DRAGON5 = 12,
+        /// <summary>死神</summary>
+        DEATH = 13,
+        /// <summary>鋼スライム</summary>
+        SILVER_SLIME = 14,
+        /// <summary>金ムーンスライム</summary>
+        GOLD_SLIME = 15,
 
-        /// <summary>宝箱</summary> TREASURE = 16,
-        /// <summary>階段</summary> STAIRS = 20,
-        /// <summary>パネル位置入替え</summary> MOVING_PANEL = 21,
-        /// <summary>ゴースト(ユニットエネミー)</summary> UNIT_ENEMY_GHOST = 22,
-        /// <summary>使われていない</summary> TEMP_0 = 23,
-        /// <summary>人間(ユニットエネミー)</summary> UNIT_ENEMY_HUMAN = 24,
-        /// <summary>クジラ</summary> FISH = 25,
-        /// <summary>サメ</summary> SHARK = 26,
-        /// <summary>タコ</summary> OCTOPUS = 27,
-        /// <summary>大長竜</summary> DRAGON_HIGH_NECK = 28,
-        /// <summary>壁用</summary> WALL = 29,
-        /// <summary>ポックル(ユニットエネミー)</summary> UNIT_ENEMY_POKKULU = 30,
-        /// <summary>オーク(ユニットエネミー)</summary> UNIT_ENEMY_ORG = 31,
-        /// <summary>FLY系(ユニットエネミー)</summary> FLIGHT = 32,
-        /// <summary>オーク(ユニットエネミー。スケルトンなしモード)</summary> UNIT_ENEMY_ONLY_ORG = 33,
-        /// <summary>クジラ大きい頭(ユニットエネミー)</summary> HUGE_DRAGON_HEAD = 34,
-        /// <summary>クジラ大きい尻尾(ユニットエネミー)</summary> HUGE_DRAGON_TAIL = 35,
-        /// <summary>クジラ大きい翼(ユニットエネミー)</summary> HUGE_DRAGON_WING = 36,
-        /// <summary>キャラ翼(ユニットエネミー)</summary> CHARACTER_WING = 37,
-        /// <summary>スライム翼(ユニットエネミー)</summary> SLIME_WING = 38,
-        /// <summary>属性(ユニットエネミー)</summary> ELEMENT = 39,
-        /// <summary>巨神(ユニットエネミー)</summary> GIANT = 40,
-        /// <summary>ゼリー(ユニットエネミー)</summary> JELLY = 41,
-        /// <summary>巨神ロボ(ユニットエネミー)</summary> GIANT_LOBO = 42,
-        /// <summary>オークガン(ユニットエネミー)</summary> ORG_GUN = 43,
-        /// <summary>大長竜(ユニットエネミー)</summary> DRAGON4_EX = 44,
-        /// <summary>墓守(ユニットエネミー)</summary> ANIMAL_LEG = 45,
-        /// <summary>魔王アシュレイ(ユニットエネミー)</summary> LAST_BOSS = 46,
-        /// <summary>空飛ぶポックル用の翼(ユニットエネミー)</summary> UNIT_ENEMY_POKKULU_WING = 47,
+        /// <summary>宝箱</summary>
+        TREASURE = 16,
+        /// <summary>階段</summary>
+        STAIRS = 20,
+        /// <summary>パネル位置入替え</summary>
+        MOVING_PANEL = 21,
+        /// <summary>ゴースト(ユニットエネミー)</summary>
+        UNIT_ENEMY_GHOST = 22,
+        /// <summary>使われていない</summary>
+        TEMP_0 = 23,
+        /// <summary>人間(ユニットエネミー)</summary>
+        UNIT_ENEMY_HUMAN = 24,
+        /// <summary>クジラ</summary>
+        FISH = 25,
+        /// <summary>サメ</summary>
+        SHARK = 26,
+        /// <summary>タコ</summary>
+        OCTOPUS = 27,
+        /// <summary>大長竜</summary>
+        DRAGON_HIGH_NECK = 28,
+        /// <summary>壁用</summary>
+        WALL = 29,
+        /// <summary>ポックル(ユニットエネミー)</summary>
+        UNIT_ENEMY_POKKULU = 30,
+        /// <summary>オーク(ユニットエネミー)</summary>
+        UNIT_ENEMY_ORG = 31,
+        /// <summary>FLY系(ユニットエネミー)</summary>
+        FLIGHT = 32,
+        /// <summary>オーク(ユニットエネミー。スケルトンなしモード)</summary>
+        UNIT_ENEMY_ONLY_ORG = 33,
+        /// <summary>クジラ大きい頭(ユニットエネミー)</summary>
+        HUGE_DRAGON_HEAD = 34,
+        /// <summary>クジラ大きい尻尾(ユニットエネミー)</summary>
+        HUGE_DRAGON_TAIL = 35,
+        /// <summary>クジラ大きい翼(ユニットエネミー)</summary>
+        HUGE_DRAGON_WING = 36,
+        /// <summary>キャラ翼(ユニットエネミー)</summary>
+        CHARACTER_WING = 37,
+        /// <summary>スライム翼(ユニットエネミー)</summary>
+        SLIME_WING = 38,
+        /// <summary>属性(ユニットエネミー)</summary>
+        ELEMENT = 39,
+        /// <summary>巨神(ユニットエネミー)</summary>
+        GIANT = 40,
+        /// <summary>ゼリー(ユニットエネミー)</summary>
+        JELLY = 41,
+        /// <summary>巨神ロボ(ユニットエネミー)</summary>
+        GIANT_LOBO = 42,
+        /// <summary>オークガン(ユニットエネミー)</summary>
+        ORG_GUN = 43,
+        /// <summary>大長竜(ユニットエネミー)</summary>
+        DRAGON4_EX = 44,
+        /// <summary>墓守(ユニットエネミー)</summary>
+        ANIMAL_LEG = 45,
+        /// <summary>魔王アシュレイ(ユニットエネミー)</summary>
+        LAST_BOSS = 46,
+        /// <summary>空飛ぶポックル用の翼(ユニットエネミー)</summary>
+        UNIT_ENEMY_POKKULU_WING = 47,
 
-        /// <summary>地雷</summary> MINE = 48,
-        /// <summary>ゴールド増加</summary> GOLD = 49,
-        /// <summary>何も起こらず脅威度かすり傷</summary> NOTHING = 50,
-        /// <summary>レイジボス達(ユニットエネミー)</summary> RAGE_BOSS = 51,
-        /// <summary>経験値配置</summary> EVENT_EXP_N = 52,
-        /// <summary>経験値配置</summary> EVENT_EXP_SP = 53,
+        /// <summary>地雷</summary>
+        MINE = 48,
+        /// <summary>ゴールド増加</summary>
+        GOLD = 49,
+        /// <summary>何も起こらず脅威度かすり傷</summary>
+        NOTHING = 50,
+        /// <summary>レイジボス達(ユニットエネミー)</summary>
+        RAGE_BOSS = 51,
+        /// <summary>経験値配置</summary>
+        EVENT_EXP_N = 52,
+        /// <summary>経験値配置</summary>
+        EVENT_EXP_SP = 53,
 
-        /// <summary>配列の最後で使用される。何かを表すものではない。</summary> MAX,
+        /// <summary>配列の最後で使用される。何かを表すものではない。</summary>
+        MAX,
     }
 
     // Master

@@ -440,7 +440,7 @@ public sealed class FieldObjectManager : Singleton<FieldObjectManager> {
 					case 102:
 					case 103:
 					case 104:
-						panel.Way.WayBit = PanelWay.WayType.Up;
+						panel.Way.WayBit = PanelWay.WayType.WayTypeUp;
 						for (int i = 0; i < quantity; i++) {
 							// Shift binds looser than +, so this is 1 << (9 + i*4), a bit every
 							// four places starting at 9.
@@ -452,7 +452,7 @@ public sealed class FieldObjectManager : Singleton<FieldObjectManager> {
 					case 202:
 					case 203:
 					case 204:
-						panel.Way.WayBit = PanelWay.WayType.Right;
+						panel.Way.WayBit = PanelWay.WayType.WayTypeRight;
 						for (int i = 0; i < quantity; i++) {
 							panel.Way.WayBit |= (PanelWay.WayType)(1 << 10 + i * 4);
 						}
@@ -462,7 +462,7 @@ public sealed class FieldObjectManager : Singleton<FieldObjectManager> {
 					case 302:
 					case 303:
 					case 304:
-						panel.Way.WayBit = PanelWay.WayType.Left;
+						panel.Way.WayBit = PanelWay.WayType.WayTypeLeft;
 						for (int i = 0; i < quantity; i++) {
 							panel.Way.WayBit |= (PanelWay.WayType)(1 << 11 + i * 4);
 						}

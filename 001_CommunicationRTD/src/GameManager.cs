@@ -55,6 +55,13 @@ public class GameManager : Singleton<GameManager> {
         get{ return this.m_QuestSysType; }
     }
 
+    /// <summary>
+    /// 端末の表示言語が日本語か
+    /// </summary>
+    public static bool IsJapaneseLanguage() {
+        return Application.systemLanguage == SystemLanguage.Japanese;
+    }
+
     protected override void Awake() {
         base.Awake();
         Application.targetFrameRate = 60;
@@ -899,7 +906,7 @@ public class GameManager : Singleton<GameManager> {
         int count = Singleton<SelectPanelManager>.Instance.AllPanelNum() - Singleton<SelectPanelManager>.Instance.LastPanelNum();
         string message = "Message_" + count.ToString();
         if ( null != Singleton<CommentManager>.Instance ) {
-            int id = (int)CommentManager.Message_Name.Common_LastMessageStart;
+            int id = (int)CommentManager.Message_Name.LAST_QUEST_MSG_1;
             id = id + count - 1;
             message = Singleton<CommentManager>.Instance.GetGuidMsgStr( (CommentManager.Message_Name)id );
         }

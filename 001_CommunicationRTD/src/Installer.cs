@@ -218,8 +218,8 @@ public class Installer : UIBase
 						}
 						m_Mode++;
 						// The stored value is the selection index, not a unit id.
-						MySharedPreferencesCall.putInt("FIRST_UNIT_ID", m_SelectIndex);
-						MySharedPreferencesCall.Commit();
+						MySharedPrefsCalls_iOS.PutInt("FIRST_UNIT_ID", m_SelectIndex);
+						MySharedPrefsCalls_iOS.Commit();
 					}
 				}
 			}

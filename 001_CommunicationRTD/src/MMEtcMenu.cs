@@ -248,10 +248,10 @@ public class MMEtcMenu : UIMenuCtrl
 			}
 			break;
 		case 2000: // 最新情報ダイアログ
-			// Each answer is acted on only once its dialog reports Dismiss, so the fade-out
+			// Each answer is acted on only once its dialog has closed (Deactive), so the fade-out
 			// finishes before the next step.
 			if(m_Dialog.button == DlgButton.Ok) {
-				if(m_Dialog.dmode == DlgButton.Dismiss) {
+				if(m_Dialog.dmode == Dialog.Mode.Deactive) {
 					// マスターデータをダウンロードする
 					ComManager.m_DelayDialogLock = true;
 					// ダウンロード同期
@@ -270,7 +270,7 @@ public class MMEtcMenu : UIMenuCtrl
 				}
 			}
 			else if(m_Dialog.button == DlgButton.Cancel) {
-				if(m_Dialog.dmode == DlgButton.Dismiss) {
+				if(m_Dialog.dmode == Dialog.Mode.Deactive) {
 					ComManager.m_DelayDialogLock = false;
 					ResidentManager.SetDialogCollider( false );
 					m_Mode = 100;
@@ -301,7 +301,7 @@ public class MMEtcMenu : UIMenuCtrl
 			++m_Mode;
 			break;
 		case 2003:
-			if(m_Dialog.dmode == DlgButton.Dismiss) {
+			if(m_Dialog.dmode == Dialog.Mode.Deactive) {
 				m_Mode = 100;
 			}
 			break;
@@ -330,7 +330,7 @@ public class MMEtcMenu : UIMenuCtrl
 			}
 			break;
 		case 3002:
-			if(m_Dialog.dmode == DlgButton.Dismiss){
+			if(m_Dialog.dmode == Dialog.Mode.Deactive){
 				ComManager.m_DelayDialogLock = false;
 				ResidentManager.SetDialogCollider( false );
 				// Mode 2002 opens the completion dialog and 2003 returns to the button wait.
@@ -352,7 +352,7 @@ public class MMEtcMenu : UIMenuCtrl
 			break;
 
 		case 8000:
-			if(m_QuartzDialog.dmode == DlgButton.Dismiss)
+			if(m_QuartzDialog.dmode == Dialog.Mode.Deactive)
 			{
 				ResetButton();
 				m_QuartzDialog = null;

@@ -25,7 +25,7 @@ public class MMEtcMultiplayCreate : UIMenuCtrl
 		m_HelpKey = "MH_CREATE_ROOM";
 		// A dialog still open from the last visit is closed so it does not outlive the reset.
 		if(null != m_Dialog) {
-			if(m_Dialog.dmode != DlgButton.Dismiss) {
+			if(m_Dialog.dmode != Dialog.Mode.Deactive) {
 				m_Dialog.Close();
 			}
 		}

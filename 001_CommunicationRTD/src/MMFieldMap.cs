@@ -353,7 +353,7 @@ public class MMFieldMap : UIMenuCtrl
 		case OPEN_MAPEVENT_DIALOG:
 			// Reads m_OnMapEventMaster and m_MapEventDialog, which were set when the icon was
 			// touched.
-			if (null == m_MapEventDialog || m_MapEventDialog.GetState() == UIMapEventDialog.eState.WAIT) {
+			if (null == m_MapEventDialog || m_MapEventDialog.GetState() == UIMapEventDialog.eState.Deactive) {
 				int nextMode = WAIT_INPUT;
 				// Event type 1 is a quest event: button 1 opens its quest list and any other
 				// answer shows the icon again. Every other type is a reward, and its icon is

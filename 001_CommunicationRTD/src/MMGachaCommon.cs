@@ -1206,7 +1206,7 @@ public class MMGachaCommon : UIMenuCtrl
             }
             break;
         case 403:
-            if (m_Dialog_GetUnits.state == Dialog_GetUnits.E_DIALOG_STATE.ACTIVE)
+            if (m_Dialog_GetUnits.state == Dialog_GetUnits.E_DIALOG_STATE.STAY)
             {
                 if (m_WaitTime_OpenBook < m_PassedTime)
                 {
@@ -1259,7 +1259,7 @@ public class MMGachaCommon : UIMenuCtrl
             }
             break;
         case 410:
-            if (m_Dialog_GetUnits.state == Dialog_GetUnits.E_DIALOG_STATE.ACTIVE)
+            if (m_Dialog_GetUnits.state == Dialog_GetUnits.E_DIALOG_STATE.STAY)
             {
                 m_GotUnit = m_Dialog_GetUnits.GetFocusUnit();
                 int bundleId = AssetBundleLoader.GetAssetBundleID(ref m_GotUnit);
@@ -1280,7 +1280,7 @@ public class MMGachaCommon : UIMenuCtrl
             }
             break;
         case 420:
-            if (m_Dialog_GetUnits.state == Dialog_GetUnits.E_DIALOG_STATE.ACTIVE)
+            if (m_Dialog_GetUnits.state == Dialog_GetUnits.E_DIALOG_STATE.STAY)
             {
                 m_GachaCamera.enabled = true;
                 m_ScreenMask.SetActive(true);
@@ -1309,7 +1309,7 @@ public class MMGachaCommon : UIMenuCtrl
             }
             break;
         case 423:
-            if (m_Dialog_HitMsg.state == Dialog_HitMessage.E_DIALOG_STATE.ACTIVE)
+            if (m_Dialog_HitMsg.state == Dialog_HitMessage.E_DIALOG_STATE.STAY)
             {
                 m_Mode++;
                 m_StarMine.Play();

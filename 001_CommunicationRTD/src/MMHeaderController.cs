@@ -282,7 +282,7 @@ public class MMHeaderController : Singleton<MMHeaderController>
 		{
 			return;
 		}
-		Singleton<SoundManager>.Instance.PlaySE(SoundManager.SEID.SEIDPanelSelect, null);
+		Singleton<SoundManager>.Instance.PlaySE(SoundManager.SEID.SEIDPanelSelect);
 		uiloginBonusDialog.Open(false);
 	}
 

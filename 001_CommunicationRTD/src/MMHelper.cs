@@ -409,7 +409,7 @@ public class MMHelper : UIMenuCtrl
 		// Reload is accepted only from the idle input state.
 		if (this.m_Mode == 100)
 		{
-			Singleton<SoundManager>.Instance.PlaySE(SoundManager.SEID.SEIDButtonOK, null);
+			Singleton<SoundManager>.Instance.PlaySE(SoundManager.SEID.SEIDButtonOK);
 			this.m_Dialog = Dialog.OpenLoading("HELPER_RELOADING");
 			this.m_ListAnimRoot.animation.Play("UI_out");
 			this.m_ListReloadButton.SetActiveRecursively(false);

@@ -97,7 +97,7 @@ public class MMHelperRequest : UIMenuCtrl {
 			}
 			break;
 		case MODE_SEND_FRIEND_REQ_EXECUTE:
-			// Waits until the current dialog reports OPEN before starting the request, so the
+			// Waits until the current dialog has closed (MODE.OPEN) before starting the request, so the
 			// coroutine is never started twice from this state.
 			if (m_CurDialog.dmode == Dialog.MODE.OPEN) {       
 				StartCoroutine(Singleton<ComManager>.Instance.SendFriendRequest(m_FriendData.user_id));

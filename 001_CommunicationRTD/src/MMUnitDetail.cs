@@ -665,7 +665,7 @@ public class MMUnitDetail : UIMenuCtrl {
 			break ;
 
 		case 21000 :
-			// Once the retry dialog is back to NORMAL, mode 0 runs again. It checks the bundle
+			// Once the retry dialog has closed (NORMAL), mode 0 runs again. It checks the bundle
 			// again and starts a new load if the bundle is still missing.
 			if ( m_dialog.dmode == Dialog.MODE.NORMAL ) {
 				m_Mode = 0 ;

@@ -199,7 +199,7 @@ public class MMUnitView : UIMenuCtrl
 					// state; the stored value is then written as the inverse of flag, e.g.
 					// favorite 0 gives flag true and stored 0.
 					bool flag = (m_SelectUnit.favorite == 0);
-					MySharedPreferencesCall.Commit();
+					MySharedPrefsCalls_iOS.Commit();
 					UIBase.PlaySE_SELECT();
 					m_SelectUnitPanel.SetFavoriteFlag(flag);
 					m_SelectUnit.favorite = (flag==true)?0:1;

@@ -277,7 +277,7 @@ public class MainMenu : UIBase
 
 	//===================================================
 
-	public	bool	ChangeMenu( MENU_MODE nextMode , bool force )
+	public	bool	ChangeMenu( MENU_MODE nextMode , bool force = false )
 	{
 		// Non is treated as a request for the world map.
 		if( MENU_MODE.Non == nextMode )

@@ -888,7 +888,7 @@ public class ResidentManager : Singleton<ResidentManager> {
 		m_ScreenMask.color = m_CurColor;
 	}
 
-	public void FadeOutColor( float sec , Color outColor, bool useLoadingDialog)
+	public void FadeOutColor( float sec , Color outColor, bool useLoadingDialog = false)
 	{
 		m_UseLoadingDialog = useLoadingDialog;
 		m_UseLoadingDialogType = DlgType.Loading;

@@ -614,15 +614,15 @@ public class SaveDataManager
 		int i;
 		// Prefs分消去
 		for (i = 0; i < end; i++) {
-			MySharedPreferencesCall.SetPreferences (PREFS_NAME [i]);
-			MySharedPreferencesCall.Clear ();
-			MySharedPreferencesCall.Commit ();
+			MySharedPrefsCalls_iOS.SetPreferences (PREFS_NAME [i]);
+			MySharedPrefsCalls_iOS.Clear ();
+			MySharedPrefsCalls_iOS.Commit ();
 		}
 
 		// デフォルト分
-		MySharedPreferencesCall.SetDefaultPreferences ();
-		MySharedPreferencesCall.Clear ();
-		MySharedPreferencesCall.Commit ();
+		MySharedPrefsCalls_iOS.SetDefaultPreferences ();
+		MySharedPrefsCalls_iOS.Clear ();
+		MySharedPrefsCalls_iOS.Commit ();
 
 		PlayerPrefs.DeleteAll();
 
@@ -689,7 +689,7 @@ public class SaveDataManager
 		// ユニット開放フラグの状態を保存
 		SaveBitFlag( "UNIT_UNLOCK_FLAG", m_UnitUnlockFlag );
 		// フラグを含めユニット図鑑情報をセーブする
-		MySharedPreferencesCall.Commit();
+		MySharedPrefsCalls_iOS.Commit();
 	}
 
 	//================================================================
@@ -825,7 +825,7 @@ public class SaveDataManager
 		SaveInt( "SELECTED_WORLDMAP", (int)ClientData.m_QuestWorldID );
 
 		// 保存
-		MySharedPreferencesCall.Commit();
+		MySharedPrefsCalls_iOS.Commit();
 	}
 
 
@@ -836,12 +836,12 @@ public class SaveDataManager
 	public static void SaveUnionTutorial() {
 		SaveInt ( "UNION",Tutorial_Union);
 		SaveInt ("SPCOMP", Tutorial_SpComp);
-		MySharedPreferencesCall.Commit ();
+		MySharedPrefsCalls_iOS.Commit ();
 	}
 
 	public static void SaveTipsNumber() {
 		SaveInt("TIPS" , TipsNum);
-		MySharedPreferencesCall.Commit();
+		MySharedPrefsCalls_iOS.Commit();
 	}
 
 	public static void CompleteExtraDragonTips()
@@ -908,7 +908,7 @@ public class SaveDataManager
 			SaveBool( "PU_" + m_PlayerUnitNewFlag[i].instance_id, m_PlayerUnitNewFlag[i].flag );
 		}
 
-		MySharedPreferencesCall.Commit();
+		MySharedPrefsCalls_iOS.Commit();
 	}
 
 	
@@ -921,7 +921,7 @@ public class SaveDataManager
 				DeleteBool ("PU_" + instance_id);
 				m_PlayerUnitNewFlag.Remove( m_PlayerUnitNewFlag[ i ] );
 
-				MySharedPreferencesCall.Commit();
+				MySharedPrefsCalls_iOS.Commit();
 
 				break;
 			}
@@ -989,14 +989,14 @@ public class SaveDataManager
 			}
 		}
 
-		MySharedPreferencesCall.Commit();
+		MySharedPrefsCalls_iOS.Commit();
 	}
 
 	public static void RemovePlayerUnitFavoriteFlag( ulong instance_id ) {
 		for( int i = 0; i < m_PlayerUnitFavoriteFlag.Count; ++i ) {
 			if( instance_id == m_PlayerUnitFavoriteFlag[ i ].instance_id ) {
 				// Removes the key without committing; a later commit persists the removal.
-				MySharedPreferencesCall.Remove( "PU_FAVORITE_" + instance_id );//今後のパフォーマンスを考慮し、キーを消す
+				MySharedPrefsCalls_iOS.Remove( "PU_FAVORITE_" + instance_id );//今後のパフォーマンスを考慮し、キーを消す
 				m_PlayerUnitFavoriteFlag.Remove( m_PlayerUnitFavoriteFlag[ i ] );
 				break;
 			}
@@ -1009,7 +1009,7 @@ public class SaveDataManager
 	/// </summary>
 	public static void RemovePlayerUnitFavoriteFlagAll() {
 		for( int i = 0; i < m_PlayerUnitFavoriteFlag.Count; ++i ) {
-			MySharedPreferencesCall.Remove( "PU_FAVORITE_" + m_PlayerUnitFavoriteFlag[i].instance_id );
+			MySharedPrefsCalls_iOS.Remove( "PU_FAVORITE_" + m_PlayerUnitFavoriteFlag[i].instance_id );
 		}
 		//ユーザーユニット削除の時呼び出されるため、Commitしません
 	}
@@ -1298,7 +1298,7 @@ public class SaveDataManager
 		SaveString( "LOGINBONUS_PARAM_2", json );
 
 		// 保存
-		MySharedPreferencesCall.Commit();
+		MySharedPrefsCalls_iOS.Commit();
 	}
 
 	public static void LoadLoginBonusParam() {
@@ -1343,7 +1343,7 @@ public class SaveDataManager
 		SaveString( "LOGINBONUS", json );
 
 		// 保存
-		MySharedPreferencesCall.Commit();
+		MySharedPrefsCalls_iOS.Commit();
 	}
 
 	public static void LoadLoginBonus() {
@@ -1363,24 +1363,24 @@ public class SaveDataManager
 	//--------------------------------------------------------------------
 
 	private static void SaveBool( string key, bool value ) {
-		MySharedPreferencesCall.putBoolean( key, value );
+		MySharedPrefsCalls_iOS.PutBoolean( key, value );
 	}
 
 	private static void SaveInt( string key, int value ) {
-		MySharedPreferencesCall.putInt( key, value );
+		MySharedPrefsCalls_iOS.PutInt( key, value );
 	}
 
 	private static void SaveFloat( string key, float value ) {
-		MySharedPreferencesCall.putFloat( key, value );
+		MySharedPrefsCalls_iOS.PutFloat( key, value );
 	}
 
 	private static void SaveString( string key, string value ) {
-		MySharedPreferencesCall.putString( key, value );
+		MySharedPrefsCalls_iOS.PutString( key, value );
 	}
 
 	public static void SaveBitFlag( string key, BitFlag bf ) {
 		string	strFlag = bf.GetFlagString();
-		MySharedPreferencesCall.putString( key, strFlag );
+		MySharedPrefsCalls_iOS.PutString( key, strFlag );
 	}
 
 	//--------------------------------------------------------------------
@@ -1398,18 +1398,18 @@ public class SaveDataManager
 	//--------------------------------------------------------------------
 
 	private static bool GetBool( string key, bool value ) {
-		return MySharedPreferencesCall.getBoolean( key, value );
+		return MySharedPrefsCalls_iOS.GetBoolean( key, value );
 	}
 
 
 	private static void DeleteBool( string key ) {
-		if (MySharedPreferencesCall.Contains (key)) {
-			MySharedPreferencesCall.Remove (key);
+		if (MySharedPrefsCalls_iOS.Contains (key)) {
+			MySharedPrefsCalls_iOS.Remove (key);
 		}
 
 	}
 	private static int GetInt( string key, int value ) {
-		return MySharedPreferencesCall.getInt( key, value );
+		return MySharedPrefsCalls_iOS.GetInt( key, value );
 	}
 
 	/// <summary>
@@ -1417,8 +1417,8 @@ public class SaveDataManager
 	/// changes nothing.
 	/// </summary>
 	public static void GetBitFlag( string key, ref BitFlag bf, bool ini ) {
-		if( MySharedPreferencesCall.Contains( key ) ) {
-			string	strFlag = MySharedPreferencesCall.getString( key, string.Empty );
+		if( MySharedPrefsCalls_iOS.Contains( key ) ) {
+			string	strFlag = MySharedPrefsCalls_iOS.GetString( key, string.Empty );
 			if( 0 < strFlag.Length ) {
 				bf.LoadFromString( strFlag, ini );
 			}
@@ -1426,18 +1426,18 @@ public class SaveDataManager
 	}
 
 	private static float GetFloat( string key, float value ) {
-		return MySharedPreferencesCall.getFloat( key, value );
+		return MySharedPrefsCalls_iOS.GetFloat( key, value );
 	}
 
 	private static string GetString( string key, string value ) {
-		return MySharedPreferencesCall.getString( key, value );
+		return MySharedPrefsCalls_iOS.GetString( key, value );
 	}
 
 	private static void DecryptText( ref string text, string pw ) {
 	}
 
 	private static void SetOtherPreferences( PrefsName prefsName ) {
-		MySharedPreferencesCall.SetPreferences(GetPrefsName(prefsName));
+		MySharedPrefsCalls_iOS.SetPreferences(GetPrefsName(prefsName));
 	}
 
 	/// <summary>
@@ -1492,27 +1492,27 @@ public class SaveDataManager
 		default: prefsName =	PrefsName.MDBS;	break;
 		}
 
-		MySharedPreferencesCall.SetPreferences(GetPrefsName(prefsName));
+		MySharedPrefsCalls_iOS.SetPreferences(GetPrefsName(prefsName));
 	}
 
 	private static void SetDefaultPreferences() {
-		MySharedPreferencesCall.SetDefaultPreferences();
+		MySharedPrefsCalls_iOS.SetDefaultPreferences();
 	}
 
 	private static bool CommitPrefs() {
-		return MySharedPreferencesCall.Commit();
+		return MySharedPrefsCalls_iOS.Commit();
 	}
 
 	private static void SaveString_OtherPrefs(string key, string value) {
-		MySharedPreferencesCall.putString(key, value);
+		MySharedPrefsCalls_iOS.PutString(key, value);
 	}
 
 	private static string GetString_OtherPrefs(string key, string value) {
-		return MySharedPreferencesCall.getString(key, value);
+		return MySharedPrefsCalls_iOS.GetString(key, value);
 	}
 
 	private static void RemoveValue_OtherPrefs(string key) {
-		MySharedPreferencesCall.Remove(key);
+		MySharedPrefsCalls_iOS.Remove(key);
 	}
 
 
@@ -2203,7 +2203,7 @@ public class SaveDataManager
 		SaveString( "QUEST_ENEMY_INFO", jsonEnemyInfo );
 
 		// 保存
-		MySharedPreferencesCall.Commit();
+		MySharedPrefsCalls_iOS.Commit();
 	}
 
 	public static void LoadFuncGameRestore()
@@ -2408,7 +2408,7 @@ public class SaveDataManager
 		// ユニットの今回新しく解放されたユニットの情報を初期化に下記の処理が必要
 		DeletePlayerUnitNewFlagAll();
 
-		MySharedPreferencesCall.Commit();
+		MySharedPrefsCalls_iOS.Commit();
 	}
 		
 		

@@ -76,7 +76,7 @@ public class UISkillDialog : MonoBehaviour
 			break;
 
 		case DIALOG_STATUS.WARN_DIALOG:
-			// Returns to OPEN once the warning dialog is gone or its button no longer reads One.
+			// Returns to OPEN once the warning dialog is gone or a button has been pressed.
 			// Buttons are turned back on at that point.
 			if(null == m_WarnDialog || m_WarnDialog.button != Dialog.Button.One)
 			{

@@ -133,7 +133,7 @@ public class UnitPanel : LongPressButton {
 		Singleton<UnitIconManager>.Instance.SetUpUnitIconSprite(icon,  "icon_empty");
 	}
 
-	public void Setup(MasterDataRTD.UnitData _unit, int _no, bool _sel, bool _newFlag, bool _favoriteFlag, FUNC _func) {
+	public void Setup(MasterDataRTD.UnitData _unit, int _no = -1, bool _sel = false, bool _newFlag = false, bool _favoriteFlag = false, FUNC _func = FUNC.DETAIL) {
 		unit = _unit;
 		selNumber = _no;
 		selected = _sel;

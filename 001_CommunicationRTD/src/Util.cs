@@ -434,6 +434,25 @@ public class Util{
         return (false);
     }
 
+    // Decodes the image bytes into the texture already held in tex (LoadImage resizes it),
+    // creating one first when tex is null. Returns whether the bytes decoded.
+    public static bool LoadImageTextureToBytes(ref Texture2D tex, byte[] bytes)
+    {
+        if (tex == null)
+        {
+            tex = new Texture2D(0, 0, TextureFormat.ARGB32, false, true);
+        }
+        return tex.LoadImage(bytes);
+    }
+
+    // Decodes the image bytes into a new texture stored in tex; the texture tex held before is
+    // left to the caller (ComManager.UnloadLoadImage destroys it).
+    public static bool CreateImageTextureToBytes(ref Texture2D tex, byte[] bytes)
+    {
+        tex = new Texture2D(0, 0, TextureFormat.ARGB32, false, true);
+        return tex.LoadImage(bytes);
+    }
+
     // 誓いのヨリシロの●●に戻っているかどうかのチェック
     public static bool CheckNowSceneYorishiroTree() {
         if (Application.loadedLevelName == "YorishiroTree") {

@@ -1,10 +1,80 @@
-// Stand-in for the Unity engine: Application. The data folders come from the setting UNITY_DATA_DIR.
+// Stand-in for the Unity engine: Application. The data folders lie under the setting UNITY_DATA_DIR (default
+// ./UnityData); the system language comes from the setting UNITY_SYSTEM_LANGUAGE (a SystemLanguage name, default
+// English). Level loads are done by the host at the end of the frame (EngineHost.Scenes / SceneLoader).
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
 {
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0,
+		OSXPlayer = 1,
+		WindowsPlayer = 2,
+		WindowsEditor = 7,
+		IPhonePlayer = 8,
+		Android = 11,
+		LinuxPlayer = 13,
+	}
+
+	public enum SystemLanguage
+	{
+		Afrikaans = 0,
+		Arabic = 1,
+		Basque = 2,
+		Belarusian = 3,
+		Bulgarian = 4,
+		Catalan = 5,
+		Chinese = 6,
+		Czech = 7,
+		Danish = 8,
+		Dutch = 9,
+		English = 10,
+		Estonian = 11,
+		Faroese = 12,
+		Finnish = 13,
+		French = 14,
+		German = 15,
+		Greek = 16,
+		Hebrew = 17,
+		Hungarian = 18,
+		Icelandic = 19,
+		Indonesian = 20,
+		Italian = 21,
+		Japanese = 22,
+		Korean = 23,
+		Latvian = 24,
+		Lithuanian = 25,
+		Norwegian = 26,
+		Polish = 27,
+		Portuguese = 28,
+		Romanian = 29,
+		Russian = 30,
+		SerboCroatian = 31,
+		Slovak = 32,
+		Slovenian = 33,
+		Spanish = 34,
+		Swedish = 35,
+		Thai = 36,
+		Turkish = 37,
+		Ukrainian = 38,
+		Vietnamese = 39,
+		Unknown = 40,
+	}
+
 	public static class Application
 	{
+		struct PendingLoad
+		{
+			public string Name;
+			public int Index;
+			public bool Additive;
+		}
+
+		static readonly List<PendingLoad> s_Pending = new List<PendingLoad>();
+		static int s_LoadedLevel = -1;
+		static string s_LoadedLevelName = "";
+
 		static string Root
 		{
 			get
@@ -14,7 +84,104 @@ namespace UnityEngine
 			}
 		}
 
-		public static string persistentDataPath { get { return Path.Combine(Root, "persistent"); } }
-		public static string temporaryCachePath { get { return Path.Combine(Root, "cache"); } }
+		static string Folder(string name)
+		{
+			string path = Path.Combine(Root, name);
+			Directory.CreateDirectory(path);
+			return path;
+		}
+
+		public static string persistentDataPath { get { return Folder("persistent"); } }
+		public static string temporaryCachePath { get { return Folder("cache"); } }
+		public static string dataPath { get { return Path.Combine(Root, "data"); } }
+
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+
+		public static SystemLanguage systemLanguage
+		{
+			get
+			{
+				string setting = System.Environment.GetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE");
+				SystemLanguage language;
+				return !string.IsNullOrEmpty(setting) && System.Enum.TryParse(setting, true, out language) ? language : SystemLanguage.English;
+			}
+		}
+
+		public static int targetFrameRate { get; set; } = -1;
+		public static bool isPlaying { get { return true; } }
+
+		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+
+		public static void Quit() { EngineHost.QuitRequested = true; }
+
+		public static int loadedLevel { get { return s_LoadedLevel; } }
+		public static string loadedLevelName { get { return s_LoadedLevelName; } }
+		public static bool isLoadingLevel { get { return s_Pending.Count > 0; } }
+
+		public static void LoadLevel(int index) { Queue(index, false); }
+		public static void LoadLevel(string name) { Queue(name, false); }
+		public static void LoadLevelAdditive(int index) { Queue(index, true); }
+		public static void LoadLevelAdditive(string name) { Queue(name, true); }
+
+		static void Queue(int index, bool additive)
+		{
+			string[] scenes = EngineHost.Scenes ?? new string[0];
+			if (index < 0 || index >= scenes.Length)
+			{
+				Debug.LogError("Level '" + index + "' couldn't be loaded because it has not been added to the build settings.");
+				return;
+			}
+			s_Pending.Add(new PendingLoad { Name = scenes[index], Index = index, Additive = additive });
+		}
+
+		static void Queue(string name, bool additive)
+		{
+			string[] scenes = EngineHost.Scenes ?? new string[0];
+			int index = System.Array.IndexOf(scenes, name);
+			if (index < 0 && scenes.Length > 0)
+			{
+				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
+				return;
+			}
+			s_Pending.Add(new PendingLoad { Name = name, Index = index, Additive = additive });
+		}
+
+		// At the end of the frame: a plain load destroys what DontDestroyOnLoad does not keep, then the host builds
+		// the scene; OnLevelWasLoaded(index) follows a plain load.
+		internal static void ProcessLoads()
+		{
+			if (s_Pending.Count == 0) return;
+			PendingLoad[] loads = s_Pending.ToArray();
+			foreach (PendingLoad load in loads)
+			{
+				if (!load.Additive)
+				{
+					Engine.DestroyForLevelLoad();
+					s_LoadedLevel = load.Index;
+					s_LoadedLevelName = load.Name;
+				}
+				if (EngineHost.SceneLoader != null)
+				{
+					try
+					{
+						EngineHost.SceneLoader(load.Name);
+					}
+					catch (System.Exception e)
+					{
+						Engine.Report(e);
+					}
+				}
+				s_Pending.Remove(load);
+				if (!load.Additive) Engine.SendToAll("OnLevelWasLoaded", load.Index);
+			}
+		}
+
+		internal static void ResetState()
+		{
+			s_Pending.Clear();
+			s_LoadedLevel = -1;
+			s_LoadedLevelName = "";
+			targetFrameRate = -1;
+		}
 	}
 }

@@ -9,5 +9,9 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { System.Console.WriteLine("Error: " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
+		public static void LogException(System.Exception exception) { Engine.Report(exception); }
+
+		// A release build.
+		public static bool isDebugBuild { get { return false; } }
 	}
 }

@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+namespace CommunicationRTD
+{
+	/// <summary>
+	/// Results of all floors cleared in one run, one Quest per floor, with the party that played.
+	/// Unlike RequestClearQuest2 each floor reports unit experience instead of yorishiro
+	/// experience. party_instance_id is allocated here with one slot per party member, and
+	/// ComManager fills it.
+	/// </summary>
+	[Serializable]
+	public class RequestClearQuest3 : RequestCommon
+	{
+		[Serializable]
+		public class Quest
+		{
+			[Serializable]
+			public class GotBook
+			{
+				public int unit_id;
+				public int level;
+			}
+
+			public uint quest_id;
+			public uint exp;
+			public uint game_money;
+			public uint unit_exp;				//!< ユニット経験値
+			public List<GotBook> units;
+			public List<int> challenge_id_list;
+			public int sp_event_point;			//!< イベントポイント
+			public int attribute_exp_none;		//!< 属性経験値
+			public int attribute_exp_fire;
+			public int attribute_exp_water;
+			public int attribute_exp_shine;
+			public int attribute_exp_dark;
+		}
+
+		public Quest[] list;
+		public ulong[] party_instance_id;
+
+		public RequestClearQuest3(int retryCount, String requestToken)
+			: base(retryCount, requestToken)
+		{
+			party_instance_id = new ulong[GlobalDefines.PartyMemberMax];
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+namespace CommunicationRTD
+{
+	/// <summary>
+	/// Reply to the ten-draw gacha; the same shape as a single draw.
+	/// </summary>
+	[Serializable]
+	public class ResponseBuyGachaSpecial : ResponseBuyGacha
+	{
+	}
+}

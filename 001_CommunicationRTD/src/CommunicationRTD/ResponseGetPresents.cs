@@ -1,0 +1,9 @@
+using System;
+namespace CommunicationRTD
+{
+	[Serializable]
+	public class ResponseGetPresents : ResponseCommon
+	{
+		public PresentData[] result;		//!< プレゼントボックス
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+namespace CommunicationRTD
+{
+	[Serializable]
+	public class ResponseSearchFriend : ResponseCommon
+	{
+		public SearchedFriend result;	//!< 見つかったユーザー
+	}
+}

@@ -1,0 +1,106 @@
+/// <summary>
+/// The main menu's screens. MainMenu.ChangeMenu switches between them, and every UIMenuCtrl screen
+/// opens when the new mode is its own m_MyMode and closes otherwise. Non (0) is the value a screen
+/// or the menu has before any mode is set; ChangeMenu reads it as the world map. BACK stands for
+/// the screen recorded to go back to, and RE_TOP for the top of the quest flow.
+/// </summary>
+public class UIMainMenu
+{
+	public enum MENU_MODE
+	{
+		Non = 0,
+		BACK,
+		RE_TOP,
+		DOWNLOAD,
+		LOGIN,
+
+		// 地図とクエスト
+		WORLD_MAP,
+		FIELD_MAP,
+		SELECT_AREA,
+		SELECT_AREA_EVENT,
+		SELECT_AREA_SPECIAL,
+		SELECT_QUEST,
+		SELECT_HELPER,
+		QUEST_CONFIRM,
+		QUEST_CONFIRM_6,
+		QUEST_RESULT,
+
+		// ユニット
+		UNIT_MENU,
+		UNIT_VIEW,
+		UNIT_DETAIL,
+		UNIT_DETAIL_IPHONE_5,
+		UNIT_PARTY,
+		UNIT_PARTY_LIST,
+		EXTRA_PARTY_LIST,
+		UNIT_UNION_BASE,
+		UNIT_UNION,
+		UNIT_UNION_LIST,
+		UNIT_EVO_BASE,
+		UNIT_EVO,
+		UNIT_EVO_LIST,
+		UNIT_SPCOMP_BASE,
+		UNIT_SPCOMP,
+		UNIT_SPCOMP_LIST,
+		UNIT_SELL,
+		UNIT_OVER,
+		UNIT_ACCESSORY_MENU,
+		UNIT_ACCESSORY_VIEW,
+		UNIT_ACCESSORY_CONVERT,
+		UNIT_ACCESSORY_EQUIP_BASE,
+		UNIT_ACCESSORY_EQUIP,
+
+		// ガチャ
+		GACHA_MENU,
+		GACHA_NORMAL,
+		GACHA_NORMAL_10,
+		GACHA_RARE,
+		GACHA_COMMON,
+
+		// ショップ
+		SHOP_MENU,
+		SHOP_QUARTZ,
+		SHOP_AP,
+		SHOP_SLOT_PLUS,
+		SHOP_FRIEND_PLUS,
+		SHOP_ACCESSORY_SLOT_PLUS,
+
+		// フレンド
+		FRIEND_MENU,
+		FRIEND_LIST,
+		FRIEND_LIST_SELECT_PRESENT,
+		FRIEND_REQUEST,
+		FRIEND_APPLY,
+		FRIEND_SEARCH,
+		FRIEND_INVITE,
+		FRIEND_POST,
+
+		// その他
+		ETC_MENU,
+		ETC_PRESENT,
+		ETC_UNIT_LIBRARY,
+		ETC_UPDATE_INFO,
+		ETC_INFORMATION_SITE,
+		ETC_OPTION,
+		ETC_CHANGE_NAME,
+		ETC_GOOGLE_PLUS_MENU,
+		ETC_THANKS,
+		ETC_CREDIT,
+		ETC_LICENSE,
+		ETC_HELP_MENU,
+		ETC_HELP_RULE,
+		ETC_HELP_UNIT,
+		ETC_HELP_QUEST,
+		ETC_HELP_UNION,
+		ETC_HELP_OTHER,
+		ETC_DATA_TRANCE_MENU,
+		ETC_DATA_TRANCE_PASS,
+		ETC_DATA_TRANCE_ENTER,
+		ETC_MULTIPLAY_MENU,
+		ETC_MULTIPLAY_CREATE,
+		ETC_MULTIPLAY_SEARCH,
+		ETC_MULTIPLAY_ROOM,
+		ETC_MULTIPLAY_PARTY,
+	}
+}

@@ -1,0 +1,81 @@
+// Stand-in for NGUI's UICamera: the component on a camera that turns touches into NGUI events.
+// Host surface: UICamera.Click(go) presses the object as the player's tap would. Like NGUI it sends
+// OnPress(true), OnPress(false) and OnClick() to the object, with currentCamera and currentTouch set while
+// the events run. It returns false, sending nothing, when the object could not be hit (inactive, or its
+// collider disabled).
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UICamera : MonoBehaviour
+{
+	public class MouseOrTouch
+	{
+		public Vector2 pos;
+		public GameObject current;
+		public GameObject pressed;
+	}
+
+	static List<UICamera> mList = new List<UICamera>();
+
+	public static Camera currentCamera = null;
+	public static MouseOrTouch currentTouch = null;
+
+	public bool allowMultiTouch = true;
+
+	void Awake()
+	{
+		mList.Add(this);
+	}
+
+	void OnDestroy()
+	{
+		mList.Remove(this);
+	}
+
+	public static bool Click(GameObject go)
+	{
+		if (go == null || !go.activeInHierarchy)
+		{
+			return false;
+		}
+		Collider col = go.GetComponent<Collider>();
+		if (col != null && !col.enabled)
+		{
+			return false;
+		}
+
+		Camera cam = null;
+		foreach (UICamera uc in mList)
+		{
+			if (uc != null && uc.enabled && uc.gameObject.activeInHierarchy)
+			{
+				cam = uc.GetComponent<Camera>();
+				if (cam != null)
+				{
+					break;
+				}
+			}
+		}
+		if (cam == null)
+		{
+			cam = Camera.main;
+		}
+
+		currentCamera = cam;
+		currentTouch = new MouseOrTouch();
+		currentTouch.current = go;
+		currentTouch.pressed = go;
+		if (cam != null)
+		{
+			Vector3 p = cam.WorldToScreenPoint(go.transform.position);
+			currentTouch.pos = new Vector2(p.x, p.y);
+		}
+
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+
+		currentTouch = null;
+		return true;
+	}
+}

@@ -1,0 +1,25 @@
+// Stand-in for Prime31's PlayGameServices (Google Play Games): nobody is ever signed in here; an
+// authentication attempt does nothing, and there are no toasts to place.
+public class PlayGameServices
+{
+	public static void setWelcomeBackToastSettings(GPGToastPlacement placement, int offset)
+	{
+	}
+
+	public static void setAchievementToastSettings(GPGToastPlacement placement, int offset)
+	{
+	}
+
+	public static void authenticate()
+	{
+	}
+
+	public static void signOut()
+	{
+	}
+
+	public static bool isSignedIn()
+	{
+		return false;
+	}
+}

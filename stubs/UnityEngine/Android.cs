@@ -1,0 +1,19 @@
+// Stand-in for the Unity engine: the Android Java bridge. There is no Java here: calls do nothing and return the
+// type's default value.
+namespace UnityEngine
+{
+	public class AndroidJavaObject
+	{
+		public AndroidJavaObject(string className, params object[] args) { }
+
+		public void Call(string methodName, params object[] args) { }
+		public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
+		public void CallStatic(string methodName, params object[] args) { }
+		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
+	}
+
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(className) { }
+	}
+}

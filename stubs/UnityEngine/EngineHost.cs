@@ -1,0 +1,79 @@
+// Stand-in for the Unity engine: the host surface (not Unity API) through which the start program and the tests
+// do the engine's part: run frames, name the scenes and build their root objects, inject input, reset.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class EngineHost
+	{
+		// Game time added per frame (seconds).
+		public static float FrameTime = 1f / 30f;
+
+		// Scene names in build order (Application.LoadLevel by index reads them).
+		public static string[] Scenes = new string[0];
+
+		// Creates a loaded scene's root objects; called with the scene name by Application.LoadLevel(Additive).
+		public static Action<string> SceneLoader;
+
+		// Set by Application.Quit.
+		public static bool QuitRequested { get; internal set; }
+
+		// Exceptions thrown by the game's scripts and coroutines (Unity logs them and goes on).
+		public static readonly List<Exception> Exceptions = new List<Exception>();
+
+		// One frame: pending Starts, Update, coroutines, LateUpdate, end-of-frame coroutines, the destroy queue,
+		// pending level loads, then game time advances by FrameTime. While a WWW request is on its way the frame
+		// first waits for it up to FrameTime of real time, so game time does not run ahead of the network.
+		public static void RunFrame()
+		{
+			WWW.WaitForAny(FrameTime);
+			Input.BeginFrame();
+			Engine.RunStarts();
+			Engine.RunUpdate("Update");
+			Coroutines.StepAll();
+			Engine.RunUpdate("LateUpdate");
+			Coroutines.StepEndOfFrame();
+			Engine.ProcessDestroyQueue();
+			Application.ProcessLoads();
+			Time.Advance();
+		}
+
+		// Destroys everything (with OnDisable/OnDestroy) and clears the engine state: time, frame count, input,
+		// coroutines, pending loads and requests, scenes, the quit request and the recorded exceptions.
+		public static void Reset()
+		{
+			Engine.DestroyAll();
+			Coroutines.Clear();
+			WWW.AbandonAll();
+			Application.ResetState();
+			Input.Reset();
+			Time.Reset();
+			Scenes = new string[0];
+			SceneLoader = null;
+			FrameTime = 1f / 30f;
+			QuitRequested = false;
+			Exceptions.Clear();
+		}
+
+		// A tap at a screen position: TouchPhase.Began (and mouse button 0 down) next frame, Ended (button up) the frame after.
+		public static void Touch(Vector2 position)
+		{
+			Input.Enqueue(true, position);
+			Input.Enqueue(false, position);
+		}
+
+		// A press that stays (Began, then Stationary each frame) until TouchUp.
+		public static void TouchDown(Vector2 position) { Input.Enqueue(true, position); }
+		public static void TouchUp() { Input.Enqueue(false, Vector2.zero); }
+
+		// A key held (true) or released (false) from the next frame on.
+		public static void SetKey(KeyCode key, bool down) { Input.QueueKey(key, down); }
+
+		// OnApplicationPause(paused) to every active script.
+		public static void ApplicationPause(bool paused) { Engine.SendToAll("OnApplicationPause", paused); }
+
+		// OnApplicationQuit to every active script (the host calls it when it ends the program).
+		public static void ApplicationQuit() { Engine.SendToAll("OnApplicationQuit", Engine.NoArgument); }
+	}
+}
