@@ -43,16 +43,17 @@ public class Dialog_UnitMenu : UIBase
 
 	private void Update()
 	{
+		bool playing = (m_Animation != null && m_Animation.isPlaying);
 		if (m_State == E_STATE.OPEN)
 		{
-			if (!m_Animation.isPlaying)
+			if (!playing)
 			{
 				m_State = E_STATE.STAY_OPEN;
 			}
 		}
 		else if (m_State == E_STATE.CLOSE)
 		{
-			if (!m_Animation.isPlaying)
+			if (!playing)
 			{
 				m_State = E_STATE.STAY_CLOSE;
 				gameObject.SetActive(false);
@@ -92,7 +93,10 @@ public class Dialog_UnitMenu : UIBase
 	{
 		if (!sw)
 		{
-			m_Animation.Stop();
+			if (m_Animation != null)
+			{
+				m_Animation.Stop();
+			}
 			m_State = E_STATE.STAY_CLOSE;
 		}
 		gameObject.SetActive(sw);
@@ -129,6 +133,10 @@ public class Dialog_UnitMenu : UIBase
 
 	private void PlayAnimation(string clipName)
 	{
+		if (m_Animation == null)
+		{
+			return;
+		}
 		m_Animation.Stop();
 		if (m_Animation.GetClip(clipName) != null)
 		{

@@ -53,7 +53,7 @@ public static class PassiveSkillManager
 		ATTACK_ENHANCE					= 35,	// 攻撃1回につき攻撃力[num]加算(上限[num_01]回)
 		MOVE_ENHANCE					= 36,	// 移動1歩につき攻撃力[num]加算(上限[num_01]歩)
 		MOVE_LIFE_RECOVER				= 37,	// 移動1歩につきライフ[num]回復
-		MOVE_UPSIDE_ENHANCE				= 38,	// 上下移動による攻撃力加算の上限[num_01]
+		MOVE_UPSIDE_ENHANCE				= 38,	// 上移動1回につき攻撃力[num]、下移動1回につき[num_02]加算(上限[num_01])
 		SP_PANEL_UP						= 39,	// SPパネル発生率[num%]加算
 		SOUL_STEP						= 40,	// 移動でソウルを消費しない
 		SOUL_STEP_AND_SOUL_GET			= 41,	// 移動でソウルを消費せず[num]獲得

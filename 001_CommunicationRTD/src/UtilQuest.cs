@@ -9,13 +9,14 @@ using MasterDataRTD;
 /// may have changed, by QuestActiveCheckUpdate.
 ///
 /// A quest is open when all of these hold:
-/// - its schedule: open_date and close_date (server local time, "yyyy/MM/dd HH:mm:ss"; empty for
+/// - its schedule: open_date and close_date (local time such as "2016/03/07 15:00:00"; empty for
 ///   no bound) enclose the present;
 /// - its leader: open_leader_ui_id is 0 or the party leader's ui_id;
 /// - for a normal quest (division 10000): its area is open and the quest before it in the area
 ///   (display_order, then master order) has been cleared;
 /// - for a map event quest: its map event is open (its field is open, uses remain, and the
 ///   present hour lies in the event's hours).
+/// An open quest gives the bonus in its bonus_attribute (QUEST_ATTRIBUTE, 0 for none).
 /// An area is open when its connect_area_id is 0, or when every normal quest of that connected
 /// area (the one the field map draws the line to) has been cleared. A field is open when one of
 /// its areas (parent_field_id) is, and a world when one of its fields (parent_world_id) is.
@@ -99,13 +100,16 @@ public class UtilQuest
 	}
 
 	/// <summary>
-	/// Builds the lists again when force is set, when they were never built, when the leader
-	/// changed or when a quest or map event opened or closed since the last build. Returns true
-	/// when it built them; m_QuestActiveListChanged then tells whether the open quests changed.
+	/// Builds the lists again when force is set, when they were never built or the quest master
+	/// changed size, when the leader changed or when a quest or map event opened or closed since
+	/// the last build. Returns true when it built them; m_QuestActiveListChanged then tells whether
+	/// the open quests changed.
 	/// </summary>
 	public static bool QuestActiveCheckUpdate(bool force)
 	{
+		QuestMaster[] quests = ClientData.GetQuestMaster();
 		if (!force && s_Built && m_QuestActiveList != null
+			&& quests != null && m_QuestActiveList.Length == quests.Length
 			&& GetLeaderUiid() == m_QuestActiveCheckLeaderUiid
 			&& ClientData.GetNowTime() < s_NextCheckTime)
 		{
@@ -388,7 +392,8 @@ public class UtilQuest
 		m_QuestActiveList = activeList;
 		m_QuestRemainList = remainList;
 		m_QuestAttribList = attribList;
-		s_Built = true;
+		// Without quest master data the lists stay empty and are built again on the next use.
+		s_Built = (quests != null);
 	}
 
 	/// <summary>

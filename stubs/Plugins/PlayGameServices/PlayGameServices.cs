@@ -1,5 +1,5 @@
 // Stand-in for Prime31's PlayGameServices (Google Play Games): nobody is ever signed in here; an
-// authentication attempt does nothing, and there are no toasts to place.
+// authentication attempt does nothing, and there are no toasts to place or achievement screens to show.
 public class PlayGameServices
 {
 	public static void setWelcomeBackToastSettings(GPGToastPlacement placement, int offset)
@@ -21,5 +21,17 @@ public class PlayGameServices
 	public static bool isSignedIn()
 	{
 		return false;
+	}
+
+	public static void showAchievements()
+	{
+	}
+
+	public static void unlockAchievement(string achievementId, bool showsCompletionNotification)
+	{
+	}
+
+	public static void showLeaderboards()
+	{
 	}
 }
