@@ -295,11 +295,19 @@ public static class Party
 	/// </summary>
 	public static void ForEachUnit(Action action)
 	{
+		ForEachUnit(0, PartyUnit == null ? 0 : PartyUnit.Length, action);
+	}
+
+	/// <summary>
+	/// 指定範囲 [start, end) のメンバーに処理を行う
+	/// </summary>
+	public static void ForEachUnit(int start, int end, Action action)
+	{
 		if (PartyUnit == null)
 		{
 			return;
 		}
-		for (int i = 0; i < PartyUnit.Length; i++)
+		for (int i = start; i < end && i < PartyUnit.Length; i++)
 		{
 			if (PartyUnit[i] != null && PartyUnit[i].CharaData != null)
 			{

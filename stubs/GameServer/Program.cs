@@ -17,7 +17,7 @@ namespace GameServer
 				Console.Error.WriteLine("GameServer: not a port: " + text);
 				return 2;
 			}
-			using (ManualResetEventSlim stop = new ManualResetEventSlim(false))
+			ManualResetEventSlim stop = new ManualResetEventSlim(false);
 			using (Server server = Server.Start(port))
 			{
 				server.Log = line => Console.WriteLine(line);

@@ -7,5 +7,8 @@ namespace MasterDataRTD
 	public class AssetBundleMaster
 	{
 		public int id;
+		public int type;
+		public string name;
+		public int version;
 	}
 }

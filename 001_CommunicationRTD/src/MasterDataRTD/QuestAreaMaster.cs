@@ -17,6 +17,7 @@ namespace MasterDataRTD
 		public string banner_texture;
 		public string banner_bg_texture;
 		public uint connect_area_id;
+		public uint parent_field_id;
 		public int move_field_id;
 		public string lock_dialog_msg;
 	}

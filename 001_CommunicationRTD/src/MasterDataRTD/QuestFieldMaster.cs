@@ -18,5 +18,6 @@ namespace MasterDataRTD
 		public float icon_col_ofs_y;
 		public string icon_texture;
 		public string map_texture;
+		public uint parent_world_id;
 	}
 }

@@ -35,6 +35,10 @@ namespace MasterDataRTD
 		public int open_sp_event_id;
 		public int open_sp_event_point;
 		public int[] open_type;
+		public string open_date;
+		public string close_date;
+		public int open_leader_ui_id;
+		public int bonus_attribute;
 		public int stamina;
 		public int distance;
 		public int quest_difficulty;

@@ -1,0 +1,224 @@
+// Stand-in for the game's server (not rebuilt): the HTTP side. HttpListener on 127.0.0.1; serves by path only:
+// /rtd/<ver>/api/<name>.php (form field "request" = JSON, cookie RTDSESSID) answered as gzip-compressed JSON with the
+// RTDSESSID header, the com_text JSON, a blank PNG for any image, and an empty file for asset bundles under /rtd/dlc/.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+
+namespace GameServer
+{
+	public sealed class Server : IDisposable
+	{
+		static readonly Regex ApiPath = new Regex(@"^/rtd/[^/]+/api/([A-Za-z0-9_]+)\.php$");
+
+		readonly HttpListener m_Listener;
+		readonly Game m_Game;
+		volatile bool m_Stopped;
+
+		/// <summary>Base address, e.g. http://127.0.0.1:5123 (the value for the client's GAME_SERVER_URL).</summary>
+		public string BaseUrl { get; private set; }
+		public int Port { get; private set; }
+		/// <summary>Gets one line per request (endpoint and result code) when set.</summary>
+		public Action<string> Log { get; set; }
+
+		Server(HttpListener listener, int port, Game game)
+		{
+			m_Listener = listener;
+			m_Game = game;
+			Port = port;
+			BaseUrl = "http://127.0.0.1:" + port;
+		}
+
+		/// <summary>
+		/// Starts listening on 127.0.0.1:port (0: a free port). dataDir is the folder of the data files (default: the
+		/// "data" folder beside the program).
+		/// </summary>
+		public static Server Start(int port = 0, string dataDir = null)
+		{
+			Game game = new Game(new GameData(dataDir ?? Path.Combine(AppContext.BaseDirectory, "data")));
+			for (int attempt = 0; ; attempt++)
+			{
+				int p = port != 0 ? port : FreePort();
+				HttpListener listener = new HttpListener();
+				listener.Prefixes.Add("http://127.0.0.1:" + p + "/");
+				try
+				{
+					listener.Start();
+				}
+				catch (HttpListenerException)
+				{
+					listener.Close();
+					if (port != 0 || attempt >= 10) throw;
+					continue;
+				}
+				Server server = new Server(listener, p, game);
+				Task.Run(server.Loop);
+				return server;
+			}
+		}
+
+		static int FreePort()
+		{
+			TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+			l.Start();
+			int p = ((IPEndPoint)l.LocalEndpoint).Port;
+			l.Stop();
+			return p;
+		}
+
+		public void Dispose()
+		{
+			if (m_Stopped) return;
+			m_Stopped = true;
+			try { m_Listener.Stop(); m_Listener.Close(); } catch (ObjectDisposedException) { }
+		}
+
+		async Task Loop()
+		{
+			while (!m_Stopped)
+			{
+				HttpListenerContext ctx;
+				try
+				{
+					ctx = await m_Listener.GetContextAsync().ConfigureAwait(false);
+				}
+				catch (Exception) when (m_Stopped)
+				{
+					return;
+				}
+				catch (HttpListenerException)
+				{
+					continue;
+				}
+				_ = Task.Run(() => Handle(ctx));
+			}
+		}
+
+		void Handle(HttpListenerContext ctx)
+		{
+			HttpListenerResponse res = ctx.Response;
+			try
+			{
+				string path = ctx.Request.Url.AbsolutePath;
+				Match m = ApiPath.Match(path);
+				if (m.Success)
+				{
+					HandleApi(ctx, m.Groups[1].Value);
+				}
+				else if (path.EndsWith(".json", StringComparison.OrdinalIgnoreCase) && Path.GetFileName(path).StartsWith("com_text", StringComparison.OrdinalIgnoreCase))
+				{
+					Send(res, m_Game.Data.ComTextBytes, "application/json");
+				}
+				else if (IsImage(path))
+				{
+					Send(res, Png.Blank, "image/png");
+				}
+				else if (path.StartsWith("/rtd/dlc/", StringComparison.Ordinal))
+				{
+					Send(res, new byte[0], "application/octet-stream");
+				}
+				else
+				{
+					res.StatusCode = 404;
+					Send(res, Encoding.UTF8.GetBytes("not found"), "text/plain");
+				}
+			}
+			catch (Exception e)
+			{
+				try
+				{
+					res.StatusCode = 500;
+					Send(res, Encoding.UTF8.GetBytes(e.Message), "text/plain");
+				}
+				catch (Exception) { }
+				Log?.Invoke("error " + ctx.Request.Url.AbsolutePath + ": " + e);
+			}
+		}
+
+		static bool IsImage(string path)
+		{
+			string ext = Path.GetExtension(path).ToLowerInvariant();
+			return ext == ".png" || ext == ".jpg" || ext == ".jpeg";
+		}
+
+		void HandleApi(HttpListenerContext ctx, string name)
+		{
+			Dictionary<string, string> form = ReadForm(ctx.Request);
+			string text;
+			JsonObject request = null;
+			if (form.TryGetValue("request", out text))
+			{
+				try { request = JsonNode.Parse(text) as JsonObject; } catch (Exception) { request = null; }
+			}
+			Cookie cookie = ctx.Request.Cookies["RTDSESSID"];
+			string session = cookie != null ? cookie.Value : null;
+			string sessionOut;
+			JsonObject reply = m_Game.Api(name, request, session, out sessionOut);
+			Log?.Invoke(name + " " + ((int)reply["code"]).ToString("X4"));
+			if (sessionOut != null)
+			{
+				ctx.Response.Headers["RTDSESSID"] = sessionOut;
+			}
+			Send(ctx.Response, Gzip(Encoding.UTF8.GetBytes(reply.ToJsonString())), "application/json");
+		}
+
+		static Dictionary<string, string> ReadForm(HttpListenerRequest req)
+		{
+			Dictionary<string, string> form = new Dictionary<string, string>();
+			AddPairs(form, req.Url.Query.TrimStart('?'));
+			if (req.HasEntityBody)
+			{
+				using (StreamReader r = new StreamReader(req.InputStream, Encoding.UTF8))
+				{
+					AddPairs(form, r.ReadToEnd());
+				}
+			}
+			return form;
+		}
+
+		static void AddPairs(Dictionary<string, string> form, string text)
+		{
+			foreach (string pair in text.Split('&'))
+			{
+				if (pair.Length == 0) continue;
+				int eq = pair.IndexOf('=');
+				string key = WebUtility.UrlDecode(eq < 0 ? pair : pair.Substring(0, eq));
+				form[key] = eq < 0 ? "" : WebUtility.UrlDecode(pair.Substring(eq + 1));
+			}
+		}
+
+		static byte[] Gzip(byte[] data)
+		{
+			using (MemoryStream output = new MemoryStream())
+			{
+				using (GZipStream gzip = new GZipStream(output, CompressionLevel.Fastest))
+				{
+					gzip.Write(data, 0, data.Length);
+				}
+				return output.ToArray();
+			}
+		}
+
+		static void Send(HttpListenerResponse res, byte[] body, string contentType)
+		{
+			res.ContentType = contentType;
+			res.ContentLength64 = body.Length;
+			res.OutputStream.Write(body, 0, body.Length);
+			res.OutputStream.Close();
+		}
+	}
+
+	/// <summary>A 1x1 transparent PNG, the placeholder for every image the client downloads.</summary>
+	static class Png
+	{
+		public static readonly byte[] Blank = Convert.FromBase64String(
+			"iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
+	}
+}
