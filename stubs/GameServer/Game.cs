@@ -132,6 +132,19 @@ namespace GameServer
 			return new JsonObject { ["code"] = code, ["session_id"] = c.Session };
 		}
 
+		/// <summary>
+		/// The string[] result of the calls whose reply carries no data (ResponseSimple and the like): what the call
+		/// changed, as text.
+		/// </summary>
+		static JsonArray Strings(System.Collections.IEnumerable items)
+		{
+			JsonArray a = new JsonArray();
+			foreach (object o in items) a.Add(Convert.ToString(o, System.Globalization.CultureInfo.InvariantCulture));
+			return a;
+		}
+
+		static JsonArray Strings(params object[] items) { return Strings((System.Collections.IEnumerable)items); }
+
 		static void Check(bool ok, int code)
 		{
 			if (!ok) throw new Refuse(code);
@@ -371,8 +384,8 @@ namespace GameServer
 				["max_accessory"] = u.MaxAccessory,
 				["login_days"] = u.LoginDays,
 				["sequence_login_days"] = u.SequenceLoginDays,
-				["system_flag"] = u.SystemFlag,
-				["payment_total"] = u.PaymentTotal,
+				["system_flag"] = 0,
+				["payment_total"] = 0,
 				["remaining_sec"] = 0,
 				["tutorial_flags"] = J.Bytes(u.TutorialFlags),
 				["quest_clear_flags"] = J.Bytes(u.QuestClearFlags),
@@ -415,7 +428,7 @@ namespace GameServer
 				["instance_id"] = unit.Id,
 				["user_id"] = u.Id,
 				["unit_id"] = unit.UnitId,
-				["member_id"] = unit.MemberId,
+				["member_id"] = 0,
 				["leader"] = 0,
 				["level"] = unit.Level,
 				["exp"] = unit.Exp,
@@ -438,7 +451,7 @@ namespace GameServer
 				["instance_id"] = unit.Id,
 				["user_id"] = u.Id,
 				["unit_id"] = unit.UnitId,
-				["member_id"] = unit.MemberId,
+				["member_id"] = 0,
 				["level"] = unit.Level,
 				["total_exp"] = unit.Exp,
 				["cur_exp"] = unit.Exp - LevelExp(Data.Unit(unit.UnitId), unit.Level - 1),

@@ -12,7 +12,6 @@ namespace GameServer
 		public int UnitId;
 		public int Level = 1;
 		public int Exp;
-		public int MemberId;
 		public int BonusLife, BonusAttack, BonusHeal, BonusLimit, AttributeExp;
 		public int Favorite;
 		public DateTime Got;
@@ -97,7 +96,6 @@ namespace GameServer
 		public int GameMoney, PaidPoint, FreePaidPoint, FriendPoint;
 		public int Rank = 1, Exp;
 		public int MaxUnit, MaxCost, MaxFriend, MaxAccessory;
-		public int SystemFlag, PaymentTotal;
 
 		public int LoginDays, SequenceLoginDays, TotalLoginDays;
 		public DateTime LastLoginDay = DateTime.MinValue;

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the Android Java bridge. There is no Java here: calls do nothing and return the
-// type's default value.
+// type's default value; a call that returns a Java object returns an object whose calls do the same.
 namespace UnityEngine
 {
 	public class AndroidJavaObject
@@ -7,9 +7,14 @@ namespace UnityEngine
 		public AndroidJavaObject(string className, params object[] args) { }
 
 		public void Call(string methodName, params object[] args) { }
-		public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
+		public ReturnType Call<ReturnType>(string methodName, params object[] args) { return Result<ReturnType>(); }
 		public void CallStatic(string methodName, params object[] args) { }
-		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
+		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return Result<ReturnType>(); }
+
+		static ReturnType Result<ReturnType>()
+		{
+			return typeof(ReturnType) == typeof(AndroidJavaObject) ? (ReturnType)(object)new AndroidJavaObject("java.lang.Object") : default(ReturnType);
+		}
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject

@@ -1,0 +1,97 @@
+// The player's part: a short list of steps (see the README, "## Start") delivered the way the engine and NGUI
+// deliver them: a tap through the engine's touch input, a press as NGUI's click on the button's object, text into
+// the UIInput on screen. A step waits until what it acts on is on screen and has stayed there a few frames.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+
+namespace Player
+{
+	sealed class PlayerInput
+	{
+		const int Settle = 5;
+
+		readonly Queue<string> m_Steps = new Queue<string>();
+		int m_Seen;
+		int m_Wait = -1;
+
+		public PlayerInput(string list)
+		{
+			foreach (string step in (list ?? "").Split(','))
+			{
+				string verb = step.Trim().Split(':')[0];
+				if (verb.Length == 0) continue;
+				if (Array.IndexOf(new[] { "scene", "wait", "tap", "click", "text" }, verb) < 0) throw new ArgumentException("unknown input step: " + step);
+				m_Steps.Enqueue(step.Trim());
+			}
+		}
+
+		public void Step(int frame)
+		{
+			if (m_Steps.Count == 0) return;
+			string step = m_Steps.Peek();
+			int colon = step.IndexOf(':');
+			string verb = colon < 0 ? step : step.Substring(0, colon);
+			string arg = colon < 0 ? "" : step.Substring(colon + 1);
+			bool done;
+			switch (verb)
+			{
+			case "wait":
+				if (m_Wait < 0) m_Wait = int.Parse(arg, CultureInfo.InvariantCulture);
+				done = m_Wait-- <= 0;
+				break;
+			case "scene":
+				done = Ready(Application.loadedLevelName == arg && !Application.isLoadingLevel);
+				break;
+			case "tap":
+				Vector2 pos = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
+				if (arg.Length > 0)
+				{
+					string[] xy = arg.Split(';');
+					pos = new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+				}
+				EngineHost.Touch(pos);
+				done = true;
+				break;
+			case "click":
+				GameObject button = GameObject.Find(arg);
+				Collider collider = button != null ? button.GetComponent<Collider>() : null;
+				done = Ready(button != null && (collider == null || collider.enabled)) && UICamera.Click(button);
+				break;
+			case "text":
+				UIInput input = null;
+				foreach (UIInput i in UnityEngine.Object.FindObjectsOfType<UIInput>())
+				{
+					if (i.gameObject.activeInHierarchy && i.enabled)
+					{
+						input = i;
+						break;
+					}
+				}
+				done = Ready(input != null);
+				if (done) input.text = arg;
+				break;
+			default:
+				done = true;
+				break;
+			}
+			if (done)
+			{
+				Debug.Log("[player] frame " + frame + ": " + step);
+				m_Steps.Dequeue();
+				m_Seen = 0;
+				m_Wait = -1;
+			}
+		}
+
+		// True once the target has been there for Settle frames in a row.
+		bool Ready(bool present)
+		{
+			m_Seen = present ? m_Seen + 1 : 0;
+			return m_Seen > Settle;
+		}
+
+		public string Pending { get { return m_Steps.Count == 0 ? null : string.Join(",", m_Steps); } }
+	}
+}

@@ -1,0 +1,184 @@
+// Stand-in for the game's server (not rebuilt): the tree of spirits (spirits_*). Every call sends the client's view
+// (its spirits' parameters, the nuts on the tree, the tree's nut clock) which is taken over for the spirits the server
+// knows; then the call's change is made and the whole tree state is answered (ResultBase_YorishiroTree). A client
+// clock more than spirits.time_slip_seconds off gets YORITREE_TIME_SLIPPED.
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	sealed partial class Game
+	{
+		void RegisterTree()
+		{
+			On("spirits_login", c => TreeCall(c, TreeLogin));
+			On("spirits_add", c => TreeCall(c, TreeAdd));
+			On("spirits_convert", c => TreeCall(c, TreeConvert));
+			On("spirits_add_nuts", c => TreeCall(c, TreeAddNuts));
+			On("spirits_tree_levelup", c => TreeCall(c, TreeLevelup));
+			On("spirits_command", c => TreeCall(c, TreeCommand));
+			On("spirits_dead", c => TreeCall(c, TreeDead));
+		}
+
+		JsonNode TreeCall(Call c, Func<Call, Tree, JsonObject> action)
+		{
+			User u = c.User;
+			long now = Unix(c.Now);
+			long client = J.Long(c.Req, "cl_timestamp");
+			Check(client == 0 || Math.Abs(client - now) <= Data.RuleInt("spirits", "time_slip_seconds"), YORITREE_TIME_SLIPPED);
+			if (u.Tree == null) u.Tree = new Tree { LastCreateDate = now };
+			Tree t = u.Tree;
+			foreach (JsonObject s in J.Objects(J.Arr(c.Req, "spirits")))
+			{
+				Spirit sp = t.Spirits.Find(x => x.Id == J.ULong(s, "instance_id"));
+				if (sp == null) continue;
+				sp.Status = J.Int(s, "status");
+				sp.Energy = J.Int(s, "energy");
+				sp.Intelli = J.Int(s, "intelli");
+				sp.Personality = J.Int(s, "personality");
+				sp.Luck = J.Int(s, "luck");
+				sp.Guts = J.Int(s, "guts");
+				sp.Weight = J.Int(s, "weight");
+				sp.Sleep = J.Int(s, "sleep");
+				sp.LifeTime = J.Long(s, "life_time");
+				sp.UseNuts = J.Int(s, "use_nuts");
+			}
+			JsonArray put = J.Get(c.Req, "put_nuts") as JsonArray;
+			if (put != null)
+			{
+				t.PutNuts.Clear();
+				foreach (JsonObject n in J.Objects(put)) t.PutNuts[J.Long(n, "pos_id")] = new[] { J.Long(n, "nuts_id"), J.Long(n, "num") };
+			}
+			JsonObject tree = J.Obj(c.Req, "tree");
+			if (tree != null && J.Long(tree, "last_create_date") != 0)
+			{
+				t.CreateNutsIndex = J.Int(tree, "create_nuts_index");
+				t.LastCreateDate = J.Long(tree, "last_create_date");
+			}
+			JsonObject r = action(c, t);
+			r["spirits"] = J.Array(t.Spirits, SpiritJson);
+			r["tree"] = new JsonObject { ["level"] = t.Level, ["create_nuts_index"] = t.CreateNutsIndex, ["last_create_date"] = t.LastCreateDate };
+			r["put_nuts"] = J.Array(t.PutNuts, e => new JsonObject { ["nuts_id"] = e.Value[0], ["num"] = e.Value[1], ["pos_id"] = e.Key });
+			r["nuts"] = J.Array(t.Nuts, e => new JsonObject { ["nuts_id"] = e.Key, ["num"] = e.Value });
+			r["collection"] = J.Array(t.Collection, e => new JsonObject { ["unit_id"] = e.Key, ["status"] = e.Value });
+			r["timestamp"] = now;
+			return r;
+		}
+
+		static JsonNode SpiritJson(Spirit s)
+		{
+			return new JsonObject
+			{
+				["instance_id"] = s.Id,
+				["status"] = s.Status,
+				["energy"] = s.Energy,
+				["intelli"] = s.Intelli,
+				["personality"] = s.Personality,
+				["luck"] = s.Luck,
+				["guts"] = s.Guts,
+				["weight"] = s.Weight,
+				["sleep"] = s.Sleep,
+				["life_time"] = s.LifeTime,
+				["update_date"] = s.UpdateDate,
+				["action_id"] = s.ActionId,
+				["action_sec"] = s.ActionSec,
+				["last_action_id"] = s.LastActionId,
+				["use_nuts"] = s.UseNuts,
+			};
+		}
+
+		JsonObject TreeLogin(Call c, Tree t)
+		{
+			// is_tutorial: the first visit to the tree.
+			JsonObject r = new JsonObject { ["is_tutorial"] = t.Visits == 0 ? 1 : 0 };
+			t.Visits++;
+			return r;
+		}
+
+		JsonObject TreeAdd(Call c, Tree t)
+		{
+			long addId = J.Long(c.Req, "spirits_add_id");
+			Check(Data.Row(GameData.SPIRITS_TREE_ADD, "id", addId) != null, BAD_REQUEST);
+			Check(t.Spirits.Count < Data.RuleInt("spirits", "max"), LOGIC_ERROR);
+			long now = Unix(c.Now);
+			Spirit s = new Spirit { Id = m_NextInstance++, UpdateDate = now, LifeTime = 7 * 24 * 3600 };
+			t.Spirits.Add(s);
+			return new JsonObject { ["add_spirits_instance_id"] = s.Id };
+		}
+
+		/// <summary>A spirit turns into the unit convert_unit_id (one of the tree's collection), which the user gets.</summary>
+		JsonObject TreeConvert(Call c, Tree t)
+		{
+			User u = c.User;
+			Spirit s = t.Spirits.Find(x => x.Id == J.ULong(J.Obj(c.Req, "convert_spirits"), "instance_id"));
+			int unitId = J.Int(c.Req, "convert_unit_id");
+			Check(s != null && Data.Row(GameData.SPIRITS_TREE_COLLECTION, "unit_id", unitId) != null && Data.Unit(unitId) != null, LOGIC_ERROR);
+			Check(u.Units.Count < u.MaxUnit, LOGIC_ERROR);
+			t.Spirits.Remove(s);
+			AddUnit(u, unitId, 1, c.Now);
+			t.Collection[unitId] = 1;
+			return new JsonObject { ["unit_id"] = unitId };
+		}
+
+		JsonObject TreeAddNuts(Call c, Tree t)
+		{
+			foreach (JsonObject n in J.Objects(J.Arr(c.Req, "add_nuts")))
+			{
+				long id = J.Long(n, "nuts_id"), num = Math.Max(0, J.Long(n, "num"));
+				long have;
+				t.Nuts.TryGetValue(id, out have);
+				t.Nuts[id] = have + num;
+				t.PutNuts.Remove(J.Long(n, "pos_id"));
+			}
+			return new JsonObject();
+		}
+
+		/// <summary>The tree grows one level, taking the units offered (spirits.levelup_units of them at least).</summary>
+		JsonObject TreeLevelup(Call c, Tree t)
+		{
+			User u = c.User;
+			int level = J.Int(c.Req, "level");
+			Check(level == t.Level + 1 && level <= Data.RuleInt("spirits", "max_level"), LOGIC_ERROR);
+			List<Unit> units = new List<Unit>();
+			foreach (long id in J.Longs(c.Req, "instance_ids"))
+			{
+				Unit unit = u.FindUnit((ulong)id);
+				Check(unit != null && !units.Contains(unit) && !u.InParty(unit.Id), LOGIC_ERROR);
+				units.Add(unit);
+			}
+			Check(units.Count >= Data.RuleInt("spirits", "levelup_units"), LOGIC_ERROR);
+			foreach (Unit unit in units) RemoveUnit(u, unit);
+			t.Level = level;
+			return new JsonObject();
+		}
+
+		/// <summary>The spirit starts the action: its parameters grow by the action's _ps values.</summary>
+		JsonObject TreeCommand(Call c, Tree t)
+		{
+			Spirit s = t.Spirits.Find(x => x.Id == J.ULong(c.Req, "instance_id"));
+			JsonObject action = Data.Row(GameData.SPIRITS_TREE_ACTION, "action_id", J.Long(c.Req, "action_id"));
+			Check(s != null && action != null, LOGIC_ERROR);
+			s.LastActionId = s.ActionId;
+			s.ActionId = J.Long(action, "action_id");
+			s.ActionSec = J.Long(action, "action_sec");
+			s.UpdateDate = Unix(c.Now);
+			s.Energy += J.Int(action, "energy_ps");
+			s.Intelli += J.Int(action, "intelli_ps");
+			s.Personality += J.Int(action, "personality_ps");
+			s.Luck += J.Int(action, "luck_ps");
+			s.Guts += J.Int(action, "guts_ps");
+			s.Weight += J.Int(action, "weight_ps");
+			s.Sleep += J.Int(action, "sleep_ps");
+			return new JsonObject();
+		}
+
+		JsonObject TreeDead(Call c, Tree t)
+		{
+			Spirit s = t.Spirits.Find(x => x.Id == J.ULong(c.Req, "instance_id"));
+			Check(s != null, LOGIC_ERROR);
+			t.Spirits.Remove(s);
+			return new JsonObject();
+		}
+	}
+}
