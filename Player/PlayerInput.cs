@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace Player
 {
-	sealed class PlayerInput
+	public sealed class PlayerInput
 	{
 		const int Settle = 5;
 

@@ -1,19 +1,21 @@
-// Stand-in for the Unity engine: assets. There are no assets here: Resources.Load and AssetBundle.Load give null,
-// Caching has nothing cached.
+// Stand-in for the Unity engine: assets. Resources.Load finds text assets only: a file <path>.bytes, .txt or .json
+// under Resources/ beside the program (the game's Resources folder is copied there); everything else, and
+// AssetBundle.Load, gives null. Caching has nothing cached.
 using System;
 
 namespace UnityEngine
 {
 	public class TextAsset : Object
 	{
-		readonly string m_Text;
+		readonly byte[] m_Bytes;
 
 		public TextAsset() : this("") { }
-		public TextAsset(string text) { m_Text = text ?? ""; }
+		public TextAsset(string text) { m_Bytes = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
+		internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
-		public string text { get { return m_Text; } }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(m_Text); } }
-		public override string ToString() { return m_Text; }
+		public string text { get { return System.Text.Encoding.UTF8.GetString(m_Bytes); } }
+		public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
+		public override string ToString() { return text; }
 	}
 
 	public class GUIStyle
@@ -50,9 +52,21 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		public static Object Load(string path) { return null; }
-		public static Object Load(string path, Type systemTypeInstance) { return null; }
-		public static T Load<T>(string path) where T : Object { return null; }
+		static readonly string[] TextExtensions = { ".bytes", ".txt", ".json" };
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (systemTypeInstance != null && !systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
+			foreach (string extension in TextExtensions)
+			{
+				string file = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", path + extension);
+				if (System.IO.File.Exists(file)) return new TextAsset(System.IO.File.ReadAllBytes(file)) { name = System.IO.Path.GetFileName(path) };
+			}
+			return null;
+		}
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 		public static void UnloadAsset(Object assetToUnload) { }
 	}
