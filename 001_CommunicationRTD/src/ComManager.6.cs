@@ -413,6 +413,8 @@ public partial class ComManager : Singleton<ComManager> {
 
 	public IEnumerator DownloadImage (string imageUrl, bool ResTex, bool ResBin, float waitTime)
 	{
+		// Callers wait on m_DownloadTextureEnd for the texture of this download.
+		m_DownloadTextureEnd = false;
 		// AccessURL waits for m_SeqEnd, so image downloads are serialized with the other requests.
 		// This method itself does not take the lock.
 		yield return StartCoroutine (AccessURL (imageUrl, waitTime));
@@ -420,6 +422,7 @@ public partial class ComManager : Singleton<ComManager> {
 		//	成功確認
 		if (m_ResultBytes == null || m_ResultBytes.Length == 0 || m_ResultBytes [0].ToString() == GlobalDefines.ERROR_CODE_CLIENT) {
 			ChangeReturnValue ((byte[])null, "download image error.");
+			m_DownloadTextureEnd = true;
 			yield break;
 		} else if ( ResBin == true ){
 			m_LastLoadTexBinary = m_ResultBytes;
@@ -435,7 +438,7 @@ public partial class ComManager : Singleton<ComManager> {
 				Util.CreateImageTextureToBytes( ref m_LastLoadTexture, m_ResultBytes );
 			}
 		}
-		
+		m_DownloadTextureEnd = true;
 	}
 
 	/// <summary>

@@ -102,6 +102,7 @@ namespace GameServer
 			}
 			int total = 0;
 			foreach (JsonObject e in J.Objects(table)) total += Math.Max(0, J.Int(e, "weight"));
+			// The units of one purchase come as one batch (get_units[0]), in the order drawn.
 			JsonArray got = new JsonArray();
 			for (int i = 0; i < draws; i++)
 			{
@@ -111,13 +112,13 @@ namespace GameServer
 					roll -= Math.Max(0, J.Int(e, "weight"));
 					if (roll >= 0) continue;
 					Unit unit = AddUnit(u, J.Int(e, "unit_id"), Math.Max(1, J.Int(e, "level")), c.Now);
-					got.Add(new JsonArray(UnitDataJson(u, unit)));
+					got.Add(UnitDataJson(u, unit));
 					break;
 				}
 			}
 			JsonObject r = Full(c);
 			r["result"] = PlayerJson(u);
-			r["get_units"] = got;
+			r["get_units"] = new JsonArray(got);
 			return r;
 		}
 

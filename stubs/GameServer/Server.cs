@@ -1,6 +1,7 @@
 // Stand-in for the game's server (not rebuilt): the HTTP side. HttpListener on 127.0.0.1; serves by path only:
 // /rtd/<ver>/api/<name>.php (form field "request" = JSON, cookie RTDSESSID) answered as gzip-compressed JSON with the
-// RTDSESSID header, the com_text JSON, a blank PNG for any image, and an empty file for asset bundles under /rtd/dlc/.
+// RTDSESSID header, the com_text JSON, a blank PNG for any image (of the size its file name ends in, as in
+// banner_640x120.png, else 1x1), and an empty file for asset bundles under /rtd/dlc/.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -118,7 +119,7 @@ namespace GameServer
 				}
 				else if (IsImage(path))
 				{
-					Send(res, Png.Blank, "image/png");
+					Send(res, Png.For(path), "image/png");
 				}
 				else if (path.StartsWith("/rtd/dlc/", StringComparison.Ordinal))
 				{
@@ -215,10 +216,83 @@ namespace GameServer
 		}
 	}
 
-	/// <summary>A 1x1 transparent PNG, the placeholder for every image the client downloads.</summary>
+	/// <summary>Transparent PNGs, the placeholders for the images the client downloads.</summary>
 	static class Png
 	{
+		static readonly Regex SizedName = new Regex(@"_(\d{1,4})x(\d{1,4})\.png$", RegexOptions.IgnoreCase);
+		const int MaxSide = 2048;
+
 		public static readonly byte[] Blank = Convert.FromBase64String(
 			"iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
+
+		/// <summary>The image for a path: of the size its file name ends in ("_640x120.png"), else 1x1.</summary>
+		public static byte[] For(string path)
+		{
+			Match m = SizedName.Match(Path.GetFileName(path));
+			if (!m.Success) return Blank;
+			int width = int.Parse(m.Groups[1].Value), height = int.Parse(m.Groups[2].Value);
+			if (width < 1 || height < 1 || width > MaxSide || height > MaxSide) return Blank;
+			return Make(width, height);
+		}
+
+		static byte[] Make(int width, int height)
+		{
+			// 8-bit RGBA rows, each a filter byte (0) and zeroed pixels.
+			byte[] rows = new byte[(width * 4 + 1) * height];
+			byte[] packed;
+			using (MemoryStream z = new MemoryStream())
+			{
+				using (ZLibStream zs = new ZLibStream(z, CompressionLevel.Fastest, true))
+				{
+					zs.Write(rows, 0, rows.Length);
+				}
+				packed = z.ToArray();
+			}
+			byte[] header = new byte[13];
+			BigEndian(header, 0, (uint)width);
+			BigEndian(header, 4, (uint)height);
+			header[8] = 8;
+			header[9] = 6;
+			using (MemoryStream png = new MemoryStream())
+			{
+				png.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 }, 0, 8);
+				Chunk(png, "IHDR", header);
+				Chunk(png, "IDAT", packed);
+				Chunk(png, "IEND", new byte[0]);
+				return png.ToArray();
+			}
+		}
+
+		static void Chunk(MemoryStream png, string type, byte[] data)
+		{
+			byte[] word = new byte[4];
+			BigEndian(word, 0, (uint)data.Length);
+			png.Write(word, 0, 4);
+			byte[] body = new byte[4 + data.Length];
+			Encoding.ASCII.GetBytes(type, 0, 4, body, 0);
+			Array.Copy(data, 0, body, 4, data.Length);
+			png.Write(body, 0, body.Length);
+			BigEndian(word, 0, Crc32(body));
+			png.Write(word, 0, 4);
+		}
+
+		static void BigEndian(byte[] b, int at, uint v)
+		{
+			b[at] = (byte)(v >> 24);
+			b[at + 1] = (byte)(v >> 16);
+			b[at + 2] = (byte)(v >> 8);
+			b[at + 3] = (byte)v;
+		}
+
+		static uint Crc32(byte[] data)
+		{
+			uint crc = 0xFFFFFFFF;
+			foreach (byte b in data)
+			{
+				crc ^= b;
+				for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320u : crc >> 1;
+			}
+			return ~crc;
+		}
 	}
 }

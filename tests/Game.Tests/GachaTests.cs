@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using CommunicationRTD;
+using MasterDataRTD;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// Jobs of the gacha: a draw bought with quartz (buy_gacha), ten bought with friend points (buy_gacha_special), and the
+	// rules the client picks a gacha by.
+	public class GachaTests
+	{
+		const int RareGacha = 2, RareGacha10 = 3, PastGacha = 4, FriendGacha10 = 5;
+		static readonly int[] RareUnits = { 20001, 20002, 20003, 20004 };
+		static readonly int[] FriendUnits = { 30001, 30002, 20004 };
+
+		static JsonArray ServerUnits(GameHarness h)
+		{
+			return (JsonArray)ShopSteps.ServerCall(h, "get_units")["result"]["units"];
+		}
+
+		[Fact]
+		public void ADrawForQuartzAndTenForFriendPointsBringTheirUnits()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				ShopSteps.StartWith(h, "friend_point", 2300);
+				ShopSteps.ToMainMenu(h);
+				GachaItemMaster rare = ClientData.GetGachaItemMasterRecordByID(RareGacha);
+				GachaItemMaster friend10 = ClientData.GetGachaItemMasterRecordByID(FriendGacha10);
+
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.BuyGacha(rare.id)));
+				Assert.Equal(10 - rare.price, ClientData.m_ComPlayerData.total_paid_point);
+				UnitData got = Assert.Single(Assert.Single(ClientData.m_GachaGetUnits).m_GetUnits);
+				Assert.Contains(got.unit_id, RareUnits);
+				Assert.Equal(got.unit_id, got.master.id);
+
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.BuyGacha_10(friend10.id)));
+				Assert.Equal(2300 - friend10.price, ClientData.m_ComPlayerData.friend_point);
+				Assert.Equal(10 - rare.price, ClientData.m_ComPlayerData.total_paid_point);
+				UnitData[] ten = Assert.Single(ClientData.m_GachaGetUnits).m_GetUnits;
+				Assert.Equal(10, ten.Length);
+				Assert.All(ten, u => Assert.Contains(u.unit_id, FriendUnits));
+				Assert.Equal(new List<string> { "buy_gacha 1000", "buy_gacha_special 1000" }, h.TakeServerLog());
+
+				// The server holds the starter, the rare draw and the ten, by the instances the client was shown.
+				JsonObject user = ShopSteps.ServerUser(h);
+				Assert.Equal(10 - rare.price, (int)user["total_paid_point"]);
+				Assert.Equal(2300 - friend10.price, (int)user["friend_point"]);
+				List<ulong> held = ServerUnits(h).Select(u => (ulong)u["instance_id"]).ToList();
+				Assert.Equal(12, held.Count);
+				Assert.Contains(got.instance_id, held);
+				Assert.All(ten, u => Assert.Contains(u.instance_id, held));
+			}
+		}
+
+		[Fact]
+		public void TenDrawsForTooFewQuartzAreRefusedAndTakeNothing()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				ShopSteps.ToMainMenu(h);
+				GachaItemMaster rare10 = ClientData.GetGachaItemMasterRecordByID(RareGacha10);
+				Assert.True(rare10.price > ClientData.m_ComPlayerData.total_paid_point);
+				GachaGetUnitDatas[] shown = ClientData.m_GachaGetUnits;
+
+				h.Start(ComManager.Instance.BuyGacha(rare10.id));
+				h.RunUntil(() => GameHarness.Shown(DlgType.NetError) != null, "the error dialog");
+				// PAID_POINT_NOT_ENOUGH is an error the client does not recover from: its code is shown, then the title.
+				Assert.Equal(PROC_CODE.ERROR, ComManager.m_LastError);
+				Assert.Equal("2101", ComManager.m_DisplayErrorCode);
+				Assert.Same(shown, ClientData.m_GachaGetUnits);
+				Assert.Equal(10, ClientData.m_ComPlayerData.total_paid_point);
+				h.Play("click:DialogNetError/ButtonOK");
+				h.RunUntil(() => Application.loadedLevelName == "TitleMenu" && ComManager.IsEnd(), "the title");
+
+				Assert.Equal(10, (int)ShopSteps.ServerUser(h)["total_paid_point"]);
+				Assert.Single(ServerUnits(h));
+			}
+		}
+
+		[Theory]
+		[InlineData(1, 0, 1)]
+		[InlineData(1, 1, FriendGacha10)]
+		[InlineData(2, 0, RareGacha)]
+		[InlineData(2, 1, RareGacha10)]
+		[InlineData(3, -1, 0)]
+		public void TheClientPicksTheOpenGachaOfAKindAndCount(int itemType, int countType, int expectedId)
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				ShopSteps.ToMainMenu(h);
+				GachaItemMaster picked = ClientData.GetGachaItemMasterRecord(itemType, countType);
+				Assert.Equal(expectedId, picked == null ? 0 : picked.id);
+			}
+		}
+
+		[Fact]
+		public void AGachaPastItsPeriodIsClosedOnBothSides()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				ShopSteps.ToMainMenu(h);
+				GachaItemMaster past = ClientData.GetGachaItemMasterRecordByID(PastGacha);
+				Assert.False(ClientData.CheckGachaOpen(past));
+				GachaGetUnitDatas[] shown = ClientData.m_GachaGetUnits;
+
+				Assert.Equal(PROC_CODE.GACHA_OUT_OF_PERIOD, h.Run(ComManager.Instance.BuyGacha(past.id)));
+				Assert.Null(GameHarness.Shown(DlgType.NetError));
+				Assert.Same(shown, ClientData.m_GachaGetUnits);
+				Assert.Equal(10, ClientData.m_ComPlayerData.total_paid_point);
+				Assert.Equal(10, (int)ShopSteps.ServerUser(h)["total_paid_point"]);
+			}
+		}
+
+		[Theory]
+		[InlineData(1, 49, 50, false)]
+		[InlineData(10, 40, 50, false)]
+		[InlineData(10, 41, 50, true)]
+		[InlineData(11, 40, 50, true)]
+		public void ADrawNeedsRoomInTheUnitBoxForAllItsUnits(int draws, int units, int maxUnit, bool full)
+		{
+			ClientData.m_ComPlayerData = new ComPlayerData { max_unit = maxUnit };
+			ClientData.m_PlayerUnitsSort = new List<UnitData>();
+			for (int i = 0; i < units; i++) ClientData.m_PlayerUnitsSort.Add(new UnitData());
+			try
+			{
+				Assert.Equal(full, MMUnitOver.CheckUnitLimit(draws));
+			}
+			finally
+			{
+				ClientData.m_PlayerUnitsSort = null;
+				ClientData.m_ComPlayerData = new ComPlayerData();
+			}
+		}
+	}
+}

@@ -1,0 +1,75 @@
+// Steps the shop's, gacha's and settings' tests share: a signed-in user in the main menu, a screen and its state, and
+// what the server holds for the user.
+using System;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using CommunicationRTD;
+using UnityEngine;
+
+namespace Game.Tests
+{
+	static class ShopSteps
+	{
+		/// <summary>
+		/// A start value of the server's new users (server.json "start": free_paid_point, friend_point, ...), set before
+		/// the user is made. The server keeps its rules in memory; this is the only way in besides its data folder.
+		/// </summary>
+		public static void StartWith(GameHarness h, string key, int value)
+		{
+			object game = typeof(GameServer.Server).GetField("m_Game", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(h.Server);
+			object data = game.GetType().GetField("Data").GetValue(game);
+			JsonObject rules = (JsonObject)data.GetType().GetField("Rules").GetValue(data);
+			rules["start"][key] = JsonNode.Parse(value.ToString());
+		}
+
+		/// <summary>A new user through the title into the main menu (download, login, the day's bonus dialogs), on the world map.</summary>
+		public static uint ToMainMenu(GameHarness h)
+		{
+			uint id = h.NewUser();
+			TitleMenu title = UnityEngine.Object.FindObjectOfType<TitleMenu>();
+			h.RunUntil(() => { title.OnButton_Start(); return Application.loadedLevelName == "MainMenu"; }, "the main menu");
+			h.Play("click:m_UILoginBonusDialog/ButtonOK,click:DialogButton1/ButtonOK");
+			h.RunUntil(() => MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.WORLD_MAP && MainMenu.IsMenuChange() && ComManager.IsEnd(), "the world map");
+			h.TakeServerLog();
+			return id;
+		}
+
+		/// <summary>The main menu's screen of the class.</summary>
+		public static T Screen<T>() where T : UIMenuCtrl
+		{
+			return (T)Array.Find(MainMenu.Instance.m_MenuCtrls, c => c is T);
+		}
+
+		/// <summary>The step a screen is at (UIBase.m_Mode).</summary>
+		public static int Mode(UIBase screen)
+		{
+			return (int)typeof(UIBase).GetField("m_Mode", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
+		}
+
+		/// <summary>The user of the game's saved account as the server holds it (auth_user's ComPlayerData).</summary>
+		public static JsonObject ServerUser(GameHarness h)
+		{
+			return (JsonObject)h.Api("auth_user", new JsonObject { ["uuid"] = SaveDataManager.m_UUID })["result"];
+		}
+
+		/// <summary>A call of the game's saved account straight to the server, in a session of its own.</summary>
+		public static JsonObject ServerCall(GameHarness h, string name, JsonObject request = null)
+		{
+			return h.Api(name, request ?? new JsonObject(), h.ServerSession());
+		}
+
+		/// <summary>The open resident dialog of the type; fails when there is none.</summary>
+		public static Dialog Open(DlgType type)
+		{
+			Dialog d = GameHarness.Shown(type);
+			if (d == null) throw new Xunit.Sdk.XunitException("no " + type + " dialog on screen");
+			return d;
+		}
+
+		/// <summary>The types of the resident dialogs on screen.</summary>
+		public static string Dialogs()
+		{
+			return string.Join(",", Array.FindAll(Array.ConvertAll(ResidentManager.Instance.Dialogs, d => d.dmode != Dialog.Mode.Deactive ? d.mType.ToString() : null), s => s != null));
+		}
+	}
+}
