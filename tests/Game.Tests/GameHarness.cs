@@ -76,6 +76,9 @@ namespace Game.Tests
 			ClientData.m_SelectedQuest = null;
 			ClientData.mb_RequestLogin = true;
 			if (ClientData.m_PlayerUnits != null) ClientData.m_PlayerUnits.Clear();
+			UIMenuCtrl.m_CloseMenuCount = 0;
+			UIMenuCtrl.m_OpenMenuCount = 0;
+			UIMenuCtrl.m_Initialized = false;
 		}
 
 		public void Dispose()

@@ -29,7 +29,7 @@ namespace Game.Tests
 			TitleMenu title = UnityEngine.Object.FindObjectOfType<TitleMenu>();
 			h.RunUntil(() => { title.OnButton_Start(); return Application.loadedLevelName == "MainMenu"; }, "the main menu");
 			h.Play("click:m_UILoginBonusDialog/ButtonOK,click:DialogButton1/ButtonOK");
-			h.RunUntil(() => MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.WORLD_MAP && MainMenu.IsMenuChange() && ComManager.IsEnd(), "the world map");
+			h.RunUntil(() => MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.WORLD_MAP && Screen<MMWorldMap>().menuActive && ComManager.IsEnd(), "the world map");
 			h.TakeServerLog();
 			return id;
 		}
