@@ -1,6 +1,7 @@
 // Steps the shop's, gacha's and settings' tests share: a signed-in user in the main menu, a screen and its state, and
 // what the server holds for the user.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Text.Json.Nodes;
 using CommunicationRTD;
@@ -22,16 +23,31 @@ namespace Game.Tests
 			rules["start"][key] = JsonNode.Parse(value.ToString());
 		}
 
-		/// <summary>A new user through the title into the main menu (download, login, the day's bonus dialogs), on the world map.</summary>
-		public static uint ToMainMenu(GameHarness h)
+		/// <summary>
+		/// A new user through the title into the main menu (download, login, the day's bonus dialogs), on the world map.
+		/// Gives the calls the server served on the way.
+		/// </summary>
+		public static List<string> ToMainMenu(GameHarness h)
 		{
-			uint id = h.NewUser();
+			h.NewUser();
+			return ToWorldMap(h);
+		}
+
+		/// <summary>The saved account from the title into the main menu, on the world map; the calls the server served.</summary>
+		public static List<string> ToWorldMap(GameHarness h)
+		{
 			TitleMenu title = UnityEngine.Object.FindObjectOfType<TitleMenu>();
 			h.RunUntil(() => { title.OnButton_Start(); return Application.loadedLevelName == "MainMenu"; }, "the main menu");
-			h.Play("click:m_UILoginBonusDialog/ButtonOK,click:DialogButton1/ButtonOK");
-			h.RunUntil(() => MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.WORLD_MAP && Screen<MMWorldMap>().menuActive && ComManager.IsEnd(), "the world map");
-			h.TakeServerLog();
-			return id;
+			// The day's first login shows its bonus dialogs.
+			h.RunUntil(() => AtWorldMap() || GameObject.Find("m_UILoginBonusDialog") != null, "the login");
+			if (!AtWorldMap()) h.Play("click:m_UILoginBonusDialog/ButtonOK,click:DialogButton1/ButtonOK");
+			h.RunUntil(AtWorldMap, "the world map");
+			return h.TakeServerLog();
+		}
+
+		static bool AtWorldMap()
+		{
+			return MainMenu.Instance != null && MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.WORLD_MAP && Screen<MMWorldMap>().menuActive && ComManager.IsEnd();
 		}
 
 		/// <summary>The main menu's screen of the class.</summary>

@@ -52,6 +52,31 @@ namespace Game.Tests
 			}
 		}
 
+		[Theory]
+		[InlineData(10, 20, 100, 10)]
+		[InlineData(10, 20, 750, 12)]
+		[InlineData(19, 20, 900, 20)]
+		[InlineData(0, 20, 100000, 20)]
+		public void ActionPointsComeBackOneInEvery300SecondsUpToTheMaximum(int ap, int max, int secondsAgo, int expected)
+		{
+			// What the client holds from the server (the points and the time their recovery counts from), as a new start
+			// finds it.
+			long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			ClientData.m_ComPlayerData = new ComPlayerData { action_point = ap, max_action_point = max, action_point_recover = (ulong)(now - secondsAgo) };
+			ClientData.m_APRecoverSaverUpdate = 0;
+			ClientData.m_APRecoverCheckAP = 0;
+			try
+			{
+				bool recovered = ClientData.RecoverPlayerAP();
+				Assert.Equal(expected, ClientData.m_ComPlayerData.action_point);
+				Assert.Equal(expected > ap, recovered);
+			}
+			finally
+			{
+				ClientData.m_ComPlayerData = new ComPlayerData();
+			}
+		}
+
 		[Fact]
 		public void AFullActionPointBarIsNotRecovered()
 		{
