@@ -96,7 +96,8 @@ namespace GameServer
 
 		/// <summary>
 		/// The base gets the union points of the materials (union_pt per level); half again when a material shares the
-		/// base's attribute (result type 2, else 1). The fusion costs 100 gold per material level.
+		/// base's attribute (result type 2, else 1). The fusion costs the base's level times its cost per material
+		/// (UnitSelector.GetUnitUnionPrice).
 		/// </summary>
 		JsonNode ComposeUnit(Call c)
 		{
@@ -107,7 +108,8 @@ namespace GameServer
 			Check(mats.Count > 0, BAD_REQUEST);
 			JsonObject bm = Data.Unit(baseUnit.UnitId);
 			int attr = J.Int(bm, "attribute");
-			long exp = 0, cost = 0;
+			long exp = 0;
+			long cost = (long)baseUnit.Level * J.Int(bm, "cost") * mats.Count;
 			int type = 1;
 			foreach (Unit m in mats)
 			{
@@ -119,7 +121,6 @@ namespace GameServer
 					type = 2;
 				}
 				exp += pt;
-				cost += 100L * m.Level;
 			}
 			Check(u.GameMoney >= cost, LOGIC_ERROR);
 			AddMoney(u, -cost);
@@ -132,8 +133,9 @@ namespace GameServer
 
 		/// <summary>
 		/// The base becomes its next form (rev_unit_id, or for ultimate_evolve the form of the chosen attribute: 2 fire,
-		/// 3 water, 4 light, 5 dark) at level 1 with its bonuses, keeping its instance id. The materials' evo_pt must
-		/// reach the base's need_pt (not in the tutorial); it costs need_pt x 100 gold.
+		/// 3 water, 4 light, 5 dark) at level 1 with its bonuses, keeping its instance id. The base must be at its last
+		/// level, and for ultimate_evolve have its max_attribute_exp; the materials' evo_pt must reach the base's need_pt
+		/// (not in the tutorial); it costs need_pt x 100 gold (MMUnitEvo's checks).
 		/// </summary>
 		JsonNode EvolveUnit(Call c, bool ultimate)
 		{
@@ -154,6 +156,8 @@ namespace GameServer
 			}
 			int next = J.Int(bm, key);
 			Check(next != 0 && Data.Unit(next) != null, LOGIC_ERROR);
+			Check(baseUnit.Level >= J.Int(bm, "lv_max"), LOGIC_ERROR);
+			Check(!ultimate || baseUnit.AttributeExp >= J.Int(bm, "max_attribute_exp"), LOGIC_ERROR);
 			List<Unit> mats = Materials(u, baseUnit, J.Longs(c.Req, "src_unit_instance_id"));
 			int need = J.Int(bm, "need_pt");
 			int points = 0;
@@ -201,15 +205,15 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Sells units or accessories (the ids may name either): each pays its unit's sale price and gives back its
-		/// ap_rec_val action points (up to the maximum). The active leader cannot be sold.
+		/// Sells units or accessories (the ids may name either): each pays its unit's sale price times its level
+		/// (UnitSelector.GetUnitSellPrice; an accessory counts as level 1) and gives back its ap_rec_val action points
+		/// (up to the maximum). A favourite or a unit in a party cannot be sold.
 		/// </summary>
 		JsonNode SaleUnit(Call c)
 		{
 			User u = c.User;
 			List<long> ids = J.Longs(c.Req, "unit_instance_id");
 			Check(ids.Count > 0, BAD_REQUEST);
-			Unit leader = u.Leader();
 			long money = 0, ap = 0;
 			List<Unit> units = new List<Unit>();
 			List<Accessory> accs = new List<Accessory>();
@@ -217,9 +221,9 @@ namespace GameServer
 			{
 				Unit unit = u.FindUnit((ulong)id);
 				Accessory acc = unit == null ? u.FindAccessory((ulong)id) : null;
-				Check((unit != null && unit != leader && !units.Contains(unit)) || (acc != null && !accs.Contains(acc)), LOGIC_ERROR);
+				Check((unit != null && unit.Favorite == 0 && !u.InParty(unit.Id) && !units.Contains(unit)) || (acc != null && !accs.Contains(acc)), LOGIC_ERROR);
 				JsonObject m = Data.Unit(unit != null ? unit.UnitId : acc.UnitId);
-				money += J.Int(m, "sale");
+				money += (long)J.Int(m, "sale") * (unit != null ? unit.Level : 1);
 				ap += J.Int(m, "ap_rec_val");
 				if (unit != null) units.Add(unit); else accs.Add(acc);
 			}

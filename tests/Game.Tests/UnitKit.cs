@@ -1,0 +1,229 @@
+// What the unit tests share: units given to the player through the present box (the staff's presents), and the
+// unit screens of the main menu, made as the scene holds them (SceneContent's wiring) with the prefab parts they
+// clone (a UnitPanel under each list's original button).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using CommunicationRTD;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	static class UnitKit
+	{
+		/// <summary>
+		/// Units (id, level pairs) sent by the staff to the present box, opened and the unit list fetched again; gives
+		/// the new units as ClientData holds them, in the order given.
+		/// </summary>
+		public static List<MasterDataRTD.UnitData> Give(GameHarness h, params int[] idLevel)
+		{
+			HashSet<ulong> before = new HashSet<ulong>();
+			foreach (MasterDataRTD.UnitData u in ClientData.m_PlayerUnits) before.Add(u.instance_id);
+			uint user = ClientData.m_ComPlayerData.user_id;
+			for (int i = 0; i < idLevel.Length; i += 2) h.Server.SendPresent(user, 4, idLevel[i], idLevel[i + 1], "unit");
+			Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetPresents()));
+			List<ulong> serials = new List<ulong>();
+			foreach (PresentData p in ClientData.m_Presents)
+			{
+				if (p.present_type == 4) serials.Add(p.serial_number);
+			}
+			Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.OpenPresent(serials.ToArray())));
+			Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetUnits()));
+			List<MasterDataRTD.UnitData> got = new List<MasterDataRTD.UnitData>();
+			foreach (MasterDataRTD.UnitData u in ClientData.m_PlayerUnits)
+			{
+				if (!before.Contains(u.instance_id)) got.Add(u);
+			}
+			// In the order given: the server numbers the units as it opens the presents.
+			got.Sort((a, b) => a.instance_id.CompareTo(b.instance_id));
+			return got;
+		}
+
+		/// <summary>A new user with the master tables downloaded, as the main menu's download leaves them.</summary>
+		public static void UserWithMaster(GameHarness h)
+		{
+			h.NewUser();
+			ComManager.StartDownloadCoroutine();
+			Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.Coroutine_Download(new[] { ComManager.COMQ.MASTER }, false)));
+			ComManager.EndDownloadCoroutine();
+		}
+
+		/// <summary>
+		/// The main menu after the title's start, the download and the login bonus, with the screens of the types given
+		/// among its menus; runs until a menu change is possible.
+		/// </summary>
+		public static void MainMenuWith(GameHarness h, params Type[] screens)
+		{
+			// A player past the tutorial: the device keeps the count of its finished parts.
+			LocalStorage.SetKeyChainItem(GlobalDefines.TUTO_KEY, GlobalDefines.PREFS_TUTO_COMP.ToString(), GlobalDefines.APP_NAME);
+			TitleMenu title = UnityEngine.Object.FindObjectOfType<TitleMenu>();
+			h.RunUntil(() => { title.OnButton_Start(); return MainMenu.Instance != null; }, "the main menu");
+			List<UIMenuCtrl> ctrls = new List<UIMenuCtrl>(MainMenu.Instance.m_MenuCtrls);
+			foreach (Type t in screens) ctrls.Add(AddScreen(MainMenu.Instance, t));
+			MainMenu.Instance.m_MenuCtrls = ctrls.ToArray();
+			foreach (UnitPanel p in MainMenu.Instance.GetComponentsInChildren<UnitPanel>(true)) Badges(p);
+			h.Play("click:m_UILoginBonusDialog/ButtonOK,click:DialogButton1/ButtonOK");
+			h.RunUntil(() => MainMenu.Instance.IsMenuChangeEnable(), "the main menu ready for a change " + State());
+			// The fusion tips (shown once, on the first visits) seen.
+			SaveDataManager.Tutorial_Union = 4;
+		}
+
+		/// <summary>
+		/// What the server holds for the game's account: the player (auth_user's result) and get_units' result (units,
+		/// accessories, party). The game's own session ends with it.
+		/// </summary>
+		public static JsonObject Held(GameHarness h, out JsonObject player)
+		{
+			JsonObject auth = h.Api("auth_user", new JsonObject { ["uuid"] = SaveDataManager.m_UUID });
+			player = (JsonObject)auth["result"];
+			return (JsonObject)h.Api("get_units", new JsonObject(), (string)auth["session_id"])["result"];
+		}
+
+		/// <summary>The unit of the instance id in get_units' result, or null.</summary>
+		public static JsonObject HeldUnit(JsonObject held, ulong instanceId)
+		{
+			foreach (JsonNode n in (JsonArray)held["units"])
+			{
+				if ((ulong)n["instance_id"] == instanceId) return (JsonObject)n;
+			}
+			return null;
+		}
+
+		/// <summary>The main menu's screen of the type.</summary>
+		public static T Screen<T>() where T : UIMenuCtrl
+		{
+			foreach (UIMenuCtrl c in MainMenu.Instance.m_MenuCtrls)
+			{
+				if (c is T) return (T)c;
+			}
+			return null;
+		}
+
+		/// <summary>A tap on a unit's panel in the screen's list, delivered as the input manager does (to the panel's callback object).</summary>
+		public static void Tap(UIMenuCtrl screen, MasterDataRTD.UnitData unit)
+		{
+			foreach (UnitPanel p in screen.GetComponentsInChildren<UnitPanel>())
+			{
+				if (p.unit == unit && p.touchCallbackObj != null)
+				{
+					p.touchCallbackObj.SendMessage("PushButton", p.gameObject);
+					return;
+				}
+			}
+			throw new Xunit.Sdk.XunitException("no panel of unit " + unit.instance_id + " on " + screen.GetType().Name);
+		}
+
+		/// <summary>A tap on the button of that name of a screen or dialog, as the input manager delivers the hit.</summary>
+		public static void Press(UIBase target, string button)
+		{
+			Transform t = target.transform.Find(button);
+			if (t == null)
+			{
+				t = new GameObject(button).transform;
+				t.parent = target.transform;
+			}
+			target.PushButton(t.gameObject);
+		}
+
+		public static string State()
+		{
+			string r = "mode " + MainMenu.Instance.m_MenuMode + " chg " + MainMenu.Instance.mb_ChangeEnable + " first " + MainMenu.m_FirstDownload + " talk " + (UITalkManager.Instance == null ? "-" : UITalkManager.Instance.IsEnd().ToString()) + " close " + UIMenuCtrl.m_CloseMenuCount + " open " + UIMenuCtrl.m_OpenMenuCount + " fx " + ResidentManager.Instance.isEffectEnd + " com " + ComManager.IsEnd();
+			foreach (UIMenuCtrl c in MainMenu.Instance.m_MenuCtrls) r += "\n " + c.GetType().Name + " act " + c.menuActive + " self " + c.gameObject.activeSelf + " cr " + c.closeRequest + " or " + c.openRequest + " wc " + c.waitClose;
+			return r;
+		}
+
+		// Parts of the game's own classes that a screen's scene object held (others stay null: links to other screens,
+		// effects).
+		static readonly HashSet<Type> s_Parts = new HashSet<Type> { typeof(MMUnitList), typeof(Dialog), typeof(UnitPanel) };
+
+		static UIMenuCtrl AddScreen(MainMenu menu, Type type)
+		{
+			GameObject go = new GameObject(type.Name);
+			go.transform.parent = menu.transform;
+			go.SetActive(false);
+			UIMenuCtrl screen = (UIMenuCtrl)go.AddComponent(type);
+			MMUnitUnion union = screen as MMUnitUnion;
+			if (union != null)
+			{
+				union.m_UnitPanels = new UnitPanel[6];
+				for (int i = 0; i < union.m_UnitPanels.Length; i++) union.m_UnitPanels[i] = Panel(go.transform, "unitIcon" + i);
+			}
+			Fill(screen, 0);
+			// The unit list is the sub-menu of the screens that show one.
+			FieldInfo list = type.GetField("m_UnitList") ?? type.GetField("m_AccessoryList");
+			if (list != null) screen.m_SubMenuCtrl = (UIMenuCtrl)list.GetValue(screen);
+			go.SetActive(true);
+			return screen;
+		}
+
+		static UnitPanel Panel(Transform parent, string name)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.parent = parent;
+			go.AddComponent<BoxCollider>();
+			UnitPanel panel = go.AddComponent<UnitPanel>();
+			Fill(panel, 1);
+			return panel;
+		}
+
+		const int MaxDepth = 5;
+
+		static bool Serialized(FieldInfo f)
+		{
+			if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(HideInInspector), false)) return false;
+			return f.IsPublic ? (f.Attributes & FieldAttributes.NotSerialized) == 0 : f.IsDefined(typeof(SerializeField), false);
+		}
+
+		/// <summary>
+		/// Fills the null references of the serialized fields with new children: engine and widget parts always, the
+		/// game's own classes only when s_Parts has them; a list's original buttons carry a UnitPanel.
+		/// </summary>
+		static void Fill(Component owner, int depth)
+		{
+			if (depth >= MaxDepth) return;
+			for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!Serialized(f) || f.GetValue(owner) != null) continue;
+					Type ft = f.FieldType;
+					bool own = ft.Assembly == typeof(MainMenu).Assembly;
+					if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract || ft == typeof(Component)
+						|| ft == typeof(Behaviour) || ft == typeof(MonoBehaviour) || (own && !s_Parts.Contains(ft)))) continue;
+					GameObject go = new GameObject(f.Name);
+					go.transform.parent = owner.transform;
+					Component part = ft == typeof(GameObject) ? null : ft == typeof(Transform) ? go.transform : go.AddComponent(ft);
+					if (part is Dialog || part is UIScrollBar) go.AddComponent<Animation>();
+					if (part is MMUnitList) go.AddComponent<BoxCollider>();
+					if (part is UIDraggablePanel) go.AddComponent<UIPanel>();
+					if (owner is MMUnitList && (f.Name == "m_DefaultOriginalButton" || f.Name == "m_PagingOriginalButton"))
+					{
+						go.AddComponent<BoxCollider>();
+						Fill(go.AddComponent<UnitPanel>(), depth + 1);
+					}
+					if (part != null && part != go.transform) Fill(part, depth + 1);
+					f.SetValue(owner, ft == typeof(GameObject) ? (object)go : part);
+				}
+			}
+			if (owner is UnitPanel) Badges((UnitPanel)owner);
+		}
+
+		/// <summary>The atlas of a panel's number badge, with the two badges the panel switches between.</summary>
+		static void Badges(UnitPanel panel)
+		{
+			if (panel.numberBase == null) return;
+			GameObject go = GameObject.Find("MenuAtlas");
+			if (go == null)
+			{
+				go = new GameObject("MenuAtlas");
+				go.transform.parent = MainMenu.Instance.transform;
+				UIAtlas menuAtlas = go.AddComponent<UIAtlas>();
+				menuAtlas.spriteList.Add(new UIAtlas.Sprite { name = "menu_party_selectnumber" });
+				menuAtlas.spriteList.Add(new UIAtlas.Sprite { name = "menu_favorite" });
+			}
+			panel.numberBase.atlas = go.GetComponent<UIAtlas>();
+		}
+	}
+}
