@@ -195,14 +195,13 @@ public class MMUnitView : UIMenuCtrl
 			{
 				if(MainMenu.Instance.m_DialogUnitMenu.lastHitObjName == "Button_sele_fav")
 				{
-					// flag is true when the unit was not a favourite, so the panel gets the new
-					// state; the stored value is then written as the inverse of flag, e.g.
-					// favorite 0 gives flag true and stored 0.
+					// flag is true when the unit was not a favourite: the new state, for the
+					// panel and the unit alike.
 					bool flag = (m_SelectUnit.favorite == 0);
 					MySharedPrefsCalls_iOS.Commit();
 					UIBase.PlaySE_SELECT();
 					m_SelectUnitPanel.SetFavoriteFlag(flag);
-					m_SelectUnit.favorite = (flag==true)?0:1;
+					m_SelectUnit.favorite = (flag==true)?1:0;
  
 					ClientData.m_DiffUnitFavorite.Clear();
 					// Only this one unit's change is queued; the list is cleared first so a single

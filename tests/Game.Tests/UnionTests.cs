@@ -14,7 +14,7 @@ namespace Game.Tests
 			using (GameHarness h = new GameHarness())
 			{
 				h.NewUser();
-				UnitKit.MainMenuWith(h, typeof(MMUnitMenu), typeof(MMUnitUnionBase), typeof(MMUnitUnion), typeof(MMUnitUnionList));
+				UnitKit.MainMenuWith(h, typeof(MMUnitUnionBase), typeof(MMUnitUnionList));
 				List<MasterDataRTD.UnitData> got = UnitKit.Give(h, 20001, 1, 30001, 1, 30002, 1);
 				MasterDataRTD.UnitData baseUnit = got[0];
 				ulong[] materials = { got[1].instance_id, got[2].instance_id };

@@ -51,8 +51,8 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The main menu after the title's start, the download and the login bonus, with the screens of the types given
-		/// among its menus; runs until a menu change is possible.
+		/// The main menu after the title's start, the download and the login bonus, with the unit menu, the fusion screen
+		/// and the screens of the types given among its menus; runs until a menu change is possible.
 		/// </summary>
 		public static void MainMenuWith(GameHarness h, params Type[] screens)
 		{
@@ -61,10 +61,15 @@ namespace Game.Tests
 			TitleMenu title = UnityEngine.Object.FindObjectOfType<TitleMenu>();
 			h.RunUntil(() => { title.OnButton_Start(); return MainMenu.Instance != null; }, "the main menu");
 			List<UIMenuCtrl> ctrls = new List<UIMenuCtrl>(MainMenu.Instance.m_MenuCtrls);
-			foreach (Type t in screens) ctrls.Add(AddScreen(MainMenu.Instance, t));
+			// The unit menu, and the fusion screen whose materials it clears, are always there.
+			List<Type> types = new List<Type> { typeof(MMUnitMenu), typeof(MMUnitUnion) };
+			foreach (Type t in screens) if (!types.Contains(t)) types.Add(t);
+			foreach (Type t in types) ctrls.Add(AddScreen(MainMenu.Instance, t));
 			MainMenu.Instance.m_MenuCtrls = ctrls.ToArray();
 			foreach (UnitPanel p in MainMenu.Instance.GetComponentsInChildren<UnitPanel>(true)) Badges(p);
-			h.Play("click:m_UILoginBonusDialog/ButtonOK,click:DialogButton1/ButtonOK");
+			// The day's first login shows its bonus; the player closes it.
+			h.RunUntil(() => MainMenu.Instance.IsMenuChangeEnable() || GameObject.Find("m_UILoginBonusDialog") != null, "the main menu or the login bonus");
+			if (GameObject.Find("m_UILoginBonusDialog") != null) h.Play("click:m_UILoginBonusDialog/ButtonOK,click:DialogButton1/ButtonOK");
 			h.RunUntil(() => MainMenu.Instance.IsMenuChangeEnable(), "the main menu ready for a change " + State());
 			// The fusion tips (shown once, on the first visits) seen.
 			SaveDataManager.Tutorial_Union = 4;
@@ -136,7 +141,10 @@ namespace Game.Tests
 
 		// Parts of the game's own classes that a screen's scene object held (others stay null: links to other screens,
 		// effects).
-		static readonly HashSet<Type> s_Parts = new HashSet<Type> { typeof(MMUnitList), typeof(Dialog), typeof(UnitPanel) };
+		static readonly HashSet<Type> s_Parts = new HashSet<Type> { typeof(MMUnitList), typeof(Dialog), typeof(UnitPanel), typeof(Dialog_Sell), typeof(SellUnitIcon) };
+
+		// Arrays of parts the game reads by index ("Class.field": count).
+		static readonly Dictionary<string, int> s_Elements = new Dictionary<string, int> { { "Dialog_Sell.SellIcons", 10 } };
 
 		static UIMenuCtrl AddScreen(MainMenu menu, Type type)
 		{
@@ -170,10 +178,36 @@ namespace Game.Tests
 
 		const int MaxDepth = 5;
 
+		// Unity serializes a hidden public field too; the input state of the base classes is left as it starts.
 		static bool Serialized(FieldInfo f)
 		{
-			if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(HideInInspector), false)) return false;
+			if (f.IsInitOnly || f.IsLiteral) return false;
+			if (f.IsDefined(typeof(HideInInspector), false) && (f.DeclaringType == typeof(UIBase) || f.DeclaringType == typeof(UIMenuCtrl))) return false;
 			return f.IsPublic ? (f.Attributes & FieldAttributes.NotSerialized) == 0 : f.IsDefined(typeof(SerializeField), false);
+		}
+
+		static Component Part(Component owner, Type type, string name, int depth)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.parent = owner.transform;
+			Component part = type == typeof(GameObject) ? null : type == typeof(Transform) ? go.transform : go.AddComponent(type);
+			if (part is Dialog || part is UIScrollBar || part is Dialog_Sell) go.AddComponent<Animation>();
+			if (part is MMUnitList) go.AddComponent<BoxCollider>();
+			if (part is UIDraggablePanel) go.AddComponent<UIPanel>();
+			if (owner is MMUnitList && (name == "m_DefaultOriginalButton" || name == "m_PagingOriginalButton"))
+			{
+				go.AddComponent<BoxCollider>();
+				Fill(go.AddComponent<UnitPanel>(), depth + 1);
+			}
+			if (part != null && part != go.transform) Fill(part, depth + 1);
+			return part != null ? part : go.transform;
+		}
+
+		static bool Wanted(Type ft)
+		{
+			if (ft == typeof(GameObject)) return true;
+			if (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract || ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour)) return false;
+			return ft.Assembly != typeof(MainMenu).Assembly || s_Parts.Contains(ft);
 		}
 
 		/// <summary>
@@ -187,24 +221,21 @@ namespace Game.Tests
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!Serialized(f) || f.GetValue(owner) != null) continue;
+					if (!Serialized(f)) continue;
 					Type ft = f.FieldType;
-					bool own = ft.Assembly == typeof(MainMenu).Assembly;
-					if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract || ft == typeof(Component)
-						|| ft == typeof(Behaviour) || ft == typeof(MonoBehaviour) || (own && !s_Parts.Contains(ft)))) continue;
-					GameObject go = new GameObject(f.Name);
-					go.transform.parent = owner.transform;
-					Component part = ft == typeof(GameObject) ? null : ft == typeof(Transform) ? go.transform : go.AddComponent(ft);
-					if (part is Dialog || part is UIScrollBar) go.AddComponent<Animation>();
-					if (part is MMUnitList) go.AddComponent<BoxCollider>();
-					if (part is UIDraggablePanel) go.AddComponent<UIPanel>();
-					if (owner is MMUnitList && (f.Name == "m_DefaultOriginalButton" || f.Name == "m_PagingOriginalButton"))
+					object value = f.GetValue(owner);
+					int count;
+					if (ft.IsArray && s_Elements.TryGetValue(t.Name + "." + f.Name, out count) && (value == null || ((Array)value).Length == 0))
 					{
-						go.AddComponent<BoxCollider>();
-						Fill(go.AddComponent<UnitPanel>(), depth + 1);
+						Array array = Array.CreateInstance(ft.GetElementType(), count);
+						for (int i = 0; i < count; i++) array.SetValue(Part(owner, ft.GetElementType(), f.Name + i, depth), i);
+						f.SetValue(owner, array);
 					}
-					if (part != null && part != go.transform) Fill(part, depth + 1);
-					f.SetValue(owner, ft == typeof(GameObject) ? (object)go : part);
+					else if (value == null && Wanted(ft))
+					{
+						Component part = Part(owner, ft, f.Name, depth);
+						f.SetValue(owner, ft == typeof(GameObject) ? (object)part.gameObject : part);
+					}
 				}
 			}
 			if (owner is UnitPanel) Badges((UnitPanel)owner);
