@@ -141,10 +141,16 @@ namespace Game.Tests
 
 		// Parts of the game's own classes that a screen's scene object held (others stay null: links to other screens,
 		// effects).
-		static readonly HashSet<Type> s_Parts = new HashSet<Type> { typeof(MMUnitList), typeof(Dialog), typeof(UnitPanel), typeof(Dialog_Sell), typeof(SellUnitIcon) };
+		static readonly HashSet<Type> s_Parts = new HashSet<Type> { typeof(MMUnitList), typeof(Dialog), typeof(UnitPanel), typeof(Dialog_Sell), typeof(SellUnitIcon), typeof(UIFlickPanel) };
 
 		// Arrays of parts the game reads by index ("Class.field": count).
-		static readonly Dictionary<string, int> s_Elements = new Dictionary<string, int> { { "Dialog_Sell.SellIcons", 10 } };
+		static readonly Dictionary<string, int> s_Elements = new Dictionary<string, int>
+		{
+			{ "Dialog_Sell.SellIcons", 10 }, { "UIFlickPanelBase.m_Page", 3 }, { "MMUnitPartyBase.m_UnitPanels", 3 },
+			{ "MMUnitPartyBase.m_PartySkill", 3 }, { "MMUnitPartyBase.m_PartySkillDesc", 3 }, { "MMUnitPartyBase.m_ActiveSkill", 3 },
+			{ "MMUnitPartyBase.m_ActiveSkillDesc", 3 }, { "MMUnitPartyBase.m_ActiveSkillSoul", 3 }, { "MMUnitPartyBase.m_PanelSkill", 3 },
+			{ "MMUnitPartyBase.m_PanelSkillDesc", 3 }, { "MMUnitPartyBase.m_InfomationPages", 3 },
+		};
 
 		static UIMenuCtrl AddScreen(MainMenu menu, Type type)
 		{
@@ -159,6 +165,20 @@ namespace Game.Tests
 				for (int i = 0; i < union.m_UnitPanels.Length; i++) union.m_UnitPanels[i] = Panel(go.transform, "unitIcon" + i);
 			}
 			Fill(screen, 0);
+			MMUnitPartyBase party = screen as MMUnitPartyBase;
+			if (party != null)
+			{
+				// The party's panels are those of the selector's first page, named by slot.
+				party.m_PageLabelNames = new[] { "PARTY_PAGE_SKILL", "PARTY_PAGE_ACTIVE", "PARTY_PAGE_PANEL" };
+				GameObject[] pages = (GameObject[])typeof(UIFlickPanelBase).GetField("m_Page", BindingFlags.Instance | BindingFlags.NonPublic)
+					.GetValue(typeof(MMUnitPartyBase).GetField("m_MultiPartySelector", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(party));
+				for (int i = 0; i < party.m_UnitPanels.Length; i++)
+				{
+					party.m_UnitPanels[i].name = "unitIcon" + (i + 1);
+					party.m_UnitPanels[i].gameObject.AddComponent<BoxCollider>();
+					party.m_UnitPanels[i].transform.parent = pages[0].transform;
+				}
+			}
 			// The unit list is the sub-menu of the screens that show one.
 			FieldInfo list = type.GetField("m_UnitList") ?? type.GetField("m_AccessoryList");
 			if (list != null) screen.m_SubMenuCtrl = (UIMenuCtrl)list.GetValue(screen);
@@ -191,7 +211,7 @@ namespace Game.Tests
 			GameObject go = new GameObject(name);
 			go.transform.parent = owner.transform;
 			Component part = type == typeof(GameObject) ? null : type == typeof(Transform) ? go.transform : go.AddComponent(type);
-			if (part is Dialog || part is UIScrollBar || part is Dialog_Sell) go.AddComponent<Animation>();
+			if (part is Dialog || part is UIScrollBar || part is Dialog_Sell || name.StartsWith("m_InfomationPages")) go.AddComponent<Animation>();
 			if (part is MMUnitList) go.AddComponent<BoxCollider>();
 			if (part is UIDraggablePanel) go.AddComponent<UIPanel>();
 			if (owner is MMUnitList && (name == "m_DefaultOriginalButton" || name == "m_PagingOriginalButton"))
@@ -202,6 +222,9 @@ namespace Game.Tests
 			if (part != null && part != go.transform) Fill(part, depth + 1);
 			return part != null ? part : go.transform;
 		}
+
+		// Fields that hold what the screen sets while it runs, empty in the scene.
+		static readonly HashSet<string> s_RunState = new HashSet<string> { "MMUnitPartyBase.m_InAnimationObject", "MMUnitPartyBase.m_OutAnimationObject" };
 
 		static bool Wanted(Type ft)
 		{
@@ -221,14 +244,18 @@ namespace Game.Tests
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!Serialized(f)) continue;
+					if (!Serialized(f) || s_RunState.Contains(t.Name + "." + f.Name)) continue;
 					Type ft = f.FieldType;
 					object value = f.GetValue(owner);
 					int count;
 					if (ft.IsArray && s_Elements.TryGetValue(t.Name + "." + f.Name, out count) && (value == null || ((Array)value).Length == 0))
 					{
 						Array array = Array.CreateInstance(ft.GetElementType(), count);
-						for (int i = 0; i < count; i++) array.SetValue(Part(owner, ft.GetElementType(), f.Name + i, depth), i);
+						for (int i = 0; i < count; i++)
+						{
+							Component part = Part(owner, ft.GetElementType(), f.Name + i, depth);
+							array.SetValue(ft.GetElementType() == typeof(GameObject) ? (object)part.gameObject : part, i);
+						}
 						f.SetValue(owner, array);
 					}
 					else if (value == null && Wanted(ft))
