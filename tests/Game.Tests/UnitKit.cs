@@ -14,8 +14,8 @@ namespace Game.Tests
 	static class UnitKit
 	{
 		/// <summary>
-		/// Units (id, level pairs) sent by the staff to the present box, opened and the unit list fetched again; gives
-		/// the new units as ClientData holds them, in the order given.
+		/// Units (id, level pairs) sent by the staff to the present box, the box opened (with what else it holds) and the
+		/// unit list fetched again; gives the new units as ClientData holds them, in the order given.
 		/// </summary>
 		public static List<MasterDataRTD.UnitData> Give(GameHarness h, params int[] idLevel)
 		{
@@ -27,7 +27,7 @@ namespace Game.Tests
 			List<ulong> serials = new List<ulong>();
 			foreach (PresentData p in ClientData.m_Presents)
 			{
-				if (p.present_type == 4) serials.Add(p.serial_number);
+				serials.Add(p.serial_number);
 			}
 			Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.OpenPresent(serials.ToArray())));
 			Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetUnits()));
