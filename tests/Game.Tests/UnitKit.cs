@@ -111,7 +111,7 @@ namespace Game.Tests
 		{
 			foreach (UnitPanel p in screen.GetComponentsInChildren<UnitPanel>())
 			{
-				if (p.unit == unit && p.touchCallbackObj != null)
+				if (p.unit != null && p.unit.instance_id == unit.instance_id && p.touchCallbackObj != null)
 				{
 					p.touchCallbackObj.SendMessage("PushButton", p.gameObject);
 					return;
@@ -141,7 +141,8 @@ namespace Game.Tests
 
 		// Parts of the game's own classes that a screen's scene object held (others stay null: links to other screens,
 		// effects).
-		static readonly HashSet<Type> s_Parts = new HashSet<Type> { typeof(MMUnitList), typeof(Dialog), typeof(UnitPanel), typeof(Dialog_Sell), typeof(SellUnitIcon), typeof(UIFlickPanel) };
+		static readonly HashSet<Type> s_Parts = new HashSet<Type> { typeof(MMUnitList), typeof(Dialog), typeof(UnitPanel), typeof(Dialog_Sell), typeof(SellUnitIcon), typeof(UIFlickPanel),
+			typeof(Dialog_AcceConvUnitToAcce) };
 
 		// Arrays of parts the game reads by index ("Class.field": count).
 		static readonly Dictionary<string, int> s_Elements = new Dictionary<string, int>
@@ -211,7 +212,8 @@ namespace Game.Tests
 			GameObject go = new GameObject(name);
 			go.transform.parent = owner.transform;
 			Component part = type == typeof(GameObject) ? null : type == typeof(Transform) ? go.transform : go.AddComponent(type);
-			if (part is Dialog || part is UIScrollBar || part is Dialog_Sell || name.StartsWith("m_InfomationPages")) go.AddComponent<Animation>();
+			// Objects the screens animate (dialogs, cursors, pages: any plain object) carry an Animation.
+			if (part is Dialog || part is UIScrollBar || part is Dialog_Sell || type == typeof(GameObject)) go.AddComponent<Animation>();
 			if (part is MMUnitList) go.AddComponent<BoxCollider>();
 			if (part is UIDraggablePanel) go.AddComponent<UIPanel>();
 			if (owner is MMUnitList && (name == "m_DefaultOriginalButton" || name == "m_PagingOriginalButton"))
