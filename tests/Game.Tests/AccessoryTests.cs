@@ -70,5 +70,44 @@ namespace Game.Tests
 				Assert.Equal(money - 19 * 1000 - 1000, (int)player["game_money"]);
 			}
 		}
+
+		[Fact]
+		public void AnAccessoryIsWornTakenOffAndMadeAUnitAgain()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				UnitKit.UserWithMaster(h);
+				List<MasterDataRTD.UnitData> got = UnitKit.Give(h, 17264, 1, 20001, 1, 20002, 1);
+				MasterDataRTD.UnitData knight = got[0];
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.ConvertUnitToAccessory(got[1].instance_id)));
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.ConvertUnitToAccessory(got[2].instance_id)));
+				MasterDataRTD.AccessoryData scale = ClientData.m_PlayerAccessories[0], dew = ClientData.m_PlayerAccessories[1];
+				Assert.Equal(20001, scale.unit_id);
+				Assert.Equal(20002, dew.unit_id);
+
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.EquipAccessory(knight.instance_id, scale.instance_id)));
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.EquipAccessory(knight.instance_id, dew.instance_id)));
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.UnEquipAccessory(knight.instance_id, scale.instance_id)));
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.ConvertAccessoryToUnit(scale.instance_id)));
+				MasterDataRTD.UnitData drake = ClientData.m_PlayerUnits.Find(u => u.unit_id == 20001 && u.instance_id != got[1].instance_id);
+				Assert.NotNull(drake);
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetUnits()));
+
+				// The Knight wears the dew alone; the scale is a unit again.
+				MasterDataRTD.AccessoryData worn = Assert.Single(ClientData.m_PlayerAccessories);
+				Assert.Equal(dew.instance_id, worn.instance_id);
+				Assert.Equal(knight.instance_id, worn.equip_instance_id);
+				knight = ClientData.GetUnitData(knight.instance_id);
+				Assert.Equal(1, knight.GetEquipAcceNum());
+				Assert.Same(worn, knight.accessories[0]);
+				Assert.NotNull(ClientData.GetUnitData(drake.instance_id));
+				JsonObject player;
+				JsonObject held = UnitKit.Held(h, out player);
+				JsonObject acce = (JsonObject)Assert.Single((JsonArray)held["accessories"]);
+				Assert.Equal(dew.instance_id, (ulong)acce["instance_id"]);
+				Assert.Equal(knight.instance_id, (ulong)acce["equip_instance_id"]);
+				Assert.Equal(20001, (int)UnitKit.HeldUnit(held, drake.instance_id)["unit_id"]);
+			}
+		}
 	}
 }
