@@ -1,6 +1,7 @@
-// What the unit tests share: units given to the player through the present box (the staff's presents), and the
-// unit screens of the main menu, made as the scene holds them (SceneContent's wiring) with the prefab parts they
-// clone (a UnitPanel under each list's original button).
+// What the unit tests share: units given to the player through the present box (the staff's presents), what the
+// server holds, and the unit screens of the main menu. The start's scene content has none of these screens: they are
+// made here as the scene holds them (their widgets and the parts listed below as children, a UnitPanel under each
+// list's original button) and joined to the main menu's menus before it sets them up.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -25,10 +26,7 @@ namespace Game.Tests
 			for (int i = 0; i < idLevel.Length; i += 2) h.Server.SendPresent(user, 4, idLevel[i], idLevel[i + 1], "unit");
 			Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetPresents()));
 			List<ulong> serials = new List<ulong>();
-			foreach (PresentData p in ClientData.m_Presents)
-			{
-				serials.Add(p.serial_number);
-			}
+			foreach (PresentData p in ClientData.m_Presents) serials.Add(p.serial_number);
 			Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.OpenPresent(serials.ToArray())));
 			Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetUnits()));
 			List<MasterDataRTD.UnitData> got = new List<MasterDataRTD.UnitData>();
@@ -132,6 +130,7 @@ namespace Game.Tests
 			target.PushButton(t.gameObject);
 		}
 
+		/// <summary>What keeps the main menu from a menu change, for a failure's message.</summary>
 		public static string State()
 		{
 			string r = "mode " + MainMenu.Instance.m_MenuMode + " chg " + MainMenu.Instance.mb_ChangeEnable + " first " + MainMenu.m_FirstDownload + " talk " + (UITalkManager.Instance == null ? "-" : UITalkManager.Instance.IsEnd().ToString()) + " close " + UIMenuCtrl.m_CloseMenuCount + " open " + UIMenuCtrl.m_OpenMenuCount + " fx " + ResidentManager.Instance.isEffectEnd + " com " + ComManager.IsEnd();
