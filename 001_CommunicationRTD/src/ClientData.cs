@@ -2710,8 +2710,9 @@ public class ClientData
 			
 			switch (friends[i].friend_status) {
 				
-			// Status 0 goes to the friend list, 2 to sent requests and 1 to received requests. Any
-			// other status is kept in none of the lists, but still gets a unit built.
+			// Status 0 goes to the friend list, 2 (a request received) to m_FriendsPost and 1 (a
+			// request sent) to m_FriendsApply. Any other status is kept in none of the lists, but
+			// still gets a unit built.
 			case 0: m_Friends.Add(friends[i]);break;
 			case 2: m_FriendsPost.Add(friends[i]);break;
 			case 1: m_FriendsApply.Add(friends[i]);break;

@@ -36,7 +36,8 @@ namespace GameServer
 
 	sealed class FriendLink
 	{
-		public const int FRIEND = 0, RECEIVED = 1, SENT = 2;
+		/// <summary>friend_status as the client sorts it (ClientData.CopyFriendData): 1 a request sent, 2 one received.</summary>
+		public const int FRIEND = 0, SENT = 1, RECEIVED = 2;
 		public int Status;
 		public DateTime Since;
 		public bool Favorite;

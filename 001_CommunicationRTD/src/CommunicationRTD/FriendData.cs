@@ -4,7 +4,7 @@ namespace CommunicationRTD
 {
 	/// <summary>
 	/// One entry of the friend list (get_friends reply). friend_status says which list it goes to
-	/// (0 friend, 1 request received, 2 request sent). unit is not sent by the server: ClientData
+	/// (0 friend, 1 request sent, 2 request received). unit is not sent by the server: ClientData
 	/// builds it from unit_id, unit_level, the bonuses and equip_acce.
 	/// </summary>
 	[Serializable]
