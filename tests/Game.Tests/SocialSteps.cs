@@ -46,18 +46,20 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// A new account (the harness's NewUser; before() runs with its id), then the title started as a returning
-		/// player does: the main menu downloads, logs in, and the day's login bonus dialogs are closed. Ends with the
-		/// menu set up and idle.
+		/// A new account (the harness's NewUser) that has been through the tutorial (before() runs with its id), then
+		/// the title started as a returning player does: the main menu downloads, logs in, and the day's login bonus
+		/// dialogs are closed. Ends with the menu set up and idle.
 		/// </summary>
 		public static uint ToMainMenu(GameHarness h, Action<uint> before = null)
 		{
 			uint id = h.NewUser();
+			JsonObject done = h.Api("notify_tutorial_progress", new JsonObject { ["user_type"] = 1, ["tutorial_no"] = (int)GlobalDefines.E_TUTO_NEW_500.COMPLEAT }, h.ServerSession());
+			Assert.Equal(0x1000, (int)done["code"]);
 			if (before != null) before(id);
 			TitleMenu title = UnityEngine.Object.FindObjectOfType<TitleMenu>();
 			h.RunUntil(() => { title.OnButton_Start(); return Application.loadedLevelName == "MainMenu"; }, "the main menu");
 			h.Play("click:m_UILoginBonusDialog/ButtonOK,click:DialogButton1/ButtonOK");
-			h.RunUntil(() => UIMenuCtrl.m_Initialized && ComManager.IsEnd() && UIMenuCtrl.m_OpenMenuCount == 0 && UIMenuCtrl.m_CloseMenuCount == 0,
+			h.RunUntil(() => UIMenuCtrl.m_Initialized && MainMenu.Instance.m_MenuMode != UIMainMenu.MENU_MODE.LOGIN && ComManager.IsEnd() && UIMenuCtrl.m_OpenMenuCount == 0 && UIMenuCtrl.m_CloseMenuCount == 0,
 				"the main menu set up", 600);
 			h.TakeServerLog();
 			return id;

@@ -1,0 +1,148 @@
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+using CommunicationRTD;
+using Xunit;
+using static Game.Tests.SocialSteps;
+using MENU_MODE = UIMainMenu.MENU_MODE;
+
+namespace Game.Tests
+{
+	// Presents: a unit sent to a friend (as the friend list's present screen sends it) and the present box.
+	public class PresentTests
+	{
+		/// <summary>A friend gacha draw straight on the server (200 of the 300 friend points a player starts with): the unit drawn.</summary>
+		static JsonObject Draw(GameHarness h, string session)
+		{
+			JsonObject reply = h.Api("buy_gacha", new JsonObject { ["gacha_id"] = 1 }, session);
+			Assert.Equal(0x1000, (int)reply["code"]);
+			return (JsonObject)reply["get_units"][0][0];
+		}
+
+		static JsonArray ServerPresents(GameHarness h, string session)
+		{
+			return (JsonArray)h.Api("get_presents", new JsonObject(), session)["result"];
+		}
+
+		static List<ulong> ServerUnits(GameHarness h, string session)
+		{
+			List<ulong> ids = new List<ulong>();
+			foreach (JsonNode u in (JsonArray)h.Api("get_units", new JsonObject(), session)["result"]["units"]) ids.Add((ulong)u["instance_id"]);
+			return ids;
+		}
+
+		[Fact]
+		public void AUnitSentToAFriendLandsInTheFriendsPresentBox()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				Other bob = NewOther(h, "Bob");
+				JsonObject spare = null;
+				uint me = ToMainMenu(h, id =>
+				{
+					Call(h, bob, "send_friend_request", new JsonObject { ["friend_user_id"] = id.ToString() });
+					string session = h.ServerSession();
+					h.Api("accept_friend_request", new JsonObject { ["friend_user_id"] = new JsonArray(bob.Id) }, session);
+					spare = Draw(h, session);
+				});
+				ulong unit = (ulong)spare["instance_id"];
+				Assert.Contains(ClientData.m_PlayerUnits, u => u.instance_id == unit);
+
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.SendPresent(ClientData.m_Friends[0].user_id, unit)));
+
+				Assert.Equal(new List<string> { "send_present 1000" }, h.TakeServerLog());
+				JsonNode present = Assert.Single(ServerPresents(h, bob.Session));
+				Assert.Equal(me, (uint)present["send_user_id"]);
+				Assert.Equal(4, (int)present["present_type"]);
+				Assert.Equal((int)spare["unit_id"], (int)present["present_param_0"]);
+				Assert.DoesNotContain(unit, ServerUnits(h, h.ServerSession()));
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetUnits()));
+				Assert.DoesNotContain(ClientData.m_PlayerUnits, u => u.instance_id == unit);
+			}
+		}
+
+		[Fact]
+		public void APresentOpenedInTheBoxGivesItsContents()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				ToMainMenu(h);
+				int money = ClientData.m_ComPlayerData.game_money;
+				// The login marked the box for a fetch: the day's bonus, 1000 gold and 500 for the first day in a row.
+				MMEtcPresent box = Open<MMEtcPresent>(h, MENU_MODE.ETC_PRESENT);
+				Assert.Equal(new List<string> { "get_presents 1000" }, h.TakeServerLog());
+				Assert.Equal(2, ClientData.m_Presents.Count);
+				PresentData thousand = ClientData.m_Presents.Find(p => p.present_type == 1 && p.present_param_0 == 1000);
+				PresentPanel row = null;
+				foreach (PresentPanel p in box.GetComponentsInChildren<PresentPanel>())
+				{
+					if (p.present == thousand) row = p;
+				}
+
+				Press(box, RowButton(row, "Button_cnf"));
+				h.Play("click:DialogButton2/ButtonOK");
+				h.RunUntil(() => ComManager.IsEnd() && ClientData.m_Presents.Count == 1, "the present opened");
+
+				Assert.Equal(new List<string> { "open_present 1000" }, h.TakeServerLog());
+				Assert.Equal(money + 1000, ClientData.m_ComPlayerData.game_money);
+				Assert.DoesNotContain(thousand, ClientData.m_Presents);
+				string session = h.ServerSession();
+				JsonNode left = Assert.Single(ServerPresents(h, session));
+				Assert.Equal(500, (int)left["present_param_0"]);
+				Assert.Equal(money + 1000, (int)h.Api("auth_user", new JsonObject { ["uuid"] = SaveDataManager.m_UUID })["result"]["game_money"]);
+			}
+		}
+
+		[Fact]
+		public void SeveralPresentsOpenAtOnce()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				Other bob = NewOther(h, "Bob");
+				JsonObject sent = Draw(h, bob.Session);
+				ToMainMenu(h, id =>
+				{
+					Call(h, bob, "send_friend_request", new JsonObject { ["friend_user_id"] = id.ToString() });
+					h.Api("accept_friend_request", new JsonObject { ["friend_user_id"] = new JsonArray(bob.Id) }, h.ServerSession());
+					Call(h, bob, "send_present", new JsonObject { ["friend_user_id"] = id.ToString(), ["unit_instance_id"] = sent["instance_id"].ToString() });
+				});
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetPresents()));
+				h.TakeServerLog();
+				Assert.Equal(3, ClientData.m_Presents.Count);
+				int money = ClientData.m_ComPlayerData.game_money;
+				int units = ClientData.m_PlayerUnits.Count;
+				ulong[] serials = ClientData.m_Presents.ConvertAll(p => p.serial_number).ToArray();
+
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.OpenPresent(serials)));
+
+				Assert.Equal(new List<string> { "open_present 1000" }, h.TakeServerLog());
+				Assert.Equal(money + 1500, ClientData.m_ComPlayerData.game_money);
+				Assert.Equal(units + 1, ClientData.m_PlayerUnits.Count);
+				Assert.Equal((int)sent["unit_id"], ClientData.m_PresentUnit.unit_id);
+				Assert.Contains(ClientData.m_PlayerUnits, u => u.instance_id == ClientData.m_PresentUnit.instance_id && u.unit_id == (int)sent["unit_id"]);
+				string session = h.ServerSession();
+				Assert.Empty(ServerPresents(h, session));
+				Assert.Contains(ClientData.m_PresentUnit.instance_id, ServerUnits(h, session));
+			}
+		}
+
+		[Fact]
+		public void AnEmptyBoxSaysSoAndGoesBack()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				ToMainMenu(h);
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetPresents()));
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.OpenPresent(ClientData.m_Presents.ConvertAll(p => p.serial_number).ToArray())));
+				ClientData.m_PresentDataTime = System.DateTime.MinValue;
+				h.TakeServerLog();
+
+				Open<MMEtcPresent>(h, MENU_MODE.ETC_PRESENT, () => GameHarness.Shown(DlgType.Button1) != null);
+				h.Play("click:DialogButton1/ButtonOK");
+				h.RunUntil(() => MainMenu.Instance.m_MenuMode == MENU_MODE.ETC_MENU, "the way back");
+
+				Assert.Equal(new List<string> { "get_presents 1000" }, h.TakeServerLog());
+				Assert.Empty(ClientData.m_Presents);
+			}
+		}
+	}
+}
