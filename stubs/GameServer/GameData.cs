@@ -30,7 +30,7 @@ namespace GameServer
 
 		public const int USER_RANK = 0, UNIT = 1, QUEST = 8, GACHA_ITEM = 9, LOGIN_BONUS = 13, SEQUENCE_LOGIN_BONUS = 14,
 			QUEST_CHALLENGE_REWARD = 18, ACCESSORY = 22, TALK_DIALOG = 25, QUEST_AREA = 26, QUEST_FIELD = 27, MAP_EVENT = 29,
-			SPIRITS_TREE_ADD = 35, SPIRITS_TREE_COLLECTION = 36, SPIRITS_TREE_ACTION = 37, ENEMY_UNIT = 6;
+			SPIRITS_TREE = 32, SPIRITS_TREE_ADD = 35, SPIRITS_TREE_COLLECTION = 36, SPIRITS_TREE_ACTION = 37, ENEMY_UNIT = 6;
 
 		readonly JsonArray[] m_Tables = new JsonArray[MasterNames.Length];
 		readonly Dictionary<int, JsonObject> m_Levels = new Dictionary<int, JsonObject>();

@@ -96,11 +96,17 @@ namespace GameServer
 			return r;
 		}
 
+		/// <summary>A spirit made by the recipe (SPIRITS_TREE_ADD): it takes the recipe's nuts; the tree's level caps the number of spirits.</summary>
 		JsonObject TreeAdd(Call c, Tree t)
 		{
-			long addId = J.Long(c.Req, "spirits_add_id");
-			Check(Data.Row(GameData.SPIRITS_TREE_ADD, "id", addId) != null, BAD_REQUEST);
-			Check(t.Spirits.Count < Data.RuleInt("spirits", "max"), LOGIC_ERROR);
+			JsonObject recipe = Data.Row(GameData.SPIRITS_TREE_ADD, "id", J.Long(c.Req, "spirits_add_id"));
+			Check(recipe != null, BAD_REQUEST);
+			JsonObject level = Data.Row(GameData.SPIRITS_TREE, "level", t.Level);
+			Check(t.Spirits.Count < (level != null ? J.Int(level, "spirits_max") : Data.RuleInt("spirits", "max")), LOGIC_ERROR);
+			long nutsId = J.Long(recipe, "nuts_id"), need = J.Long(recipe, "nuts_num"), have;
+			t.Nuts.TryGetValue(nutsId, out have);
+			Check(have >= need, LOGIC_ERROR);
+			if (need > 0) t.Nuts[nutsId] = have - need;
 			long now = Unix(c.Now);
 			Spirit s = new Spirit { Id = m_NextInstance++, UpdateDate = now, LifeTime = 7 * 24 * 3600 };
 			t.Spirits.Add(s);
@@ -134,42 +140,45 @@ namespace GameServer
 			return new JsonObject();
 		}
 
-		/// <summary>The tree grows one level, taking the units offered (spirits.levelup_units of them at least).</summary>
+		/// <summary>The tree grows one level, taking the units the level's row (SPIRITS_TREE unit_id_1..3) asks for, one each.</summary>
 		JsonObject TreeLevelup(Call c, Tree t)
 		{
 			User u = c.User;
 			int level = J.Int(c.Req, "level");
-			Check(level == t.Level + 1 && level <= Data.RuleInt("spirits", "max_level"), LOGIC_ERROR);
+			JsonObject row = Data.Row(GameData.SPIRITS_TREE, "level", level);
+			Check(level == t.Level + 1 && row != null, LOGIC_ERROR);
+			List<int> wanted = new List<int>();
+			foreach (string key in new[] { "unit_id_1", "unit_id_2", "unit_id_3" })
+			{
+				if (J.Int(row, key) > 0) wanted.Add(J.Int(row, key));
+			}
 			List<Unit> units = new List<Unit>();
 			foreach (long id in J.Longs(c.Req, "instance_ids"))
 			{
 				Unit unit = u.FindUnit((ulong)id);
-				Check(unit != null && !units.Contains(unit) && !u.InParty(unit.Id), LOGIC_ERROR);
+				Check(unit != null && !units.Contains(unit) && !u.InParty(unit.Id) && wanted.Remove(unit.UnitId), LOGIC_ERROR);
 				units.Add(unit);
 			}
-			Check(units.Count >= Data.RuleInt("spirits", "levelup_units"), LOGIC_ERROR);
+			Check(wanted.Count == 0, LOGIC_ERROR);
 			foreach (Unit unit in units) RemoveUnit(u, unit);
 			t.Level = level;
 			return new JsonObject();
 		}
 
-		/// <summary>The spirit starts the action: its parameters grow by the action's _ps values.</summary>
+		/// <summary>
+		/// The spirit starts the action (SPIRITS_TREE_ACTION), or ends the one it has (action 0). Its parameters grow while the
+		/// action runs, on the client, which sends them with every call.
+		/// </summary>
 		JsonObject TreeCommand(Call c, Tree t)
 		{
 			Spirit s = t.Spirits.Find(x => x.Id == J.ULong(c.Req, "instance_id"));
-			JsonObject action = Data.Row(GameData.SPIRITS_TREE_ACTION, "action_id", J.Long(c.Req, "action_id"));
-			Check(s != null && action != null, LOGIC_ERROR);
+			long actionId = J.Long(c.Req, "action_id");
+			JsonObject action = actionId == 0 ? null : Data.Row(GameData.SPIRITS_TREE_ACTION, "action_id", actionId);
+			Check(s != null && (actionId == 0 || action != null), LOGIC_ERROR);
 			s.LastActionId = s.ActionId;
-			s.ActionId = J.Long(action, "action_id");
-			s.ActionSec = J.Long(action, "action_sec");
+			s.ActionId = actionId;
+			s.ActionSec = action != null ? J.Long(action, "action_sec") : 0;
 			s.UpdateDate = Unix(c.Now);
-			s.Energy += J.Int(action, "energy_ps");
-			s.Intelli += J.Int(action, "intelli_ps");
-			s.Personality += J.Int(action, "personality_ps");
-			s.Luck += J.Int(action, "luck_ps");
-			s.Guts += J.Int(action, "guts_ps");
-			s.Weight += J.Int(action, "weight_ps");
-			s.Sleep += J.Int(action, "sleep_ps");
 			return new JsonObject();
 		}
 
