@@ -121,10 +121,10 @@ namespace GameServer
 		{
 			User u = c.User;
 			User o = Other(c, J.Long(c.Req, "friend_user_id"));
-			// Already friends, or a request either way: FRIEND_REQUEST_RECEIVED.
+			// Already friends, or a request either way: FRIEND_REQUEST_RECEIVED. A full list of the other user's stops
+			// only the acceptance (the client takes TARGET_FRIENDS_FULL from accept_friend_request alone).
 			Check(!u.Friends.ContainsKey(o.Id), FRIEND_REQUEST_RECEIVED);
 			Check(u.FriendCount() < u.MaxFriend, MY_FRIENDS_FULL);
-			Check(o.FriendCount() < o.MaxFriend, TARGET_FRIENDS_FULL);
 			u.Friends[o.Id] = new FriendLink { Status = FriendLink.SENT, Since = c.Now };
 			o.Friends[u.Id] = new FriendLink { Status = FriendLink.RECEIVED, Since = c.Now };
 			return Strings(o.Id);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 using CommunicationRTD;
@@ -186,6 +187,84 @@ namespace Game.Tests
 				Assert.Equal(PROC_CODE.FRIEND_OVER, ComManager.m_LastError);
 				Assert.Empty(Friends(h, bob.Session));
 				Assert.False(Has(ClientData.m_FriendsApply, bob.Id));
+			}
+		}
+
+		// ---- rules ----
+
+		/// <summary>
+		/// Five friends (user id: rank, friends since day, last played hour, leader unit (style, attribute), level): 1: 5, 3, 1,
+		/// 20002 (4, 2), 10; 2: 9, 1, 3, 20003 (2, 3), 5; 3: 2, 2, 2, 17264 (1, 1), 20; 4: 5, 4, 4, 20001 (1, 1), 30; 5: 1, 5, 0,
+		/// an unknown unit, 1, which the unit table reads as its first unit (17264). Equal keys go by user id.
+		/// </summary>
+		[Theory]
+		[InlineData(ClientData.E_SORT.DATE, new uint[] { 2, 3, 1, 4, 5 })]
+		[InlineData(ClientData.E_SORT.LOG_IN_FIRST, new uint[] { 4, 2, 3, 1, 5 })]
+		[InlineData(ClientData.E_SORT.LOG_IN_LATE, new uint[] { 5, 1, 3, 2, 4 })]
+		[InlineData(ClientData.E_SORT.RANK_HIGH, new uint[] { 2, 1, 4, 3, 5 })]
+		[InlineData(ClientData.E_SORT.RANK_LOW, new uint[] { 5, 3, 1, 4, 2 })]
+		[InlineData(ClientData.E_SORT.ELEMENT, new uint[] { 4, 3, 5, 1, 2 })]
+		[InlineData(ClientData.E_SORT.CLASS, new uint[] { 4, 3, 5, 2, 1 })]
+		public void TheFriendListSortsByTheChosenKey(ClientData.E_SORT kind, uint[] order)
+		{
+			using (new GameHarness())
+			{
+				DateTime day = new DateTime(2024, 1, 1, 12, 0, 0);
+				Func<uint, int, int, int, int, int, FriendData> friend = (id, rank, since, played, unit, level) => new FriendData
+				{
+					user_id = id, user_name = "F" + id, rank = rank, update_date = day.AddDays(since), last_play_date = day.AddHours(played),
+					unit_id = unit, unit_level = level, equip_acce = new FriendEquipAccessory[0],
+				};
+				ClientData.CopyFriendData(DateTime.Now, new[]
+				{
+					friend(3, 2, 2, 2, 17264, 20), friend(5, 1, 5, 0, 99999, 1), friend(1, 5, 3, 1, 20002, 10),
+					friend(4, 5, 4, 4, 20001, 30), friend(2, 9, 1, 3, 20003, 5),
+				});
+
+				ClientData.SortFriend(kind);
+
+				Assert.Equal(order, ClientData.m_Friends.ConvertAll(f => f.user_id).ToArray());
+			}
+		}
+
+		/// <summary>
+		/// The friend limits (10 at the start): a request or an acceptance past one's own limit, an acceptance past the
+		/// limit of the one who asked, a request to one whose list is full (it waits), and a request to one who has asked
+		/// already. What the server answers, what the client makes of it, and what the other keeps.
+		/// </summary>
+		[Theory]
+		[InlineData(false, true, false, false, "send_friend_request 2200", PROC_CODE.FRIEND_OVER, -1)]
+		[InlineData(false, false, true, false, "send_friend_request 1000", PROC_CODE.OK, RECEIVED)]
+		[InlineData(false, false, false, true, "send_friend_request 2202", PROC_CODE.ALREADY_FRIEND, SENT)]
+		[InlineData(true, true, false, true, "accept_friend_request 2200", PROC_CODE.FRIEND_OVER, SENT)]
+		[InlineData(true, false, true, true, "accept_friend_request 2201", PROC_CODE.FRIEND_OVER2, SENT)]
+		public void FriendLimitsStopARequestOrAnAcceptance(bool accept, bool meFull, bool bobFull, bool bobAsked, string served, PROC_CODE result, int bobKeeps)
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				uint me = h.NewUser();
+				Other bob = NewOther(h, "Bob");
+				if (bobAsked) Call(h, bob, "send_friend_request", new JsonObject { ["friend_user_id"] = me.ToString() });
+				for (int i = 0; i < 10; i++)
+				{
+					if (meFull) BefriendOnServer(h, NewOther(h, "M" + i), me);
+					if (bobFull)
+					{
+						Other f = NewOther(h, "B" + i);
+						Call(h, f, "send_friend_request", new JsonObject { ["friend_user_id"] = bob.Id.ToString() });
+						Call(h, bob, "accept_friend_request", new JsonObject { ["friend_user_id"] = new JsonArray(f.Id) });
+					}
+				}
+				h.TakeServerLog();
+
+				PROC_CODE got = h.Run(accept ? ComManager.Instance.AcceptFriendRequest(new[] { bob.Id }) : ComManager.Instance.SendFriendRequest(bob.Id));
+
+				List<string> log = h.TakeServerLog();
+				Assert.Equal(served, log[log.Count - 1]);
+				Assert.Equal(result, got);
+				Dictionary<uint, int> kept = Friends(h, bob.Session);
+				if (bobKeeps < 0) Assert.False(kept.ContainsKey(me));
+				else Assert.Equal(bobKeeps, kept[me]);
 			}
 		}
 	}

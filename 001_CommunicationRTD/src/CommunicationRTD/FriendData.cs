@@ -37,7 +37,8 @@ namespace CommunicationRTD
 
 		/// <summary>
 		/// Master of the friend's leader unit: the one its UnitData holds, or looked up by
-		/// unit_id when the UnitData is not built yet. Null when the master is missing.
+		/// unit_id when the UnitData is not built yet (an unknown id reads as the table's first
+		/// unit). Null only when there is no unit table.
 		/// </summary>
 		static MasterDataRTD.UnitMaster GetUnitMaster(FriendData data)
 		{
@@ -68,8 +69,8 @@ namespace CommunicationRTD
 		}
 
 		/// <summary>
-		/// Attribute of the leader unit, in ascending order like the unit list; friends whose
-		/// master is missing go last.
+		/// Attribute of the leader unit, in ascending order like the unit list; friends with no
+		/// master go last.
 		/// </summary>
 		static int CompareAttribute(FriendData a, FriendData b)
 		{
@@ -86,8 +87,7 @@ namespace CommunicationRTD
 		}
 
 		/// <summary>
-		/// Weapon type (style) of the leader unit, ascending; friends whose master is missing go
-		/// last.
+		/// Weapon type (style) of the leader unit, ascending; friends with no master go last.
 		/// </summary>
 		static int CompareStyle(FriendData a, FriendData b)
 		{
