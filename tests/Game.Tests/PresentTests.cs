@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 using CommunicationRTD;
@@ -142,6 +143,78 @@ namespace Game.Tests
 
 				Assert.Equal(new List<string> { "get_presents 1000" }, h.TakeServerLog());
 				Assert.Empty(ClientData.m_Presents);
+			}
+		}
+
+		// ---- rules ----
+
+		/// <summary>The box opened on the presents given (as its fetch would leave them): its rows.</summary>
+		static List<PresentPanel> BoxWith(GameHarness h, MMEtcPresent[] box, params PresentData[] presents)
+		{
+			ClientData.CopyPresentData(DateTime.Now, presents);
+			box[0] = Open<MMEtcPresent>(h, MENU_MODE.ETC_PRESENT);
+			h.TakeServerLog();
+			List<PresentPanel> rows = new List<PresentPanel>(box[0].GetComponentsInChildren<PresentPanel>());
+			rows.RemoveAll(r => !ClientData.m_Presents.Contains(r.present));
+			return rows;
+		}
+
+		static PresentData Present(int type, int param0, int param1, DateTime date, int openLimit = 0)
+		{
+			return new PresentData { serial_number = 9001, send_user_id = 0, send_user_name = "", present_type = type, present_param_0 = param0,
+				present_param_1 = param1, message = "", date = date, open_limit = openLimit };
+		}
+
+		/// <summary>
+		/// Before asking the server the box checks what the present would bring against the player's limits (gold 9999999,
+		/// friend points 10000, quartz 999, the unit box): past one it says so and sends nothing.
+		/// </summary>
+		[Theory]
+		[InlineData(1, 1000, "game_money", 9999000)]
+		[InlineData(2, 100, "friend_point", 9950)]
+		[InlineData(3, 5, "total_paid_point", 995)]
+		[InlineData(5, 5, "total_paid_point", 995)]
+		[InlineData(4, 20001, "max_unit", 0)]
+		public void APresentPastALimitIsNotOpened(int type, int param, string field, int value)
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				ToMainMenu(h);
+				typeof(ComPlayerData).GetField(field).SetValue(ClientData.m_ComPlayerData, field == "max_unit" ? ClientData.m_PlayerUnits.Count : value);
+				MMEtcPresent[] box = new MMEtcPresent[1];
+				PresentPanel row = Assert.Single(BoxWith(h, box, Present(type, param, 1, DateTime.Now)));
+
+				Press(box[0], RowButton(row, "Button_cnf"));
+				h.Play("click:DialogButton2/ButtonOK");
+				h.RunUntil(() => GameHarness.Shown(DlgType.Button1) != null, "the limit dialog");
+
+				h.RunFrames(30);
+				Assert.Empty(h.TakeServerLog());
+				Assert.Single(ClientData.m_Presents);
+				Assert.Equal(value == 0 ? ClientData.m_PlayerUnits.Count : value, (int)typeof(ComPlayerData).GetField(field).GetValue(ClientData.m_ComPlayerData));
+			}
+		}
+
+		/// <summary>
+		/// A present with an opening limit can be opened for 7 days from the day it came; its row shows what is left in whole
+		/// days, hours or minutes (at least one minute, also once past), one without a limit shows none.
+		/// </summary>
+		[Theory]
+		[InlineData(0, 60, "NONE", null)]
+		[InlineData(1, 60 * 24 - 30, "6", "CMN_DAY")]
+		[InlineData(1, 60 * 24 * 6 + 90, "22", "CMN_HOUR")]
+		[InlineData(1, 60 * 24 * 7 - 30.5, "30", "CMN_MIN")]
+		[InlineData(1, 60 * 24 * 8, "1", "CMN_MIN")]
+		public void APresentsRowShowsTheTimeLeftToOpenIt(int openLimit, double ageMinutes, string left, string unit)
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				ToMainMenu(h);
+				MMEtcPresent[] box = new MMEtcPresent[1];
+				PresentPanel row = Assert.Single(BoxWith(h, box, Present(1, 100, 0, DateTime.Now.AddMinutes(-ageMinutes), openLimit)));
+
+				string expected = unit == null ? GameText.Get(left) : GameText.Get("CMN_ATO") + left + GameText.Get(unit);
+				Assert.Equal(expected, row.m_LimitDate.text);
 			}
 		}
 	}
