@@ -219,6 +219,55 @@ namespace Game.Tests
 				Assert.Empty((JsonArray)TreeSteps.ServerTree(h)["spirits"]);
 			}
 		}
+
+		// ---- rules ----
+
+		/// <summary>
+		/// Nuts grow one each nuts_create_sec (600 s at level 1) since the tree's clock, in the order of the nut queue (nuts 1,
+		/// 2, 1, then from the start), while the tree (4 places) has room; the queue's index goes with them.
+		/// </summary>
+		[Theory]
+		[InlineData(500, 0, new uint[0], 0)]
+		[InlineData(1300, 0, new uint[] { 1, 2 }, 2)]
+		[InlineData(1900, 2, new uint[] { 1, 1, 2 }, 2)]
+		[InlineData(3000, 0, new uint[] { 1, 2, 1, 1 }, 1)]
+		public void NutsGrowFromTheQueueAsTheTreesClockRuns(int secondsBack, int index, uint[] grown, int indexAfter)
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				long back = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - secondsBack;
+				TreeSteps.Enter(h, s => TreeSteps.Server(h, s, "spirits_login", new JsonObject { ["tree"] = new JsonObject { ["create_nuts_index"] = index, ["last_create_date"] = back } }));
+				YorishiroTreeData data = YorishiroTreeData.GetInstance();
+				h.RunFrames(5);
+
+				Assert.Equal(grown, data.m_Fruits.ConvertAll(n => n.nuts_id).ToArray());
+				Assert.Equal(indexAfter, (int)data.m_Tree.create_nuts_index);
+				Assert.Equal(grown.Length, UnityEngine.Object.FindObjectsOfType<StarFruit>().Length - 1);
+			}
+		}
+
+		/// <summary>
+		/// What a spirit can do and what it becomes follow its parameters: a command's level by the parameter of its kind
+		/// (300 and 600 step it up), the unit by its best parameter (intelligence: the collection's second unit; else the
+		/// first).
+		/// </summary>
+		[Theory]
+		[InlineData(0, 0, 0, ChibishiroDefines.eCommandCategory.PLAY, 101u, 20001u)]
+		[InlineData(300, 0, 0, ChibishiroDefines.eCommandCategory.PLAY, 102u, 20001u)]
+		[InlineData(650, 0, 0, ChibishiroDefines.eCommandCategory.PLAY, 103u, 20001u)]
+		[InlineData(0, 0, 300, ChibishiroDefines.eCommandCategory.EXERCISE, 202u, 20001u)]
+		[InlineData(0, 600, 0, ChibishiroDefines.eCommandCategory.STUDY, 303u, 20002u)]
+		public void ASpiritsParametersChooseItsCommandsAndItsUnit(int energy, int intelli, int luck, ChibishiroDefines.eCommandCategory kind, uint action, uint unit)
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				ulong spirit = TreeSteps.EnterWithSpirit(h, 0, new JsonObject { ["energy"] = energy, ["intelli"] = intelli, ["luck"] = luck });
+				ChibiAI ai = TreeSteps.Chibi(spirit);
+
+				Assert.Equal(action, ai.GetExecutableAction(kind));
+				Assert.Equal(unit, ai.GetConvertUnitID());
+			}
+		}
 	}
 
 	/// <summary>Steps of the tree tests: the tree entered from the main menu, the server's tree, the scene's spirits.</summary>
@@ -252,17 +301,24 @@ namespace Game.Tests
 				&& ResidentManager.Instance.isEffectEnd, "the tree");
 		}
 
-		/// <summary>The tree entered with one spirit (made on the server; lifeTime seconds of life if not 0): its instance id.</summary>
-		public static ulong EnterWithSpirit(GameHarness h, long lifeTime = 0)
+		/// <summary>
+		/// The tree entered with one spirit (made on the server; with lifeTime seconds of life if not 0 and the parameters
+		/// given, as a client's view the server takes over): its instance id.
+		/// </summary>
+		public static ulong EnterWithSpirit(GameHarness h, long lifeTime = 0, JsonObject param = null)
 		{
 			ulong spirit = 0;
 			Enter(h, s =>
 			{
 				Server(h, s, "spirits_add_nuts", new JsonObject { ["add_nuts"] = Nuts(1, 3) });
 				spirit = (ulong)Server(h, s, "spirits_add", new JsonObject { ["spirits_add_id"] = 1 })["add_spirits_instance_id"];
-				if (lifeTime != 0)
+				if (lifeTime != 0 || param != null)
 				{
-					Server(h, s, "spirits_login", new JsonObject { ["spirits"] = new JsonArray(new JsonObject { ["instance_id"] = spirit, ["status"] = 1, ["life_time"] = lifeTime }) });
+					JsonObject view = param ?? new JsonObject();
+					view["instance_id"] = spirit;
+					view["status"] = 1;
+					view["life_time"] = lifeTime != 0 ? lifeTime : 7 * 24 * 3600;
+					Server(h, s, "spirits_login", new JsonObject { ["spirits"] = new JsonArray(view) });
 				}
 			});
 			h.TakeServerLog();
