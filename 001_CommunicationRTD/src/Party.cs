@@ -107,18 +107,17 @@ public static class Party
 		List<ClientData.UnitParty> partyList = ClientData.m_UnitParty;
 		int num = GetQuestMemberNum(partyList);
 
+		// One entry per party slot (the helper's too), null for an empty slot: the skills and the save read members by slot.
 		m_Root = new GameObject("Party");
-		List<Character> units = new List<Character>(num);
+		PartyUnit = new Character[num];
 		for (int i = 0; i < num; i++)
 		{
 			if (partyList[i] == null || partyList[i].unit == null || partyList[i].unit.master == null)
 			{
 				continue;
 			}
-			Character unit = CreateUnit(partyList[i].unit, units.Count);
-			units.Add(unit);
+			PartyUnit[i] = CreateUnit(partyList[i].unit, i);
 		}
-		PartyUnit = units.ToArray();
 
 		MaxLife = Mathf.Min(ClientData.GetPartyHP(ref ClientData.m_UnitParty, num), GlobalDefines.PartyMaxLife);
 		m_Recover = ClientData.GetPartyRecover(ref ClientData.m_UnitParty, num);
@@ -264,6 +263,10 @@ public static class Party
 
 		for (int i = 0; i < PartyUnit.Length; i++)
 		{
+			if (PartyUnit[i] == null)
+			{
+				continue;
+			}
 			CharacterData charaData = PartyUnit[i].CharaData;
 			if (restore.m_MemberElement != null && i < restore.m_MemberElement.Length)
 			{

@@ -1732,6 +1732,9 @@ public class SaveDataManager
 			if (m_GameRestore.m_MemberRestoreData[i] == null) {
 				m_GameRestore.m_MemberRestoreData[i] = new UnitRestoreData ();
 			}
+			if (Party.PartyUnit [i] == null) {
+				continue;
+			}
 			m_GameRestore.m_MemberRestoreData[i].Save(Party.PartyUnit[i].CharaData);
 		}
 
@@ -1806,6 +1809,9 @@ public class SaveDataManager
 		m_GameRestore.m_Accessories = new int[GlobalDefines.PartyMemberMax * 6];
 
 		for(int t = 0; t < Party.PartyUnit.Length; t++){
+			if (Party.PartyUnit [t] == null) {
+				continue;
+			}
 			MasterDataRTD.UnitData array = Party.PartyUnit[t].CharaData.m_UnitData;
 			if (array == null) {
 				continue;

@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+using CommunicationRTD;
+using GameStatusManager;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// Jobs of the main menu's quest screens: the quest list, the helper list and the party confirm take the player into
+	// the battle; the battle scene orders the quest.
+	public class QuestTests
+	{
+		[Fact]
+		public void QuestHelperAndPartyConfirmTakeTheChosenPartyIntoTheBattle()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				QuestScreens.ToWorldMap(h);
+				h.TakeServerLog();
+				MMQuest list = QuestScreens.OpenArea(h, 1, 2);
+				// Area 2 lists its first quest; the next opens once it is cleared.
+				Assert.Equal(new List<int> { 10001 }, list.m_List.ConvertAll(p => p.GetQuestMaster().id));
+				QuestScreens.PickQuest(list, 10001);
+				QuestScreens.PickHelper(h, 1);
+				QuestScreens.Start(h);
+
+				Assert.Equal(new List<string> { "get_helpers 1000", "get_level_master 1000", "form_units 1000" }, h.TakeServerLog());
+				HelperData helper = ClientData.m_Helpers[1];
+				Assert.Same(helper, MainMenu.m_HelperData);
+				Assert.Equal(10001, ClientData.m_SelectedQuest.id);
+				Assert.True(ClientData.m_Battling);
+				// The battle party: the leader first, the helper in the quest's last slot (4 members).
+				Assert.Equal(6, ClientData.m_BattleParty.Length);
+				Assert.Equal(17270, ClientData.m_BattleParty[0].m_UnitData.unit_id);
+				Assert.Equal(helper.unit_id, ClientData.m_BattleParty[3].m_UnitData.unit_id);
+				Assert.Equal(helper.unit_level, ClientData.m_BattleParty[3].m_UnitData.level);
+				Assert.True(ClientData.m_BattleParty[3].m_UnitData.isHelper);
+				// The level's enemies come from the level data the confirm screen fetched.
+				Assert.Equal(SaveDataManager.LoadLevelDataMasterDB("10001").enemy_table_master.enemy_list.Length, ClientData.m_EnemyTable.enemy_list.Length);
+			}
+		}
+
+		[Fact]
+		public void AQuestCostingMoreActionPointsThanLeftIsStoppedAtTheListAndRefusedByTheServer()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				QuestScreens.ToWorldMap(h);
+				// Two runs of the Ogre's Den (8 each) and one of the Green Meadow (3), ordered as the battle scene orders
+				// its quest: 1 of 20 left.
+				foreach (int quest in new[] { 10003, 10003, 10001 })
+				{
+					ClientData.m_SelectedQuest = ClientData.GetQuestMaster(quest);
+					ComManager.Instance.OrderQuest(quest, 0, 0);
+					h.RunUntil(ComManager.IsEnd, "order_quest");
+					Assert.Equal(PROC_CODE.OK, ComManager.m_LastError);
+				}
+				Assert.Equal(1, ClientData.m_ComPlayerData.action_point);
+				h.TakeServerLog();
+
+				// The list stops the Green Meadow (3): the dialog offers the shop or another quest.
+				MMQuest list = QuestScreens.OpenArea(h, 1, 2);
+				QuestScreens.PickQuest(list, 10001);
+				h.RunUntil(() => GameHarness.Shown(DlgType.Button2) != null, "the dialog of too few action points");
+				Assert.Equal(GameText.Get("DLG_NOST"), GameHarness.Shown(DlgType.Button2).Messages[0].text);
+				h.Play("click:DialogButton2/ButtonCancel");
+				QuestScreens.Wait<MMQuest>(h, UIMainMenu.MENU_MODE.SELECT_QUEST);
+				Assert.Empty(h.TakeServerLog());
+
+				// Ordered anyway (as the battle scene does), the server refuses it and takes nothing.
+				ClientData.m_SelectedQuest = ClientData.GetQuestMaster(10001);
+				ComManager.Instance.OrderQuest(10001, 0, 0);
+				h.RunUntil(ComManager.IsEnd, "order_quest");
+				Assert.Equal(PROC_CODE.QUEST_BAD_CONDITION, ComManager.m_LastError);
+				Assert.Equal(new List<string> { "order_quest 2102" }, h.TakeServerLog());
+				Assert.Equal(1, ClientData.m_ComPlayerData.action_point);
+				JsonObject auth = h.Api("auth_user", new JsonObject { ["uuid"] = SaveDataManager.m_UUID });
+				Assert.Equal(1, (int)auth["result"]["action_point"]);
+			}
+		}
+	}
+}
