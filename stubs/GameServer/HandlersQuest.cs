@@ -1,4 +1,4 @@
-// Stand-in for the game's server (not rebuilt): quests — order_quest (takes action points, decides the enemies and their
+// Stand-in for the game's server (not rebuilt): quests — order_quest (takes action points and a map event's run, decides the enemies and their
 // drops from the level data), clear_quest / clear_quest2 / clear_quest3 (exp, money, unit exp, the dropped books,
 // missions, first-clear reward), continue_quest, get_quest_info, notify_gameover_retire, mission rewards, map events.
 using System;
@@ -47,6 +47,16 @@ namespace GameServer
 				int cost = J.Int(quest, "stamina");
 				if (J.Int(c.Req, "bonus_stamina") == 1) cost = (cost + 1) / 2;
 				Check(u.ActionPoint >= cost, QUEST_BAD_CONDITION);
+				// A map event's quest uses one of the event's runs.
+				uint mapEvent = (uint)J.Long(quest, "parent_map_event_id");
+				if (mapEvent != 0)
+				{
+					JsonObject ev = Data.Row(GameData.MAP_EVENT, "id", mapEvent);
+					uint used;
+					u.MapEventCount.TryGetValue(mapEvent, out used);
+					Check(ev != null && used < J.Int(ev, "max_count"), QUEST_BAD_CONDITION);
+					u.MapEventCount[mapEvent] = used + 1;
+				}
 				u.ActionPoint -= cost;
 				run = new QuestRun { QuestId = questId, Floor = floor };
 				u.Run = run;

@@ -75,6 +75,12 @@ namespace Game.Tests
 			ClientData.m_PlayerLoginTime = DateTime.MinValue;
 			ClientData.m_SelectedQuest = null;
 			ClientData.mb_RequestLogin = true;
+			ClientData.m_Battling = false;
+			ClientData.m_BattleWin = false;
+			ClientData.SetQuestAreaID(0);
+			ClientData.m_MapEventID = 0;
+			MainMenu.m_SelectedQuest = null;
+			MainMenu.m_HelperData = null;
 			if (ClientData.m_PlayerUnits != null) ClientData.m_PlayerUnits.Clear();
 		}
 

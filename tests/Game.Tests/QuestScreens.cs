@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CommunicationRTD;
 using GameStatusManager;
 using UnityEngine;
 using Xunit.Sdk;
@@ -68,25 +69,24 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Loads the quest's level as LevelLoader.InitMap does, without the art it also loads (asset bundles, the map
-		/// table, effects, models), which is not here: the level data into the loader and the map cells built from it
-		/// (LevelCellManager.OnLoadLevel); then marks the level loaded, and GameManager starts the quest (game start).
+		/// The quest's start in the battle scene as GameManager makes it once the level is loaded (game start: the party,
+		/// the panels, the comments; then SaveFunck's order of the quest). The level's art is not here, so LevelLoader never
+		/// finishes and neither do the map cells that SaveFunck's restore save reads: the save is left out.
 		/// </summary>
-		public static void LevelLoaded(GameHarness h)
+		public static PROC_CODE StartQuest(GameHarness h)
 		{
-			if (!LevelLoader.m_isInitialized)
-			{
-				LevelLoader loader = UnityEngine.Object.FindObjectOfType<LevelLoader>();
-				loader.Record = SaveDataManager.LoadLevelDataMasterDB(ClientData.LD_GetCurrentQuestID().ToString());
-				loader.StartIndexX = loader.Record.start_y;
-				loader.StartIndexY = loader.Record.start_x;
-				loader.LevelSizeX = loader.Record.width;
-				loader.LevelSizeY = loader.Record.height;
-				LevelCellManager.Instance.OnLoadLevel(loader);
-				LevelLoader.m_isInitialized = true;
-				StatusManager.Instance.CurrentGameState = GameState.GameStateGameStart;
-			}
-			h.RunUntil(() => StatusManager.Instance.CurrentGameState != GameState.GameStateGameStart, "the quest's start");
+			StatusManager.Instance.CurrentGameState = GameState.GameStateField;
+			PlayerData.StartInit();
+			Party.Init();
+			Singleton<PanelDeck>.Instance.InitDeck();
+			Singleton<SelectPanelManager>.Instance.InitPanel();
+			Singleton<CommentManager>.Instance.Init();
+			AccessoryParty.OnQuestStart();
+			SaveDataManager.SetRestoreSave(true);
+			ClientData.m_DeathDropCount = 0;
+			ComManager.Instance.OrderQuest(ClientData.m_SelectedQuest.id, MainMenu.m_HelperData.user_id, 0);
+			h.RunUntil(ComManager.IsEnd, "order_quest");
+			return ComManager.m_LastError;
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 using CommunicationRTD;
 using GameStatusManager;
@@ -77,6 +78,44 @@ namespace Game.Tests
 				Assert.Equal(1, ClientData.m_ComPlayerData.action_point);
 				JsonObject auth = h.Api("auth_user", new JsonObject { ["uuid"] = SaveDataManager.m_UUID });
 				Assert.Equal(1, (int)auth["result"]["action_point"]);
+			}
+		}
+
+		[Fact]
+		public void AMapEventGivesItsRewardAndAnotherOpensItsQuestWhoseRunsItCounts()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				QuestScreens.ToWorldMap(h);
+				QuestScreens.Wait<MMWorldMap>(h, UIMainMenu.MENU_MODE.WORLD_MAP).OnFieldIcon(new GameObject("FieldIcon"), WorldMap.eIconEventType.TOUCH_FIELDICON, 1);
+				MMFieldMap field = QuestScreens.Wait<MMFieldMap>(h, UIMainMenu.MENU_MODE.FIELD_MAP);
+				h.TakeServerLog();
+
+				// The merchant (a reward event): its dialog's OK claims the gift, which goes to the present box.
+				Assert.True(field.OnMapEventIcon(new GameObject("EventIcon"), WorldMap.eIconEventType.TOUCH_MAPEVENTICON, 1));
+				h.Play("click:m_ButtonOK");
+				h.RunUntil(() => ComManager.IsEnd() && ClientData.GetMapEventCount(1) != 0 && ClientData.m_Presents.Count != 0, "the present box updated");
+				Assert.Equal(new List<string> { "post_map_event 1000", "get_presents 1000" }, h.TakeServerLog());
+				Assert.Equal(1, ClientData.GetMapEventCount(1));
+				Assert.Single(ClientData.m_Presents, p => p.present_type == 1 && p.present_param_0 == 500 && p.message == "A gift from the wandering merchant.");
+
+				// The caravan (a quest event): its dialog's OK lists the event's quest, which counts a run when ordered.
+				h.RunUntil(() => field.OnMapEventIcon(new GameObject("EventIcon"), WorldMap.eIconEventType.TOUCH_MAPEVENTICON, 2), "the field map taking the touch");
+				h.Play("click:m_ButtonOK");
+				MMQuest list = QuestScreens.Wait<MMQuest>(h, UIMainMenu.MENU_MODE.SELECT_QUEST);
+				Assert.Equal(new List<int> { 10005 }, list.m_List.ConvertAll(p => p.GetQuestMaster().id));
+				QuestScreens.PickQuest(list, 10005);
+				QuestScreens.PickHelper(h, 0);
+				QuestScreens.Start(h);
+				Assert.Equal(1, ClientData.GetMapEventCount(2));
+				Assert.Equal(PROC_CODE.OK, QuestScreens.StartQuest(h));
+				Assert.Equal(18, ClientData.m_ComPlayerData.action_point);
+
+				string session = h.ServerSession();
+				JsonArray box = (JsonArray)h.Api("get_presents", new JsonObject(), session)["result"];
+				Assert.Single(box, p => (int)p["present_type"] == 1 && (string)p["message"] == "A gift from the wandering merchant.");
+				JsonArray counts = (JsonArray)h.Api("login", new JsonObject(), session)["result"]["map_event_count"];
+				Assert.Equal(new[] { "1:1", "2:1" }, counts.Select(c => (uint)c["event_id"] + ":" + (uint)c["count"]).OrderBy(c => c));
 			}
 		}
 	}
