@@ -81,6 +81,10 @@ namespace Game.Tests
 			ClientData.m_MapEventID = 0;
 			MainMenu.m_SelectedQuest = null;
 			MainMenu.m_HelperData = null;
+			ClientData.m_ExtLife.InitPram();
+			ClientData.m_ExtAttack.InitPram();
+			ClientData.m_ExtHeal.InitPram();
+			ClientData.m_ExtFriendPt.InitPram();
 			if (ClientData.m_PlayerUnits != null) ClientData.m_PlayerUnits.Clear();
 		}
 
