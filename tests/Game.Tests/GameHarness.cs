@@ -75,6 +75,16 @@ namespace Game.Tests
 			ClientData.m_PlayerLoginTime = DateTime.MinValue;
 			ClientData.m_SelectedQuest = null;
 			ClientData.mb_RequestLogin = true;
+			ClientData.m_Battling = false;
+			ClientData.m_BattleWin = false;
+			ClientData.SetQuestAreaID(0);
+			ClientData.m_MapEventID = 0;
+			MainMenu.m_SelectedQuest = null;
+			MainMenu.m_HelperData = null;
+			ClientData.m_ExtLife.InitPram();
+			ClientData.m_ExtAttack.InitPram();
+			ClientData.m_ExtHeal.InitPram();
+			ClientData.m_ExtFriendPt.InitPram();
 			if (ClientData.m_PlayerUnits != null) ClientData.m_PlayerUnits.Clear();
 			UIMenuCtrl.m_CloseMenuCount = 0;
 			UIMenuCtrl.m_OpenMenuCount = 0;
