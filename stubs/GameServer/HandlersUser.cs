@@ -101,18 +101,13 @@ namespace GameServer
 				u.TotalLoginDays++;
 				u.SequenceLoginDays = u.LastLoginDay == today.AddDays(-1) ? u.SequenceLoginDays + 1 : 1;
 				u.LastLoginDay = today;
-				// The monthly bonus of the n-th login day of the month, the sequence bonus of n days in a row.
+				// The monthly bonus of the n-th login day of the month. The sequence bonus of n days in a row is no present:
+				// the client raises the party's values from sequence_login_days and the sequence table.
 				JsonObject monthly = Data.Row(GameData.LOGIN_BONUS, "day", u.LoginDays);
 				if (monthly != null)
 				{
 					int type = J.Int(monthly, "present_type");
 					SendPresent(u, 0, "", type, J.Int(monthly, "present_param"), type == 4 ? 1 : 0, "Login bonus: day " + u.LoginDays + ".", c.Now);
-				}
-				JsonObject sequence = Data.Row(GameData.SEQUENCE_LOGIN_BONUS, "add_day", u.SequenceLoginDays);
-				if (sequence != null)
-				{
-					int type = J.Int(sequence, "type");
-					SendPresent(u, 0, "", type, J.Int(sequence, "num"), type == 4 ? 1 : 0, J.Str(sequence, "text"), c.Now);
 				}
 			}
 			JsonArray collection = new JsonArray();

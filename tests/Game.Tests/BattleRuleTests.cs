@@ -75,14 +75,14 @@ namespace Game.Tests
 		}
 
 		// Knight 300-900 life, 100-300 attack, 40-120 heal over levels 1-20, party skill "life +10%"; Archer 260/110/50 at
-		// level 1, "attack +10%"; Wizard 240-720/120-360/60-180, "attack +10%". Login streaks: day 1 life +500%, day 2
-		// attack +20%. An attack bonus is taken in floats (percent * 0.01f * attack) and cut to a whole number: 10% of 300
+		// level 1, "attack +10%"; Wizard 240-720/120-360/60-180, "attack +10%". Login streaks: day 1 life +5%, day 2
+		// attack +5%. An attack bonus is taken in floats (percent * 0.01f * attack) and cut to a whole number: 10% of 300
 		// gives 29.
 		[Theory]
 		[InlineData("17270:1", 0, 260, 50, 0, 0, 120, 0)]
 		[InlineData("17264:1", 0, 330, 40, 100, 0, 0, 0)]
 		[InlineData("17264:20,17270:1,-,17273:10", 0, 1789, 286, 329, 0, 120, 256)]
-		[InlineData("17264:20,17270:1,-,17273:10", 2, 9924, 286, 389, 0, 142, 302)]
+		[InlineData("17264:20,17270:1,-,17273:10", 2, 1871, 286, 344, 0, 126, 267)]
 		public void PartyValuesComeFromTheMembersTheirPartySkillsAndTheLoginStreak(string members, int streak, int life, int recover,
 			int knight, int lancer, int archer, int wizard)
 		{

@@ -66,9 +66,9 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ToMainMenu(h);
+				ToMainMenu(h, id => h.Server.SendPresent(id, 1, 500, 0, "A gift"));
 				int money = ClientData.m_ComPlayerData.game_money;
-				// The login marked the box for a fetch: the day's bonus, 1000 gold and 500 for the first day in a row.
+				// The login marked the box for a fetch: the day's bonus of 1000 gold and the staff's 500.
 				MMEtcPresent box = Open<MMEtcPresent>(h, MENU_MODE.ETC_PRESENT);
 				Assert.Equal(new List<string> { "get_presents 1000" }, h.TakeServerLog());
 				Assert.Equal(2, ClientData.m_Presents.Count);
@@ -105,6 +105,7 @@ namespace Game.Tests
 					Call(h, bob, "send_friend_request", new JsonObject { ["friend_user_id"] = id.ToString() });
 					h.Api("accept_friend_request", new JsonObject { ["friend_user_id"] = new JsonArray(bob.Id) }, h.ServerSession());
 					Call(h, bob, "send_present", new JsonObject { ["friend_user_id"] = id.ToString(), ["unit_instance_id"] = sent["instance_id"].ToString() });
+					h.Server.SendPresent(id, 1, 500, 0, "A gift");
 				});
 				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetPresents()));
 				h.TakeServerLog();
