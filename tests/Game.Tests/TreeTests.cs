@@ -208,11 +208,18 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				// One second of life left (the spirit's clock is the device's: the test runs until a second has passed).
+				// One second of life left. The spirit's clock is the device's, so frames alone don't age it: the test lets real time
+				// pass between frames (ten seconds at most).
 				ulong spirit = TreeSteps.EnterWithSpirit(h, 1);
 				ChibiAI ai = TreeSteps.Chibi(spirit);
 
-				h.RunUntil(() => ai.IsGrave() && ComManager.IsEnd() && !SceneYorishiroTree.IsRequesting(), "the spirit's death", 30000);
+				Func<bool> dead = () => ai.IsGrave() && ComManager.IsEnd() && !SceneYorishiroTree.IsRequesting();
+				for (int i = 0; i < 500 && !dead(); i++)
+				{
+					h.RunFrames(1);
+					System.Threading.Thread.Sleep(20);
+				}
+				h.RunUntil(dead, "the spirit's death", 1);
 
 				Assert.Equal(new List<string> { "spirits_dead 1000" }, h.TakeServerLog());
 				Assert.Empty(YorishiroTreeData.GetInstance().m_Spirits);
