@@ -9,7 +9,7 @@ namespace Challenge
 		/// <summary>
 		/// 敵の格の数 (QuestChallengeMaster.grade: 0 通常, 1 ユニット敵, 2 ボス)
 		/// </summary>
-		public const int GRADE_NUM = 3;
+		private const int GRADE_NUM = 3;
 
 		public bool Attack;						// 攻撃した
 		public bool Continue;					// コンティニューした

@@ -567,6 +567,16 @@ public class GameManager : Singleton<GameManager> {
                 break;
 
             // ゲーム終了
+            // クエストクリア: Tipsを閉じたら結果を保存し、勝利としてメインメニュー(クエスト結果)へ
+            case GameState.GameStateGameClear:
+                if( !Singleton<BattleManager>.Instance.Tips.Active ) {
+                    Singleton<GameStatus>.Instance.QuestClearBonus();
+                    QuestClearSetup();
+                    ClientData.m_BattleWin = true;
+                    StartTitleMenu();
+                }
+                break;
+
             case GameState.GameStateGameEnd:
                 if( m_PassedTime > GlobalDefines.FadeTime_ToEnd ) {
                     if ( ComManager.IsEnd() ) {

@@ -185,6 +185,7 @@ public static class Party
 			go.transform.position = pos;
 			go.AddComponent<Animation>();
 			go.AddComponent<AnimationController>();
+			go.AddComponent<SkinnedMeshRenderer>();
 			unit = go.AddComponent<Character>();
 			UnitFactory.SetupCharacter(unit, unitData);
 		}

@@ -111,6 +111,16 @@ public class TitleMenu : UIBase
 				{
 					Debug.Log(">Title : user " + ClientData.m_ComPlayerData.user_id.ToString());
 					m_Mode = 200;
+					// A quest left in the middle (the battle's restore save) is resumed: its quest is set up again,
+					// the server's battle info fetched, and the battle scene loaded instead of the main menu.
+					SaveDataManager.LoadFuncGameRestore();
+					if (SaveDataManager.CheckGameRestoreActive())
+					{
+						Debug.Log(">Title : resume quest " + SaveDataManager.m_GameRestore.m_QuestID.ToString());
+						ClientData.LD_SetupRestoreQuest(SaveDataManager.m_GameRestore.m_QuestID);
+						StartCoroutine(Singleton<ComManager>.Instance.GetQuestInfo());
+						m_Mode = 400;
+					}
 				}
 				else
 				{
@@ -157,6 +167,20 @@ public class TitleMenu : UIBase
 			break;
 		case 300:
 			// シーン切り替え待ち
+			break;
+		case 400:
+			if (ComManager.IsEnd())
+			{
+				Singleton<ResidentManager>.Instance.FadeOut(m_FadeTime, false);
+				m_Mode++;
+			}
+			break;
+		case 401:
+			if (Singleton<ResidentManager>.Instance.isEffectEnd)
+			{
+				SceneManager.ChangeScene(GlobalDefines.SCENE_INDEX.MAIN_GAME, false);
+				m_Mode = 300;
+			}
 			break;
 		}
 	}

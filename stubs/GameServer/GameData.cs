@@ -1,7 +1,9 @@
 // Stand-in for the game's server (not rebuilt): the data files of data/. master/<TABLE>.json are the master tables the
 // client downloads with get_master (file name = the MASTERDB name, its index = the table's type number), levels.json the
 // level data per quest (get_level_master), server.json the rules only the server knows (starting values, prices, gacha
-// and drop tables, presents, helpers), com_text.json the common texts. A table's hash is the MD5 of its rows as served.
+// and drop tables, presents, helpers), com_text.json the common texts, dlc/<file> the downloadable asset bundles there
+// are placeholders of (a placeholder bundle names the blank prefabs it holds, one a line; see the engine stand-in's
+// AssetBundle). A table's hash is the MD5 of its rows as served.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,9 +39,11 @@ namespace GameServer
 
 		public readonly JsonObject Rules;
 		public readonly byte[] ComTextBytes;
+		readonly string m_Dir;
 
 		public GameData(string dir)
 		{
+			m_Dir = dir;
 			for (int i = 0; i < MasterNames.Length; i++)
 			{
 				string file = Path.Combine(dir, "master", MasterNames[i] + ".json");
@@ -52,6 +56,13 @@ namespace GameServer
 			}
 			Rules = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "server.json")));
 			ComTextBytes = File.ReadAllBytes(Path.Combine(dir, "com_text.json"));
+		}
+
+		/// <summary>The downloadable file of that name (an asset bundle): its placeholder, else no bytes.</summary>
+		public byte[] Dlc(string fileName)
+		{
+			string file = Path.Combine(m_Dir, "dlc", Path.GetFileName(fileName));
+			return File.Exists(file) ? File.ReadAllBytes(file) : new byte[0];
 		}
 
 		public static bool IsMaster(int type) { return type >= 0 && type < MasterNames.Length; }

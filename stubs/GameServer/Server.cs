@@ -132,7 +132,7 @@ namespace GameServer
 				}
 				else if (path.StartsWith("/rtd/dlc/", StringComparison.Ordinal))
 				{
-					Send(res, new byte[0], "application/octet-stream");
+					Send(res, m_Game.Data.Dlc(path), "application/octet-stream");
 				}
 				else
 				{

@@ -1,7 +1,11 @@
-// Stand-in for the Unity engine: assets. Resources.Load finds text assets only: a file <path>.bytes, .txt or .json
-// under Resources/ beside the program (the game's Resources folder is copied there); everything else, and
-// AssetBundle.Load, gives null. Caching has nothing cached.
+// Stand-in for the Unity engine: assets. Resources.Load finds, under Resources/ beside the program (the game's
+// Resources folder is copied there), text assets (a file <path>.bytes, .txt, .json or .xml) and blank prefabs (an empty
+// placeholder file <path>.prefab: a game object named after it, which the host may give its scripts and their parts
+// (EngineHost.PrefabLoader), no art; kept out of the scene like a prefab asset, the same one on each load); everything
+// else gives null. An AssetBundle made from downloaded bytes is a placeholder bundle: the bytes name the blank prefabs it
+// holds, one a line, which Load gives the same way; anything else in it is null. Caching has nothing cached.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -52,13 +56,26 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		static readonly string[] TextExtensions = { ".bytes", ".txt", ".json" };
+		static readonly string[] TextExtensions = { ".bytes", ".txt", ".json", ".xml" };
+		static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{
+			if (systemTypeInstance == null || systemTypeInstance.IsAssignableFrom(typeof(GameObject)))
+			{
+				GameObject prefab;
+				if (s_Prefabs.TryGetValue(path, out prefab)) return prefab;
+				string file = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", path + ".prefab");
+				if (System.IO.File.Exists(file))
+				{
+					prefab = Placeholder(path);
+					s_Prefabs[path] = prefab;
+					return prefab;
+				}
+			}
 			if (systemTypeInstance != null && !systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
 			foreach (string extension in TextExtensions)
 			{
@@ -67,16 +84,60 @@ namespace UnityEngine
 			}
 			return null;
 		}
+
+		internal static void Reset() { s_Prefabs.Clear(); }
+
+		// Built inactive so that no script wakes while the host fills it, then taken out of the scene's lists (as a prefab
+		// asset is) and made active.
+		internal static GameObject Placeholder(string path)
+		{
+			GameObject go = new GameObject(System.IO.Path.GetFileName(path));
+			go.m_ActiveSelf = false;
+			if (EngineHost.PrefabLoader != null) EngineHost.PrefabLoader(path, go);
+			foreach (GameObject part in Engine.Subtree(go))
+			{
+				Engine.Objects.Remove(part);
+				foreach (Component c in part.m_Components)
+				{
+					if (c is MonoBehaviour) Engine.Behaviours.Remove((MonoBehaviour)c);
+				}
+			}
+			go.m_ActiveSelf = true;
+			return go;
+		}
+
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 		public static void UnloadAsset(Object assetToUnload) { }
 	}
 
 	public sealed class AssetBundle : Object
 	{
+		readonly Dictionary<string, GameObject> m_Prefabs = new Dictionary<string, GameObject>();
+
+		internal AssetBundle(byte[] bytes)
+		{
+			foreach (string line in System.Text.Encoding.UTF8.GetString(bytes ?? new byte[0]).Split('\n'))
+			{
+				if (line.Trim().Length > 0) m_Prefabs[line.Trim()] = null;
+			}
+		}
+
 		public Object mainAsset { get { return null; } }
-		public Object Load(string name) { return null; }
-		public Object Load(string name, Type type) { return null; }
-		public bool Contains(string name) { return false; }
+		public Object Load(string name) { return Load(name, typeof(Object)); }
+
+		public Object Load(string name, Type type)
+		{
+			GameObject prefab;
+			if (name == null || !m_Prefabs.TryGetValue(name, out prefab) || (type != null && !type.IsAssignableFrom(typeof(GameObject)))) return null;
+			if (prefab == null)
+			{
+				prefab = Resources.Placeholder(name);
+				m_Prefabs[name] = prefab;
+			}
+			return prefab;
+		}
+
+		public bool Contains(string name) { return name != null && m_Prefabs.ContainsKey(name); }
 		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 

@@ -16,6 +16,10 @@ namespace UnityEngine
 		// Creates a loaded scene's root objects; called with the scene name by Application.LoadLevel(Additive).
 		public static Action<string> SceneLoader;
 
+		// Fills a blank prefab that Resources.Load or a placeholder AssetBundle makes (the path or asset name asked, the
+		// inactive object): the scripts its root holds and the parts their references point at.
+		public static Action<string, GameObject> PrefabLoader;
+
 		// Set by Application.Quit.
 		public static bool QuitRequested { get; internal set; }
 
@@ -40,7 +44,7 @@ namespace UnityEngine
 		}
 
 		// Destroys everything (with OnDisable/OnDestroy) and clears the engine state: time, frame count, input,
-		// coroutines, pending loads and requests, scenes, the quit request and the recorded exceptions.
+		// coroutines, pending loads and requests, scenes, the prefabs loaded, the quit request and the recorded exceptions.
 		public static void Reset()
 		{
 			Engine.DestroyAll();
@@ -51,6 +55,8 @@ namespace UnityEngine
 			Time.Reset();
 			Scenes = new string[0];
 			SceneLoader = null;
+			PrefabLoader = null;
+			Resources.Reset();
 			FrameTime = 1f / 30f;
 			QuitRequested = false;
 			Exceptions.Clear();

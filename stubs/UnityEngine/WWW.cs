@@ -86,7 +86,7 @@ namespace UnityEngine
 			get
 			{
 				if (!m_Done || m_Error != null) return null;
-				if (m_AssetBundle == null) m_AssetBundle = new AssetBundle();
+				if (m_AssetBundle == null) m_AssetBundle = new AssetBundle(m_Bytes);
 				return m_AssetBundle;
 			}
 		}

@@ -19,6 +19,9 @@ namespace Game.Tests
 			QuestScreens.PickHelper(Harness, 1);
 			QuestScreens.Start(Harness);
 			if (QuestScreens.StartQuest(Harness) != PROC_CODE.OK) throw new InvalidOperationException("order_quest failed");
+			// The tests make parties of their own; Party.Init takes a party's life and soul from the battle's restore save
+			// while there is one, so the quest's save is dropped as the main menu drops it.
+			SaveDataManager.SaveFuncGameRestoreClear();
 		}
 
 		public void Dispose()

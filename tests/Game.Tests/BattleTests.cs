@@ -10,8 +10,8 @@ using Xunit;
 namespace Game.Tests
 {
 	// Jobs of the battle: the battle scene orders the quest and starts the party, the clear keeps the quest's result, the
-	// main menu's result screen sends it, the battle menu's retire ends the quest. The level's art (map table, models,
-	// effects) is not here, so the battle's own turns cannot run: the managers' methods run in the order the game calls them.
+	// main menu's result screen sends it, the battle menu's retire ends the quest. The scene runs (blank art); nothing in the
+	// game leads from a won battle to the result screen, so the clear is made as GameManager makes it (QuestClearSetup).
 	public class BattleTests
 	{
 		// The Green Meadow with the second helper, taken into the battle scene through the quest screens.
@@ -36,10 +36,11 @@ namespace Game.Tests
 		}
 
 		// The quest cleared as GameManager clears it: the clear bonus, then the result kept for the result screen.
-		static void ClearQuest()
+		static void ClearQuest(GameHarness h)
 		{
-			GameStatus.Instance.QuestClearBonus();
-			typeof(GameManager).GetMethod("QuestClearSetup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(GameManager.Instance, null);
+			// The battle's clear phase (BattleManager) ends in this state; the game takes the quest's gains from there.
+			StatusManager.Instance.CurrentGameState = GameState.GameStateGameClear;
+			h.RunUntil(() => ClientData.m_BattleWin, "the clear taken");
 		}
 
 		static JsonObject ServerUser(GameHarness h)
@@ -69,7 +70,7 @@ namespace Game.Tests
 				Assert.Equal(ClientData.GetPartyHP(ref ClientData.m_UnitParty, 4), Party.MaxLife);
 				Assert.Equal(Party.MaxLife, Party.Life);
 
-				ClearQuest();
+				ClearQuest(h);
 				ClientData.QuestResultData result = Assert.Single(ClientData.m_QuestResult);
 				Assert.Equal(10001, result.m_QuestID);
 				Assert.Equal((uint)Party.Soul, result.m_PartySoul);
@@ -85,7 +86,7 @@ namespace Game.Tests
 				EnterBattle(h);
 				Assert.Equal(PROC_CODE.OK, QuestScreens.StartQuest(h));
 				BeatEveryEnemy();
-				ClearQuest();
+				ClearQuest(h);
 				ClientData.QuestResultData result = ClientData.m_QuestResult[0];
 				List<int> books = ClientData.m_LastGetEnemyInfo.Where(e => e.drop_unit_id != 0).Select(e => e.drop_unit_id).ToList();
 				int money = ClientData.m_LastGetEnemyInfo.Sum(e => ClientData.GetEnemyData(e.enemy_id).Gold);
@@ -93,13 +94,10 @@ namespace Game.Tests
 				Assert.Equal((uint)ClientData.m_LastGetEnemyInfo.Sum(e => e.unit_exp), result.m_GetUnitExp);
 				h.TakeServerLog();
 
-				// Back in the main menu after the won battle (nothing left in the game marks a cleared quest won: the test
-				// does), the result screen sends the clear.
-				ClientData.m_BattleWin = true;
-				SceneManager.ChangeScene(GlobalDefines.SCENE_INDEX.MAIN_MENU, false);
-				h.RunUntil(() => MainMenu.Instance != null && MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.QUEST_RESULT
-					&& ClientData.m_QuestResultPlayer != null && ComManager.IsEnd(), "the result screen's clear");
-				Assert.Contains("clear_quest3 1000", h.TakeServerLog());
+				// Back in the main menu after the won battle, the result screen sends the clear.
+				h.RunUntil(() => h.TakeServerLog().Contains("clear_quest3 1000"), "the result screen's clear");
+				h.RunUntil(ComManager.IsEnd, "the clear's answer");
+				Assert.Equal(UIMainMenu.MENU_MODE.QUEST_RESULT, MainMenu.Instance.m_MenuMode);
 
 				JsonObject user = ServerUser(h);
 				Assert.Equal(3000 + money, (int)user["game_money"]);
@@ -115,6 +113,60 @@ namespace Game.Tests
 			}
 		}
 
+		// The first run's tutorial battle as the player plays it: the starter unit and name, then on the battle scene a tap
+		// on the panel the tutorial points at (the top row's right end) and the tutorial's OK, again and again up to the
+		// boss, whose fall clears the quest; then the tips dialog, and the main menu's result. The panels' roads are random
+		// (the test fixes the seed; the list has moves to spare).
+		[Fact]
+		public void TheFirstRunPlaysTheTutorialBattleToTheClearAndItsResult()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				UnityEngine.Random.seed = 1;
+				string moves = "";
+				for (int i = 0; i < 35; i++) moves += ",tap:560;216,wait:90,click:Dialog_tutorial(Clone)/ButtonOK";
+				h.Play("wait:60,tap,click:m_FirstMsgDialog/ButtonOK,click:m_SelectChara1,click:m_SelectDialog/ButtonOK,click:m_PartyDialog/ButtonOK,"
+					+ "click:m_NameInputMsg/ButtonOK,text:Player1,click:m_NameInputDialog/ButtonOK,click:DialogButton2/ButtonOK,scene:Main,wait:150"
+					+ moves + ",click:DialogButton1/ButtonOK", 9000);
+
+				Assert.Equal(80000, ClientData.m_SelectedQuest.id);
+				Assert.Equal(GameState.GameStateGameClear, StatusManager.Instance.CurrentGameState);
+				Assert.Equal(TutorialManager.TutorialEvent.NEW_TUTO_1_STEP_11, TutorialManager.Instance.getPhase);
+				Assert.Null(EnemyManager.Instance.GetCurrentEnemy());
+				h.RunUntil(() => GameHarness.Shown(DlgType.Button1) == null, "the tips dialog closed");
+
+				// The won quest goes on to the main menu, whose result screen sends the clear.
+				h.RunUntil(() => h.TakeServerLog().Contains("clear_quest3 1000"), "the result's clear_quest3", 3000);
+				Assert.Equal("MainMenu", UnityEngine.Application.loadedLevelName);
+				Assert.False(ClientData.m_Battling);
+			}
+		}
+
+		// The battle keeps a restore save (SaveFunck at the game's start: the quest, the party's place and life, the level's
+		// cells). A restart resumes it: the title sets the quest up again, asks the server for its battle info and loads
+		// the battle, where the party stands where it stood with the life it had.
+		[Fact]
+		public void ABattleLeftInTheMiddleIsResumedAfterARestart()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				EnterBattle(h);
+				Assert.Equal(PROC_CODE.OK, QuestScreens.StartQuest(h));
+				int x = Singleton<LevelCellManager>.Instance.CurrentX, y = Singleton<LevelCellManager>.Instance.CurrentY;
+				int life = Party.Life;
+
+				h.Restart();
+				h.TakeServerLog();
+				h.Play("wait:60,tap");
+				h.RunUntil(() => UnityEngine.Application.loadedLevelName == "Main" && StatusManager.Instance.CurrentGameState == GameState.GameStateField,
+					"the resumed battle");
+
+				Assert.Equal(new List<string> { "auth_user 1000", "get_quest_info 1000" }, h.TakeServerLog());
+				Assert.Equal(10001, ClientData.m_SelectedQuest.id);
+				Assert.Equal(new[] { x, y, life }, new[] { Singleton<LevelCellManager>.Instance.CurrentX, Singleton<LevelCellManager>.Instance.CurrentY, Party.Life });
+			}
+		}
+
 		[Fact]
 		public void RetiringFromTheBattleEndsTheQuestOnTheServer()
 		{
@@ -124,9 +176,7 @@ namespace Game.Tests
 				Assert.Equal(PROC_CODE.OK, QuestScreens.StartQuest(h));
 				h.TakeServerLog();
 
-				// The player's turn (the panels take the hand, as the quest's first move allows); the device's back key asks
-				// whether to retire; yes.
-				Singleton<SelectPanelManager>.Instance.EnableSelect();
+				// On the player's turn the device's back key asks whether to retire; yes.
 				EngineHost.SetKey(KeyCode.Escape, true);
 				h.RunFrames(1);
 				EngineHost.SetKey(KeyCode.Escape, false);

@@ -52,6 +52,7 @@ namespace Game.Tests
 			m_Player = null;
 			EngineHost.Scenes = Player.SceneContent.Scenes;
 			EngineHost.SceneLoader = Player.SceneContent.Load;
+			EngineHost.PrefabLoader = Player.SceneContent.LoadPrefab;
 			Application.LoadLevel(0);
 			RunUntil(() => Application.loadedLevelName == "TitleMenu" && SceneManager.isLoaded && ResidentManager.Instance != null
 				&& ResidentManager.Instance.isComTextLoaded && ComManager.Instance != null, "the title with the resident scene");
@@ -74,6 +75,10 @@ namespace Game.Tests
 			ClientData.m_PlayerLogin = null;
 			ClientData.m_PlayerLoginTime = DateTime.MinValue;
 			ClientData.m_SelectedQuest = null;
+			ClientData.m_LastGetEnemyInfo = null;
+			ClientData.m_QuestClearTalkID = 0;
+			SaveDataManager.m_GameRestoreHeader = null;
+			SaveDataManager.m_GameRestore = null;
 			ClientData.mb_RequestLogin = true;
 			ClientData.m_Battling = false;
 			ClientData.m_BattleWin = false;

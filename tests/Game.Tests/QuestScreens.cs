@@ -69,23 +69,14 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The quest's start in the battle scene as GameManager makes it once the level is loaded (game start: the party,
-		/// the panels, the comments; then SaveFunck's order of the quest). The level's art is not here, so LevelLoader never
-		/// finishes and neither do the map cells that SaveFunck's restore save reads: the save is left out.
+		/// The quest's start in the battle scene: the level loads (LevelLoader), the game starts (the party, the panels,
+		/// the comments, the restore save of the level's cells), GameManager's SaveFunck orders the quest, and the panels
+		/// take the player's first move.
 		/// </summary>
 		public static PROC_CODE StartQuest(GameHarness h)
 		{
-			StatusManager.Instance.CurrentGameState = GameState.GameStateField;
-			PlayerData.StartInit();
-			Party.Init();
-			Singleton<PanelDeck>.Instance.InitDeck();
-			Singleton<SelectPanelManager>.Instance.InitPanel();
-			Singleton<CommentManager>.Instance.Init();
-			AccessoryParty.OnQuestStart();
-			SaveDataManager.SetRestoreSave(true);
-			ClientData.m_DeathDropCount = 0;
-			ComManager.Instance.OrderQuest(ClientData.m_SelectedQuest.id, MainMenu.m_HelperData.user_id, 0);
-			h.RunUntil(ComManager.IsEnd, "order_quest");
+			h.RunUntil(() => StatusManager.Instance.CurrentGameState == GameState.GameStateField && ClientData.m_LastGetEnemyInfo != null
+				&& ComManager.IsEnd() && Singleton<SelectPanelManager>.Instance.CanSelect(), "the quest's start, order and first move");
 			return ComManager.m_LastError;
 		}
 	}

@@ -15,12 +15,12 @@ namespace MasterDataRTD
 	public class UnitData
 	{
 		/// <summary>Global parameter ids of the status step one bonus point adds.</summary>
-		public const int GLOBAL_PARAM_BONUS_LIFE = 1000;
-		public const int GLOBAL_PARAM_BONUS_ATTACK = 1001;
-		public const int GLOBAL_PARAM_BONUS_HEAL = 1002;
+		private const int GLOBAL_PARAM_BONUS_LIFE = 1000;
+		private const int GLOBAL_PARAM_BONUS_ATTACK = 1001;
+		private const int GLOBAL_PARAM_BONUS_HEAL = 1002;
 
 		/// <summary>Number of accessory slots of a unit.</summary>
-		public const int ACCESSORY_SLOT_NUM = 6;
+		private const int ACCESSORY_SLOT_NUM = 6;
 
 		public ulong instance_id;
 		public uint user_id;
