@@ -600,8 +600,12 @@ public class GameManager : Singleton<GameManager> {
                 }
                 break;
 
+            case GameState.GameStateRetire:
             case GameState.GameStateContinueRetire:
-            //撤退
+            //撤退: 通知が終わったらメインメニューへ
+                if( ComManager.IsEnd() ) {
+                    StartTitleMenu();
+                }
                 break;
 
             default:

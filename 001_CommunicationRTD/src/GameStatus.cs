@@ -1,3 +1,5 @@
+using System.Collections;
+using GameStatusManager;
 using UnityEngine;
 
 /// <summary>
@@ -25,6 +27,82 @@ public class GameStatus : Singleton<GameStatus>
 	/// </summary>
 	[HideInInspector]
 	public bool m_ViewContinueDialog;
+
+	/// <summary>
+	/// このクエストでコンティニューした回数
+	/// </summary>
+	private int m_ContinueCount;
+
+	private void Start()
+	{
+		AppSingleton<StatusManager>.Instance.AddChangeGameStateHandler(GameState.GameStateGameOver, ChangeGameStateGameOverHandler);
+	}
+
+	protected override void OnDestroy()
+	{
+		if (AppSingleton<StatusManager>.Instance != null)
+		{
+			AppSingleton<StatusManager>.Instance.RemoveChangeGameStateHandler(GameState.GameStateGameOver, ChangeGameStateGameOverHandler);
+		}
+		base.OnDestroy();
+	}
+
+	/// <summary>
+	/// ゲームオーバーになったらコンティニュー画面を出す
+	/// </summary>
+	private void ChangeGameStateGameOverHandler(GameState oldState)
+	{
+		ContinueBack();
+	}
+
+	/// <summary>
+	/// コンティニュー画面の「コンティニュー」: サーバーが有償石を受け取ったらパーティを復活させて戦闘を続ける
+	/// </summary>
+	public void OnButton_Continue()
+	{
+		if (ContinueFlg)
+		{
+			ContinueFlg = false;
+			StartCoroutine(ContinueQuest());
+		}
+	}
+
+	private IEnumerator ContinueQuest()
+	{
+		yield return StartCoroutine(Singleton<ComManager>.Instance.ContinueQuest(m_ContinueCount + 1));
+		if (ComManager.m_LastError != CommunicationRTD.PROC_CODE.OK)
+		{
+			ContinueFlg = true;
+			yield break;
+		}
+		m_ContinueCount++;
+		CloseContinue();
+		Singleton<BattleManager>.Instance.Continue();
+	}
+
+	/// <summary>
+	/// コンティニュー画面の「あきらめる」: 負けとして通知し、撤退としてメインメニューへ戻る
+	/// </summary>
+	public void OnButton_GiveUp()
+	{
+		if (ContinueFlg)
+		{
+			ContinueFlg = false;
+			CloseContinue();
+			ClientData.m_BattleWin = false;
+			AppSingleton<StatusManager>.Instance.CurrentGameState = GameState.GameStateContinueRetire;
+			StartCoroutine(Singleton<ComManager>.Instance.NotifyGameoverRetire(Gameover_Retire_Factor.GAMEOVER));
+		}
+	}
+
+	private void CloseContinue()
+	{
+		m_ViewContinueDialog = false;
+		if (PanelContinue != null)
+		{
+			PanelContinue.SetActive(false);
+		}
+	}
 
 	/// <summary>
 	/// ショップからコンティニュー画面に戻る

@@ -167,6 +167,39 @@ namespace Game.Tests
 			}
 		}
 
+		// A game over opens the continue panel. Continuing pays the server its quartz, fills the party's life and goes on
+		// with the battle; at the next game over, giving up tells the server the quest is lost and goes to the main menu.
+		[Fact]
+		public void AGameOverIsContinuedForQuartzOrGivenUp()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				EnterBattle(h);
+				Assert.Equal(PROC_CODE.OK, QuestScreens.StartQuest(h));
+				int quartz = ClientData.m_ComPlayerData.paid_point + ClientData.m_ComPlayerData.free_paid_point;
+				h.TakeServerLog();
+
+				Party.Life = 0;
+				StatusManager.Instance.CurrentGameState = GameState.GameStateGameOver;
+				Assert.True(GameStatus.Instance.ContinueFlg);
+				GameStatus.Instance.OnButton_Continue();
+				h.RunUntil(() => Party.Life > 0, "the continue");
+
+				Assert.Equal(new List<string> { "continue_quest 1000" }, h.TakeServerLog());
+				Assert.Equal(Party.MaxLife, Party.Life);
+				Assert.Equal(quartz - 1, ClientData.m_ComPlayerData.paid_point + ClientData.m_ComPlayerData.free_paid_point);
+				Assert.NotEqual(GameState.GameStateGameOver, StatusManager.Instance.CurrentGameState);
+
+				StatusManager.Instance.CurrentGameState = GameState.GameStateGameOver;
+				GameStatus.Instance.OnButton_GiveUp();
+				h.RunUntil(() => UnityEngine.Application.loadedLevelName == "MainMenu", "the main menu after giving up");
+
+				Assert.Equal("notify_gameover_retire 1000", h.TakeServerLog()[0]);
+				Assert.False(ClientData.m_BattleWin);
+				Assert.Empty((JsonArray)h.Api("get_quest_info", new JsonObject(), h.ServerSession())["result"]);
+			}
+		}
+
 		[Fact]
 		public void RetiringFromTheBattleEndsTheQuestOnTheServer()
 		{
@@ -183,9 +216,9 @@ namespace Game.Tests
 				h.RunUntil(() => GameHarness.Shown(DlgType.Button2) != null, "the retire question");
 				Assert.Equal(GameText.Get("RETIRE"), GameHarness.Shown(DlgType.Button2).Messages[0].text);
 				h.Play("click:DialogButton2/ButtonOK");
-				h.RunUntil(() => StatusManager.Instance.CurrentGameState == GameState.GameStateRetire && ComManager.IsEnd(), "the retire");
+				h.RunUntil(() => UnityEngine.Application.loadedLevelName == "MainMenu", "the main menu after the retire");
 
-				Assert.Equal(new List<string> { "notify_gameover_retire 1000" }, h.TakeServerLog());
+				Assert.Equal("notify_gameover_retire 1000", h.TakeServerLog()[0]);
 				Assert.False(ClientData.m_BattleWin);
 				// The run is over: the server has no quest in progress.
 				Assert.Empty((JsonArray)h.Api("get_quest_info", new JsonObject(), h.ServerSession())["result"]);
