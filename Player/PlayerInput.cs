@@ -18,12 +18,21 @@ namespace Player
 
 		public PlayerInput(string list)
 		{
-			foreach (string step in (list ?? "").Split(','))
+			foreach (string item in (list ?? "").Split(','))
 			{
-				string verb = step.Trim().Split(':')[0];
-				if (verb.Length == 0) continue;
-				if (Array.IndexOf(new[] { "scene", "wait", "tap", "click", "text" }, verb) < 0) throw new ArgumentException("unknown input step: " + step);
-				m_Steps.Enqueue(step.Trim());
+				// "N*a+b+c": the steps a, b, c, N times over.
+				int star = item.IndexOf('*');
+				int times = star > 0 ? int.Parse(item.Substring(0, star), CultureInfo.InvariantCulture) : 1;
+				for (int i = 0; i < times; i++)
+				{
+					foreach (string step in item.Substring(star + 1).Split('+'))
+					{
+						string verb = step.Trim().Split(':')[0];
+						if (verb.Length == 0) continue;
+						if (Array.IndexOf(new[] { "scene", "wait", "tap", "click", "text" }, verb) < 0) throw new ArgumentException("unknown input step: " + step);
+						m_Steps.Enqueue(step.Trim());
+					}
+				}
 			}
 		}
 
