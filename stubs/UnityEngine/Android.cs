@@ -4,11 +4,9 @@ namespace UnityEngine
 {
 	public class AndroidJavaObject
 	{
-		public AndroidJavaObject(string className, params object[] args) { }
+		public AndroidJavaObject(string className) { }
 
-		public void Call(string methodName, params object[] args) { }
 		public ReturnType Call<ReturnType>(string methodName, params object[] args) { return Result<ReturnType>(); }
-		public void CallStatic(string methodName, params object[] args) { }
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return Result<ReturnType>(); }
 
 		static ReturnType Result<ReturnType>()

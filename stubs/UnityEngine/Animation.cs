@@ -9,9 +9,6 @@ namespace UnityEngine
 	public enum AnimationCullingType
 	{
 		AlwaysAnimate = 0,
-		BasedOnRenderers = 1,
-		BasedOnClipBounds = 2,
-		BasedOnUserBounds = 3,
 	}
 
 	public class AnimationClip : Object
@@ -30,8 +27,7 @@ namespace UnityEngine
 		internal double m_StartTime;
 		float m_StoppedTime;
 
-		public string name { get { return m_Name; } set { m_Name = value; } }
-		public AnimationClip clip { get { return m_Clip; } }
+		public string name { get { return m_Name; } }
 		public float length { get { return m_Clip == null ? 0f : m_Clip.length; } }
 		public float speed { get; set; } = 1f;
 		public float weight { get; set; }
@@ -184,15 +180,12 @@ namespace UnityEngine
 		public bool IsName(string name) { return false; }
 	}
 
-	// Keeps the parameters set; runs no state machine.
+	// Runs no state machine, so the parameters set change nothing.
 	public class Animator : Behaviour
 	{
-		readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
-
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
-		public void SetBool(string name, bool value) { m_Bools[name] = value; }
-		public bool GetBool(string name) { bool v; return m_Bools.TryGetValue(name, out v) && v; }
+		public void SetBool(string name, bool value) { }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
 	}

@@ -8,58 +8,13 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
 		Android = 11,
-		LinuxPlayer = 13,
 	}
 
 	public enum SystemLanguage
 	{
-		Afrikaans = 0,
-		Arabic = 1,
-		Basque = 2,
-		Belarusian = 3,
-		Bulgarian = 4,
-		Catalan = 5,
-		Chinese = 6,
-		Czech = 7,
-		Danish = 8,
-		Dutch = 9,
 		English = 10,
-		Estonian = 11,
-		Faroese = 12,
-		Finnish = 13,
-		French = 14,
-		German = 15,
-		Greek = 16,
-		Hebrew = 17,
-		Hungarian = 18,
-		Icelandic = 19,
-		Indonesian = 20,
-		Italian = 21,
 		Japanese = 22,
-		Korean = 23,
-		Latvian = 24,
-		Lithuanian = 25,
-		Norwegian = 26,
-		Polish = 27,
-		Portuguese = 28,
-		Romanian = 29,
-		Russian = 30,
-		SerboCroatian = 31,
-		Slovak = 32,
-		Slovenian = 33,
-		Spanish = 34,
-		Swedish = 35,
-		Thai = 36,
-		Turkish = 37,
-		Ukrainian = 38,
-		Vietnamese = 39,
-		Unknown = 40,
 	}
 
 	public static class Application
@@ -72,7 +27,6 @@ namespace UnityEngine
 		}
 
 		static readonly List<PendingLoad> s_Pending = new List<PendingLoad>();
-		static int s_LoadedLevel = -1;
 		static string s_LoadedLevelName = "";
 
 		static string Root
@@ -92,7 +46,6 @@ namespace UnityEngine
 		}
 
 		public static string persistentDataPath { get { return Folder("persistent"); } }
-		public static string temporaryCachePath { get { return Folder("cache"); } }
 		public static string dataPath { get { return Path.Combine(Root, "data"); } }
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
@@ -114,7 +67,6 @@ namespace UnityEngine
 
 		public static void Quit() { EngineHost.QuitRequested = true; }
 
-		public static int loadedLevel { get { return s_LoadedLevel; } }
 		public static string loadedLevelName { get { return s_LoadedLevelName; } }
 		public static bool isLoadingLevel { get { return s_Pending.Count > 0; } }
 
@@ -157,7 +109,6 @@ namespace UnityEngine
 				if (!load.Additive)
 				{
 					Engine.DestroyForLevelLoad();
-					s_LoadedLevel = load.Index;
 					s_LoadedLevelName = load.Name;
 				}
 				if (EngineHost.SceneLoader != null)
@@ -179,7 +130,6 @@ namespace UnityEngine
 		internal static void ResetState()
 		{
 			s_Pending.Clear();
-			s_LoadedLevel = -1;
 			s_LoadedLevelName = "";
 			targetFrameRate = -1;
 		}

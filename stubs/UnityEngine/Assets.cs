@@ -13,13 +13,11 @@ namespace UnityEngine
 	{
 		readonly byte[] m_Bytes;
 
-		public TextAsset() : this("") { }
 		public TextAsset(string text) { m_Bytes = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
 		public string text { get { return System.Text.Encoding.UTF8.GetString(m_Bytes); } }
 		public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
-		public override string ToString() { return text; }
 	}
 
 	public class GUIStyle
@@ -122,9 +120,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Object mainAsset { get { return null; } }
-		public Object Load(string name) { return Load(name, typeof(Object)); }
-
 		public Object Load(string name, Type type)
 		{
 			GameObject prefab;
@@ -137,7 +132,6 @@ namespace UnityEngine
 			return prefab;
 		}
 
-		public bool Contains(string name) { return name != null && m_Prefabs.ContainsKey(name); }
 		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 

@@ -7,10 +7,8 @@ namespace UnityEngine
 	public enum CameraClearFlags
 	{
 		Skybox = 1,
-		Color = 2,
 		SolidColor = 2,
 		Depth = 3,
-		Nothing = 4,
 	}
 
 	public class Camera : Behaviour
@@ -21,9 +19,6 @@ namespace UnityEngine
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-		public int cullingMask = -1;
-		public float depth;
 
 		// The first enabled camera tagged "MainCamera" on an active object.
 		public static Camera main

@@ -26,7 +26,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -140,14 +139,6 @@ namespace UnityEngine
 			foreach (Coroutine co in s_Running.ToArray())
 			{
 				if (co.m_Owner == owner && co.m_MethodName == methodName) Stop(co);
-			}
-		}
-
-		internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Coroutine co in s_Running.ToArray())
-			{
-				if (co.m_Owner == owner && co.m_Routine == routine) Stop(co);
 			}
 		}
 

@@ -84,10 +84,10 @@ namespace UnityEngine
 			return none;
 		}
 
-		internal static object Invoke(MonoBehaviour target, MethodInfo method, object value)
+		static void Invoke(MonoBehaviour target, MethodInfo method, object value)
 		{
 			object[] args = method.GetParameters().Length == 0 ? null : new object[] { value };
-			object result = null;
+			object result;
 			try
 			{
 				result = method.Invoke(target, args);
@@ -95,14 +95,13 @@ namespace UnityEngine
 			catch (TargetInvocationException e)
 			{
 				Report(e.InnerException ?? e);
-				return null;
+				return;
 			}
 			IEnumerator routine = result as IEnumerator;
 			if (routine != null && target.IsNativeAlive && target.gameObject.activeInHierarchy)
 			{
 				Coroutines.Start(target, routine, method.Name);
 			}
-			return result;
 		}
 
 		internal static void Call(MonoBehaviour target, string message)
@@ -117,18 +116,12 @@ namespace UnityEngine
 			EngineHost.Exceptions.Add(e);
 		}
 
+		// Every script on the (active) object gets the message, enabled or not.
 		internal static void SendMessage(GameObject go, string methodName, object value, SendMessageOptions options)
 		{
-			SendMessage(new List<GameObject> { go }, methodName, value, options);
-		}
-
-		// Every script on the (active) objects gets the message, enabled or not.
-		internal static void SendMessage(List<GameObject> targets, string methodName, object value, SendMessageOptions options)
-		{
 			bool received = false;
-			foreach (GameObject go in targets)
+			if (go.IsNativeAlive && go.activeInHierarchy)
 			{
-				if (!go.IsNativeAlive || !go.activeInHierarchy) continue;
 				foreach (Component c in go.m_Components.ToArray())
 				{
 					MonoBehaviour mb = c as MonoBehaviour;
@@ -141,8 +134,7 @@ namespace UnityEngine
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
 			{
-				string target = targets.Count > 0 && !ReferenceEquals(targets[0], null) ? targets[0].name : "";
-				Debug.LogError("SendMessage " + methodName + " has no receiver! (" + target + ")");
+				Debug.LogError("SendMessage " + methodName + " has no receiver! (" + go.name + ")");
 			}
 		}
 

@@ -69,15 +69,8 @@ namespace UnityEngine
 			Input.Enqueue(false, position);
 		}
 
-		// A press that stays (Began, then Stationary each frame) until TouchUp.
-		public static void TouchDown(Vector2 position) { Input.Enqueue(true, position); }
-		public static void TouchUp() { Input.Enqueue(false, Vector2.zero); }
-
 		// A key held (true) or released (false) from the next frame on.
 		public static void SetKey(KeyCode key, bool down) { Input.QueueKey(key, down); }
-
-		// OnApplicationPause(paused) to every active script.
-		public static void ApplicationPause(bool paused) { Engine.SendToAll("OnApplicationPause", paused); }
 
 		// OnApplicationQuit to every active script (the host calls it when it ends the program).
 		public static void ApplicationQuit() { Engine.SendToAll("OnApplicationQuit", Engine.NoArgument); }

@@ -14,8 +14,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -62,8 +60,6 @@ namespace UnityEngine
 				foreach (GameObject go in Engine.Subtree(this)) go.m_ActiveSelf = state;
 			});
 		}
-
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
@@ -115,16 +111,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> list = new List<Component>();
-			foreach (Component c in m_Components)
-			{
-				if (type.IsInstanceOfType(c)) list.Add(c);
-			}
-			return list.ToArray();
-		}
-
 		// Self first, then children depth first; only active objects unless includeInactive.
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 
@@ -162,18 +148,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			List<Component> list = new List<Component>();
-			foreach (GameObject go in Engine.Subtree(this))
-			{
-				if (includeInactive || go.activeInHierarchy) list.AddRange(go.GetComponents(type));
-			}
-			return list.ToArray();
-		}
-
 		public T GetComponentInParent<T>()
 		{
 			for (Transform t = m_Transform; t != null; t = t.m_Parent)
@@ -189,30 +163,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { Engine.SendMessage(this, methodName, Engine.NoArgument, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.SendMessage(this, methodName, value, options); }
-
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, Engine.NoArgument, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, Engine.NoArgument, options); }
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			List<GameObject> targets = new List<GameObject>();
-			foreach (GameObject go in Engine.Subtree(this))
-			{
-				if (go.activeInHierarchy) targets.Add(go);
-			}
-			Engine.SendMessage(targets, methodName, parameter, options);
-		}
-
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, Engine.NoArgument, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			List<GameObject> targets = new List<GameObject>();
-			for (Transform t = m_Transform; t != null; t = t.m_Parent) targets.Add(t.m_GameObject);
-			Engine.SendMessage(targets, methodName, value, options);
-		}
 
 		// A name, or a path "a/b" ("/a/b" starts at a root object); only active objects are found.
 		public static GameObject Find(string name)
@@ -231,14 +181,6 @@ namespace UnityEngine
 				if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input. State comes from the host (EngineHost.Touch/TouchDown/TouchUp/SetKey) and
+// Stand-in for the Unity engine: Input. State comes from the host (EngineHost.Touch/SetKey) and
 // changes at the start of a frame: one touch (finger 0), mirrored on mouse button 0 as on a device.
 using System;
 using System.Collections.Generic;
@@ -8,15 +8,12 @@ namespace UnityEngine
 	public enum TouchPhase
 	{
 		Began = 0,
-		Moved = 1,
 		Stationary = 2,
 		Ended = 3,
-		Canceled = 4,
 	}
 
 	public enum KeyCode
 	{
-		None = 0,
 		Escape = 27,
 		E = 101,
 		R = 114,
@@ -26,16 +23,8 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		internal int m_FingerId;
-		internal Vector2 m_Position;
-		internal int m_TapCount;
 		internal TouchPhase m_Phase;
 
-		public int fingerId { get { return m_FingerId; } }
-		public Vector2 position { get { return m_Position; } }
-		public Vector2 deltaPosition { get { return Vector2.zero; } }
-		public float deltaTime { get { return Time.deltaTime; } }
-		public int tapCount { get { return m_TapCount; } }
 		public TouchPhase phase { get { return m_Phase; } }
 	}
 
@@ -53,18 +42,16 @@ namespace UnityEngine
 		static Vector2 s_Position;
 		static bool s_MouseHeld;
 		static bool s_MouseDown;
-		static bool s_MouseUp;
 		static readonly List<KeyValuePair<KeyCode, bool>> s_KeyChanges = new List<KeyValuePair<KeyCode, bool>>();
 		static readonly HashSet<KeyCode> s_KeysHeld = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
-		static readonly HashSet<KeyCode> s_KeysUp = new HashSet<KeyCode>();
 
 		public static int touchCount { get { return s_TouchActive ? 1 : 0; } }
 
 		public static Touch GetTouch(int index)
 		{
 			if (index < 0 || index >= touchCount) throw new ArgumentException("Index out of bounds.");
-			return new Touch { m_FingerId = 0, m_Position = s_Position, m_TapCount = 1, m_Phase = s_Phase };
+			return new Touch { m_Phase = s_Phase };
 		}
 
 		public static Touch[] touches { get { return touchCount == 0 ? new Touch[0] : new Touch[] { GetTouch(0) }; } }
@@ -73,11 +60,9 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int button) { return button == 0 && s_MouseHeld; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_MouseDown; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && s_MouseUp; }
 
 		public static bool GetKey(KeyCode key) { return s_KeysHeld.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return s_KeysUp.Contains(key); }
 
 		internal static void Enqueue(bool down, Vector2 position)
 		{
@@ -93,7 +78,6 @@ namespace UnityEngine
 		internal static void BeginFrame()
 		{
 			s_MouseDown = false;
-			s_MouseUp = false;
 			if (s_Phase == TouchPhase.Ended) s_TouchActive = false;
 			else if (s_TouchActive) s_Phase = TouchPhase.Stationary;
 			if (s_Events.Count > 0)
@@ -110,17 +94,15 @@ namespace UnityEngine
 				else if (s_TouchActive)
 				{
 					s_Phase = TouchPhase.Ended;
-					s_MouseUp = true;
 					s_MouseHeld = false;
 				}
 			}
 
 			s_KeysDown.Clear();
-			s_KeysUp.Clear();
 			foreach (KeyValuePair<KeyCode, bool> change in s_KeyChanges)
 			{
 				if (change.Value && s_KeysHeld.Add(change.Key)) s_KeysDown.Add(change.Key);
-				else if (!change.Value && s_KeysHeld.Remove(change.Key)) s_KeysUp.Add(change.Key);
+				else if (!change.Value) s_KeysHeld.Remove(change.Key);
 			}
 			s_KeyChanges.Clear();
 		}
@@ -133,11 +115,9 @@ namespace UnityEngine
 			s_Position = Vector2.zero;
 			s_MouseHeld = false;
 			s_MouseDown = false;
-			s_MouseUp = false;
 			s_KeyChanges.Clear();
 			s_KeysHeld.Clear();
 			s_KeysDown.Clear();
-			s_KeysUp.Clear();
 		}
 	}
 }

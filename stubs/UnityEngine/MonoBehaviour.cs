@@ -16,8 +16,6 @@ namespace UnityEngine
 			return Coroutines.Start(this, routine, null);
 		}
 
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, Engine.NoArgument); }
-
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
 			MethodInfo method = Engine.FindMessage(GetType(), methodName, value);
@@ -26,16 +24,12 @@ namespace UnityEngine
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			object[] args = method.GetParameters().Length == 0 ? null : new object[] { value == Engine.NoArgument ? null : value };
+			object[] args = method.GetParameters().Length == 0 ? null : new object[] { value };
 			IEnumerator routine = (IEnumerator)method.Invoke(this, args);
 			return Coroutines.Start(this, routine, methodName);
 		}
 
 		public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName); }
-		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
-		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(routine); }
 		public void StopAllCoroutines() { Coroutines.StopAll(this); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -22,8 +22,6 @@ namespace UnityEngine
 
 		internal virtual bool IsNativeAlive { get { return !m_Destroyed; } }
 
-		public int GetInstanceID() { return m_InstanceID; }
-
 		static bool CompareBaseObjects(Object lhs, Object rhs)
 		{
 			bool lhsNull = ReferenceEquals(lhs, null);
@@ -61,9 +59,7 @@ namespace UnityEngine
 		public static void Destroy(Object obj) { Engine.QueueDestroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { Engine.QueueDestroy(obj, t); }
 		public static void DestroyObject(Object obj) { Engine.QueueDestroy(obj, 0f); }
-		public static void DestroyObject(Object obj, float t) { Engine.QueueDestroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{

@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine: ParticleSystem. Emits nothing; after Play it counts as playing for startDelay +
-// duration of game time (always while loop is set) until Stop.
+// duration of game time until Stop.
 namespace UnityEngine
 {
 	public class ParticleSystem : Component
 	{
 		public float duration = 5f;
-		public bool loop;
 		public float startDelay;
 		public Color startColor = Color.white;
 		bool m_Playing;
@@ -14,10 +13,8 @@ namespace UnityEngine
 
 		public bool isPlaying
 		{
-			get { return m_Playing && !m_Paused && (loop || Time.s_Time - m_StartTime < startDelay + duration); }
+			get { return m_Playing && !m_Paused && Time.s_Time - m_StartTime < startDelay + duration; }
 		}
-
-		public bool isPaused { get { return m_Paused; } }
 
 		public void Play() { Play(true); }
 
@@ -42,18 +39,15 @@ namespace UnityEngine
 			}
 		}
 
-		public void Pause() { Pause(true); }
-
-		public void Pause(bool withChildren)
+		public void Pause()
 		{
-			foreach (ParticleSystem ps in Targets(withChildren)) ps.m_Paused = true;
+			foreach (ParticleSystem ps in Targets(true)) ps.m_Paused = true;
 		}
 
 		public void Clear() { }
 		public void Clear(bool withChildren) { }
 
 		public bool IsAlive() { return isPlaying; }
-		public bool IsAlive(bool withChildren) { return isPlaying; }
 
 		ParticleSystem[] Targets(bool withChildren)
 		{

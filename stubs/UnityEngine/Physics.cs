@@ -35,8 +35,8 @@ namespace UnityEngine
 			m_Direction = direction.normalized;
 		}
 
-		public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-		public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+		public Vector3 origin { get { return m_Origin; } }
+		public Vector3 direction { get { return m_Direction; } }
 		public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
 	}
 
@@ -44,12 +44,9 @@ namespace UnityEngine
 	{
 		internal Collider m_Collider;
 		internal Vector3 m_Point;
-		internal float m_Distance;
 
 		public Collider collider { get { return m_Collider; } }
 		public Vector3 point { get { return m_Point; } }
-		public float distance { get { return m_Distance; } }
-		public Transform transform { get { return m_Collider == null ? null : m_Collider.transform; } }
 	}
 
 	public struct LayerMask
@@ -60,8 +57,6 @@ namespace UnityEngine
 		};
 
 		int m_Mask;
-
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
 
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
@@ -80,11 +75,6 @@ namespace UnityEngine
 				return s_Names.Count - 1;
 			}
 		}
-
-		public static string LayerToName(int layer)
-		{
-			lock (s_Names) return layer >= 0 && layer < s_Names.Count ? s_Names[layer] : "";
-		}
 	}
 
 	public static class Physics
@@ -92,7 +82,6 @@ namespace UnityEngine
 		public const int DefaultRaycastLayers = ~4;
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
@@ -111,7 +100,7 @@ namespace UnityEngine
 					{
 						best = t;
 						hit = true;
-						hitInfo = new RaycastHit { m_Collider = box, m_Point = ray.GetPoint(t), m_Distance = t };
+						hitInfo = new RaycastHit { m_Collider = box, m_Point = ray.GetPoint(t) };
 					}
 				}
 			}

@@ -27,23 +27,9 @@ namespace UnityEngine
 			set { SetFirst(value); }
 		}
 
-		public Material sharedMaterial
-		{
-			get { return material; }
-			set { SetFirst(value); }
-		}
+		public Material sharedMaterial { get { return material; } }
 
-		public Material[] materials
-		{
-			get { return (Material[])m_Materials.Clone(); }
-			set { m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); }
-		}
-
-		public Material[] sharedMaterials
-		{
-			get { return materials; }
-			set { materials = value; }
-		}
+		public Material[] materials { get { return (Material[])m_Materials.Clone(); } }
 
 		void SetFirst(Material m)
 		{
@@ -58,7 +44,6 @@ namespace UnityEngine
 
 	public class SkinnedMeshRenderer : Renderer
 	{
-		public Mesh sharedMesh;
 	}
 
 	public class Shader : Object
@@ -73,7 +58,6 @@ namespace UnityEngine
 
 		public Material(Shader shader)
 		{
-			this.shader = shader;
 			m_Properties["_Color"] = Color.white;
 			m_Properties["_MainTex"] = null;
 			mainTextureScale = Vector2.one;
@@ -81,7 +65,6 @@ namespace UnityEngine
 
 		public Material(Material source)
 		{
-			shader = source.shader;
 			name = source.name;
 			foreach (KeyValuePair<string, object> p in source.m_Properties) m_Properties[p.Key] = p.Value;
 			mainTextureOffset = source.mainTextureOffset;
@@ -90,11 +73,10 @@ namespace UnityEngine
 
 		internal override Object CloneObject() { return new Material(this); }
 
-		public Shader shader { get; set; }
 		public Vector2 mainTextureOffset { get; set; }
 		public Vector2 mainTextureScale { get; set; }
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public Color color { set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
 		public bool HasProperty(string propertyName) { return m_Properties.ContainsKey(propertyName); }
@@ -103,8 +85,6 @@ namespace UnityEngine
 		public void SetColor(string propertyName, Color color) { m_Properties[propertyName] = color; }
 		public void SetTexture(string propertyName, Texture texture) { m_Properties[propertyName] = texture; }
 
-		public float GetFloat(string propertyName) { object v; return m_Properties.TryGetValue(propertyName, out v) && v is float ? (float)v : 0f; }
-		public Color GetColor(string propertyName) { object v; return m_Properties.TryGetValue(propertyName, out v) && v is Color ? (Color)v : new Color(0f, 0f, 0f, 0f); }
 		public Texture GetTexture(string propertyName) { object v; return m_Properties.TryGetValue(propertyName, out v) ? v as Texture : null; }
 	}
 
@@ -113,19 +93,16 @@ namespace UnityEngine
 		public Vector3[] vertices = new Vector3[0];
 		public int[] triangles = new int[0];
 		public Color[] colors = new Color[0];
-		public Vector2[] uv = new Vector2[0];
 
 		public void Clear()
 		{
 			vertices = new Vector3[0];
 			triangles = new int[0];
 			colors = new Color[0];
-			uv = new Vector2[0];
 		}
 
 		public void Optimize() { }
 		public void RecalculateBounds() { }
-		public void RecalculateNormals() { }
 	}
 
 	public class MeshFilter : Component
@@ -139,7 +116,5 @@ namespace UnityEngine
 			get { if (m_Mesh == null) m_Mesh = new Mesh(); return m_Mesh; }
 			set { m_Mesh = value; }
 		}
-
-		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
 	}
 }

@@ -140,7 +140,7 @@ namespace UnityEngine
 			root.name = source.name + "(Clone)";
 			foreach (KeyValuePair<Component, Component> pair in pairs)
 			{
-				CopyFields(pair.Key, pair.Value, map);
+				CopyFields(pair.Key, pair.Value, map, 0);
 			}
 			foreach (KeyValuePair<Component, Component> pair in pairs)
 			{
@@ -198,11 +198,6 @@ namespace UnityEngine
 				CopyTree(child.gameObject, ct, map, pairs);
 			}
 			return copy;
-		}
-
-		static void CopyFields(object from, object to, Dictionary<Object, Object> map)
-		{
-			CopyFields(from, to, map, 0);
 		}
 
 		static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth)

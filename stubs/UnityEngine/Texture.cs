@@ -8,11 +8,9 @@ namespace UnityEngine
 	public enum TextureFormat
 	{
 		Alpha8 = 1,
-		ARGB4444 = 2,
 		RGB24 = 3,
 		RGBA32 = 4,
 		ARGB32 = 5,
-		RGB565 = 7,
 		DXT1 = 10,
 		DXT5 = 12,
 		ATF_RGB_JPG = 39,
@@ -53,8 +51,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Color[] GetPixels() { return (Color[])Pixels.Clone(); }
-
 		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
 		{
 			Color[] all = Pixels;
@@ -77,15 +73,7 @@ namespace UnityEngine
 			Array.Copy(colors, all, Math.Min(colors.Length, all.Length));
 		}
 
-		public Color GetPixel(int x, int y) { return x >= 0 && y >= 0 && x < m_Width && y < m_Height ? Pixels[y * m_Width + x] : new Color(0f, 0f, 0f, 0f); }
-
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) Pixels[y * m_Width + x] = color;
-		}
-
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 
 		public bool LoadImage(byte[] data)
 		{

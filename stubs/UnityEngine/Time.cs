@@ -13,9 +13,7 @@ namespace UnityEngine
 		static float s_TimeScale = 1f;
 
 		public static float time { get { return (float)s_Time; } }
-		public static float unscaledTime { get { return (float)s_UnscaledTime; } }
 		public static float deltaTime { get { return EngineHost.FrameTime * s_TimeScale; } }
-		public static float unscaledDeltaTime { get { return EngineHost.FrameTime; } }
 		public static int frameCount { get { return s_FrameCount; } }
 
 		public static float timeScale

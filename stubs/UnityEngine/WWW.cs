@@ -26,7 +26,6 @@ namespace UnityEngine
 
 		static readonly List<WWW> s_InFlight = new List<WWW>();
 
-		readonly string m_Url;
 		readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
 		readonly Task m_Task;
 		volatile bool m_Done;
@@ -37,12 +36,9 @@ namespace UnityEngine
 		AssetBundle m_AssetBundle;
 
 		public WWW(string url) : this(url, null, null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
 		public WWW(string url, byte[] postData, Hashtable headers)
 		{
-			m_Url = url;
 			List<KeyValuePair<string, string>> sent = new List<KeyValuePair<string, string>>();
 			if (headers != null)
 			{
@@ -55,9 +51,7 @@ namespace UnityEngine
 
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 
-		public string url { get { return m_Url; } }
 		public bool isDone { get { return m_Done; } }
-		public float progress { get { return m_Done ? 1f : 0f; } }
 		public string error { get { return m_Done ? m_Error : null; } }
 		public byte[] bytes { get { return m_Done ? m_Bytes ?? new byte[0] : null; } }
 		public string text { get { byte[] b = bytes; return b == null ? "" : Encoding.UTF8.GetString(b); } }
@@ -204,41 +198,21 @@ namespace UnityEngine
 	{
 		readonly List<string> m_Names = new List<string>();
 		readonly List<byte[]> m_Values = new List<byte[]>();
-		readonly List<string> m_FileNames = new List<string>();
-		readonly List<string> m_Types = new List<string>();
-		readonly string m_Boundary = Guid.NewGuid().ToString("N");
-		bool m_Multipart;
 
-		public void AddField(string fieldName, string value) { AddField(fieldName, value, Encoding.UTF8); }
-
-		public void AddField(string fieldName, string value, Encoding e)
+		public void AddField(string fieldName, string value)
 		{
 			m_Names.Add(fieldName);
-			m_Values.Add(e.GetBytes(value ?? ""));
-			m_FileNames.Add(null);
-			m_Types.Add("text/plain; charset=\"" + e.WebName + "\"");
+			m_Values.Add(Encoding.UTF8.GetBytes(value ?? ""));
 		}
 
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-
-		public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, null, null); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, null); }
-
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
-		{
-			m_Multipart = true;
-			m_Names.Add(fieldName);
-			m_Values.Add(contents ?? new byte[0]);
-			m_FileNames.Add(fileName ?? fieldName + ".dat");
-			m_Types.Add(mimeType ?? "application/octet-stream");
-		}
 
 		public Hashtable headers
 		{
 			get
 			{
 				Hashtable h = new Hashtable();
-				h["Content-Type"] = m_Multipart ? "multipart/form-data; boundary=\"" + m_Boundary + "\"" : "application/x-www-form-urlencoded";
+				h["Content-Type"] = "application/x-www-form-urlencoded";
 				return h;
 			}
 		}
@@ -248,29 +222,13 @@ namespace UnityEngine
 			get
 			{
 				MemoryStream s = new MemoryStream();
-				if (m_Multipart)
+				for (int i = 0; i < m_Names.Count; i++)
 				{
-					for (int i = 0; i < m_Names.Count; i++)
-					{
-						string head = "--" + m_Boundary + "\r\nContent-Disposition: form-data; name=\"" + m_Names[i] + "\""
-							+ (m_FileNames[i] != null ? "; filename=\"" + m_FileNames[i] + "\"" : "")
-							+ "\r\nContent-Type: " + m_Types[i] + "\r\n\r\n";
-						Write(s, Encoding.UTF8.GetBytes(head));
-						Write(s, m_Values[i]);
-						Write(s, Encoding.UTF8.GetBytes("\r\n"));
-					}
-					Write(s, Encoding.UTF8.GetBytes("--" + m_Boundary + "--\r\n"));
-				}
-				else
-				{
-					for (int i = 0; i < m_Names.Count; i++)
-					{
-						if (i > 0) s.WriteByte((byte)'&');
-						byte[] name = Encoding.UTF8.GetBytes(m_Names[i]);
-						Write(s, WebUtility.UrlEncodeToBytes(name, 0, name.Length));
-						s.WriteByte((byte)'=');
-						Write(s, WebUtility.UrlEncodeToBytes(m_Values[i], 0, m_Values[i].Length));
-					}
+					if (i > 0) s.WriteByte((byte)'&');
+					byte[] name = Encoding.UTF8.GetBytes(m_Names[i]);
+					Write(s, WebUtility.UrlEncodeToBytes(name, 0, name.Length));
+					s.WriteByte((byte)'=');
+					Write(s, WebUtility.UrlEncodeToBytes(m_Values[i], 0, m_Values[i].Length));
 				}
 				return s.ToArray();
 			}

@@ -26,7 +26,7 @@ public class FacebookAndroid
 
 	public static void loginWithPublishPermissions(string[] permissions)
 	{
-		FacebookManager.LoginFailed(new P31Error("Facebook is not available"));
+		FacebookManager.LoginFailed(new P31Error());
 	}
 
 	public static void logout()
@@ -35,7 +35,7 @@ public class FacebookAndroid
 
 	public static void showDialog(string dialogType, Dictionary<string, string> options)
 	{
-		FacebookManager.DialogFailed(new P31Error("Not logged in"));
+		FacebookManager.DialogFailed(new P31Error());
 	}
 
 	public static void logEvent(string eventName, Dictionary<string, object> parameters)

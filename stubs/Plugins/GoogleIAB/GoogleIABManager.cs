@@ -39,31 +39,11 @@ public class GoogleIABManager
 		}
 	}
 
-	internal static void PurchaseSucceeded(GooglePurchase purchase)
-	{
-		if (purchaseCompleteAwaitingVerificationEvent != null)
-		{
-			purchaseCompleteAwaitingVerificationEvent(purchase.originalJson, purchase.signature);
-		}
-		if (purchaseSucceededEvent != null)
-		{
-			purchaseSucceededEvent(purchase);
-		}
-	}
-
 	internal static void PurchaseFailed(string error, int response)
 	{
 		if (purchaseFailedEvent != null)
 		{
 			purchaseFailedEvent(error, response);
-		}
-	}
-
-	internal static void ConsumePurchaseSucceeded(GooglePurchase purchase)
-	{
-		if (consumePurchaseSucceededEvent != null)
-		{
-			consumePurchaseSucceededEvent(purchase);
 		}
 	}
 

@@ -5,8 +5,6 @@ public class GooglePurchase
 	public enum GooglePurchaseState
 	{
 		Purchased,
-		Canceled,
-		Refunded,
 	}
 
 	public string packageName;

@@ -18,7 +18,6 @@ namespace MsgPack
 		}
 
 		public TypePrefixes Type { get; private set; }
-		public bool ValueBoolean { get; private set; }
 		public uint Length { get; private set; }
 		public uint ValueUnsigned { get; private set; }
 		public ulong ValueUnsigned64 { get; private set; }
@@ -63,12 +62,8 @@ namespace MsgPack
 			switch (Type)
 			{
 				case TypePrefixes.Nil:
-					break;
 				case TypePrefixes.False:
-					ValueBoolean = false;
-					break;
 				case TypePrefixes.True:
-					ValueBoolean = true;
 					break;
 				case TypePrefixes.PositiveFixNum:
 					ValueSigned = x & 0x7f;

@@ -6,12 +6,6 @@ public class BetterList<T>
 	public T[] buffer;
 	public int size = 0;
 
-	public T this[int i]
-	{
-		get { return buffer[i]; }
-		set { buffer[i] = value; }
-	}
-
 	public void Add(T item)
 	{
 		if (buffer == null || size == buffer.Length)

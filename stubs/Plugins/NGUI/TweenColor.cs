@@ -8,11 +8,6 @@ public class TweenColor : UITweener
 
 	public Color color
 	{
-		get
-		{
-			UIWidget w = GetComponentInChildren<UIWidget>();
-			return (w != null) ? w.color : Color.black;
-		}
 		set
 		{
 			UIWidget w = GetComponentInChildren<UIWidget>();

@@ -15,11 +15,6 @@ public class UIAtlas : MonoBehaviour
 	public Material spriteMaterial;
 	public List<Sprite> spriteList = new List<Sprite>();
 
-	public Texture texture
-	{
-		get { return (spriteMaterial != null) ? spriteMaterial.mainTexture : null; }
-	}
-
 	public Sprite GetSprite(string name)
 	{
 		if (string.IsNullOrEmpty(name))

@@ -11,8 +11,6 @@ public class UICamera : MonoBehaviour
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
-		public GameObject current;
-		public GameObject pressed;
 	}
 
 	static List<UICamera> mList = new List<UICamera>();
@@ -63,8 +61,6 @@ public class UICamera : MonoBehaviour
 
 		currentCamera = cam;
 		currentTouch = new MouseOrTouch();
-		currentTouch.current = go;
-		currentTouch.pressed = go;
 		if (cam != null)
 		{
 			Vector3 p = cam.WorldToScreenPoint(go.transform.position);

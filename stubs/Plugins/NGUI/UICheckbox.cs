@@ -1,13 +1,11 @@
 // Stand-in for NGUI's UICheckbox: a check box that keeps its state and flips it when clicked. Checking one of
-// a radio group (same radioButtonRoot) unchecks the others; its check sprite shows or hides with the state.
+// a radio group (same radioButtonRoot) unchecks the others.
 using UnityEngine;
 
 public class UICheckbox : MonoBehaviour
 {
-	public UISprite checkSprite;
 	public bool startsChecked = true;
 	public Transform radioButtonRoot;
-	public bool optionCanBeNone = false;
 
 	bool mChecked = true;
 	bool mStarted = false;
@@ -17,7 +15,7 @@ public class UICheckbox : MonoBehaviour
 		get { return mChecked; }
 		set
 		{
-			if (radioButtonRoot == null || value || optionCanBeNone || !mStarted)
+			if (radioButtonRoot == null || value || !mStarted)
 			{
 				Set(value);
 			}
@@ -28,10 +26,6 @@ public class UICheckbox : MonoBehaviour
 	{
 		mChecked = startsChecked;
 		mStarted = true;
-		if (checkSprite != null)
-		{
-			checkSprite.alpha = mChecked ? 1f : 0f;
-		}
 	}
 
 	void OnClick()
@@ -63,10 +57,6 @@ public class UICheckbox : MonoBehaviour
 				}
 			}
 			mChecked = state;
-		}
-		if (checkSprite != null)
-		{
-			checkSprite.alpha = mChecked ? 1f : 0f;
 		}
 	}
 }

@@ -1,31 +1,23 @@
 // Stand-in for NGUI's UIDraggablePanel: a clipped panel whose contents the player drags. Moving it shifts
 // the object one way and the panel's clip rectangle the other, as NGUI does; there is no momentum or spring
-// here, so resetting the scroll only stops it.
+// here, so there is nothing to stop or reset.
 using UnityEngine;
 
 public class UIDraggablePanel : MonoBehaviour
 {
-	public Vector3 currentMomentum = Vector3.zero;
-
 	/// <summary>
-	/// A press (true) stops the panel; a release (false) ends the drag.
+	/// A press or a release; there is no momentum to stop.
 	/// </summary>
 	public void Press(bool pressed)
 	{
-		if (pressed)
-		{
-			ResetMomentum();
-		}
 	}
 
 	public void ResetMomentum()
 	{
-		currentMomentum = Vector3.zero;
 	}
 
 	public void ResetPosition()
 	{
-		ResetMomentum();
 	}
 
 	public void MoveRelative(Vector3 relative)
@@ -42,11 +34,10 @@ public class UIDraggablePanel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts the panel back at the given local position, stopped.
+	/// Puts the panel back at the given local position.
 	/// </summary>
 	public void ResetTransformPosition(Vector3 pos)
 	{
-		ResetMomentum();
 		transform.localPosition = pos;
 	}
 }

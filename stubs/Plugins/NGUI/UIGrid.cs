@@ -1,24 +1,11 @@
-// Stand-in for NGUI's UIGrid: lays its children out a cell apart, in rows (Horizontal) or columns
-// (Vertical) of maxPerLine (0: one line), skipping inactive ones when hideInactive, by name when sorted.
+// Stand-in for NGUI's UIGrid: lays its active children out in one row, a cell apart.
 // It repositions on Start, on Reposition(), and on the next Update after repositionNow is set.
-using System.Collections.Generic;
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical,
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine = 0;
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
 	public bool repositionNow = false;
-	public bool sorted = false;
-	public bool hideInactive = true;
 
 	bool mStarted = false;
 
@@ -46,33 +33,13 @@ public class UIGrid : MonoBehaviour
 		}
 
 		Transform myTrans = transform;
-		List<Transform> list = new List<Transform>();
+		int x = 0;
 		for (int i = 0; i < myTrans.childCount; ++i)
 		{
 			Transform t = myTrans.GetChild(i);
-			if (t != null && (!hideInactive || t.gameObject.activeSelf))
+			if (t.gameObject.activeSelf)
 			{
-				list.Add(t);
-			}
-		}
-		if (sorted)
-		{
-			list.Sort((a, b) => string.Compare(a.name, b.name));
-		}
-
-		int x = 0;
-		int y = 0;
-		for (int i = 0; i < list.Count; ++i)
-		{
-			Transform t = list[i];
-			float depth = t.localPosition.z;
-			t.localPosition = (arrangement == Arrangement.Horizontal) ?
-				new Vector3(cellWidth * x, -cellHeight * y, depth) :
-				new Vector3(cellWidth * y, -cellHeight * x, depth);
-			if (++x >= maxPerLine && maxPerLine > 0)
-			{
-				x = 0;
-				++y;
+				t.localPosition = new Vector3(cellWidth * x++, 0f, t.localPosition.z);
 			}
 		}
 	}

@@ -1,13 +1,10 @@
 // Stand-in for NGUI's UIPanel: the widgets drawn together under one clip rectangle. It keeps the clip
-// rectangle (centre x, y and size z, w) and the widgets added to it; nothing is drawn.
-using System.Collections.Generic;
+// rectangle (centre x, y and size z, w); nothing is drawn, so widgets added to it are not kept.
 using UnityEngine;
 
 public class UIPanel : MonoBehaviour
 {
 	[SerializeField] Vector4 mClipRange = Vector4.zero;
-
-	List<UIWidget> mWidgets = new List<UIWidget>();
 
 	public Vector4 clipRange
 	{
@@ -17,10 +14,6 @@ public class UIPanel : MonoBehaviour
 
 	public void AddWidget(UIWidget w)
 	{
-		if (w != null && !mWidgets.Contains(w))
-		{
-			mWidgets.Add(w);
-		}
 	}
 
 	/// <summary>

@@ -11,6 +11,5 @@ public class UIScrollBar : MonoBehaviour
 	public float barSize
 	{
 		get { return mSize; }
-		set { mSize = Mathf.Clamp01(value); }
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for NGUI's UITweener: the base of the tweens. Nothing animates here: playing a tween sets its
-// end value at once (forward: "to", reverse: "from"). A Once tween then counts as finished: it disables
-// itself and calls onFinished and eventReceiver's callWhenFinished. Loop and PingPong tweens never finish.
+// end value at once (forward: "to", reverse: "from"). A Once tween then counts as finished and disables
+// itself. Loop and PingPong tweens never finish.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
@@ -12,13 +12,7 @@ public abstract class UITweener : MonoBehaviour
 		PingPong,
 	}
 
-	public delegate void OnFinished(UITweener tween);
-
 	public Style style = Style.Once;
-	public float duration = 1f;
-	public GameObject eventReceiver;
-	public string callWhenFinished;
-	public OnFinished onFinished;
 
 	bool mForward = true;
 
@@ -39,14 +33,6 @@ public abstract class UITweener : MonoBehaviour
 		}
 		OnUpdate(factor, true);
 		enabled = false;
-		if (onFinished != null)
-		{
-			onFinished(this);
-		}
-		if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
-		{
-			eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
-		}
 	}
 
 	public void Reset()
@@ -55,7 +41,7 @@ public abstract class UITweener : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Gets or adds the tween of type T on go, reset as NGUI's Begin does (Once, no receivers).
+	/// Gets or adds the tween of type T on go, reset as NGUI's Begin does (Once).
 	/// </summary>
 	public static T Begin<T>(GameObject go, float duration) where T : UITweener
 	{
@@ -64,11 +50,7 @@ public abstract class UITweener : MonoBehaviour
 		{
 			comp = go.AddComponent<T>();
 		}
-		comp.duration = duration;
 		comp.style = Style.Once;
-		comp.eventReceiver = null;
-		comp.callWhenFinished = null;
-		comp.onFinished = null;
 		comp.enabled = true;
 		return comp;
 	}

@@ -1,5 +1,5 @@
-// Stand-in for NGUI's UIWidget: the base of every NGUI widget. It keeps what is set (colour, alpha, pivot,
-// depth); nothing is drawn.
+// Stand-in for NGUI's UIWidget: the base of every NGUI widget. It keeps what is set (colour, alpha, pivot);
+// nothing is drawn.
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
@@ -19,7 +19,6 @@ public class UIWidget : MonoBehaviour
 
 	[SerializeField] Color mColor = Color.white;
 	[SerializeField] Pivot mPivot = Pivot.Center;
-	[SerializeField] int mDepth = 0;
 
 	public Color color
 	{
@@ -37,12 +36,6 @@ public class UIWidget : MonoBehaviour
 	{
 		get { return mPivot; }
 		set { mPivot = value; }
-	}
-
-	public int depth
-	{
-		get { return mDepth; }
-		set { mDepth = value; }
 	}
 
 	public Transform cachedTransform

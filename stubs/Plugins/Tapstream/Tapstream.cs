@@ -1,6 +1,4 @@
-// Stand-in for the Tapstream SDK (install and event tracking): events are built as usual and sent nowhere.
-using System.Collections.Generic;
-
+// Stand-in for the Tapstream SDK (install and event tracking): events are sent nowhere, so nothing of them is kept.
 public class Tapstream
 {
 	public class Config
@@ -9,19 +7,12 @@ public class Tapstream
 
 	public class Event
 	{
-		public string name;
-		public bool oneTimeOnly;
-		public Dictionary<string, object> pairs = new Dictionary<string, object>();
-
 		public Event(string name, bool oneTimeOnly)
 		{
-			this.name = name;
-			this.oneTimeOnly = oneTimeOnly;
 		}
 
 		public void AddPair(string key, object value)
 		{
-			pairs[key] = value;
 		}
 	}
 
