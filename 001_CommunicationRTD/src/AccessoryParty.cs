@@ -13,24 +13,13 @@ public static class AccessoryParty
 	/// </summary>
 	private static void ForEachEquipment(ActionEquip action)
 	{
-		Character[] units = Party.PartyUnit;
-		if (units == null)
+		Party.ForEachUnit(delegate (Character unit)
 		{
-			return;
-		}
-		for (int i = 0; i < units.Length; ++i)
-		{
-			Character unit = units[i];
-			if (unit == null || unit.CharaData == null || unit.CharaData.m_UnitData == null)
+			if (unit.CharaData.m_UnitData != null && unit.CharaData.m_UnitData.acceEquip != null)
 			{
-				continue;
+				action(unit.CharaData.m_UnitData.acceEquip);
 			}
-			AccessoryEquipment equip = unit.CharaData.m_UnitData.acceEquip;
-			if (equip != null)
-			{
-				action(equip);
-			}
-		}
+		});
 	}
 
 	/// <summary>

@@ -1,4 +1,5 @@
 using UnityEngine;
+using SaveSlot = GlobalDefines.E_ACTIVESKILL_SAVE_INFO;
 
 /// <summary>
 /// アクティブスキル管理.
@@ -59,33 +60,6 @@ public class ActiveSkillManager : Singleton<ActiveSkillManager>
 		PARTY_FIXED_ATTACK			= 43,	// クエスト中全員の攻撃力[num]加算
 	}
 
-	/// <summary>
-	/// 冒険再開用のセーブ項目(GlobalDefines.E_ACTIVESKILL_SAVE_INFO の添字、23 項目)
-	/// </summary>
-	private enum SaveSlot : int
-	{
-		PARTY_ATTACK_NUM	= 0,
-		PARTY_ATTACK_TURN	= 1,
-		PARTY_ENEMY_PT		= 2,
-		PARTY_ENEMY_ENM		= 3,
-		LIMIT_ENHANCE_NUM	= 4,
-		LIMIT_ENHANCE_TURN	= 5,
-		ATTR_ATK_NUM		= 6,
-		ATTR_ATK_TURN		= 7,
-		COLOR_ENHANCE_0		= 8,	// 8 から 12 まで属性ごと
-		COLOR_ENHANCE_TURN	= 13,
-		LIMIT_DEFENCE_NUM	= 14,
-		LIMIT_DEFENCE_TURN	= 15,
-		RESURRECTION_NUM	= 16,
-		PANEL_CALL_CLASS	= 17,
-		PANEL_CALL_TURN		= 18,
-		CURSE_DAMAGE		= 19,
-		CURSE_TURN			= 20,
-		DELAY_DAMAGE		= 21,
-		DELAY_DAMAGE_TURN	= 22,
-	}
-
-	private const int STYLE_ALL = 5;
 	private const int ATTRIBUTE_NUM = 5;
 
 	/// <summary>バトル画面のアクティブスキルダイアログ</summary>
@@ -130,7 +104,6 @@ public class ActiveSkillManager : Singleton<ActiveSkillManager>
 
 	// ---- 演出待ちのスキル ----
 	private MasterDataRTD.ActiveSkillMaster m_ActionSkill;
-	private int m_ActionUnitNo;
 	private CharacterData m_ActionCharaData;
 
 	protected override void OnDestroy()
@@ -185,27 +158,10 @@ public class ActiveSkillManager : Singleton<ActiveSkillManager>
 		{
 			return;
 		}
-		// Only one of the two skill dialogs is open at a time.
-		if (!IsCloseSkillDialog())
-		{
-			return;
-		}
+		// Only one of the two skill dialogs is open at a time, and the limit skill dialog's
+		// conditions (no tutorial dialog, no panel being linked, time running) hold here too.
 		LimitSkillManager lsm = Singleton<LimitSkillManager>.Instance;
-		if (lsm != null && !lsm.IsCloseSkillDialog())
-		{
-			return;
-		}
-		if (TutorialManager.m_TutoDialog != null && !TutorialManager.m_TutoDialog.IsClosed())
-		{
-			return;
-		}
-		SelectPanelManager spm = Singleton<SelectPanelManager>.Instance;
-		if (spm != null && (spm.selectedPanelNum != 0 || spm.GetDragging() || !spm.CanSelect()))
-		{
-			return;
-		}
-		BattleManager bm = Singleton<BattleManager>.Instance;
-		if (bm != null && bm.TimeStopFlg)
+		if (!IsCloseSkillDialog() || lsm == null || !lsm.CanOpenSkillDialog())
 		{
 			return;
 		}
@@ -223,10 +179,7 @@ public class ActiveSkillManager : Singleton<ActiveSkillManager>
 		Dialog.gameObject.SetActive(true);
 		Dialog.Init(id);
 
-		if (spm != null)
-		{
-			spm.DisableSelect();
-		}
+		SelectPanelManager.Instance.DisableSelect();
 	}
 
 	#endregion
@@ -518,7 +471,7 @@ public class ActiveSkillManager : Singleton<ActiveSkillManager>
 	public void FinishJumpAttack()
 	{
 		bool jumping = false;
-		ForEachUnit((unit) =>
+		Party.ForEachUnit((unit) =>
 		{
 			if (unit.CharaData.JumpAttackTurn > 0)
 			{
@@ -556,26 +509,12 @@ public class ActiveSkillManager : Singleton<ActiveSkillManager>
 
 	#region 発動
 
-	private delegate void UnitAction(Character unit);
-
-	private static void ForEachUnit(UnitAction action)
-	{
-		Character[] units = Party.PartyUnit;
-		for (int i = 0; units != null && i < units.Length; ++i)
-		{
-			if (units[i] != null && units[i].CharaData != null)
-			{
-				action(units[i]);
-			}
-		}
-	}
-
 	/// <summary>
 	/// スキルの対象か. スタイル 1-4 はそのクラス、0 と 5 は全員. 属性が指定されていれば主・副属性のどちらかが一致するメンバー.
 	/// </summary>
 	private static bool IsTargetUnit(MasterDataRTD.ActiveSkillMaster asMaster, CharacterData charaData)
 	{
-		if (asMaster.style != 0 && asMaster.style != STYLE_ALL
+		if (asMaster.style != 0 && !PartySkillUtil.IsAllStyle(asMaster.style)
 			&& ConvertServerToClient.ConvertStyleToClass(asMaster.style) != charaData.ActClass)
 		{
 			return false;
@@ -630,7 +569,6 @@ public class ActiveSkillManager : Singleton<ActiveSkillManager>
 				return;
 			}
 			m_ActionSkill = asMaster;
-			m_ActionUnitNo = execUnitNo;
 			m_ActionCharaData = charaData;
 			bm.ChangeSeqToUseActiveSkill_WithWait();
 			return;
@@ -690,7 +628,7 @@ public class ActiveSkillManager : Singleton<ActiveSkillManager>
 			{
 				int[] attrDmg = new int[ATTRIBUTE_NUM];
 				int[] attrCnt = new int[ATTRIBUTE_NUM];
-				ForEachUnit((unit) =>
+				Party.ForEachUnit((unit) =>
 				{
 					int a = (int)unit.CharaData.GetMainAttribute(true);
 					if (0 <= a && a < ATTRIBUTE_NUM)
@@ -767,31 +705,31 @@ public class ActiveSkillManager : Singleton<ActiveSkillManager>
 			break;
 
 		case ActiveSkillTypes.ENEMY_SCAN:
-			ForEachUnit((unit) => { unit.CharaData.EnemyScan = true; });
+			Party.ForEachUnit((unit) => { unit.CharaData.EnemyScan = true; });
 			m_EnemyScanDefDown = num;
 			break;
 
 		case ActiveSkillTypes.MULTI_ATTACK_STYLE:
-			ForEachUnit((unit) => { unit.CharaData.SetMultiAttack(asMaster); });
+			Party.ForEachUnit((unit) => { unit.CharaData.SetMultiAttack(asMaster); });
 			break;
 
 		case ActiveSkillTypes.MULTI_ATTACK_ELEMENT:
-			ForEachUnit((unit) => { unit.CharaData.SetElementMultiAttack(asMaster); });
+			Party.ForEachUnit((unit) => { unit.CharaData.SetElementMultiAttack(asMaster); });
 			break;
 
 		case ActiveSkillTypes.MULTI_ATTACK_ALL:
-			ForEachUnit((unit) => { unit.CharaData.SetUnconditionMultiAttack(asMaster); });
+			Party.ForEachUnit((unit) => { unit.CharaData.SetUnconditionMultiAttack(asMaster); });
 			break;
 
 		case ActiveSkillTypes.NEXT_ATTACK_UP:
-			ForEachUnit((unit) =>
+			Party.ForEachUnit((unit) =>
 			{
 				if (IsTargetUnit(asMaster, unit.CharaData)) { unit.CharaData.NextAttackUp += num; }
 			});
 			break;
 
 		case ActiveSkillTypes.NEXT_CHAIN_SUPPORT:
-			ForEachUnit((unit) =>
+			Party.ForEachUnit((unit) =>
 			{
 				if (IsTargetUnit(asMaster, unit.CharaData)) { unit.CharaData.NextChainSupport += num; }
 			});
@@ -865,9 +803,9 @@ public class ActiveSkillManager : Singleton<ActiveSkillManager>
 		case ActiveSkillTypes.ATTRIBUTE_CHANGE:
 			{
 				PlayerUnitData.UnitAttribute attr = ConvertServerToClient.ConvertAttribute(asMaster.attribute);
-				ForEachUnit((unit) =>
+				Party.ForEachUnit((unit) =>
 				{
-					if (asMaster.style == 0 || asMaster.style == STYLE_ALL
+					if (asMaster.style == 0 || PartySkillUtil.IsAllStyle(asMaster.style)
 						|| ConvertServerToClient.ConvertStyleToClass(asMaster.style) == unit.CharaData.ActClass)
 					{
 						unit.CharaData.VertualMainAttribute = attr;
@@ -880,7 +818,7 @@ public class ActiveSkillManager : Singleton<ActiveSkillManager>
 			break;
 
 		case ActiveSkillTypes.STRONG_STYLE:
-			ForEachUnit((unit) =>
+			Party.ForEachUnit((unit) =>
 			{
 				if (IsTargetUnit(asMaster, unit.CharaData)) { unit.CharaData.StrongStyle = true; }
 			});
@@ -891,39 +829,39 @@ public class ActiveSkillManager : Singleton<ActiveSkillManager>
 			break;
 
 		case ActiveSkillTypes.ADD_ATTACK_CLASS:
-			ForEachUnit((unit) => { unit.CharaData.AddCanAttackClass(asMaster.style); });
+			Party.ForEachUnit((unit) => { unit.CharaData.AddCanAttackClass(asMaster.style); });
 			break;
 
 		case ActiveSkillTypes.COUNTER_ATTACK_UP:
-			ForEachUnit((unit) =>
+			Party.ForEachUnit((unit) =>
 			{
 				if (unit.CharaData.CounterAttackUp < num) { unit.CharaData.CounterAttackUp = num; }
 			});
 			break;
 
 		case ActiveSkillTypes.DRAGON_ENHANCE:
-			ForEachUnit((unit) =>
+			Party.ForEachUnit((unit) =>
 			{
 				if (IsTargetUnit(asMaster, unit.CharaData)) { unit.CharaData.SetDragonEnhance(num); }
 			});
 			break;
 
 		case ActiveSkillTypes.ATTACK_ENHANCE:
-			ForEachUnit((unit) =>
+			Party.ForEachUnit((unit) =>
 			{
 				if (IsTargetUnit(asMaster, unit.CharaData)) { unit.CharaData.AddAttackEnhance(num); }
 			});
 			break;
 
 		case ActiveSkillTypes.HEAL_UP:
-			ForEachUnit((unit) =>
+			Party.ForEachUnit((unit) =>
 			{
 				if (IsTargetUnit(asMaster, unit.CharaData)) { unit.CharaData.HealUp += num; }
 			});
 			break;
 
 		case ActiveSkillTypes.WEAK_ONCE:
-			ForEachUnit((unit) =>
+			Party.ForEachUnit((unit) =>
 			{
 				if (IsTargetUnit(asMaster, unit.CharaData)) { unit.CharaData.SetState(CharacterData.StateBit.WeakAttadckOnlyOnce, true); }
 			});
@@ -1003,7 +941,7 @@ public class ActiveSkillManager : Singleton<ActiveSkillManager>
 			}
 
 			BattleManager bm = Singleton<BattleManager>.Instance;
-			ForEachUnit((unit) =>
+			Party.ForEachUnit((unit) =>
 			{
 				CharacterData cd = unit.CharaData;
 				// A jump lands on the turn its count reaches 0; BattleManager then looks for the
@@ -1182,7 +1120,7 @@ public class ActiveSkillManager : Singleton<ActiveSkillManager>
 	/// </summary>
 	public void InitMultiAttack()
 	{
-		ForEachUnit((unit) => { unit.CharaData.ClearMultiAttack(); });
+		Party.ForEachUnit((unit) => { unit.CharaData.ClearMultiAttack(); });
 	}
 
 	/// <summary>
@@ -1190,7 +1128,7 @@ public class ActiveSkillManager : Singleton<ActiveSkillManager>
 	/// </summary>
 	public void InitAttributeNextAtkUp()
 	{
-		ForEachUnit((unit) =>
+		Party.ForEachUnit((unit) =>
 		{
 			unit.CharaData.NextAttackUp = 0;
 			unit.CharaData.NextChainSupport = 0;
@@ -1223,12 +1161,12 @@ public class ActiveSkillManager : Singleton<ActiveSkillManager>
 
 	private static void SaveInfo(SaveSlot slot, int value)
 	{
-		SaveDataManager.SetActiveSkillSaveInfo((GlobalDefines.E_ACTIVESKILL_SAVE_INFO)(int)slot, value);
+		SaveDataManager.SetActiveSkillSaveInfo(slot, value);
 	}
 
 	private static int LoadInfo(SaveSlot slot)
 	{
-		return SaveDataManager.GetActiveSkillSaveInfo((GlobalDefines.E_ACTIVESKILL_SAVE_INFO)(int)slot);
+		return SaveDataManager.GetActiveSkillSaveInfo(slot);
 	}
 
 	/// <summary>

@@ -33,7 +33,7 @@ public class MMQuestConfirmParts
 			SetLabel(m_SkillDesc, index, desc);
 
 			EnsureSize(index + 1);
-			m_HasSkill[index] = !string.IsNullOrEmpty(name) && name.Trim().Length > 0;
+			m_HasSkill[index] = !string.IsNullOrWhiteSpace(name);
 		}
 
 		/// <summary>
@@ -80,16 +80,10 @@ public class MMQuestConfirmParts
 
 		private void EnsureSize(int size)
 		{
-			if (m_HasSkill.Length >= size)
+			if (m_HasSkill.Length < size)
 			{
-				return;
+				Array.Resize(ref m_HasSkill, size);
 			}
-			bool[] tmp = new bool[size];
-			for (int i = 0; i < m_HasSkill.Length; ++i)
-			{
-				tmp[i] = m_HasSkill[i];
-			}
-			m_HasSkill = tmp;
 		}
 
 		private static void SetLabel(UILabel[] labels, int index, string text)

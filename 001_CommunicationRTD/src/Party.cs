@@ -165,7 +165,7 @@ public static class Party
 	private static int GetQuestMemberNum(List<ClientData.UnitParty> partyList)
 	{
 		int num = (partyList == null) ? 0 : partyList.Count;
-		if (ClientData.m_SelectedQuest != null && 0 < ClientData.m_SelectedQuest.PT_NUM && ClientData.m_SelectedQuest.PT_NUM < num)
+		if (ClientData.m_SelectedQuest != null && ClientData.m_SelectedQuest.PT_NUM < num)
 		{
 			num = ClientData.m_SelectedQuest.PT_NUM;
 		}

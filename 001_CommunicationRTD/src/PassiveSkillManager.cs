@@ -233,39 +233,14 @@ public static class PassiveSkillManager
 	/// </summary>
 	private static void ForEachPartySkill(PassiveSkillType type, PartySkillAction action)
 	{
-		Character[] units = Party.PartyUnit;
-		if (units == null)
+		Party.ForEachUnit(delegate (Character unit)
 		{
-			return;
-		}
-		for (int i = 0; i < units.Length; ++i)
-		{
-			Character unit = units[i];
-			if (unit == null || unit.CharaData == null)
-			{
-				continue;
-			}
 			MasterDataRTD.PartySkillMaster ps = unit.CharaData.m_PtMaster;
-			if (ps == null || ps.type != (int)type)
+			if (ps != null && ps.type == (int)type)
 			{
-				continue;
+				action(unit, ps);
 			}
-			action(unit, ps);
-		}
-	}
-
-	private static int GetParam(MasterDataRTD.PartySkillMaster ps, PassiveSkillParam param)
-	{
-		switch (param)
-		{
-		case PassiveSkillParam.PS_Param_num:		return ps.num;
-		case PassiveSkillParam.PS_Param_num_01:		return ps.num_01;
-		case PassiveSkillParam.PS_Param_num_02:		return ps.num_02;
-		case PassiveSkillParam.PS_Param_num_03:		return ps.num_03;
-		case PassiveSkillParam.PS_Param_num_04:		return ps.num_04;
-		case PassiveSkillParam.PS_Param_num_05:		return ps.num_05;
-		}
-		return 0;
+		});
 	}
 
 	/// <summary>
@@ -273,9 +248,7 @@ public static class PassiveSkillManager
 	/// </summary>
 	private static int GetTotal(PassiveSkillType type, PassiveSkillParam param)
 	{
-		int total = 0;
-		ForEachPartySkill(type, (unit, ps) => { total += GetParam(ps, param); });
-		return total;
+		return Party.GetTotalParam_PartySkill(type, param);
 	}
 
 	/// <summary>
@@ -283,16 +256,7 @@ public static class PassiveSkillManager
 	/// </summary>
 	private static int GetMax(PassiveSkillType type, PassiveSkillParam param)
 	{
-		int max = 0;
-		ForEachPartySkill(type, (unit, ps) =>
-		{
-			int value = GetParam(ps, param);
-			if (max < value)
-			{
-				max = value;
-			}
-		});
-		return max;
+		return Party.GetNonOverlapParam_PartySkill(type, param);
 	}
 
 	/// <summary>
@@ -405,24 +369,14 @@ public static class PassiveSkillManager
 	private static int CountMember(int flagMin, int flagMax)
 	{
 		int count = 0;
-		Character[] units = Party.PartyUnit;
-		if (units == null)
+		Party.ForEachUnit(delegate (Character unit)
 		{
-			return 0;
-		}
-		for (int i = 0; i < units.Length; ++i)
-		{
-			Character unit = units[i];
-			if (unit == null || unit.CharaData == null || unit.CharaData.m_UnitMaster == null || unit.CharaData.m_PtMaster == null)
-			{
-				continue;
-			}
-			int flagNo = unit.CharaData.m_UnitMaster.flag_no;
-			if (flagMin <= flagNo && flagNo <= flagMax)
+			if (unit.CharaData.m_UnitMaster != null && unit.CharaData.m_PtMaster != null
+				&& flagMin <= unit.CharaData.m_UnitMaster.flag_no && unit.CharaData.m_UnitMaster.flag_no <= flagMax)
 			{
 				count++;
 			}
-		}
+		});
 		return count;
 	}
 
@@ -545,16 +499,7 @@ public static class PassiveSkillManager
 			return 0f;
 		}
 
-		int classCount = 0;
-		Character[] units = Party.PartyUnit;
-		for (int i = 0; units != null && i < units.Length; ++i)
-		{
-			if (units[i] != null && units[i].CharaData != null && units[i].CharaData.ActClass == unitClass)
-			{
-				classCount++;
-			}
-		}
-		return num * classCount * 0.01f;
+		return num * Party.GetClassMember(unitClass) * 0.01f;
 	}
 
 	/// <summary>
@@ -1166,13 +1111,11 @@ public static class PassiveSkillManager
 		bool[] attrs = new bool[(int)PlayerUnitData.UnitAttribute.NUM];
 		int attrNum = 0;
 		bool weak = false;
-		Character[] units = Party.PartyUnit;
-		for (int i = 0; units != null && i < units.Length; ++i)
+		Party.ForEachUnit(delegate (Character unit)
 		{
-			Character unit = units[i];
-			if (unit == null || unit.CharaData == null || unit.GetAttackCount() <= 0)
+			if (unit.GetAttackCount() <= 0)
 			{
-				continue;
+				return;
 			}
 			PlayerUnitData.UnitAttribute main = unit.CharaData.GetMainAttribute(true);
 			if (!attrs[(int)main])
@@ -1185,7 +1128,7 @@ public static class PassiveSkillManager
 			{
 				weak = true;
 			}
-		}
+		});
 
 		if (2 <= attrNum && weak)
 		{
@@ -1899,14 +1842,7 @@ public static class PassiveSkillManager
 	/// </summary>
 	public static void InitDvgNormalSkill()
 	{
-		Character[] units = Party.PartyUnit;
-		for (int i = 0; units != null && i < units.Length; ++i)
-		{
-			if (units[i] != null && units[i].CharaData != null)
-			{
-				units[i].CharaData.m_DvGNormalSkillNum = 0;
-			}
-		}
+		Party.ForEachUnit(delegate (Character unit) { unit.CharaData.m_DvGNormalSkillNum = 0; });
 	}
 
 	#endregion
@@ -1934,15 +1870,13 @@ public static class PassiveSkillManager
 	/// </summary>
 	public static void ShowTextUI_TurnCostZero()
 	{
-		Character[] units = Party.PartyUnit;
-		for (int i = 0; units != null && i < units.Length; ++i)
+		Party.ForEachUnit(delegate (Character unit)
 		{
-			Character unit = units[i];
-			if (unit != null && unit.CharaData != null && unit.CharaData.m_TurnCostZeroFlag && unit.CharaData.m_PtMaster != null)
+			if (unit.CharaData.m_TurnCostZeroFlag && unit.CharaData.m_PtMaster != null)
 			{
 				OpenSkillName(unit.CharaData.m_PtMaster.name);
 			}
-		}
+		});
 	}
 
 	#endregion
@@ -1980,18 +1914,8 @@ public static class PassiveSkillManager
 		m_ElmMixWeakAtkChain = 0;
 		m_UsingPanelsDamage = 0;
 		m_UsingPanelsDamageFlag = false;
-		if (Party.m_PS_UsePanelAtkUpKey != null)
-		{
-			Party.m_PS_UsePanelAtkUpKey.Clear();
-		}
-		Character[] units = Party.PartyUnit;
-		for (int i = 0; units != null && i < units.Length; ++i)
-		{
-			if (units[i] != null && units[i].CharaData != null)
-			{
-				units[i].CharaData.m_TurnCostZeroFlag = false;
-			}
-		}
+		Party.m_PS_UsePanelAtkUpKey.Clear();
+		Party.ForEachUnit(delegate (Character unit) { unit.CharaData.m_TurnCostZeroFlag = false; });
 	}
 
 	/// <summary>

@@ -51,56 +51,23 @@ namespace CommunicationRTD
 		/// <summary>
 		/// Last key of every order, so friends that are equal on the other keys keep a fixed order.
 		/// </summary>
-		static int CompareUserId(FriendData a, FriendData b)
+		static int ThenUserId(int ret, FriendData a, FriendData b)
 		{
-			if (a.user_id < b.user_id) { return -1; }
-			if (a.user_id > b.user_id) { return 1; }
-			return 0;
+			return (ret != 0) ? ret : a.user_id.CompareTo(b.user_id);
 		}
 
 		/// <summary>
-		/// Leader unit level, higher first.
+		/// A key of the leader unit's master (attribute, style), in ascending order like the unit
+		/// list; friends with no master go last.
 		/// </summary>
-		static int CompareLevel(FriendData a, FriendData b)
-		{
-			if (a.unit_level < b.unit_level) { return 1; }
-			if (a.unit_level > b.unit_level) { return -1; }
-			return 0;
-		}
-
-		/// <summary>
-		/// Attribute of the leader unit, in ascending order like the unit list; friends with no
-		/// master go last.
-		/// </summary>
-		static int CompareAttribute(FriendData a, FriendData b)
+		static int CompareMaster(FriendData a, FriendData b, Func<MasterDataRTD.UnitMaster, int> key)
 		{
 			MasterDataRTD.UnitMaster ma = GetUnitMaster(a);
 			MasterDataRTD.UnitMaster mb = GetUnitMaster(b);
 			if (ma == null || mb == null) {
-				if (ma != null) { return -1; }
-				if (mb != null) { return 1; }
-				return 0;
+				return (ma == null ? 1 : 0) - (mb == null ? 1 : 0);
 			}
-			if (ma.attribute < mb.attribute) { return -1; }
-			if (ma.attribute > mb.attribute) { return 1; }
-			return 0;
-		}
-
-		/// <summary>
-		/// Weapon type (style) of the leader unit, ascending; friends with no master go last.
-		/// </summary>
-		static int CompareStyle(FriendData a, FriendData b)
-		{
-			MasterDataRTD.UnitMaster ma = GetUnitMaster(a);
-			MasterDataRTD.UnitMaster mb = GetUnitMaster(b);
-			if (ma == null || mb == null) {
-				if (ma != null) { return -1; }
-				if (mb != null) { return 1; }
-				return 0;
-			}
-			if (ma.style < mb.style) { return -1; }
-			if (ma.style > mb.style) { return 1; }
-			return 0;
+			return key(ma).CompareTo(key(mb));
 		}
 
 		/// <summary>
@@ -110,9 +77,7 @@ namespace CommunicationRTD
 		{
 			public int Compare(FriendData a, FriendData b)
 			{
-				int ret = a.update_date.CompareTo(b.update_date);
-				if (ret != 0) { return ret; }
-				return CompareUserId(a, b);
+				return ThenUserId(a.update_date.CompareTo(b.update_date), a, b);
 			}
 		}
 
@@ -123,9 +88,7 @@ namespace CommunicationRTD
 		{
 			public int Compare(FriendData a, FriendData b)
 			{
-				int ret = b.last_play_date.CompareTo(a.last_play_date);
-				if (ret != 0) { return ret; }
-				return CompareUserId(a, b);
+				return ThenUserId(b.last_play_date.CompareTo(a.last_play_date), a, b);
 			}
 		}
 
@@ -136,9 +99,7 @@ namespace CommunicationRTD
 		{
 			public int Compare(FriendData a, FriendData b)
 			{
-				int ret = a.last_play_date.CompareTo(b.last_play_date);
-				if (ret != 0) { return ret; }
-				return CompareUserId(a, b);
+				return ThenUserId(a.last_play_date.CompareTo(b.last_play_date), a, b);
 			}
 		}
 
@@ -149,9 +110,7 @@ namespace CommunicationRTD
 		{
 			public int Compare(FriendData a, FriendData b)
 			{
-				if (a.rank < b.rank) { return 1; }
-				if (a.rank > b.rank) { return -1; }
-				return CompareUserId(a, b);
+				return ThenUserId(b.rank.CompareTo(a.rank), a, b);
 			}
 		}
 
@@ -162,9 +121,7 @@ namespace CommunicationRTD
 		{
 			public int Compare(FriendData a, FriendData b)
 			{
-				if (a.rank < b.rank) { return -1; }
-				if (a.rank > b.rank) { return 1; }
-				return CompareUserId(a, b);
+				return ThenUserId(a.rank.CompareTo(b.rank), a, b);
 			}
 		}
 
@@ -175,11 +132,9 @@ namespace CommunicationRTD
 		{
 			public int Compare(FriendData a, FriendData b)
 			{
-				int ret = CompareAttribute(a, b);
-				if (ret != 0) { return ret; }
-				ret = CompareLevel(a, b);
-				if (ret != 0) { return ret; }
-				return CompareUserId(a, b);
+				int ret = CompareMaster(a, b, m => m.attribute);
+				if (ret == 0) { ret = b.unit_level.CompareTo(a.unit_level); }
+				return ThenUserId(ret, a, b);
 			}
 		}
 
@@ -191,13 +146,10 @@ namespace CommunicationRTD
 		{
 			public int Compare(FriendData a, FriendData b)
 			{
-				int ret = CompareStyle(a, b);
-				if (ret != 0) { return ret; }
-				ret = CompareAttribute(a, b);
-				if (ret != 0) { return ret; }
-				ret = CompareLevel(a, b);
-				if (ret != 0) { return ret; }
-				return CompareUserId(a, b);
+				int ret = CompareMaster(a, b, m => m.style);
+				if (ret == 0) { ret = CompareMaster(a, b, m => m.attribute); }
+				if (ret == 0) { ret = b.unit_level.CompareTo(a.unit_level); }
+				return ThenUserId(ret, a, b);
 			}
 		}
 	}

@@ -9,8 +9,11 @@ namespace CommunicationRTD
 	[Serializable]
 	public class RequestClearQuest2 : RequestCommon
 	{
+		/// <summary>
+		/// What one cleared floor reports, in clear_quest2 and clear_quest3 alike.
+		/// </summary>
 		[Serializable]
-		public class Quest
+		public class Floor
 		{
 			[Serializable]
 			public class GotBook
@@ -22,7 +25,6 @@ namespace CommunicationRTD
 			public uint quest_id;
 			public uint exp;
 			public uint game_money;
-			public uint yorisiro_exp;
 			public List<GotBook> units;
 			public List<int> challenge_id_list;
 			public int sp_event_point;			//!< イベントポイント
@@ -31,6 +33,12 @@ namespace CommunicationRTD
 			public int attribute_exp_water;
 			public int attribute_exp_shine;
 			public int attribute_exp_dark;
+		}
+
+		[Serializable]
+		public class Quest : Floor
+		{
+			public uint yorisiro_exp;
 		}
 
 		public Quest[] list;

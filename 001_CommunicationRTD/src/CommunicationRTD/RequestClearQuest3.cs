@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 namespace CommunicationRTD
 {
 	/// <summary>
@@ -12,27 +11,9 @@ namespace CommunicationRTD
 	public class RequestClearQuest3 : RequestCommon
 	{
 		[Serializable]
-		public class Quest
+		public class Quest : RequestClearQuest2.Floor
 		{
-			[Serializable]
-			public class GotBook
-			{
-				public int unit_id;
-				public int level;
-			}
-
-			public uint quest_id;
-			public uint exp;
-			public uint game_money;
 			public uint unit_exp;				//!< ユニット経験値
-			public List<GotBook> units;
-			public List<int> challenge_id_list;
-			public int sp_event_point;			//!< イベントポイント
-			public int attribute_exp_none;		//!< 属性経験値
-			public int attribute_exp_fire;
-			public int attribute_exp_water;
-			public int attribute_exp_shine;
-			public int attribute_exp_dark;
 		}
 
 		public Quest[] list;

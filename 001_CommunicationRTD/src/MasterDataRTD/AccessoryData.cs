@@ -31,23 +31,8 @@ namespace MasterDataRTD
 		/// </summary>
 		public void SetMasterRecord()
 		{
-			master = null;
-			u_master = null;
-			if (ClientData.m_AccessoryMaster != null)
-			{
-				master = ClientData.GetAccessoryMaster(unit_id);
-			}
-			if (ClientData.m_UnitMaster != null)
-			{
-				for (int i = 0; i < ClientData.m_UnitMaster.Length; i++)
-				{
-					if (ClientData.m_UnitMaster[i] != null && ClientData.m_UnitMaster[i].id == unit_id)
-					{
-						u_master = ClientData.m_UnitMaster[i];
-						break;
-					}
-				}
-			}
+			master = (ClientData.m_AccessoryMaster != null) ? ClientData.GetAccessoryMaster(unit_id) : null;
+			u_master = UnitData.FindUnitMaster(unit_id);
 		}
 
 		/// <summary>True when a unit wears the accessory.</summary>

@@ -27,18 +27,8 @@ namespace MasterDataRTD
 		/// </summary>
 		public string GetAcceIconName()
 		{
-			if (ClientData.m_UnitMaster != null)
-			{
-				for (int i = 0; i < ClientData.m_UnitMaster.Length; i++)
-				{
-					UnitMaster unit = ClientData.m_UnitMaster[i];
-					if (unit != null && unit.id == id && !string.IsNullOrEmpty(unit.icon_name))
-					{
-						return unit.icon_name;
-					}
-				}
-			}
-			return "icon_empty";
+			UnitMaster unit = UnitData.FindUnitMaster(id);
+			return (unit != null && !string.IsNullOrEmpty(unit.icon_name)) ? unit.icon_name : UnitMaster.EMPTY_ICON;
 		}
 	}
 }

@@ -19,9 +19,6 @@ namespace MasterDataRTD
 		private const int GLOBAL_PARAM_BONUS_ATTACK = 1001;
 		private const int GLOBAL_PARAM_BONUS_HEAL = 1002;
 
-		/// <summary>Number of accessory slots of a unit.</summary>
-		private const int ACCESSORY_SLOT_NUM = 6;
-
 		public ulong instance_id;
 		public uint user_id;
 		public int unit_id;
@@ -330,7 +327,10 @@ namespace MasterDataRTD
 			return (skill != null) ? skill.id : 0;
 		}
 
-		static UnitMaster FindUnitMaster(int id)
+		/// <summary>
+		/// The unit master row of id, or null when the unit table is not loaded or has no such id.
+		/// </summary>
+		public static UnitMaster FindUnitMaster(int id)
 		{
 			UnitMaster[] table = ClientData.m_UnitMaster;
 			if (table == null)
