@@ -530,7 +530,10 @@ public class ActiveSkillManager : Singleton<ActiveSkillManager>
 		return true;
 	}
 
-	private static void OpenSkillText(SkillPanel.UI_TEXT text)
+	/// <summary>
+	/// バトル画面のスキル文言を出す(パーティスキルの文言も)
+	/// </summary>
+	public static void OpenSkillText(SkillPanel.UI_TEXT text)
 	{
 		BattleManager bm = Singleton<BattleManager>.Instance;
 		if (bm != null && bm.SkillPanel != null)

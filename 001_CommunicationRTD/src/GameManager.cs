@@ -566,7 +566,6 @@ public class GameManager : Singleton<GameManager> {
                 }
                 break;
 
-            // ゲーム終了
             // クエストクリア: Tipsを閉じたら結果を保存し、勝利としてメインメニュー(クエスト結果)へ
             case GameState.GameStateGameClear:
                 if( !Singleton<BattleManager>.Instance.Tips.Active ) {
@@ -577,6 +576,7 @@ public class GameManager : Singleton<GameManager> {
                 }
                 break;
 
+            // ゲーム終了
             case GameState.GameStateGameEnd:
                 if( m_PassedTime > GlobalDefines.FadeTime_ToEnd ) {
                     if ( ComManager.IsEnd() ) {

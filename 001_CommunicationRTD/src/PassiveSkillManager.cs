@@ -144,9 +144,6 @@ public static class PassiveSkillManager
 		SERIAL_KILL_COUNT = 0,	// 連続撃破数(SERIAL_KILLER)
 	}
 
-	/// <summary>全クラス対象のスタイル値</summary>
-	private const int STYLE_ALL = 5;
-
 	/// <summary>パネルのクラス数(剣・槍・弓・杖・回復)</summary>
 	private const int PANEL_CLASS_NUM = 5;
 
@@ -310,7 +307,7 @@ public static class PassiveSkillManager
 	/// </summary>
 	private static bool IsTargetPanelClass(int skillStyle, GlobalDefines.PANEL_ACTION_CLASS panelClass)
 	{
-		if (skillStyle == STYLE_ALL)
+		if (PartySkillUtil.IsAllStyle(skillStyle))
 		{
 			return (int)panelClass < PANEL_CLASS_NUM - 1;
 		}
@@ -343,15 +340,6 @@ public static class PassiveSkillManager
 	private static bool Lottery(int rate)
 	{
 		return UnityEngine.Random.Range(0, 100) < rate;
-	}
-
-	private static void OpenSkillText(SkillPanel.UI_TEXT text)
-	{
-		BattleManager bm = Singleton<BattleManager>.Instance;
-		if (bm != null && bm.SkillPanel != null)
-		{
-			bm.SkillPanel.Open(text);
-		}
 	}
 
 	private static void OpenSkillName(string name)
@@ -629,7 +617,7 @@ public static class PassiveSkillManager
 		SyncQuest();
 		if (0 < m_PanelChainEnhance)
 		{
-			OpenSkillText(SkillPanel.UI_TEXT.PANEL_CHAIN_ENHANCE_UI);
+			ActiveSkillManager.OpenSkillText(SkillPanel.UI_TEXT.PANEL_CHAIN_ENHANCE_UI);
 		}
 	}
 
@@ -1026,7 +1014,7 @@ public static class PassiveSkillManager
 		});
 		if (0 < soul)
 		{
-			OpenSkillText(SkillPanel.UI_TEXT.ATTRIBUTE_SOUL);
+			ActiveSkillManager.OpenSkillText(SkillPanel.UI_TEXT.ATTRIBUTE_SOUL);
 		}
 		return soul;
 	}
@@ -1445,7 +1433,7 @@ public static class PassiveSkillManager
 		int heal = Party.MaxLife * rate / 100;
 		if (0 < heal)
 		{
-			OpenSkillText(SkillPanel.UI_TEXT.DELAY_HEAL);
+			ActiveSkillManager.OpenSkillText(SkillPanel.UI_TEXT.DELAY_HEAL);
 			Party.HealLifeSkill(heal, true);
 		}
 	}
@@ -1499,7 +1487,7 @@ public static class PassiveSkillManager
 		int heal = m_UsedPanels.Count * GetTotal(PassiveSkillType.PANEL_HEALER, PassiveSkillParam.PS_Param_num);
 		if (0 < heal)
 		{
-			OpenSkillText(SkillPanel.UI_TEXT.PANEL_HEALER_UI);
+			ActiveSkillManager.OpenSkillText(SkillPanel.UI_TEXT.PANEL_HEALER_UI);
 			Party.HealLifeSkill(heal, true);
 		}
 	}
@@ -1513,7 +1501,7 @@ public static class PassiveSkillManager
 		if (FindPartySkill(PassiveSkillType.SERIAL_KILLER))
 		{
 			m_SerialKillCount++;
-			OpenSkillText(SkillPanel.UI_TEXT.SERIAL_KILLER_UI);
+			ActiveSkillManager.OpenSkillText(SkillPanel.UI_TEXT.SERIAL_KILLER_UI);
 		}
 
 		int rate = GetTotal(PassiveSkillType.SERIAL_LIFE_UP, PassiveSkillParam.PS_Param_num);
@@ -1522,7 +1510,7 @@ public static class PassiveSkillManager
 			int heal = Party.MaxLife * rate / 100;
 			if (0 < heal)
 			{
-				OpenSkillText(SkillPanel.UI_TEXT.SERIAL_LIFE);
+				ActiveSkillManager.OpenSkillText(SkillPanel.UI_TEXT.SERIAL_LIFE);
 				Party.HealLifeSkill(heal, true);
 			}
 		}
