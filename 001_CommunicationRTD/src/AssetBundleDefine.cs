@@ -15,7 +15,6 @@ public class AssetBundleDefine
 	public enum DLCServer
 	{
 		MAIN,
-		STAGING,
 	}
 
 	/// <summary>Kinds of bundle, as the type column of the asset bundle masters.</summary>
@@ -37,7 +36,6 @@ public class AssetBundleDefine
 
 	private static readonly string[] DLC_SERVER_URL = {
 		"https://rtd.game-server.example/rtd/dlc/",	// MAIN
-		"https://staging.example/rtd/dlc/",			// STAGING
 	};
 
 	private const string BUNDLE_EXTENSION = ".unity3d";
@@ -48,10 +46,6 @@ public class AssetBundleDefine
 		public int version;
 		public string fileName;
 		public int verDir;
-
-		public AssetBundleInfo()
-		{
-		}
 
 		public AssetBundleInfo( int version, string fileName, int verDir )
 		{

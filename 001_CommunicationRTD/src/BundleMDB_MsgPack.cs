@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -16,8 +15,6 @@ public class BundleMDB_MsgPack : MonoBehaviour
 	[SerializeField]
 	private TextAsset[] m_MasterFiles = new TextAsset[0];
 
-	private List<TextAsset> m_LoadedAssets = new List<TextAsset>();
-
 	public void Load()
 	{
 		foreach( MasterDataRTD.MASTERDB kind in Enum.GetValues( typeof( MasterDataRTD.MASTERDB ) ) )
@@ -27,8 +24,6 @@ public class BundleMDB_MsgPack : MonoBehaviour
 			{
 				continue;
 			}
-			m_LoadedAssets.Add( asset );
-
 			try {
 				ClientData.LoadMasterDB_fromMsgPack( kind, asset.bytes );
 			}
@@ -53,7 +48,6 @@ public class BundleMDB_MsgPack : MonoBehaviour
 
 	public void ReleaseTextAsset()
 	{
-		m_LoadedAssets.Clear();
 		m_MasterFiles = new TextAsset[0];
 	}
 }

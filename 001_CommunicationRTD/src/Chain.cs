@@ -18,7 +18,6 @@ public class Chain : MonoBehaviour
 	[SerializeField]
 	private UILabel m_SoulLabel = null;
 
-	private int m_Soul;
 	private float m_HoldTime;
 	private float m_FadeTime;
 
@@ -39,10 +38,9 @@ public class Chain : MonoBehaviour
 
 	public void SetSoul( int soul )
 	{
-		m_Soul = soul;
 		if( m_SoulLabel != null )
 		{
-			m_SoulLabel.text = m_Soul.ToString();
+			m_SoulLabel.text = soul.ToString();
 		}
 	}
 
@@ -50,7 +48,6 @@ public class Chain : MonoBehaviour
 	public void FadeOut( bool attack )
 	{
 		m_CurrentChain = 0;
-		m_Soul = 0;
 		m_HoldTime = attack ? ATTACK_HOLD_TIME : 0f;
 		m_FadeTime = FADE_TIME;
 	}

@@ -14,14 +14,12 @@ public class ChibishiroManager : Singleton<ChibishiroManager>
 	public class Position
 	{
 		public Vector3 pos;				// 座標
-		public bool isParade;			// パレードの集合場所か
 		public bool used;				// 貸し出し中か
 		public ulong owner;				// 借りているちびしろ
 
-		public Position(Vector3 pos, bool isParade)
+		public Position(Vector3 pos)
 		{
 			this.pos = pos;
-			this.isParade = isParade;
 			this.used = false;
 			this.owner = 0;
 		}
@@ -58,7 +56,6 @@ public class ChibishiroManager : Singleton<ChibishiroManager>
 	private List<ChibiAI> m_Chibis = new List<ChibiAI>();
 	private List<RemoveChibi> m_RemoveChibis = new List<RemoveChibi>();
 	private List<ChibiAI> m_HarvestChibis = new List<ChibiAI>();	// 収穫を頼んだちびしろ
-	private YorishiroTreeData m_Data;
 	private bool m_IsSynced;						// 一度でもデータを受け取ったか
 	private bool m_IsParade;
 	private float m_ParadeTime;
@@ -331,7 +328,6 @@ public class ChibishiroManager : Singleton<ChibishiroManager>
 	/// </summary>
 	public void SyncParams(YorishiroTreeData data)
 	{
-		m_Data = data;
 		if (null == data)
 		{
 			return;
@@ -399,7 +395,7 @@ public class ChibishiroManager : Singleton<ChibishiroManager>
 			{
 				if (null != m_WaitPoints[i])
 				{
-					m_Positions.Add(new Position(m_WaitPoints[i].localPosition, false));
+					m_Positions.Add(new Position(m_WaitPoints[i].localPosition));
 				}
 			}
 		}
@@ -411,7 +407,7 @@ public class ChibishiroManager : Singleton<ChibishiroManager>
 			{
 				if (null != m_ParadePoints[i])
 				{
-					m_ParadePositions.Add(new Position(m_ParadePoints[i].localPosition, true));
+					m_ParadePositions.Add(new Position(m_ParadePoints[i].localPosition));
 				}
 			}
 		}

@@ -16,7 +16,7 @@ public class EnemySymbolObject : MonoBehaviour
 	private bool m_ExitStarted;
 	private float m_ExitTimeLeft;
 
-	/// <summary>Takes the enemy's place and scale; the symbol starts hidden.</summary>
+	/// <summary>Takes the enemy's place; the symbol starts hidden.</summary>
 	public void SetupByEnemy( Enemy enemy )
 	{
 		m_ExitStarted = false;
@@ -31,8 +31,7 @@ public class EnemySymbolObject : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 pos = enemy.transform.position;
-		transform.position = pos;
+		transform.position = enemy.transform.position;
 	}
 
 	public void SetVisible( bool visible )

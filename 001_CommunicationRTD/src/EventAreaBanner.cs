@@ -26,7 +26,7 @@ public class EventAreaBanner
 		Texture2D tex = new Texture2D( 0, 0, TextureFormat.ARGB32, false, true );
 		if( tex.LoadImage( bytes ) )
 		{
-			ReleaseTexture();
+			Release();
 			m_Tex = tex;
 			m_OwnTexture = true;
 		}
@@ -38,17 +38,12 @@ public class EventAreaBanner
 
 	public void SetTexture( Texture2D tex )
 	{
-		ReleaseTexture();
+		Release();
 		m_Tex = tex;
 		m_OwnTexture = false;
 	}
 
 	public void Release()
-	{
-		ReleaseTexture();
-	}
-
-	private void ReleaseTexture()
 	{
 		if( m_OwnTexture && m_Tex != null )
 		{

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Frame rate display of the debug menu. While active it counts frames over each UPDATE_INTERVAL
-/// of real time and keeps the rate in fps, shown on its label when one is set.
+/// and shows the rate on its label when one is set.
 /// </summary>
 public class FPS_Viewer : MonoBehaviour
 {
@@ -14,8 +14,6 @@ public class FPS_Viewer : MonoBehaviour
 	private int m_Frames;
 	private float m_TimeLeft = UPDATE_INTERVAL;
 	private float m_Accumulated;
-
-	public float fps { get; private set; }
 
 	public void ChangeActive( bool active )
 	{
@@ -34,7 +32,7 @@ public class FPS_Viewer : MonoBehaviour
 		if( m_TimeLeft <= 0f )
 		{
 			// Example: 30 frames in 0.5 s gives 60 fps.
-			fps = ( m_Accumulated > 0f ) ? m_Frames / m_Accumulated : 0f;
+			float fps = ( m_Accumulated > 0f ) ? m_Frames / m_Accumulated : 0f;
 			if( m_Label != null )
 			{
 				m_Label.text = fps.ToString( "F1" ) + " FPS";

@@ -6,7 +6,8 @@ using UnityEngine;
 /// Looks up motion file names by motion assign id and label. Init takes the built-in
 /// MotionAssign table, or the XML at PATH_MOTION_ASSIGN when one is shipped:
 /// &lt;root&gt;&lt;motion_assign&gt;&lt;data&gt;&lt;id/&gt;&lt;wait/&gt;&lt;attack/&gt;...&lt;/data&gt;, one child per label named
-/// like the label in lower case, "null" or missing for no motion. The getters assume Init ran.
+/// like the label in lower case, "null" or missing for no motion. The getters run Init when it has
+/// not run yet.
 /// </summary>
 public static class MotionAssignUtil
 {

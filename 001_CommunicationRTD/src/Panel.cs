@@ -2,15 +2,13 @@ using UnityEngine;
 
 /// <summary>
 /// The data of one route panel: its class (which units attack with it in battle) and its way,
-/// the route the party walks on the field. WayIndex picks one of the WAY_NUM route shapes, whose
+/// the route the party walks on the field. WayIndex picks one of the route shapes, whose
 /// sprites SelectPanel names; -1 means the way was set directly (boss approach, stairs).
 /// Routes start on the cell the party stands on and step forward (Right, +Y) or aside (Up -X,
 /// Down +X); the entry side is Left, the exit side the last step.
 /// </summary>
 public class Panel
 {
-	public const int WAY_NUM = 11;
-
 	private const PanelWay.WayType R = PanelWay.WayType.WayTypeRight;
 	private const PanelWay.WayType U = PanelWay.WayType.WayTypeUp;
 	private const PanelWay.WayType D = PanelWay.WayType.WayTypeDown;
@@ -55,7 +53,7 @@ public class Panel
 		LockCancelTurn	= src.LockCancelTurn;
 	}
 
-	/// <summary>Sets the route of a way index; an index outside 0..WAY_NUM-1 clears the way.</summary>
+	/// <summary>Sets the route of a way index; an index outside the shapes clears the way.</summary>
 	public void SetWayIndex( int index )
 	{
 		WayIndex = index;

@@ -14,7 +14,6 @@ public class UIAreaIcon : MonoBehaviour
 		INIT = 0,		//! 初期化中.
 		ANIM_IN,		//! INアニメ.
 		STAY,			//! 待機.
-		MAX
 	}
 
 	[SerializeField]

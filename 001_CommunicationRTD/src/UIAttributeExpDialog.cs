@@ -2,44 +2,16 @@ using UnityEngine;
 
 /// <summary>
 /// Resident dialog showing a unit's attribute experience (the awakening gauge): the unit's name
-/// and icon, its experience against the maximum and the gauge. m_Mode is CLOSE once it has closed.
+/// and icon, its experience against the maximum and the gauge. m_Mode is CLOSE once it has closed
+/// and hidden itself.
 /// </summary>
-public class UIAttributeExpDialog : MonoBehaviour
+public class UIAttributeExpDialog : AnimatedDialog
 {
-	public enum E_MODE
-	{
-		CLOSE = 0,	// 閉じている
-		OPEN,		// 開くアニメーション中
-		STAY,		// 表示中
-		CLOSING,	// 閉じるアニメーション中
-	}
-
-	private const string ANIM_OPEN_NAME = "dialog_open";
-	private const string ANIM_CLOSE_NAME = "dialog_close";
-
-	public E_MODE m_Mode = E_MODE.CLOSE;
-
 	public UILabel m_LabelUnitName;
 	public UISprite m_UnitIcon;
 	public UILabel m_LabelExp;
 	public UILabel m_LabelExpMax;
 	public UISlider m_SliderExp;
-
-	private void Update()
-	{
-		Animation anim = gameObject.animation;
-		bool playing = (anim != null && anim.isPlaying);
-		if (m_Mode == E_MODE.OPEN && !playing)
-		{
-			m_Mode = E_MODE.STAY;
-		}
-		else if (m_Mode == E_MODE.CLOSING && !playing)
-		{
-			m_Mode = E_MODE.CLOSE;
-			ResidentManager.SetDialogCollider(false);
-			gameObject.SetActive(false);
-		}
-	}
 
 	public void Open(MasterDataRTD.UnitData unit)
 	{
@@ -72,45 +44,12 @@ public class UIAttributeExpDialog : MonoBehaviour
 		{
 			m_SliderExp.sliderValue = (expMax > 0) ? Mathf.Clamp01((float)exp / (float)expMax) : 0f;
 		}
-		PlayAnimation(ANIM_OPEN_NAME);
-		m_Mode = E_MODE.OPEN;
+		PlayOpen();
 	}
 
-	/// <summary>
-	/// Starts closing; m_Mode becomes CLOSE when the close animation has ended. Does nothing on a
-	/// dialog that is closed or closing.
-	/// </summary>
-	public void Close()
+	protected override void OnClosed()
 	{
-		if (m_Mode == E_MODE.CLOSE || m_Mode == E_MODE.CLOSING)
-		{
-			return;
-		}
-		PlayAnimation(ANIM_CLOSE_NAME);
-		m_Mode = E_MODE.CLOSING;
-	}
-
-	public void ClickClose()
-	{
-		if (m_Mode != E_MODE.STAY)
-		{
-			return;
-		}
-		Singleton<SoundManager>.Instance.PlaySE(SoundManager.SEID.SEIDButtonOK);
-		Close();
-	}
-
-	private void PlayAnimation(string clipName)
-	{
-		Animation anim = gameObject.animation;
-		if (anim == null)
-		{
-			return;
-		}
-		anim.Stop();
-		if (anim.GetClip(clipName) != null)
-		{
-			anim.Play(clipName);
-		}
+		ResidentManager.SetDialogCollider(false);
+		gameObject.SetActive(false);
 	}
 }

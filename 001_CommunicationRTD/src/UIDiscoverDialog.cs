@@ -30,19 +30,7 @@ public class UIDiscoverDialog : MonoBehaviour
 		isFinish = false;
 		m_IsClosing = false;
 
-		MasterDataRTD.QuestMaster quest = null;
-		MasterDataRTD.QuestMaster[] quests = ClientData.GetQuestMaster();
-		if (null != quests)
-		{
-			for (int i = 0; i < quests.Length; ++i)
-			{
-				if (null != quests[i] && quests[i].id == questID)
-				{
-					quest = quests[i];
-					break;
-				}
-			}
-		}
+		MasterDataRTD.QuestMaster quest = ClientData.GetQuestMasterFromQuestID(questID);
 		if (null != m_QuestName)
 		{
 			m_QuestName.text = (null != quest) ? quest.name : "";

@@ -50,17 +50,9 @@ public class UIEventFieldIcon : MonoBehaviour
 		this._SetVisible(false);
 	}
 
-	/// <summary>
-	/// True while an event quest can be ordered.
-	/// </summary>
-	private static bool IsEventOpen()
-	{
-		return UtilQuest.GetOpenCategory(UtilQuest.DIVISION_EVENT);
-	}
-
 	private void _SetVisible(bool enable)
 	{
-		this.m_IsVisible = enable && IsEventOpen();
+		this.m_IsVisible = enable && UtilQuest.GetOpenCategory(UtilQuest.DIVISION_EVENT);
 		if (this.m_Sprites != null)
 		{
 			for (int i = 0; i < this.m_Sprites.Length; i++)

@@ -23,7 +23,7 @@ public class UIStatusManager : Singleton<UIStatusManager>
 
 	private const int ICON_NUM = 7;
 
-	/// <summary>Icons by StatusIcons. Optional; missing ones are only kept as state.</summary>
+	/// <summary>Icons by StatusIcons. Optional.</summary>
 	[SerializeField]
 	private UISprite[] m_PlayerIcons = new UISprite[0];
 	[SerializeField]
@@ -36,8 +36,6 @@ public class UIStatusManager : Singleton<UIStatusManager>
 	public bool CheckPlayerUI = false;
 	public bool CheckEnemyUI = false;
 
-	private bool[] m_PlayerStatus = new bool[ ICON_NUM ];
-	private bool[] m_EnemyStatus = new bool[ ICON_NUM ];
 	private bool m_UIEnable;
 	private bool m_PlayerUIEnable = true;
 
@@ -45,8 +43,8 @@ public class UIStatusManager : Singleton<UIStatusManager>
 	{
 		for( int i = 0; i < ICON_NUM; i++ )
 		{
-			SetIcon( m_PlayerIcons, m_PlayerStatus, i, false );
-			SetIcon( m_EnemyIcons, m_EnemyStatus, i, false );
+			SetIcon( m_PlayerIcons, i, false );
+			SetIcon( m_EnemyIcons, i, false );
 		}
 		CheckPlayerUI = false;
 		CheckEnemyUI = false;
@@ -66,12 +64,12 @@ public class UIStatusManager : Singleton<UIStatusManager>
 
 	public void SetPlayerStatusUI( StatusIcons icon, bool on )
 	{
-		SetIcon( m_PlayerIcons, m_PlayerStatus, (int)icon, on );
+		SetIcon( m_PlayerIcons, (int)icon, on );
 	}
 
 	public void SetEnemyStatusUI( StatusIcons icon, bool on )
 	{
-		SetIcon( m_EnemyIcons, m_EnemyStatus, (int)icon, on );
+		SetIcon( m_EnemyIcons, (int)icon, on );
 	}
 
 	void Update()
@@ -125,7 +123,7 @@ public class UIStatusManager : Singleton<UIStatusManager>
 		{
 			for( int i = 0; i < ICON_NUM; i++ )
 			{
-				SetIcon( m_EnemyIcons, m_EnemyStatus, i, false );
+				SetIcon( m_EnemyIcons, i, false );
 			}
 			return;
 		}
@@ -143,14 +141,9 @@ public class UIStatusManager : Singleton<UIStatusManager>
 		SetEnemyStatusUI( StatusIcons.REFLECT, reflect );
 	}
 
-	private void SetIcon( UISprite[] icons, bool[] status, int index, bool on )
+	private static void SetIcon( UISprite[] icons, int index, bool on )
 	{
-		if( index < 0 || index >= status.Length )
-		{
-			return;
-		}
-		status[ index ] = on;
-		if( index < icons.Length && icons[ index ] != null )
+		if( 0 <= index && index < icons.Length && icons[ index ] != null )
 		{
 			icons[ index ].enabled = on;
 		}

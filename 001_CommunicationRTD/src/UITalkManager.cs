@@ -41,7 +41,6 @@ public class UITalkManager : Singleton<UITalkManager>
 	private uint m_TalkID;
 	private TalkData m_Data;
 	private int m_LineIndex;
-	private bool m_NextRequest;
 
 	/// <summary>
 	/// Turns a talk from the server into one ready to play; null when there is none.
@@ -72,7 +71,6 @@ public class UITalkManager : Singleton<UITalkManager>
 	{
 		m_TalkID = talkID;
 		m_LineIndex = 0;
-		m_NextRequest = false;
 		m_Data = null;
 		SetWindowVisible(false);
 		SetBlackBG(blackBG);
@@ -104,17 +102,6 @@ public class UITalkManager : Singleton<UITalkManager>
 		return (player.talk_dialog_read_flags[flagNo / 8] & (1 << (flagNo % 8))) != 0;
 	}
 
-	/// <summary>
-	/// Next line (the talk window's button).
-	/// </summary>
-	public void OnClickNext()
-	{
-		if (m_State == E_STATE.SHOW)
-		{
-			m_NextRequest = true;
-		}
-	}
-
 	private void Update()
 	{
 		switch (m_State)
@@ -136,13 +123,8 @@ public class UITalkManager : Singleton<UITalkManager>
 			}
 			break;
 		case E_STATE.SHOW:
-			if (!m_NextRequest && Singleton<InputHelper>.Instance != null && Singleton<InputHelper>.Instance.TouchBegin())
+			if (Singleton<InputHelper>.Instance != null && Singleton<InputHelper>.Instance.TouchBegin())
 			{
-				m_NextRequest = true;
-			}
-			if (m_NextRequest)
-			{
-				m_NextRequest = false;
 				UIBase.PlaySE_OK();
 				m_LineIndex++;
 				if (m_LineIndex < m_Data.lines.Length)

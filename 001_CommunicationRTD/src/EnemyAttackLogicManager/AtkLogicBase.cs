@@ -34,10 +34,6 @@ namespace EnemyAttackLogicManager
 		/// <summary>Set in BeforeAttackPhase when the enemy really strikes this turn.</summary>
 		protected bool					m_Attacking;
 
-		public AtkLogicBase()
-		{
-		}
-
 		public Enemy.AttackPattern AttackPattern
 		{
 			get { return m_AttackPattern; }
@@ -46,11 +42,6 @@ namespace EnemyAttackLogicManager
 		public int AttackParam0
 		{
 			get { return m_AttackParam0; }
-		}
-
-		public int AttackParam1
-		{
-			get { return m_AttackParam1; }
 		}
 
 		public int RestoreParam

@@ -3,44 +3,13 @@ namespace EnemyAttackLogicManager
 	/// <summary>
 	/// 一撃必殺(HP5%): the enemy acts first and its first attack cuts the party down to a sliver of
 	/// life. AttackParam0 is the life percentage left (0 means 5) and AttackParam1 the chance in
-	/// percent (0 means always). Only the first attack counts, hit or miss; RestoreParam is 1 once
-	/// it has been used.
+	/// percent (0 means always). Only the first attack counts, hit or miss.
 	/// </summary>
-	public class AtkLogic_FirstDeadly : AtkLogicBase
+	public class AtkLogic_FirstDeadly : AtkLogicFirstActionBase
 	{
-		public override void OnBattleStart( bool isRestore )
-		{
-			if( !isRestore )
-			{
-				m_RestoreParam = 0;
-				m_ContinuousPattern = m_AttackPattern;
-			}
-			RequestFirstAction();
-		}
-
-		public override void OnStartLogic()
-		{
-			RequestFirstAction();
-		}
-
-		private void RequestFirstAction()
-		{
-			if( m_RestoreParam == 0 && m_Enemy != null )
-			{
-				m_Enemy.SetMiscFlagBit( Enemy.MiscFlagBit.FIRST_ACTION, true );
-			}
-		}
-
 		public override bool CalcSpecialAttackDamage( ref float damage )
 		{
-			if( m_RestoreParam != 0 )
-			{
-				return false;
-			}
-			m_RestoreParam = 1;
-			m_ContinuousPattern = Enemy.AttackPattern.NORMAL;
-
-			if( !CheckRate( m_AttackParam1 ) )
+			if( !UseFirstAttack() || !CheckRate( m_AttackParam1 ) )
 			{
 				return false;
 			}

@@ -6,43 +6,18 @@ namespace EnemyAttackLogicManager
 	/// <summary>
 	/// 特技封印: the enemy acts first and its first attack seals the party's skills.
 	/// AttackParam0 is the number of turns (0 means 3) and AttackParam1 how many units are sealed,
-	/// picked at random (0 means the whole party). RestoreParam is 1 once the seal has been cast.
+	/// picked at random (0 means the whole party).
 	/// </summary>
-	public class AtkLogic_SealSkill : AtkLogicBase
+	public class AtkLogic_SealSkill : AtkLogicFirstActionBase
 	{
 		private const int DEFAULT_SEAL_TURN = 3;
 
-		public override void OnBattleStart( bool isRestore )
-		{
-			if( !isRestore )
-			{
-				m_RestoreParam = 0;
-				m_ContinuousPattern = m_AttackPattern;
-			}
-			RequestFirstAction();
-		}
-
-		public override void OnStartLogic()
-		{
-			RequestFirstAction();
-		}
-
-		private void RequestFirstAction()
-		{
-			if( m_RestoreParam == 0 && m_Enemy != null )
-			{
-				m_Enemy.SetMiscFlagBit( Enemy.MiscFlagBit.FIRST_ACTION, true );
-			}
-		}
-
 		protected override void OnAttackPhaseLast()
 		{
-			if( !m_Attacking || m_RestoreParam != 0 || !IsEnemyAlive() || Party.Life <= 0 )
+			if( !m_Attacking || !IsEnemyAlive() || Party.Life <= 0 || !UseFirstAttack() )
 			{
 				return;
 			}
-			m_RestoreParam = 1;
-			m_ContinuousPattern = Enemy.AttackPattern.NORMAL;
 
 			int turn = ( m_AttackParam0 > 0 ) ? m_AttackParam0 : DEFAULT_SEAL_TURN;
 
