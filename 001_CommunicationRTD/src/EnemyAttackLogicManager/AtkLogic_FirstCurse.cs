@@ -12,8 +12,7 @@ namespace EnemyAttackLogicManager
 			{
 				return false;
 			}
-			int curse = ( m_AttackParam0 > 0 ) ? m_AttackParam0 : m_Enemy.GetAttackOriginal();
-			damage = curse;
+			damage = ( m_AttackParam0 > 0 ) ? m_AttackParam0 : m_Enemy.GetAttackOriginal();
 			return true;
 		}
 	}
