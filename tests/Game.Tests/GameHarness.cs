@@ -203,6 +203,33 @@ namespace Game.Tests
 			return ClientData.m_ComPlayerData.user_id;
 		}
 
+		/// <summary>The README's first run by input: the Installer makes the user, the tutorial battle is won, the main menu sends its clear.</summary>
+		public const string FirstRun = "wait:60,tap,click:m_FirstMsgDialog/ButtonOK,click:m_SelectChara1,click:m_SelectDialog/ButtonOK,click:m_PartyDialog/ButtonOK,"
+			+ "click:m_NameInputMsg/ButtonOK,text:Player1,click:m_NameInputDialog/ButtonOK,click:DialogButton2/ButtonOK,scene:Main,wait:150,"
+			+ "35*tap:560;216+wait:90+click:Dialog_tutorial(Clone)/ButtonOK,click:DialogButton1/ButtonOK,scene:MainMenu";
+
+		/// <summary>
+		/// A new player past the new-player tutorial, as a user gets there: the first run by input, the rest of the
+		/// tutorial, then a start of the title into the main menu (the day's login bonus closed), ready for a change.
+		/// Gives the user id.
+		/// </summary>
+		public uint NewPlayer()
+		{
+			UnityEngine.Random.seed = 1;
+			Play(FirstRun, 9000);
+			RunUntil(() => TakeServerLog().Contains("clear_quest3 1000"), "the first run's clear_quest3");
+			// TODO(tutorial): the rest of the new-player tutorial by input; until then the server is told it is done.
+			Api("notify_tutorial_progress", new JsonObject { ["user_type"] = 1, ["tutorial_no"] = (int)GlobalDefines.E_TUTO_NEW_500.COMPLEAT }, ServerSession());
+			Restart();
+			Play("wait:60,tap,scene:MainMenu");
+			RunUntil(() => MainMenu.Instance != null && (MainMenu.Instance.IsMenuChangeEnable() || GameObject.Find("m_UILoginBonusDialog") != null), "the main menu or the login bonus");
+			if (GameObject.Find("m_UILoginBonusDialog") != null) Play("click:m_UILoginBonusDialog/ButtonOK,click:DialogButton1/ButtonOK");
+			RunUntil(() => UIMenuCtrl.m_Initialized && MainMenu.Instance.m_MenuMode != UIMainMenu.MENU_MODE.LOGIN && MainMenu.Instance.IsMenuChangeEnable() && ComManager.IsEnd()
+				&& UIMenuCtrl.m_OpenMenuCount == 0 && UIMenuCtrl.m_CloseMenuCount == 0, "the main menu ready for a change");
+			TakeServerLog();
+			return ClientData.m_ComPlayerData.user_id;
+		}
+
 		static void Expect(PROC_CODE code, string what)
 		{
 			if (ComManager.m_LastError != code) throw new XunitException(what + " ended with " + ComManager.m_LastError + " (code " + ComManager.m_DisplayErrorCode + ")\n" + Exceptions());
