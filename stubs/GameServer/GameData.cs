@@ -51,6 +51,13 @@ namespace GameServer
 			}
 			foreach (JsonObject level in J.Objects((JsonArray)JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "levels.json")))))
 			{
+				// The party's lines (UnitTalkMaster: message_00 to message_122) that the file leaves out are empty: no line
+				// for that moment.
+				JsonObject talk = J.Obj(level, "unit_talk_master");
+				for (int i = 0; talk != null && i <= 122; i++)
+				{
+					if (!talk.ContainsKey("message_" + i.ToString("00"))) talk["message_" + i.ToString("00")] = "";
+				}
 				level["hash"] = Md5(level.ToJsonString());
 				m_Levels[J.Int(level, "level_data_id")] = level;
 			}

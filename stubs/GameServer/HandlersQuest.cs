@@ -206,9 +206,8 @@ namespace GameServer
 			{
 				int id = J.Int(book, "unit_id");
 				if (!u.Run.Drops.Remove(id) || Data.Unit(id) == null) continue;
-				int level = Math.Max(1, J.Int(book, "level"));
-				if (u.Units.Count < u.MaxUnit) got.Add(UnitInfoJson(u, AddUnit(u, id, level, c.Now)));
-				else SendPresent(u, 0, "", 4, id, level, "", c.Now);
+				// A full box takes the books all the same: over its limit, the client asks the player to make room.
+				got.Add(UnitInfoJson(u, AddUnit(u, id, Math.Max(1, J.Int(book, "level")), c.Now)));
 			}
 
 			foreach (long id in J.Longs(q, "challenge_id_list"))
@@ -241,6 +240,9 @@ namespace GameServer
 				// Tutorial quests: "QUEST_01_CLEAR" of the new user's or the existing user's tutorial.
 				string tutorial = J.Str(Data.Rule("tutorial_quests") as JsonObject, u.Run.QuestId.ToString());
 				if (tutorial != null) User.SetBit(tutorial == "new" ? u.TutorialNew : u.TutorialExi, 1, true);
+				// A quest whose first clear opens a function sets that function's tutorial flag (15: the accessories).
+				JsonNode opens = Data.Rule("open_on_first_clear", u.Run.QuestId.ToString());
+				if (opens != null) User.SetBit(u.TutorialFlags, J.Int(opens), true);
 			}
 
 			// Attribute exp (clear_quest2 and 3) to the party units of that attribute, up to their max_attribute_exp.
@@ -297,6 +299,7 @@ namespace GameServer
 			Check(u.Run != null, LOGIC_ERROR);
 			Check(u.TakeQuartz(Data.RuleInt("prices", "continue")), PAID_POINT_NOT_ENOUGH);
 			u.Run.Continue = Math.Max(u.Run.Continue + 1, J.Int(c.Req, "quest_continue"));
+			u.Run.GameOver = false;
 			return PlayerJson(u);
 		}
 
@@ -323,12 +326,17 @@ namespace GameServer
 			return r;
 		}
 
+		/// <summary>
+		/// Type 0 tells of a game over, after which the player may still continue: the run stays open. A second game over
+		/// notice without a continue between (the player gave up) and a retire (type 1) end the run.
+		/// </summary>
 		JsonNode NotifyGameoverRetire(Call c)
 		{
 			User u = c.User;
 			int questId = J.Int(c.Req, "quest_id");
 			if (u.Run == null || u.Run.QuestId != questId) return Strings();
-			u.Run = null;
+			if (J.Int(c.Req, "type") == 0 && !u.Run.GameOver) u.Run.GameOver = true;
+			else u.Run = null;
 			return Strings(questId);
 		}
 

@@ -197,7 +197,10 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>A unit to a friend's present box (type 4: unit id, level); not the leader, not one in a party.</summary>
+		/// <summary>
+		/// A unit to a friend's present box (type 4: unit id, level); not the leader, not one in a party, and only a unit
+		/// whose master row allows presents.
+		/// </summary>
 		JsonNode SendPresentTo(Call c)
 		{
 			User u = c.User;
@@ -205,7 +208,7 @@ namespace GameServer
 			FriendLink link;
 			Check(u.Friends.TryGetValue(o.Id, out link) && link.Status == FriendLink.FRIEND, NO_USER);
 			Unit unit = u.FindUnit(J.ULong(c.Req, "unit_instance_id"));
-			Check(unit != null && !u.InParty(unit.Id), LOGIC_ERROR);
+			Check(unit != null && !u.InParty(unit.Id) && J.Int(Data.Unit(unit.UnitId), "present") != 0, LOGIC_ERROR);
 			RemoveUnit(u, unit);
 			SendPresent(o, u.Id, u.Name, 4, unit.UnitId, unit.Level, "", c.Now);
 			return Strings(o.Id, unit.UnitId, unit.Level);

@@ -235,7 +235,7 @@ namespace GameServer
 			{
 				if (J.Long(talk, "talk_id") == id) return talk.DeepClone();
 			}
-			return new JsonObject { ["talk_id"] = id, ["talk_list"] = new JsonArray() };
+			throw new Refuse(LOGIC_ERROR);
 		}
 
 		JsonNode NotifyTutorialProgress(Call c)

@@ -49,6 +49,8 @@ namespace GameServer
 		public int QuestId;
 		public int Floor;
 		public int Continue;
+		/// <summary>The party fell and no continue has followed yet.</summary>
+		public bool GameOver;
 		public uint Helper;
 		/// <summary>The enemies of the current floor as order_quest told the client (EnemyInfo shape).</summary>
 		public JsonArray Enemies = new JsonArray();

@@ -170,24 +170,24 @@ namespace Game.Tests
 			Assert.Equal(counts, string.Join(" ", sent));
 		}
 
-		// The Ogre (2000 life, 120 attack) with one attack logic, against the Knight alone (330 life). POWUP_BY_LIFE (4):
+		// The Goblin Chief (600 life, 60 attack) with one attack logic, against the Knight alone (330 life). POWUP_BY_LIFE (4):
 		// param0 the attack added at no life left in percent of its attack (0 means 100), growing with the life lost,
 		// from param1 percent of life down; FIRST_DEADLY (5): the first attack leaves param0 percent of the party's life
 		// (0 means 5, rounded up), later ones are plain.
 		[Theory]
-		[InlineData(4, 100, 0, 50, -1, -1, 60)]
-		[InlineData(4, 50, 0, 50, -1, -1, 30)]
+		[InlineData(4, 100, 0, 50, -1, -1, 30)]
+		[InlineData(4, 50, 0, 50, -1, -1, 15)]
 		[InlineData(4, 100, 30, 50, -1, -1, 0)]
-		[InlineData(4, 100, 30, 25, -1, -1, 90)]
+		[InlineData(4, 100, 30, 25, -1, -1, 45)]
 		[InlineData(5, 0, 0, 100, 313, -1, 0)]
 		[InlineData(5, 10, 0, 100, 297, -1, 0)]
 		public void AnEnemysAttackLogicSetsItsPowerAndItsFirstBlow(int pattern, int param0, int param1, int lifePercent,
 			int firstDamage, int secondDamage, int attackEnhance)
 		{
 			StartParty("17264:1");
-			MasterDataRTD.EnemyArrange ogre = ClientData.m_EnemyArrange.bossList[0];
-			Enemy enemy = new UnityEngine.GameObject("Ogre").AddComponent<Enemy>();
-			enemy.Init(ogre.enemy_id, true, ogre);
+			MasterDataRTD.EnemyArrange chief = ClientData.m_EnemyArrange.bossList[0];
+			Enemy enemy = new UnityEngine.GameObject("Goblin Chief").AddComponent<Enemy>();
+			enemy.Init(chief.enemy_id, true, chief);
 			enemy.attackLogicManager.ClearAtkLogics();
 			enemy.attackLogicManager.AddAtkLogic(enemy, pattern, param0, param1);
 			enemy.Life = enemy.MaxLife * lifePercent / 100;

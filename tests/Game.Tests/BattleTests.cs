@@ -167,8 +167,9 @@ namespace Game.Tests
 			}
 		}
 
-		// A game over opens the continue panel. Continuing pays the server its quartz, fills the party's life and goes on
-		// with the battle; at the next game over, giving up tells the server the quest is lost and goes to the main menu.
+		// A game over, told to the server (which keeps the quest open), opens the continue panel. Continuing pays the server its
+		// quartz, fills the party's life and goes on with the battle; at the next game over, giving up tells the server again,
+		// which ends the quest, and goes to the main menu.
 		[Fact]
 		public void AGameOverIsContinuedForQuartzOrGivenUp()
 		{
@@ -177,9 +178,11 @@ namespace Game.Tests
 				EnterBattle(h);
 				Assert.Equal(PROC_CODE.OK, QuestScreens.StartQuest(h));
 				int quartz = ClientData.m_ComPlayerData.paid_point + ClientData.m_ComPlayerData.free_paid_point;
-				h.TakeServerLog();
 
+				// The party falls: BattleManager tells the server of the game over, which keeps the quest open for a continue.
 				Party.Life = 0;
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.NotifyGameoverRetire(Gameover_Retire_Factor.GAMEOVER)));
+				h.TakeServerLog();
 				StatusManager.Instance.CurrentGameState = GameState.GameStateGameOver;
 				Assert.True(GameStatus.Instance.ContinueFlg);
 				GameStatus.Instance.OnButton_Continue();
@@ -190,6 +193,8 @@ namespace Game.Tests
 				Assert.Equal(quartz - 1, ClientData.m_ComPlayerData.paid_point + ClientData.m_ComPlayerData.free_paid_point);
 				Assert.NotEqual(GameState.GameStateGameOver, StatusManager.Instance.CurrentGameState);
 
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.NotifyGameoverRetire(Gameover_Retire_Factor.GAMEOVER)));
+				h.TakeServerLog();
 				StatusManager.Instance.CurrentGameState = GameState.GameStateGameOver;
 				GameStatus.Instance.OnButton_GiveUp();
 				h.RunUntil(() => UnityEngine.Application.loadedLevelName == "MainMenu", "the main menu after giving up");

@@ -61,6 +61,27 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>A unit whose master row allows no presents (a crystal) is refused, as the friend list's present screen leaves it out.</summary>
+		[Fact]
+		public void AUnitWhoseRowAllowsNoPresentIsNotSent()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				Other bob = NewOther(h, "Bob"), alice = NewOther(h, "Alice");
+				Call(h, bob, "send_friend_request", new JsonObject { ["friend_user_id"] = alice.Id.ToString() });
+				Call(h, alice, "accept_friend_request", new JsonObject { ["friend_user_id"] = new JsonArray(bob.Id) });
+				h.Server.SendPresent(alice.Id, 4, 30003, 1, "crystal");
+				JsonNode box = Assert.Single(ServerPresents(h, alice.Session));
+				JsonNode crystal = Call(h, alice, "open_present", new JsonObject { ["serial_number_list"] = new JsonArray((ulong)box["serial_number"]) })["get_units"][0];
+
+				JsonObject reply = h.Api("send_present", new JsonObject { ["friend_user_id"] = bob.Id, ["unit_instance_id"] = (ulong)crystal["instance_id"] }, alice.Session);
+
+				Assert.Equal(0x0105, (int)reply["code"]);
+				Assert.Empty(ServerPresents(h, bob.Session));
+				Assert.Contains((ulong)crystal["instance_id"], ServerUnits(h, alice.Session));
+			}
+		}
+
 		[Fact]
 		public void APresentOpenedInTheBoxGivesItsContents()
 		{

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -5,6 +6,7 @@ using CommunicationRTD;
 using GameStatusManager;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.SocialSteps;
 
 namespace Game.Tests
 {
@@ -12,6 +14,58 @@ namespace Game.Tests
 	// the battle; the battle scene orders the quest.
 	public class QuestTests
 	{
+		/// <summary>
+		/// A quest ordered and cleared straight on the server, as the battle and the result screen send them: every enemy beaten
+		/// and its book taken. Gives the clear's entry (its user and the units got).
+		/// </summary>
+		static JsonObject ClearOnServer(GameHarness h, Other o, int questId)
+		{
+			JsonNode order = Call(h, o, "order_quest", new JsonObject { ["quest_id"] = questId });
+			JsonArray books = new JsonArray();
+			foreach (JsonNode e in (JsonArray)order["enemy_info_list"])
+			{
+				if ((int)e["drop_unit_id"] != 0) books.Add(new JsonObject { ["unit_id"] = (int)e["drop_unit_id"], ["level"] = (int)e["drop_unit_level"] });
+			}
+			JsonObject clear = new JsonObject { ["quest_id"] = questId, ["units"] = books };
+			return (JsonObject)Call(h, o, "clear_quest3", new JsonObject { ["list"] = new JsonArray(clear) })[0];
+		}
+
+		/// <summary>A boss always leaves a book, and a full unit box takes it all the same: over its limit, not to the presents.</summary>
+		[Fact]
+		public void AQuestsBooksTakeAFullBoxOverItsLimit()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				// The box filled from the present box, which opens presents up to the box's limit and keeps the rest.
+				Other o = NewOther(h, "Olga");
+				for (int i = 0; i < 60; i++) h.Server.SendPresent(o.Id, 4, 30001, 1, "book");
+				JsonArray serials = new JsonArray();
+				foreach (JsonNode p in (JsonArray)Call(h, o, "get_presents", new JsonObject())) serials.Add((ulong)p["serial_number"]);
+				int max = (int)Call(h, o, "open_present", new JsonObject { ["serial_number_list"] = serials })["user"]["max_unit"];
+				Assert.Equal(max, ((JsonArray)Call(h, o, "get_units", new JsonObject())["units"]).Count);
+				int kept = ((JsonArray)Call(h, o, "get_presents", new JsonObject())).Count;
+
+				JsonObject clear = ClearOnServer(h, o, 10001);
+
+				Assert.NotEmpty((JsonArray)clear["get_units"]);
+				Assert.Equal(max + ((JsonArray)clear["get_units"]).Count, ((JsonArray)Call(h, o, "get_units", new JsonObject())["units"]).Count);
+				Assert.Equal(kept, ((JsonArray)Call(h, o, "get_presents", new JsonObject())).Count);
+			}
+		}
+
+		/// <summary>The tutorial's last lesson opens the accessories (tutorial flag 15) at its first clear; another quest does not.</summary>
+		[Fact]
+		public void TheLastLessonsFirstClearOpensTheAccessories()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				Other o = NewOther(h, "Olga");
+				Func<JsonObject, bool> open = clear => ((int)clear["user"]["tutorial_flags"][15 / 8] & (1 << 15 % 8)) != 0;
+				Assert.False(open(ClearOnServer(h, o, 80001)));
+				Assert.True(open(ClearOnServer(h, o, 80005)));
+			}
+		}
+
 		[Fact]
 		public void QuestHelperAndPartyConfirmTakeTheChosenPartyIntoTheBattle()
 		{
