@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 namespace Player
@@ -69,10 +70,19 @@ namespace Player
 				done = Ready(button != null && (collider == null || collider.enabled)) && UICamera.Click(button);
 				break;
 			case "text":
+				// "FIELD=TEXT" names the field (a name or parent/child) when there is more than one on screen.
+				string field = null;
+				int eq = arg.IndexOf('=');
+				if (eq > 0 && Regex.IsMatch(arg.Substring(0, eq), @"^[\w/()]+$"))
+				{
+					field = arg.Substring(0, eq);
+					arg = arg.Substring(eq + 1);
+				}
+				GameObject named = field != null ? GameObject.Find(field) : null;
 				UIInput input = null;
 				foreach (UIInput i in UnityEngine.Object.FindObjectsOfType<UIInput>())
 				{
-					if (i.gameObject.activeInHierarchy && i.enabled)
+					if (i.gameObject.activeInHierarchy && i.enabled && (field == null || i.gameObject == named))
 					{
 						input = i;
 						break;

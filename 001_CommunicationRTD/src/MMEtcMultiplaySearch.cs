@@ -33,13 +33,13 @@ public class MMEtcMultiplaySearch : UIMenuCtrl
 	{
 		base.Reset();
 		
-		m_MyMode = UIMainMenu.MENU_MODE.ETC_MULTIPLAY_SEARCH;
-		m_BackMode = UIMainMenu.MENU_MODE.ETC_MULTIPLAY_MENU;
+		m_MyMode = UIMainMenu.MENU_MODE.ETC_DATA_TRANCE_ENTER;
+		m_BackMode = UIMainMenu.MENU_MODE.ETC_DATA_TRANCE_MENU;
 		
 
-		m_TitleKey			= "MT_SEARCH_ROOM";
-		m_UnderMessageKey	= "MS_SEARCH_ROOM";
-		m_HelpKey			= "MH_SEARCH_ROOM";
+		m_TitleKey			= "MT_ETC_TRANS_ENTER";
+		m_UnderMessageKey	= "MS_TRANS_ENTER";
+		m_HelpKey			= "MH_TRANS_ENTER";
 	}
 
 	// Update is called once per frame

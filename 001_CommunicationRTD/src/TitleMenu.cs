@@ -3,11 +3,12 @@ using UnityEngine;
 
 /// <summary>
 /// The title scene. It brings up the resident objects if the game starts here, takes the latest
-/// common texts from the server and waits for a tap. Then it decides who plays: with no account
-/// on this device the player is new and goes to the first-run tutorial (the Installer scene),
-/// which creates the account. With an account, the user is authorized first; a user that has not
-/// received the main unit of the tutorial yet goes to the tutorial as an existing user, everyone
-/// else goes to the main menu, whose login step takes over from there.
+/// common texts from the server, shows the title banner they name and waits for a tap. Then it
+/// decides who plays: with no account on this device the player is new and goes to the first-run
+/// tutorial (the Installer scene), which creates the account. With an account, the user is
+/// authorized first; a user that has not received the main unit of the tutorial yet goes to the
+/// tutorial as an existing user, everyone else goes to the main menu, whose login step takes over
+/// from there.
 /// </summary>
 public class TitleMenu : UIBase
 {
@@ -81,6 +82,14 @@ public class TitleMenu : UIBase
 			// the authorization reads its time-out from them.
 			if (m_ComTextEnd && Singleton<ResidentManager>.Instance.isEffectEnd)
 			{
+				// The title banner that the common texts name: its image is downloaded, and the banner slides in
+				// once it is there.
+				BannerManager banner = Singleton<BannerManager>.Instance;
+				if (banner != null && banner.CheckShowTitleBanner())
+				{
+					banner.DownloadBannerImage();
+					banner.OpenBanner();
+				}
 				m_StartRequest = false;
 				m_Mode++;
 			}

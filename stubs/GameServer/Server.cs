@@ -1,7 +1,8 @@
 // Stand-in for the game's server (not rebuilt): the HTTP side. HttpListener on 127.0.0.1; serves by path only:
 // /rtd/<ver>/api/<name>.php (form field "request" = JSON, cookie RTDSESSID) answered as gzip-compressed JSON with the
 // RTDSESSID header, the com_text JSON, a blank PNG for any image (of the size its file name ends in, as in
-// banner_640x120.png, else 1x1), and an empty file for asset bundles under /rtd/dlc/.
+// banner_640x120.png, else 1x1), the title banner's touch count (banner/analyze), and an empty file for asset bundles
+// under /rtd/dlc/.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -129,6 +130,13 @@ namespace GameServer
 				else if (IsImage(path))
 				{
 					Send(res, Png.For(path), "image/png");
+				}
+				else if (path.EndsWith("/banner/analyze", StringComparison.Ordinal))
+				{
+					// The title banner's touch count: who touched it and whether it opened the app (goto 1) or the store (0).
+					Dictionary<string, string> query = ReadForm(ctx.Request);
+					Log?.Invoke("banner_analyze user " + query.GetValueOrDefault("user_id") + " goto " + query.GetValueOrDefault("goto"));
+					Send(res, new byte[0], "text/plain");
 				}
 				else if (path.StartsWith("/rtd/dlc/", StringComparison.Ordinal))
 				{

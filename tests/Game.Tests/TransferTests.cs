@@ -19,13 +19,11 @@ namespace Game.Tests
 		static MMEtcMultiplaySearch SendTransfer(GameHarness h, uint userId, string password)
 		{
 			MMEtcMultiplaySearch screen = ShopSteps.Screen<MMEtcMultiplaySearch>();
-			MainMenu.Instance.ChangeMenu(UIMainMenu.MENU_MODE.ETC_MULTIPLAY_SEARCH, true);
+			MainMenu.Instance.ChangeMenu(UIMainMenu.MENU_MODE.ETC_DATA_TRANCE_ENTER, true);
 			h.Play("click:DialogButton1/ButtonOK");
 			h.RunUntil(() => ShopSteps.Mode(screen) == 3, "the transfer form");
-			GameObject.Find("m_Label_InputID").GetComponent<UILabel>().text = userId.ToString();
-			GameObject.Find("m_Label_InputPass").GetComponent<UILabel>().text = password;
 			h.TakeServerLog();
-			h.Play("click:m_Btn");
+			h.Play("text:m_Label_InputID=" + userId + ",text:m_Label_InputPass=" + password + ",click:m_Btn");
 			h.RunUntil(() => ComManager.IsEnd() && GameHarness.Shown(DlgType.Button1) != null && ShopSteps.Mode(screen) != 5, "the transfer's answer");
 			return screen;
 		}
