@@ -1965,7 +1965,8 @@ public class ClientData
     }
 
     /// HelperDataから、友軍ユニットデータを作成して、UnitPartyを作る
-    public static void CreateUnitPartyFromUnitList(HelperData helper) {
+    /// (members: the party's own units in order as a battle's restore save keeps them; none: the active party)
+    public static void CreateUnitPartyFromUnitList(HelperData helper, MasterDataRTD.UnitData[] members = null) {
 		
 		MasterDataRTD.UnitData unit = null;
 		
@@ -1975,7 +1976,8 @@ public class ClientData
 
         for (int i = 0; i < nCount; i++)
         {
-			unit = GetUnitActiveParty(i);
+			unit = members == null ? GetUnitActiveParty(i) : members[i];
+			if (members != null && unit != null) unit.SetMasterRecord();
 			
 			if (unit == null) {
 				

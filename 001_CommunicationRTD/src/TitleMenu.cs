@@ -111,12 +111,15 @@ public class TitleMenu : UIBase
 				{
 					Debug.Log(">Title : user " + ClientData.m_ComPlayerData.user_id.ToString());
 					m_Mode = 200;
-					// A quest left in the middle (the battle's restore save) is resumed: its quest is set up again,
-					// the server's battle info fetched, and the battle scene loaded instead of the main menu.
+					// A quest left in the middle (the battle's restore save) is resumed: its party and helper and its
+					// quest are set up again, the server's battle info fetched, and the battle scene loaded instead of
+					// the main menu.
 					SaveDataManager.LoadFuncGameRestore();
 					if (SaveDataManager.CheckGameRestoreActive())
 					{
 						Debug.Log(">Title : resume quest " + SaveDataManager.m_GameRestore.m_QuestID.ToString());
+						MainMenu.m_HelperData = SaveDataManager.m_GameRestore.m_MemberHelper;
+						ClientData.CreateUnitPartyFromUnitList(MainMenu.m_HelperData, SaveDataManager.m_GameRestore.m_MemberData);
 						ClientData.LD_SetupRestoreQuest(SaveDataManager.m_GameRestore.m_QuestID);
 						StartCoroutine(Singleton<ComManager>.Instance.GetQuestInfo());
 						m_Mode = 400;

@@ -41,9 +41,13 @@ namespace Game.Tests
 			Restart();
 		}
 
-		/// <summary>A new start of the program on the same data folder and server: the engine and the game's static state are reset.</summary>
+		/// <summary>
+		/// A new start of the program on the same data folder and server: the program before ends as the start program
+		/// ends it (OnApplicationQuit), then the engine and the game's static state are reset.
+		/// </summary>
 		public void Restart()
 		{
+			EngineHost.ApplicationQuit();
 			EngineHost.Reset();
 			Environment.SetEnvironmentVariable("UNITY_DATA_DIR", DataDir);
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.BaseUrl);
@@ -91,6 +95,8 @@ namespace Game.Tests
 			ClientData.m_ExtHeal.InitPram();
 			ClientData.m_ExtFriendPt.InitPram();
 			if (ClientData.m_PlayerUnits != null) ClientData.m_PlayerUnits.Clear();
+			ClientData.m_UnitParty.Clear();
+			ClientData.m_PartyInfo = null;
 			UIMenuCtrl.m_CloseMenuCount = 0;
 			UIMenuCtrl.m_OpenMenuCount = 0;
 			UIMenuCtrl.m_Initialized = false;
