@@ -1,6 +1,7 @@
 // The player's part: a short list of steps (see the README, "## Start") delivered the way the engine and NGUI
-// deliver them: a tap through the engine's touch input, a press as NGUI's click on the button's object, text into
-// the UIInput on screen. A step waits until what it acts on is on screen and has stayed there a few frames.
+// deliver them: a tap through the engine's touch input, a press as NGUI's click on the button's object, a flick as
+// NGUI's drag on the object, text into the UIInput on screen. A step waits until what it acts on is on screen and has
+// stayed there a few frames.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -29,7 +30,7 @@ namespace Player
 					{
 						string verb = step.Trim().Split(':')[0];
 						if (verb.Length == 0) continue;
-						if (Array.IndexOf(new[] { "scene", "wait", "tap", "click", "text" }, verb) < 0) throw new ArgumentException("unknown input step: " + step);
+						if (Array.IndexOf(new[] { "scene", "wait", "tap", "click", "text", "flick" }, verb) < 0) throw new ArgumentException("unknown input step: " + step);
 						m_Steps.Enqueue(step.Trim());
 					}
 				}
@@ -55,18 +56,24 @@ namespace Player
 				break;
 			case "tap":
 				Vector2 pos = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
+				int fingers = 1;
 				if (arg.Length > 0)
 				{
 					string[] xy = arg.Split(';');
 					pos = new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+					if (xy.Length > 2) fingers = int.Parse(xy[2], CultureInfo.InvariantCulture);
 				}
-				EngineHost.Touch(pos);
+				EngineHost.Touch(pos, fingers);
 				done = true;
 				break;
 			case "click":
-				GameObject button = GameObject.Find(arg);
-				Collider collider = button != null ? button.GetComponent<Collider>() : null;
-				done = Ready(button != null && (collider == null || collider.enabled)) && UICamera.Click(button);
+				GameObject button = OnScreen(arg);
+				done = Ready(button != null) && UICamera.Click(button);
+				break;
+			case "flick":
+				string[] flick = arg.Split(';');
+				GameObject panel = OnScreen(flick[0]);
+				done = Ready(panel != null) && UICamera.Drag(panel, new Vector2(float.Parse(flick[1], CultureInfo.InvariantCulture), 0f));
 				break;
 			case "text":
 				UIInput input = null;
@@ -92,6 +99,14 @@ namespace Player
 				m_Seen = 0;
 				m_Wait = -1;
 			}
+		}
+
+		// The active object PATH when its collider (if it has one) is on, else null.
+		static GameObject OnScreen(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			Collider collider = go != null ? go.GetComponent<Collider>() : null;
+			return go != null && (collider == null || collider.enabled) ? go : null;
 		}
 
 		// True once the target has been there for Settle frames in a row.

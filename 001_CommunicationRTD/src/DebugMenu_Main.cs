@@ -179,6 +179,9 @@ public partial class DebugMenu : Singleton<DebugMenu>
         //絶対指定。
         allQuestUnlock = false;
 
+        // From now on three fingers wake the menu.
+        m_DebugMenuEnable = true;
+
         //このメッセージが目印にログ取る
         string build = "Release_EN";
         DontDestroyOnLoad(gameObject);

@@ -631,9 +631,9 @@ public class ResidentManager : Singleton<ResidentManager> {
 		// ダイアログコライダー
 		DontDestroyOnLoad( data.m_DialogCollider.gameObject );
 
-		//デバッグメニューがあった場合は削除
+		// A debug menu is removed in a release build (a development build keeps it).
 		GameObject debugMenu = GameObject.Find ("DebugMenu");
-		if (null != debugMenu) {
+		if (null != debugMenu && !Debug.isDebugBuild) {
 			UnityEngine.Object.Destroy (debugMenu);
 		}
 

@@ -1,7 +1,9 @@
 // Stand-in for the game's server (not rebuilt): the tree of spirits (spirits_*). Every call sends the client's view
 // (its spirits' parameters, the nuts on the tree, the tree's nut clock) which is taken over for the spirits the server
 // knows; then the call's change is made and the whole tree state is answered (ResultBase_YorishiroTree). A client
-// clock more than spirits.time_slip_seconds off gets YORITREE_TIME_SLIPPED.
+// clock more than spirits.time_slip_seconds off gets YORITREE_TIME_SLIPPED. A user's tree starts as the rule spirits.new_tree
+// says (the nuts in hand; its nut clock set back grown_seconds, so that nuts have grown on the first visit), and a new spirit
+// lives spirits.life_seconds of the client's clock.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -27,7 +29,11 @@ namespace GameServer
 			long now = Unix(c.Now);
 			long client = J.Long(c.Req, "cl_timestamp");
 			Check(client == 0 || Math.Abs(client - now) <= Data.RuleInt("spirits", "time_slip_seconds"), YORITREE_TIME_SLIPPED);
-			if (u.Tree == null) u.Tree = new Tree { LastCreateDate = now };
+			if (u.Tree == null)
+			{
+				u.Tree = new Tree { LastCreateDate = now - Data.RuleInt("spirits", "new_tree", "grown_seconds") };
+				foreach (KeyValuePair<string, JsonNode> n in (JsonObject)Data.Rule("spirits", "new_tree", "nuts")) u.Tree.Nuts[long.Parse(n.Key)] = J.Long(n.Value);
+			}
 			Tree t = u.Tree;
 			foreach (JsonObject s in J.Objects(J.Arr(c.Req, "spirits")))
 			{
@@ -108,7 +114,7 @@ namespace GameServer
 			Check(have >= need, LOGIC_ERROR);
 			if (need > 0) t.Nuts[nutsId] = have - need;
 			long now = Unix(c.Now);
-			Spirit s = new Spirit { Id = m_NextInstance++, UpdateDate = now, LifeTime = 7 * 24 * 3600 };
+			Spirit s = new Spirit { Id = m_NextInstance++, UpdateDate = now, LifeTime = Data.RuleInt("spirits", "life_seconds") };
 			t.Spirits.Add(s);
 			return new JsonObject { ["add_spirits_instance_id"] = s.Id };
 		}

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Debug writes to the console.
+// Stand-in for the Unity engine: Debug writes to the console. A development build is the setting
+// UNITY_DEVELOPMENT_BUILD=1; without it the build is a release build.
 namespace UnityEngine
 {
 	public static class Debug
@@ -7,7 +8,6 @@ namespace UnityEngine
 		public static void LogWarning(object message) { System.Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { System.Console.WriteLine("Error: " + message); }
 
-		// A release build.
-		public static bool isDebugBuild { get { return false; } }
+		public static bool isDebugBuild { get { return System.Environment.GetEnvironmentVariable("UNITY_DEVELOPMENT_BUILD") == "1"; } }
 	}
 }

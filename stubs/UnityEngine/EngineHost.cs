@@ -62,11 +62,12 @@ namespace UnityEngine
 			Exceptions.Clear();
 		}
 
-		// A tap at a screen position: TouchPhase.Began (and mouse button 0 down) next frame, Ended (button up) the frame after.
-		public static void Touch(Vector2 position)
+		// A tap of one or more fingers at a screen position: TouchPhase.Began (and mouse button 0 down) next frame, Ended
+		// (button up) the frame after.
+		public static void Touch(Vector2 position, int fingers = 1)
 		{
-			Input.Enqueue(true, position);
-			Input.Enqueue(false, position);
+			Input.Enqueue(true, position, fingers);
+			Input.Enqueue(false, position, fingers);
 		}
 
 		// A key held (true) or released (false) from the next frame on.

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: Input. State comes from the host (EngineHost.Touch/SetKey) and
-// changes at the start of a frame: one touch (finger 0), mirrored on mouse button 0 as on a device.
+// changes at the start of a frame: a touch of one or more fingers that land and lift together, finger 0 mirrored on
+// mouse button 0 as on a device.
 using System;
 using System.Collections.Generic;
 
@@ -34,10 +35,11 @@ namespace UnityEngine
 		{
 			public bool Down;
 			public Vector2 Position;
+			public int Fingers;
 		}
 
 		static readonly Queue<TouchEvent> s_Events = new Queue<TouchEvent>();
-		static bool s_TouchActive;
+		static int s_TouchCount;
 		static TouchPhase s_Phase;
 		static Vector2 s_Position;
 		static bool s_MouseHeld;
@@ -46,7 +48,7 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> s_KeysHeld = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
 
-		public static int touchCount { get { return s_TouchActive ? 1 : 0; } }
+		public static int touchCount { get { return s_TouchCount; } }
 
 		public static Touch GetTouch(int index)
 		{
@@ -54,7 +56,15 @@ namespace UnityEngine
 			return new Touch { m_Phase = s_Phase };
 		}
 
-		public static Touch[] touches { get { return touchCount == 0 ? new Touch[0] : new Touch[] { GetTouch(0) }; } }
+		public static Touch[] touches
+		{
+			get
+			{
+				Touch[] all = new Touch[touchCount];
+				for (int i = 0; i < all.Length; i++) all[i] = GetTouch(i);
+				return all;
+			}
+		}
 
 		public static Vector3 mousePosition { get { return new Vector3(s_Position.x, s_Position.y, 0f); } }
 
@@ -64,9 +74,9 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return s_KeysHeld.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
 
-		internal static void Enqueue(bool down, Vector2 position)
+		internal static void Enqueue(bool down, Vector2 position, int fingers)
 		{
-			s_Events.Enqueue(new TouchEvent { Down = down, Position = position });
+			s_Events.Enqueue(new TouchEvent { Down = down, Position = position, Fingers = fingers });
 		}
 
 		internal static void QueueKey(KeyCode key, bool down)
@@ -78,20 +88,20 @@ namespace UnityEngine
 		internal static void BeginFrame()
 		{
 			s_MouseDown = false;
-			if (s_Phase == TouchPhase.Ended) s_TouchActive = false;
-			else if (s_TouchActive) s_Phase = TouchPhase.Stationary;
+			if (s_Phase == TouchPhase.Ended) s_TouchCount = 0;
+			else if (s_TouchCount > 0) s_Phase = TouchPhase.Stationary;
 			if (s_Events.Count > 0)
 			{
 				TouchEvent e = s_Events.Dequeue();
 				if (e.Down)
 				{
-					s_TouchActive = true;
+					s_TouchCount = e.Fingers;
 					s_Phase = TouchPhase.Began;
 					s_Position = e.Position;
 					s_MouseDown = true;
 					s_MouseHeld = true;
 				}
-				else if (s_TouchActive)
+				else if (s_TouchCount > 0)
 				{
 					s_Phase = TouchPhase.Ended;
 					s_MouseHeld = false;
@@ -110,7 +120,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			s_Events.Clear();
-			s_TouchActive = false;
+			s_TouchCount = 0;
 			s_Phase = TouchPhase.Began;
 			s_Position = Vector2.zero;
 			s_MouseHeld = false;

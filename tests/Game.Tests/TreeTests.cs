@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 using CommunicationRTD;
 using MasterDataRTD;
@@ -8,31 +9,76 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// The tree of spirits (scene YorishiroTree): each request from the scene's own code path (its dialogs, the tree's
-	// and the spirits' managers), checking the tree the server keeps and the one the scene shows.
+	// The tree of spirits (scene YorishiroTree), entered from the Etc menu and played by input: the requests its presses
+	// send, the tree the server keeps and the one the scene shows. A new user's tree (the server's rule spirits.new_tree)
+	// holds 3 nuts of kind 1, and 4 nuts have grown on it (nuts 1, 2, 1, 1); recipe 1 makes a spirit of 3 nuts of kind 1.
 	public class TreeTests
 	{
 		[Fact]
-		public void EnteringTheTreeShowsTheTreeTheServerKeeps()
+		public void TheHelpShowsEveryPageOnTheFirstVisit()
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ulong spirit = 0;
-				TreeSteps.Enter(h, s =>
-				{
-					TreeSteps.Server(h, s, "spirits_add_nuts", new JsonObject { ["add_nuts"] = TreeSteps.Nuts(1, 5) });
-					spirit = (ulong)TreeSteps.Server(h, s, "spirits_add", new JsonObject { ["spirits_add_id"] = 1 })["add_spirits_instance_id"];
-				});
+				TreeSteps.Enter(h);
+				h.Play("wait:5");
 
-				Assert.Equal(new List<string> { "spirits_login 1000" }, h.TakeServerLog());
-				YorishiroTreeData data = YorishiroTreeData.GetInstance();
-				Assert.Equal(1, data.GetTreeLevel());
-				Assert.Equal(spirit, Assert.Single(data.m_Spirits).instance_id);
-				Assert.Equal(2, data.GetHaveFruit(1));
-				Assert.NotNull(TreeSteps.Chibi(spirit));
-				JsonObject server = TreeSteps.ServerTree(h);
-				Assert.Equal(spirit, (ulong)Assert.Single((JsonArray)server["spirits"])["instance_id"]);
-				Assert.Equal(2, (int)Assert.Single((JsonArray)server["nuts"])["num"]);
+				// The first visit opens the help by itself; four flicks turn its four pages (the last one stays).
+				List<string> pages = new List<string> { TreeSteps.HelpPage() };
+				for (int i = 0; i < 4; i++)
+				{
+					h.Play("flick:UIDialogYTHelp/m_FlickPanel;-100,wait:10");
+					pages.Add(TreeSteps.HelpPage());
+				}
+				h.Play("click:UIDialogYTHelp/ButtonClose");
+
+				Assert.Equal(new List<string> { GameText.Get("YT_HELP_01"), GameText.Get("YT_HELP_02"), GameText.Get("YT_HELP_03"),
+					GameText.Get("YT_HELP_04"), GameText.Get("YT_HELP_04") }, pages);
+				Assert.DoesNotContain("?", string.Join("", pages));
+				h.RunUntil(() => GameObject.Find("UIDialogYTHelp") == null, "the help closed");
+				Assert.DoesNotContain(EngineHost.Exceptions, e => e is IndexOutOfRangeException);
+			}
+		}
+
+		[Fact]
+		public void TheOptionKeepsTheClockSwitchAcrossARestart()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				TreeSteps.Enter(h);
+				h.Play(TreeSteps.CloseHelp + ",click:YorishiroTreeUIManager/UIButtonMenu,click:YorishiroTreeUIManager/UIButtonOption,"
+					+ "click:UIDialogYTOption/m_DateTimeSwitch,wait:5");
+				Assert.False(TreeSteps.Shown("YorishiroTreeUIManager/m_UIClock"));
+				h.Play("click:UIDialogYTOption/ButtonClose," + TreeSteps.BackToMainMenu);
+
+				TreeSteps.Restart(h);
+				TreeSteps.Enter(h);
+				h.Play("click:YorishiroTreeUIManager/UIButtonMenu,click:YorishiroTreeUIManager/UIButtonOption");
+
+				Assert.Null(GameObject.Find("UIDialogYTHelp"));
+				Assert.False(TreeSteps.Shown("UIDialogYTOption/m_DateTimeSwitch/m_OnObj"));
+				Assert.True(TreeSteps.Shown("UIDialogYTOption/m_DateTimeSwitch/m_OffObj"));
+				Assert.True(TreeSteps.Shown("UIDialogYTOption/m_SESwitch/m_OnObj"));
+				Assert.False(TreeSteps.Shown("YorishiroTreeUIManager/m_UIClock"));
+			}
+		}
+
+		[Fact]
+		public void TheLibraryListsTheCollection()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				TreeSteps.Enter(h);
+				h.Play(TreeSteps.CloseHelp + ",click:YorishiroTreeUIManager/UIButtonMenu,click:YorishiroTreeUIManager/UIButtonLibrary,wait:5");
+
+				// One page of the collection's two units, none met yet (locked).
+				List<string> names = new List<string>();
+				foreach (UIYTLibraryUnit unit in GameObject.Find("UIDialogYTLibrary").GetComponentsInChildren<UIYTLibraryUnit>())
+				{
+					if (unit.m_UnitName.text.Length > 0) names.Add(unit.m_UnitName.text + "/" + unit.m_UnitData.unit_id);
+				}
+				Assert.Equal(new List<string> { ClientData.GetUnitMasterRecord(20001).name + "/0", ClientData.GetUnitMasterRecord(20002).name + "/0" }, names);
+				h.Play("click:UIDialogYTLibrary/ButtonClose");
+				h.RunUntil(() => GameObject.Find("UIDialogYTLibrary") == null, "the library closed");
 			}
 		}
 
@@ -41,25 +87,17 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				TreeSteps.Enter(h, s => TreeSteps.Server(h, s, "spirits_add_nuts", new JsonObject { ["add_nuts"] = TreeSteps.Nuts(1, 4) }));
-				h.TakeServerLog();
-				UIDialogChibiFactory factory = UnityEngine.Object.FindObjectOfType<YorishiroTreeUIManager>().GetComponentInChildren<UIDialogChibiFactory>(true);
+				TreeSteps.Enter(h);
+				ulong spirit = TreeSteps.MakeSpirit(h, TreeSteps.CloseHelp);
 
-				UnityEngine.Object.FindObjectOfType<YorishiroTreeUIManager>().OnButton_UIButtonFactory();
-				h.RunUntil(() => factory.IsStatus() == UIDialogBase.eDialogState.SHOW, "the factory");
-				factory.OnButton_Create();
-				h.RunUntil(() => factory.IsEnd() && ComManager.IsEnd() && !SceneYorishiroTree.IsRequesting(), "the spirit made");
-
-				// Recipe 1 takes 3 of nuts 1.
 				Assert.Equal(new List<string> { "spirits_add 1000" }, h.TakeServerLog());
 				YorishiroTreeData data = YorishiroTreeData.GetInstance();
-				ulong spirit = Assert.Single(data.m_Spirits).instance_id;
-				Assert.Equal(spirit, data.m_AddSpiritsInstanceID);
-				Assert.Equal(1, data.GetHaveFruit(1));
+				Assert.Equal(spirit, Assert.Single(data.m_Spirits).instance_id);
+				Assert.Equal(0, data.GetHaveFruit(1));
 				Assert.NotNull(TreeSteps.Chibi(spirit));
 				JsonObject server = TreeSteps.ServerTree(h);
 				Assert.Equal(spirit, (ulong)Assert.Single((JsonArray)server["spirits"])["instance_id"]);
-				Assert.Equal(1, (int)Assert.Single((JsonArray)server["nuts"])["num"]);
+				Assert.Equal(0, (int)Assert.Single((JsonArray)server["nuts"])["num"]);
 			}
 		}
 
@@ -68,19 +106,17 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				TreeSteps.Enter(h, s => TreeSteps.Server(h, s, "spirits_add_nuts", new JsonObject { ["add_nuts"] = TreeSteps.Nuts(1, 2) }));
+				TreeSteps.Enter(h);
+				TreeSteps.MakeSpirit(h, TreeSteps.CloseHelp);
 				h.TakeServerLog();
-				UIDialogChibiFactory factory = UnityEngine.Object.FindObjectOfType<YorishiroTreeUIManager>().GetComponentInChildren<UIDialogChibiFactory>(true);
+				h.Play("click:YorishiroTreeUIManager/UIButtonFactory,wait:5");
 
-				UnityEngine.Object.FindObjectOfType<YorishiroTreeUIManager>().OnButton_UIButtonFactory();
-				h.RunUntil(() => factory.IsStatus() == UIDialogBase.eDialogState.SHOW, "the factory");
-				factory.OnButton_Create();
-				h.RunFrames(60);
-
-				Assert.Equal(UIDialogBase.eDialogState.SHOW, factory.IsStatus());
+				// No nuts of kind 1 left: the create button is off, and the dialog only closes.
+				Assert.Equal("0/3", GameObject.Find("UIDialogChibiFactory/m_NutsNum").GetComponent<UILabel>().text);
+				Assert.False(GameObject.Find("UIDialogChibiFactory/m_CreateBtnCollider").GetComponent<Collider>().enabled);
+				h.Play("click:UIDialogChibiFactory/ButtonClose,wait:30");
 				Assert.Empty(h.TakeServerLog());
-				Assert.Empty(YorishiroTreeData.GetInstance().m_Spirits);
-				Assert.Equal(2, YorishiroTreeData.GetInstance().GetHaveFruit(1));
+				Assert.Single(YorishiroTreeData.GetInstance().m_Spirits);
 			}
 		}
 
@@ -89,59 +125,19 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				// The tree's clock stands 1300 s back: two nuts (600 s each) have grown, from the nut queue (1, then 2).
-				long back = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1300;
-				TreeSteps.Enter(h, s => TreeSteps.Server(h, s, "spirits_login", new JsonObject { ["tree"] = new JsonObject { ["create_nuts_index"] = 0, ["last_create_date"] = back } }));
-				h.TakeServerLog();
+				TreeSteps.Enter(h);
 				YorishiroTreeData data = YorishiroTreeData.GetInstance();
-				h.RunUntil(() => data.m_Fruits.Count == 2, "the nuts grown", 10);
-				TreeManager tree = Singleton<TreeManager>.GetInstance();
-
-				foreach (StarFruit fruit in UnityEngine.Object.FindObjectsOfType<StarFruit>())
-				{
-					if (fruit.GetNutsID() != 0) h.RunUntil(() => tree.TouchFruit(fruit), "a nut picked");
-				}
-				h.RunUntil(() => data.m_Fruits.Count == 0 && data.m_GetNutsList != null && data.m_GetNutsList.Count == 0 && ComManager.IsEnd()
-					&& !SceneYorishiroTree.IsRequesting(), "the nuts sent");
+				Assert.Equal(new uint[] { 1, 2, 1, 1 }, data.m_Fruits.ConvertAll(n => n.nuts_id).ToArray());
+				h.Play(TreeSteps.CloseHelp + ",4*" + TreeSteps.TapNuts + "+wait:20");
+				h.RunUntil(() => data.m_Fruits.Count == 0 && data.m_GetNutsList != null && data.m_GetNutsList.Count == 0 && TreeSteps.Idle(), "the nuts sent");
 
 				Assert.Equal(new List<string> { "spirits_add_nuts 1000" }, h.TakeServerLog());
-				Assert.Equal(1, data.GetHaveFruit(1));
+				Assert.Equal(6, data.GetHaveFruit(1));
 				Assert.Equal(1, data.GetHaveFruit(2));
 				JsonObject server = TreeSteps.ServerTree(h);
 				Assert.Empty((JsonArray)server["put_nuts"]);
 				Assert.Equal(2, ((JsonArray)server["nuts"]).Count);
-				Assert.Equal(2, (int)server["tree"]["create_nuts_index"]);
-			}
-		}
-
-		[Fact]
-		public void TheTreeGrowsALevelWithTheUnitsItAsksFor()
-		{
-			using (GameHarness h = new GameHarness())
-			{
-				ulong unit = 0;
-				TreeSteps.Enter(h, s =>
-				{
-					// A spirit harvested before: the unit level 2 asks for (20001).
-					TreeSteps.Server(h, s, "spirits_add_nuts", new JsonObject { ["add_nuts"] = TreeSteps.Nuts(1, 3) });
-					ulong spirit = (ulong)TreeSteps.Server(h, s, "spirits_add", new JsonObject { ["spirits_add_id"] = 1 })["add_spirits_instance_id"];
-					TreeSteps.Server(h, s, "spirits_convert", new JsonObject { ["convert_spirits"] = new JsonObject { ["instance_id"] = spirit }, ["convert_unit_id"] = 20001 });
-				});
-				h.TakeServerLog();
-				unit = ClientData.m_PlayerUnits.Find(u => u.unit_id == 20001).instance_id;
-				SceneYorishiroTree scene = UnityEngine.Object.FindObjectOfType<SceneYorishiroTree>();
-				UIDialogYTPlayerInfo info = scene.GetComponentInChildren<UIDialogYTPlayerInfo>(true);
-
-				h.RunUntil(() => { scene.OnTouch_UIButtonPlayerInfo(); return info.IsStatus() == UIDialogBase.eDialogState.SHOW; }, "the player info");
-				info.OnButton_TreeLvUp();
-				h.RunUntil(() => SceneYorishiroTree.IsLevelupEnd(), "the level-up");
-
-				Assert.Equal(new List<string> { "spirits_tree_levelup 1000" }, h.TakeServerLog());
-				Assert.Equal(2, YorishiroTreeData.GetInstance().GetTreeLevel());
-				Assert.DoesNotContain(ClientData.m_PlayerUnits, u => u.instance_id == unit);
-				Assert.Equal(2, (int)TreeSteps.ServerTree(h)["tree"]["level"]);
-				JsonArray units = (JsonArray)h.Api("get_units", new JsonObject(), h.ServerSession())["result"]["units"];
-				Assert.DoesNotContain(units, u => (ulong)u["instance_id"] == unit);
+				Assert.Equal(1, (int)server["tree"]["create_nuts_index"]);
 			}
 		}
 
@@ -150,19 +146,15 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ulong spirit = TreeSteps.EnterWithSpirit(h);
-				ChibiAI ai = TreeSteps.Chibi(spirit);
-				UIDialogChibiStatus status = UnityEngine.Object.FindObjectOfType<YorishiroTreeUIManager>().GetComponentInChildren<UIDialogChibiStatus>(true);
-				UIButtonYTStatusAction play = status.GetComponentInChildren<UIButtonYTStatusAction>(true);
-
-				h.RunUntil(() => UnityEngine.Object.FindObjectOfType<YorishiroTreeUIManager>().OpenChibishiroStatus(ai), "the spirit touched");
-				h.RunUntil(() => status.IsStatus() == UIDialogBase.eDialogState.SHOW, "its status");
-				status.OnButton_Action(play.gameObject);
-				h.RunUntil(() => status.IsEnd() && ComManager.IsEnd() && !SceneYorishiroTree.IsRequesting(), "the command sent");
+				TreeSteps.Enter(h);
+				ulong spirit = TreeSteps.MakeSpirit(h, TreeSteps.CloseHelp);
+				h.TakeServerLog();
+				h.Play(TreeSteps.TouchSpirit + ",click:UIDialogChibiStatus/m_ActionButton0");
+				h.RunUntil(() => GameObject.Find("UIDialogChibiStatus") == null && TreeSteps.Idle(), "the command sent");
 
 				// A spirit of little energy plays at level 1 (action 101).
 				Assert.Equal(new List<string> { "spirits_command 1000" }, h.TakeServerLog());
-				Assert.Equal(101u, ai.GetInstructAction());
+				Assert.Equal(101u, TreeSteps.Chibi(spirit).GetInstructAction());
 				Assert.Equal(101u, YorishiroTreeData.GetInstance().GetSpirits(spirit).action_id);
 				JsonNode server = Assert.Single((JsonArray)TreeSteps.ServerTree(h)["spirits"]);
 				Assert.Equal(101, (int)server["action_id"]);
@@ -175,22 +167,15 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ulong spirit = TreeSteps.EnterWithSpirit(h);
-				ChibiAI ai = TreeSteps.Chibi(spirit);
-				YorishiroTreeUIManager ui = UnityEngine.Object.FindObjectOfType<YorishiroTreeUIManager>();
-				UIDialogChibiStatus status = ui.GetComponentInChildren<UIDialogChibiStatus>(true);
-				UIDialogChibiHarvestDetail detail = UnityEngine.Object.FindObjectOfType<UIDialogChibiHarvestDetail>();
+				TreeSteps.Enter(h);
+				ulong spirit = TreeSteps.MakeSpirit(h, TreeSteps.CloseHelp);
+				h.TakeServerLog();
 				int units = ClientData.m_PlayerUnits.Count;
+				h.Play(TreeSteps.Harvest);
 
-				h.RunUntil(() => ui.OpenChibishiroStatus(ai), "the spirit touched");
-				h.RunUntil(() => status.IsStatus() == UIDialogBase.eDialogState.SHOW, "its status");
-				status.OnButton_ChibiHarvest();
-				h.RunUntil(() => detail.IsStatus() == UIDialogBase.eDialogState.SHOW, "the harvest detail");
-				detail.OnButton_Harvest();
-				h.RunUntil(() => ComManager.IsEnd() && !SceneYorishiroTree.IsRequesting() && TreeSteps.Chibi(spirit) == null, "the harvest");
-
-				// The spirit's parameters (all 0) make the collection's first unit.
+				// The spirit's parameters (all 0) make the collection's first unit, new to the library: its page first.
 				Assert.Equal(new List<string> { "spirits_convert 1000" }, h.TakeServerLog());
+				Assert.Null(TreeSteps.Chibi(spirit));
 				YorishiroTreeData data = YorishiroTreeData.GetInstance();
 				Assert.Equal(20001u, data.m_ConvertResultUnitID);
 				Assert.Empty(data.m_Spirits);
@@ -204,20 +189,51 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheTreeGrowsALevelWithTheUnitItAsksFor()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				TreeSteps.Enter(h);
+				TreeSteps.MakeSpirit(h, TreeSteps.CloseHelp);
+				// The harvest's unit, which the main menu downloads, is the one level 2 asks for.
+				h.Play(TreeSteps.Harvest + "," + TreeSteps.BackToMainMenu);
+				TreeSteps.Enter(h);
+				int owned = ClientData.m_PlayerUnits.FindAll(u => u.unit_id == 20001).Count;
+				h.Play("click:YorishiroTreeUIManager/UIButtonPlayerInfo,click:UIDialogYTPlayerInfo/m_LvUpBtnCollider");
+				h.RunUntil(() => GameObject.Find("UIDialogYTLvUp/ButtonClose") != null, "the level-up's end");
+				string shown = GameObject.Find("UIDialogYTLvUp/m_TreeLevel").GetComponent<UILabel>().text;
+				h.Play("click:UIDialogYTLvUp/ButtonClose");
+				h.RunUntil(() => GameObject.Find("UIDialogYTLvUp") == null && TreeSteps.Idle(), "the level-up closed");
+
+				Assert.Equal(new List<string> { "spirits_tree_levelup 1000" }, h.TakeServerLog());
+				Assert.Equal(2, YorishiroTreeData.GetInstance().GetTreeLevel());
+				Assert.Equal(string.Format(GameText.Get("YT_DLG_LVUP_MES_02"), 2), shown);
+				Assert.Equal(owned - 1, ClientData.m_PlayerUnits.FindAll(u => u.unit_id == 20001).Count);
+				Assert.Equal(2, (int)TreeSteps.ServerTree(h)["tree"]["level"]);
+				JsonArray units = (JsonArray)h.Api("get_units", new JsonObject(), h.ServerSession())["result"]["units"];
+				Assert.Equal(owned - 1, units.Count(u => (int)u["unit_id"] == 20001));
+			}
+		}
+
+		[Fact]
 		public void ASpiritAtTheEndOfItsLifeDies()
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				// One second of life left. The spirit's clock is the device's, so frames alone don't age it: the test lets real time
-				// pass between frames (ten seconds at most).
-				ulong spirit = TreeSteps.EnterWithSpirit(h, 1);
+				TreeSteps.Enter(h);
+				ulong spirit = TreeSteps.MakeSpirit(h, TreeSteps.CloseHelp);
+				h.TakeServerLog();
 				ChibiAI ai = TreeSteps.Chibi(spirit);
 
-				Func<bool> dead = () => ai.IsGrave() && ComManager.IsEnd() && !SceneYorishiroTree.IsRequesting();
-				for (int i = 0; i < 500 && !dead(); i++)
+				// A spirit lives the server's spirits.life_seconds by the device's clock, which frames alone don't move: the
+				// player waits that long.
+				int life = (int)YorishiroTreeData.GetInstance().GetSpirits(spirit).life_time;
+				Func<bool> dead = () => ai.IsGrave() && TreeSteps.Idle();
+				DateTime end = DateTime.Now.AddSeconds(life + 5);
+				while (!dead() && DateTime.Now < end)
 				{
 					h.RunFrames(1);
-					System.Threading.Thread.Sleep(20);
+					System.Threading.Thread.Sleep(10);
 				}
 				h.RunUntil(dead, "the spirit's death", 1);
 
@@ -245,7 +261,6 @@ namespace Game.Tests
 				long back = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - secondsBack;
 				TreeSteps.Enter(h, s => TreeSteps.Server(h, s, "spirits_login", new JsonObject { ["tree"] = new JsonObject { ["create_nuts_index"] = index, ["last_create_date"] = back } }));
 				YorishiroTreeData data = YorishiroTreeData.GetInstance();
-				h.RunFrames(5);
 
 				Assert.Equal(grown, data.m_Fruits.ConvertAll(n => n.nuts_id).ToArray());
 				Assert.Equal(indexAfter, (int)data.m_Tree.create_nuts_index);
@@ -268,7 +283,13 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ulong spirit = TreeSteps.EnterWithSpirit(h, 0, new JsonObject { ["energy"] = energy, ["intelli"] = intelli, ["luck"] = luck });
+				ulong spirit = 0;
+				TreeSteps.Enter(h, s =>
+				{
+					spirit = (ulong)TreeSteps.Server(h, s, "spirits_add", new JsonObject { ["spirits_add_id"] = 1 })["add_spirits_instance_id"];
+					JsonObject view = new JsonObject { ["instance_id"] = spirit, ["status"] = 1, ["life_time"] = 3600, ["energy"] = energy, ["intelli"] = intelli, ["luck"] = luck };
+					TreeSteps.Server(h, s, "spirits_login", new JsonObject { ["spirits"] = new JsonArray(view) });
+				});
 				ChibiAI ai = TreeSteps.Chibi(spirit);
 
 				Assert.Equal(action, ai.GetExecutableAction(kind));
@@ -277,59 +298,85 @@ namespace Game.Tests
 		}
 	}
 
-	/// <summary>Steps of the tree tests: the tree entered from the main menu, the server's tree, the scene's spirits.</summary>
+	/// <summary>Steps of the tree tests: the tree entered from the main menu by input, the server's tree, the scene's spirits.</summary>
 	static class TreeSteps
 	{
+		public const string CloseHelp = "click:UIDialogYTHelp/ButtonClose";
+		public const string BackToMainMenu = "click:YorishiroTreeUIManager/UIButtonToRTD,click:UIDialogYTBackRTD/ButtonBackRTD,scene:MainMenu";
+		// A tap on the tree where the nuts hang, and on the spirits below it (the scene's layout: Player/SceneContent.cs).
+		public const string TapNuts = "tap:320;768";
+		public const string TouchSpirit = "wait:30,tap:320;192";
+		// A touch on the spirit, its harvest, the new unit's library page and the harvest's result closed.
+		public const string Harvest = TouchSpirit + ",click:UIDialogChibiStatus/m_ChibiHarvestButton,click:UIDialogChibiHarvestDetail/ButtonHarvest,"
+			+ "click:UIDialogYTLibraryDetail/ButtonClose,click:UIDialogChibiHarvest/ButtonClose";
+
 		/// <summary>
-		/// A player past the tutorial who has been at the tree before (setup() shapes the server's tree with the player's
-		/// session) enters the tree from the main menu as its menu does; ends when the scene has logged in to the tree and
-		/// is idle. The tree's tables are the server's, loaded through the game's master loader (see the report: the
-		/// shipped ones lack the fields the tree reads).
+		/// A new player past the tutorial (or the player of a restart, in the main menu) enters the tree from the Etc menu;
+		/// ends when the scene has logged in to the tree and takes input. setup(session), if given, first shapes the
+		/// server's tree with calls of the player's own (the rule tests).
 		/// </summary>
 		public static void Enter(GameHarness h, Action<string> setup = null)
 		{
-			SocialSteps.ToMainMenu(h, id =>
+			if (Application.loadedLevelName != "MainMenu") h.NewPlayer();
+			h.RunUntil(() => MainMenu.Instance.IsMenuChangeEnable() && ComManager.IsEnd(), "the main menu");
+			if (setup != null)
 			{
 				string session = h.ServerSession();
-				for (MASTERDB t = MASTERDB.SPIRITS_TREE; t <= MASTERDB.SPIRITS_TREE_NUTS_QUEUE; t++)
-				{
-					JsonObject reply = h.Api("get_master", new JsonObject { ["get_data_list"] = new JsonArray(new JsonObject { ["type"] = (int)t, ["hash"] = "0" }) }, session);
-					ClientData.SaveMasterData(t, reply.ToJsonString(), null, false);
-				}
 				Server(h, session, "spirits_login", new JsonObject());
-				if (setup != null) setup(session);
-			});
-			// The device has shown the tree's help before.
-			SaveDataManager.m_YTData.m_YTTutorial = false;
+				setup(session);
+			}
+			h.TakeServerLog();
+			// TODO(issue 17): the Etc tab and its tree button, "click:m_TabColliders5,click:m_ButtonToYorishiroTree".
 			SceneYorishiroTree.SetLoginType(SceneYorishiroTree.eLoginType.MAIN_MENU);
 			SceneManager.ChangeScene(GlobalDefines.SCENE_INDEX.YORISHIRO_TREE, false);
-			h.RunUntil(() => Application.loadedLevelName == "YorishiroTree" && YorishiroTreeData.GetInstance() != null
-				&& YorishiroTreeData.GetInstance().m_Tree != null && ComManager.IsEnd() && !SceneYorishiroTree.IsRequesting()
-				&& ResidentManager.Instance.isEffectEnd, "the tree");
+			h.Play("scene:YorishiroTree");
+			h.RunUntil(() => YorishiroTreeData.GetInstance() != null && YorishiroTreeData.GetInstance().m_Tree != null && Idle()
+				&& !UnityEngine.Object.FindObjectOfType<YorishiroTreeUIManager>().IsUIMaskEnable(), "the tree");
+			Assert.Contains("spirits_login 1000", h.TakeServerLog());
 		}
 
-		/// <summary>
-		/// The tree entered with one spirit (made on the server; with lifeTime seconds of life if not 0 and the parameters
-		/// given, as a client's view the server takes over): its instance id.
-		/// </summary>
-		public static ulong EnterWithSpirit(GameHarness h, long lifeTime = 0, JsonObject param = null)
+		/// <summary>A new start of the program on the same data, into the main menu.</summary>
+		public static void Restart(GameHarness h)
 		{
-			ulong spirit = 0;
-			Enter(h, s =>
-			{
-				Server(h, s, "spirits_add_nuts", new JsonObject { ["add_nuts"] = Nuts(1, 3) });
-				spirit = (ulong)Server(h, s, "spirits_add", new JsonObject { ["spirits_add_id"] = 1 })["add_spirits_instance_id"];
-				if (lifeTime != 0 || param != null)
-				{
-					JsonObject view = param ?? new JsonObject();
-					view["instance_id"] = spirit;
-					view["status"] = 1;
-					view["life_time"] = lifeTime != 0 ? lifeTime : 7 * 24 * 3600;
-					Server(h, s, "spirits_login", new JsonObject { ["spirits"] = new JsonArray(view) });
-				}
-			});
-			h.TakeServerLog();
+			h.Restart();
+			h.Play("wait:60,tap,scene:MainMenu");
+			h.RunUntil(() => UIMenuCtrl.m_Initialized && MainMenu.Instance.m_MenuMode != UIMainMenu.MENU_MODE.LOGIN && MainMenu.Instance.IsMenuChangeEnable()
+				&& ComManager.IsEnd(), "the main menu");
+		}
+
+		/// <summary>The workshop's spirit (recipe 1), after the steps before: its instance id.</summary>
+		public static ulong MakeSpirit(GameHarness h, string before)
+		{
+			YorishiroTreeData data = YorishiroTreeData.GetInstance();
+			int count = data.m_Spirits.Count;
+			h.Play(before + ",click:YorishiroTreeUIManager/UIButtonMenu,click:YorishiroTreeUIManager/UIButtonFactory,click:UIDialogChibiFactory/m_CreateBtnCollider");
+			h.RunUntil(() => data.m_Spirits.Count > count && Idle(), "the spirit made");
+			ulong spirit = data.m_AddSpiritsInstanceID;
+			h.RunUntil(() => Chibi(spirit) != null, "the spirit on the tree");
 			return spirit;
+		}
+
+		/// <summary>Whether the object PATH ("root/child/..."; the root active) is shown.</summary>
+		public static bool Shown(string path)
+		{
+			int slash = path.IndexOf('/');
+			return GameObject.Find(path.Substring(0, slash)).transform.Find(path.Substring(slash + 1)).gameObject.activeSelf;
+		}
+
+		/// <summary>No request of the tree on its way.</summary>
+		public static bool Idle()
+		{
+			return ComManager.IsEnd() && !SceneYorishiroTree.IsRequesting();
+		}
+
+		/// <summary>The text of the help page on screen (the one in the middle).</summary>
+		public static string HelpPage()
+		{
+			foreach (UILabel label in GameObject.Find("UIDialogYTHelp/m_FlickPanel").GetComponentsInChildren<UILabel>())
+			{
+				if (label.gameObject.activeInHierarchy && label.transform.localPosition.x == 0f) return label.text;
+			}
+			return null;
 		}
 
 		/// <summary>A tree call of the player straight on the server: its result.</summary>
@@ -344,11 +391,6 @@ namespace Game.Tests
 		public static JsonObject ServerTree(GameHarness h)
 		{
 			return Server(h, h.ServerSession(), "spirits_login", new JsonObject());
-		}
-
-		public static JsonArray Nuts(uint nutsId, int num)
-		{
-			return new JsonArray(new JsonObject { ["nuts_id"] = nutsId, ["num"] = num, ["pos_id"] = 0 });
 		}
 
 		/// <summary>The scene's spirit of the instance id, or null.</summary>

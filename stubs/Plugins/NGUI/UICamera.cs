@@ -1,8 +1,9 @@
 // Stand-in for NGUI's UICamera: the component on a camera that turns touches into NGUI events.
 // Host surface: UICamera.Click(go) presses the object as the player's tap would. Like NGUI it sends
 // OnPress(true), OnPress(false) and OnClick() to the object, with currentCamera and currentTouch set while
-// the events run. It returns false, sending nothing, when the object could not be hit (inactive, or its
-// collider disabled).
+// the events run. UICamera.Drag(go, delta) is a finger put on the object, moved by delta and lifted: OnPress(true),
+// OnDrag(delta), OnPress(false). Both return false, sending nothing, when the object could not be hit (inactive, or
+// its collider disabled).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -72,6 +73,23 @@ public class UICamera : MonoBehaviour
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 
 		currentTouch = null;
+		return true;
+	}
+
+	public static bool Drag(GameObject go, Vector2 delta)
+	{
+		if (go == null || !go.activeInHierarchy)
+		{
+			return false;
+		}
+		Collider col = go.GetComponent<Collider>();
+		if (col != null && !col.enabled)
+		{
+			return false;
+		}
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		return true;
 	}
 }
