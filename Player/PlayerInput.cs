@@ -1,6 +1,6 @@
 // The player's part: a short list of steps (see the README, "## Start") delivered the way the engine and NGUI
 // deliver them: a tap through the engine's touch input, a press as NGUI's click on the button's object, text into
-// the UIInput on screen. A step waits until what it acts on is on screen and has stayed there a few frames.
+// the UIInput on screen, a key held down for a frame. A step waits until what it acts on is on screen and has stayed there a few frames.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,6 +15,7 @@ namespace Player
 		readonly Queue<string> m_Steps = new Queue<string>();
 		int m_Seen;
 		int m_Wait = -1;
+		bool m_KeyDown;
 
 		public PlayerInput(string list)
 		{
@@ -29,7 +30,8 @@ namespace Player
 					{
 						string verb = step.Trim().Split(':')[0];
 						if (verb.Length == 0) continue;
-						if (Array.IndexOf(new[] { "scene", "wait", "tap", "click", "text" }, verb) < 0) throw new ArgumentException("unknown input step: " + step);
+						if (Array.IndexOf(new[] { "scene", "wait", "tap", "click", "text", "key" }, verb) < 0) throw new ArgumentException("unknown input step: " + step);
+						if (verb == "key") Enum.Parse(typeof(KeyCode), step.Trim().Substring(4));
 						m_Steps.Enqueue(step.Trim());
 					}
 				}
@@ -67,6 +69,12 @@ namespace Player
 				GameObject button = GameObject.Find(arg);
 				Collider collider = button != null ? button.GetComponent<Collider>() : null;
 				done = Ready(button != null && (collider == null || collider.enabled)) && UICamera.Click(button);
+				break;
+			case "key":
+				// Down in one frame, up in the next.
+				m_KeyDown = !m_KeyDown;
+				EngineHost.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), arg), m_KeyDown);
+				done = !m_KeyDown;
 				break;
 			case "text":
 				UIInput input = null;

@@ -84,6 +84,8 @@ namespace Game.Tests
 			ClientData.m_BattleWin = false;
 			ClientData.SetQuestAreaID(0);
 			ClientData.m_MapEventID = 0;
+			ClientData.m_useLastMapWorld = true;
+			ClientData.m_useLastEventList = false;
 			MainMenu.m_SelectedQuest = null;
 			MainMenu.m_HelperData = null;
 			ClientData.m_ExtLife.InitPram();

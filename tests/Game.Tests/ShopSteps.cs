@@ -50,6 +50,19 @@ namespace Game.Tests
 			return MainMenu.Instance != null && MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.WORLD_MAP && Screen<MMWorldMap>().menuActive && ComManager.IsEnd();
 		}
 
+		/// <summary>
+		/// The player's steps (GameHarness.Play) on the main menu, then frames until it is still again: no menu change or
+		/// request under way, and a dialog, if one is up, waiting for a press.
+		/// </summary>
+		public static void Play(GameHarness h, string steps)
+		{
+			h.Play(steps);
+			h.RunFrames(5);
+			h.RunUntil(() => MainMenu.Instance == null || (ComManager.IsEnd() && Array.TrueForAll(ResidentManager.Instance.Dialogs, d => d.dmode == Dialog.Mode.Deactive || d.dmode == Dialog.Mode.Stay)
+				&& (Dialog.IsOpenDialog() || MainMenu.Instance.IsMenuChangeEnable())), "the main menu still after \"" + steps + "\"\n" + UnitKit.State());
+			h.RunFrames(5);
+		}
+
 		/// <summary>The main menu's screen of the class.</summary>
 		public static T Screen<T>() where T : UIMenuCtrl
 		{
