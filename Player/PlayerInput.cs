@@ -1,7 +1,7 @@
 // The player's part: a short list of steps (see the README, "## Start") delivered the way the engine and NGUI
 // deliver them: a tap through the engine's touch input, a press as NGUI's click on the button's object, a flick as
-// NGUI's drag on the object, text into the UIInput on screen. A step waits until what it acts on is on screen and has
-// stayed there a few frames.
+// NGUI's drag on the object, text into the UIInput on screen, a key held down for a frame. A step waits until what it
+// acts on is on screen and has stayed there a few frames.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,6 +17,7 @@ namespace Player
 		readonly Queue<string> m_Steps = new Queue<string>();
 		int m_Seen;
 		int m_Wait = -1;
+		bool m_KeyDown;
 
 		public PlayerInput(string list)
 		{
@@ -31,7 +32,8 @@ namespace Player
 					{
 						string verb = step.Trim().Split(':')[0];
 						if (verb.Length == 0) continue;
-						if (Array.IndexOf(new[] { "scene", "wait", "tap", "click", "text", "flick" }, verb) < 0) throw new ArgumentException("unknown input step: " + step);
+						if (Array.IndexOf(new[] { "scene", "wait", "tap", "click", "text", "key", "flick" }, verb) < 0) throw new ArgumentException("unknown input step: " + step);
+						if (verb == "key") Enum.Parse(typeof(KeyCode), step.Trim().Substring(4));
 						m_Steps.Enqueue(step.Trim());
 					}
 				}
@@ -75,6 +77,12 @@ namespace Player
 				string[] flick = arg.Split(';');
 				GameObject panel = OnScreen(flick[0]);
 				done = Ready(panel != null) && UICamera.Drag(panel, new Vector2(float.Parse(flick[1], CultureInfo.InvariantCulture), 0f));
+				break;
+			case "key":
+				// Down in one frame, up in the next.
+				m_KeyDown = !m_KeyDown;
+				EngineHost.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), arg), m_KeyDown);
+				done = !m_KeyDown;
 				break;
 			case "text":
 				// "FIELD=TEXT" names the field (a name or parent/child) when there is more than one on screen.

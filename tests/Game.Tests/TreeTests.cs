@@ -326,10 +326,9 @@ namespace Game.Tests
 				setup(session);
 			}
 			h.TakeServerLog();
-			// TODO(issue 17): the Etc tab and its tree button, "click:m_TabColliders5,click:m_ButtonToYorishiroTree".
-			SceneYorishiroTree.SetLoginType(SceneYorishiroTree.eLoginType.MAIN_MENU);
-			SceneManager.ChangeScene(GlobalDefines.SCENE_INDEX.YORISHIRO_TREE, false);
-			h.Play("scene:YorishiroTree");
+			h.Play("click:m_TabColliders5");
+			h.RunUntil(() => MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.ETC_MENU && MainMenu.Instance.IsMenuChangeEnable(), "the Etc menu");
+			h.Play("click:m_ButtonToYorishiroTree,scene:YorishiroTree");
 			h.RunUntil(() => YorishiroTreeData.GetInstance() != null && YorishiroTreeData.GetInstance().m_Tree != null && Idle()
 				&& !UnityEngine.Object.FindObjectOfType<YorishiroTreeUIManager>().IsUIMaskEnable(), "the tree");
 			Assert.Contains("spirits_login 1000", h.TakeServerLog());
