@@ -1,7 +1,7 @@
 // The player's part: a short list of steps (see the README, "## Start") delivered the way the engine and NGUI
 // deliver them: a tap through the engine's touch input, a press as NGUI's click on the button's object, a flick as
-// NGUI's drag on the object, text into the UIInput on screen, a key held down for a frame. A step waits until what it
-// acts on is on screen and has stayed there a few frames.
+// NGUI's drag on the object, text into the UIInput on screen, a key held down for a frame, real time let pass. A step
+// waits until what it acts on is on screen and has stayed there a few frames.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,6 +17,7 @@ namespace Player
 		readonly Queue<string> m_Steps = new Queue<string>();
 		int m_Seen;
 		int m_Wait = -1;
+		DateTime m_SleepEnd = DateTime.MinValue;
 		bool m_KeyDown;
 
 		public PlayerInput(string list)
@@ -32,7 +33,7 @@ namespace Player
 					{
 						string verb = step.Trim().Split(':')[0];
 						if (verb.Length == 0) continue;
-						if (Array.IndexOf(new[] { "scene", "wait", "tap", "click", "text", "key", "flick" }, verb) < 0) throw new ArgumentException("unknown input step: " + step);
+						if (Array.IndexOf(new[] { "scene", "wait", "tap", "click", "text", "key", "flick", "sleep" }, verb) < 0) throw new ArgumentException("unknown input step: " + step);
 						if (verb == "key") Enum.Parse(typeof(KeyCode), step.Trim().Substring(4));
 						m_Steps.Enqueue(step.Trim());
 					}
@@ -53,6 +54,12 @@ namespace Player
 			case "wait":
 				if (m_Wait < 0) m_Wait = int.Parse(arg, CultureInfo.InvariantCulture);
 				done = m_Wait-- <= 0;
+				break;
+			case "sleep":
+				// Real time passes at a device's pace, a frame a 30th of a second.
+				if (m_SleepEnd == DateTime.MinValue) m_SleepEnd = DateTime.Now.AddSeconds(double.Parse(arg, CultureInfo.InvariantCulture));
+				done = DateTime.Now >= m_SleepEnd;
+				if (!done) System.Threading.Thread.Sleep(1000 / 30);
 				break;
 			case "scene":
 				done = Ready(Application.loadedLevelName == arg && !Application.isLoadingLevel);
@@ -116,6 +123,7 @@ namespace Player
 				m_Steps.Dequeue();
 				m_Seen = 0;
 				m_Wait = -1;
+				m_SleepEnd = DateTime.MinValue;
 			}
 		}
 

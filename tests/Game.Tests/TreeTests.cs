@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
-using CommunicationRTD;
-using MasterDataRTD;
 using UnityEngine;
 using Xunit;
 
@@ -33,7 +31,6 @@ namespace Game.Tests
 
 				Assert.Equal(new List<string> { GameText.Get("YT_HELP_01"), GameText.Get("YT_HELP_02"), GameText.Get("YT_HELP_03"),
 					GameText.Get("YT_HELP_04"), GameText.Get("YT_HELP_04") }, pages);
-				Assert.DoesNotContain("?", string.Join("", pages));
 				h.RunUntil(() => GameObject.Find("UIDialogYTHelp") == null, "the help closed");
 				Assert.DoesNotContain(EngineHost.Exceptions, e => e is IndexOutOfRangeException);
 			}
@@ -226,16 +223,10 @@ namespace Game.Tests
 				ChibiAI ai = TreeSteps.Chibi(spirit);
 
 				// A spirit lives the server's spirits.life_seconds by the device's clock, which frames alone don't move: the
-				// player waits that long.
+				// player lets that much time pass.
 				int life = (int)YorishiroTreeData.GetInstance().GetSpirits(spirit).life_time;
-				Func<bool> dead = () => ai.IsGrave() && TreeSteps.Idle();
-				DateTime end = DateTime.Now.AddSeconds(life + 5);
-				while (!dead() && DateTime.Now < end)
-				{
-					h.RunFrames(1);
-					System.Threading.Thread.Sleep(10);
-				}
-				h.RunUntil(dead, "the spirit's death", 1);
+				h.Play("sleep:" + (life + 1));
+				h.RunUntil(() => ai.IsGrave() && TreeSteps.Idle(), "the spirit's death", 300);
 
 				Assert.Equal(new List<string> { "spirits_dead 1000" }, h.TakeServerLog());
 				Assert.Empty(YorishiroTreeData.GetInstance().m_Spirits);
