@@ -38,6 +38,7 @@ namespace Player
 			EngineHost.Scenes = SceneContent.Scenes;
 			EngineHost.SceneLoader = SceneContent.Load;
 			EngineHost.PrefabLoader = SceneContent.LoadPrefab;
+			EngineHost.ExecutionOrder = SceneContent.ExecutionOrder;
 			Application.LoadLevel(0);
 			int frame = 0;
 			while (!EngineHost.QuitRequested && frame < frames)

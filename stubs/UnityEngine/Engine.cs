@@ -164,10 +164,27 @@ namespace UnityEngine
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null)
 			{
-				Behaviours.Add(mb);
+				AddBehaviour(mb);
 				if (go.activeInHierarchy) Awaken(mb);
 			}
 			return c;
+		}
+
+		// A new script takes its place in the script execution order (EngineHost.ExecutionOrder): after every script of
+		// its order or an earlier one, before those of a later order.
+		internal static void AddBehaviour(MonoBehaviour mb)
+		{
+			int order = Order(mb);
+			int i = Behaviours.Count;
+			while (i > 0 && Order(Behaviours[i - 1]) > order) i--;
+			Behaviours.Insert(i, mb);
+		}
+
+		static int Order(MonoBehaviour mb)
+		{
+			int order;
+			EngineHost.ExecutionOrder.TryGetValue(mb.GetType(), out order);
+			return order;
 		}
 
 		// Awake once (on the first activation), then OnEnable when enabled.

@@ -20,6 +20,11 @@ namespace UnityEngine
 		// inactive object): the scripts its root holds and the parts their references point at.
 		public static Action<string, GameObject> PrefabLoader;
 
+		// The project's script execution order settings: the scripts of a type listed here run Start, Update and LateUpdate
+		// after the default order 0 (a higher number) or before it (a lower one); scripts of one order run in the order
+		// they were made.
+		public static Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
+
 		// Set by Application.Quit.
 		public static bool QuitRequested { get; internal set; }
 
@@ -44,7 +49,7 @@ namespace UnityEngine
 		}
 
 		// Destroys everything (with OnDisable/OnDestroy) and clears the engine state: time, frame count, input,
-		// coroutines, pending loads and requests, scenes, the prefabs loaded, the quit request and the recorded exceptions.
+		// coroutines, pending loads and requests, scenes, the execution order, the prefabs loaded, the quit request and the recorded exceptions.
 		public static void Reset()
 		{
 			Engine.DestroyAll();
@@ -56,6 +61,7 @@ namespace UnityEngine
 			Scenes = new string[0];
 			SceneLoader = null;
 			PrefabLoader = null;
+			ExecutionOrder = new Dictionary<Type, int>();
 			Resources.Reset();
 			FrameTime = 1f / 30f;
 			QuitRequested = false;

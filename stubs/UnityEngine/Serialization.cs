@@ -145,7 +145,7 @@ namespace UnityEngine
 			foreach (KeyValuePair<Component, Component> pair in pairs)
 			{
 				MonoBehaviour mb = pair.Value as MonoBehaviour;
-				if (mb != null) Engine.Behaviours.Add(mb);
+				if (mb != null) Engine.AddBehaviour(mb);
 			}
 			if (placed)
 			{

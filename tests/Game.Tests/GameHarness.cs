@@ -53,6 +53,7 @@ namespace Game.Tests
 			EngineHost.Scenes = Player.SceneContent.Scenes;
 			EngineHost.SceneLoader = Player.SceneContent.Load;
 			EngineHost.PrefabLoader = Player.SceneContent.LoadPrefab;
+			EngineHost.ExecutionOrder = Player.SceneContent.ExecutionOrder;
 			Application.LoadLevel(0);
 			RunUntil(() => Application.loadedLevelName == "TitleMenu" && SceneManager.isLoaded && ResidentManager.Instance != null
 				&& ResidentManager.Instance.isComTextLoaded && ComManager.Instance != null, "the title with the resident scene");
@@ -222,7 +223,7 @@ namespace Game.Tests
 			Api("notify_tutorial_progress", new JsonObject { ["user_type"] = 1, ["tutorial_no"] = (int)GlobalDefines.E_TUTO_NEW_500.COMPLEAT }, ServerSession());
 			Restart();
 			Play("wait:60,tap,scene:MainMenu");
-			RunUntil(() => MainMenu.Instance != null && (MainMenu.Instance.IsMenuChangeEnable() || GameObject.Find("m_UILoginBonusDialog") != null), "the main menu or the login bonus");
+			RunUntil(() => MainMenu.Instance != null && ((MainMenu.Instance.IsMenuChangeEnable() && MainMenu.Instance.m_MenuMode != UIMainMenu.MENU_MODE.LOGIN) || GameObject.Find("m_UILoginBonusDialog") != null), "the main menu or the login bonus");
 			if (GameObject.Find("m_UILoginBonusDialog") != null) Play("click:m_UILoginBonusDialog/ButtonOK,click:DialogButton1/ButtonOK");
 			RunUntil(() => UIMenuCtrl.m_Initialized && MainMenu.Instance.m_MenuMode != UIMainMenu.MENU_MODE.LOGIN && MainMenu.Instance.IsMenuChangeEnable() && ComManager.IsEnd()
 				&& UIMenuCtrl.m_OpenMenuCount == 0 && UIMenuCtrl.m_CloseMenuCount == 0, "the main menu ready for a change");

@@ -66,7 +66,7 @@ namespace Game.Tests
 			MainMenu.Instance.m_MenuCtrls = ctrls.ToArray();
 			foreach (UnitPanel p in MainMenu.Instance.GetComponentsInChildren<UnitPanel>(true)) Badges(p);
 			// The day's first login shows its bonus; the player closes it.
-			h.RunUntil(() => MainMenu.Instance.IsMenuChangeEnable() || GameObject.Find("m_UILoginBonusDialog") != null, "the main menu or the login bonus");
+			h.RunUntil(() => (MainMenu.Instance.IsMenuChangeEnable() && MainMenu.Instance.m_MenuMode != UIMainMenu.MENU_MODE.LOGIN) || GameObject.Find("m_UILoginBonusDialog") != null, "the main menu or the login bonus");
 			if (GameObject.Find("m_UILoginBonusDialog") != null) h.Play("click:m_UILoginBonusDialog/ButtonOK,click:DialogButton1/ButtonOK");
 			h.RunUntil(() => MainMenu.Instance.IsMenuChangeEnable(), "the main menu ready for a change " + State());
 			// The fusion tips (shown once, on the first visits) seen.
