@@ -49,7 +49,8 @@ namespace UnityEngine
 		}
 
 		// Destroys everything (with OnDisable/OnDestroy) and clears the engine state: time, frame count, input,
-		// coroutines, pending loads and requests, scenes, the execution order, the prefabs loaded, the quit request and the recorded exceptions.
+		// coroutines, pending loads and requests, scenes, the execution order, the prefabs loaded, the quit request and
+		// the recorded exceptions.
 		public static void Reset()
 		{
 			Engine.DestroyAll();
