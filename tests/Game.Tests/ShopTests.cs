@@ -58,22 +58,17 @@ namespace Game.Tests
 			using (GameHarness h = new GameHarness())
 			{
 				h.NewPlayer();
-				MMShop shop = ShopSteps.Screen<MMShop>();
-				MainMenu.Instance.ChangeMenu(UIMainMenu.MENU_MODE.SHOP_MENU, true);
-				h.RunUntil(() => ShopSteps.Mode(shop) == 100, "the shop");
 				int slots = ClientData.m_ComPlayerData.max_unit;
-
-				// The shop's unit slot button.
-				MainMenu.Instance.ClickSlotPlus();
-				h.RunUntil(() => GameHarness.Shown(DlgType.Button2) != null, "the confirmation");
+				ShopSteps.Play(h, "click:m_TabColliders2");
+				ShopSteps.Play(h, "click:m_PlayerInfo/Button_slotplus");
 				h.Play("click:DialogButton2/ButtonOK");
 				h.RunUntil(() => GameHarness.Shown(DlgType.Button1) != null && ComManager.IsEnd(), "the purchase's message");
 				Assert.Equal(slots + 5, ClientData.m_ComPlayerData.max_unit);
 
 				// The screen closes in the frame after OK, when it sees its message close (the dialogs run after the
 				// screens), and the shop takes presses again.
-				h.Play("click:DialogButton1/ButtonOK");
-				h.RunUntil(() => ShopSteps.Mode(shop) == 100, "the shop again");
+				ShopSteps.Play(h, "click:DialogButton1/ButtonOK");
+				Assert.Equal(100, ShopSteps.Mode(ShopSteps.Screen<MMShop>()));
 				Assert.False(ShopSteps.Screen<MMShopUnitSlot>().menuActive);
 			}
 		}
