@@ -52,6 +52,27 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void BoughtUnitSlotsCloseTheirScreenAndTheShopGoesOn()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				h.NewPlayer();
+				int slots = ClientData.m_ComPlayerData.max_unit;
+				ShopSteps.Play(h, "click:m_TabColliders2");
+				ShopSteps.Play(h, "click:m_PlayerInfo/Button_slotplus");
+				h.Play("click:DialogButton2/ButtonOK");
+				h.RunUntil(() => GameHarness.Shown(DlgType.Button1) != null && ComManager.IsEnd(), "the purchase's message");
+				Assert.Equal(slots + 5, ClientData.m_ComPlayerData.max_unit);
+
+				// The screen closes in the frame after OK, when it sees its message close (the dialogs run after the
+				// screens), and the shop takes presses again.
+				ShopSteps.Play(h, "click:DialogButton1/ButtonOK");
+				Assert.Equal(100, ShopSteps.Mode(ShopSteps.Screen<MMShop>()));
+				Assert.False(ShopSteps.Screen<MMShopUnitSlot>().menuActive);
+			}
+		}
+
 		[Theory]
 		[InlineData(10, 20, 100, 10)]
 		[InlineData(10, 20, 750, 12)]
