@@ -3,7 +3,9 @@
 // placeholder file <path>.prefab: a game object named after it, which the host may give its scripts and their parts
 // (EngineHost.PrefabLoader), no art; kept out of the scene like a prefab asset, the same one on each load); everything
 // else gives null. An AssetBundle made from downloaded bytes is a placeholder bundle: the bytes name the blank prefabs it
-// holds, one a line, which Load gives the same way; anything else in it is null. Caching has nothing cached.
+// holds, one a line, which Load gives the same way; a line "name {json}" is a data asset (a ScriptableObject) whose
+// serialized fields the JSON holds, which Load gives as the type asked; anything else in it is null. Caching has nothing
+// cached.
 using System;
 using System.Collections.Generic;
 
@@ -111,17 +113,29 @@ namespace UnityEngine
 	public sealed class AssetBundle : Object
 	{
 		readonly Dictionary<string, GameObject> m_Prefabs = new Dictionary<string, GameObject>();
+		readonly Dictionary<string, string> m_Data = new Dictionary<string, string>();
 
 		internal AssetBundle(byte[] bytes)
 		{
 			foreach (string line in System.Text.Encoding.UTF8.GetString(bytes ?? new byte[0]).Split('\n'))
 			{
-				if (line.Trim().Length > 0) m_Prefabs[line.Trim()] = null;
+				string entry = line.Trim();
+				int json = entry.IndexOf(" {", StringComparison.Ordinal);
+				if (json > 0) m_Data[entry.Substring(0, json)] = entry.Substring(json + 1);
+				else if (entry.Length > 0) m_Prefabs[entry] = null;
 			}
 		}
 
 		public Object Load(string name, Type type)
 		{
+			string data;
+			if (name != null && type != null && typeof(ScriptableObject).IsAssignableFrom(type) && m_Data.TryGetValue(name, out data))
+			{
+				Object asset = (Object)System.Text.Json.JsonSerializer.Deserialize(data, type, new System.Text.Json.JsonSerializerOptions { IncludeFields = true });
+				Serialization.ApplyDefaults(asset);
+				asset.name = name;
+				return asset;
+			}
 			GameObject prefab;
 			if (name == null || !m_Prefabs.TryGetValue(name, out prefab) || (type != null && !type.IsAssignableFrom(typeof(GameObject)))) return null;
 			if (prefab == null)

@@ -15,21 +15,27 @@ namespace UnityEngine
 		public bool castShadows { get; set; } = true;
 		public bool receiveShadows { get; set; } = true;
 
-		// The first material; a default one is made when there is none.
-		public Material material
-		{
-			get
-			{
-				if (m_Materials.Length == 0) m_Materials = new Material[1];
-				if (m_Materials[0] == null) m_Materials[0] = new Material((Shader)null);
-				return m_Materials[0];
-			}
-			set { SetFirst(value); }
-		}
+		public Material material { get { return First(); } set { SetFirst(value); } }
 
 		public Material sharedMaterial { get { return material; } }
 
-		public Material[] materials { get { return (Material[])m_Materials.Clone(); } }
+		// All the materials, the first of them the one material gives.
+		public Material[] materials
+		{
+			get
+			{
+				First();
+				return (Material[])m_Materials.Clone();
+			}
+		}
+
+		// The first material; a default one is made when there is none.
+		Material First()
+		{
+			if (m_Materials.Length == 0) m_Materials = new Material[1];
+			if (m_Materials[0] == null) m_Materials[0] = new Material((Shader)null);
+			return m_Materials[0];
+		}
 
 		void SetFirst(Material m)
 		{

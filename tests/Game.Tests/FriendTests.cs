@@ -159,6 +159,10 @@ namespace Game.Tests
 				Press(list, RowButton(row, "Button_01"));
 				h.Play("click:DialogFriend/Button1");
 				h.RunUntil(() => ComManager.IsEnd() && row.friendData.isFavorite, "the favourite mark");
+				// The row's badge turns to the favourite's and the list goes on, the mark kept.
+				h.RunUntil(() => ShopSteps.Mode(list) == 100, "the list again");
+				h.RunFrames(5);
+				Assert.True(row.friendData.isFavorite);
 
 				Assert.Equal(new List<string> { "favorite_friend 1000" }, h.TakeServerLog());
 				JsonObject friends = h.Api("get_friends", new JsonObject(), h.ServerSession());

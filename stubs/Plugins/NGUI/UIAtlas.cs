@@ -1,4 +1,5 @@
-// Stand-in for NGUI's UIAtlas: a list of named sprite rectangles on one material.
+// Stand-in for NGUI's UIAtlas: a list of named sprite rectangles on one material. The art is not here: a name that is
+// not in the list is a blank sprite of the atlas.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -29,7 +30,7 @@ public class UIAtlas : MonoBehaviour
 				return s;
 			}
 		}
-		return null;
+		return new Sprite { name = name };
 	}
 
 	public BetterList<string> GetListOfSprites()
