@@ -150,8 +150,9 @@ public class Installer : UIBase
 			// text is shown.
 			SelectChara(-1);
 			Singleton<ResidentManager>.Instance.FadeIn((float)GlobalDefines.FadeTime_InTutorial);
-			// Icon loading (states 10000 and 10001) runs before the welcome message in state 1.
-			m_Mode = 10000;
+			// Icon loading (states 10000 and 10001) runs before the welcome message in state 1. A user who has just
+			// finished the tutorial comes back for its farewell (state 200).
+			m_Mode = (ClientData.IsGetMainUnit() && ClientData.IsTutorialCompleat()) ? 200 : 10000;
 			ResidentManager.SetDialogCollider(false);
 			break;
 		case 1:

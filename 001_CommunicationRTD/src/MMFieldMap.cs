@@ -302,7 +302,9 @@ public class MMFieldMap : UIMenuCtrl
 		case WAIT_TUTORIALDIALOG:
 			if (m_Dialog == null || m_Dialog.dmode == Dialog.eDialog_Mode.Non) {
 				m_Dialog = null;
-				m_Mode = WAIT_INPUT;
+				// The tutorial ends in its own scene, which wishes good luck and tells the server (Installer state 200).
+				SceneManager.ChangeScene(GlobalDefines.SCENE_INDEX.TUTORIAL, false);
+				m_Mode = END;
 			}
 			break;
 		case TO_WORLDMAP:
