@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine: Application. The data folders lie under the setting UNITY_DATA_DIR (default
 // ./UnityData); the system language comes from the setting UNITY_SYSTEM_LANGUAGE (a SystemLanguage name, default
-// English). Level loads are done by the host at the end of the frame (EngineHost.Scenes / SceneLoader).
+// English). Level loads are done by the host at the end of the frame (EngineHost.Scenes / SceneLoader). A URL opens
+// outside the game, which goes to the background (OnApplicationPause(true)); there is no browser here, so the game is
+// back at the start of the next frame (OnApplicationPause(false)).
 using System.Collections.Generic;
 using System.IO;
 
@@ -63,7 +65,21 @@ namespace UnityEngine
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool isPlaying { get { return true; } }
 
-		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+		static bool s_Away;
+
+		public static void OpenURL(string url)
+		{
+			Debug.Log("Application.OpenURL: " + url);
+			Engine.SendToAll("OnApplicationPause", true);
+			s_Away = true;
+		}
+
+		internal static void ProcessReturn()
+		{
+			if (!s_Away) return;
+			s_Away = false;
+			Engine.SendToAll("OnApplicationPause", false);
+		}
 
 		public static void Quit() { EngineHost.QuitRequested = true; }
 
@@ -130,6 +146,7 @@ namespace UnityEngine
 		internal static void ResetState()
 		{
 			s_Pending.Clear();
+			s_Away = false;
 			s_LoadedLevelName = "";
 			targetFrameRate = -1;
 		}

@@ -26,12 +26,13 @@ namespace UnityEngine
 		// Exceptions thrown by the game's scripts and coroutines (Unity logs them and goes on).
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 
-		// One frame: pending Starts, Update, coroutines, LateUpdate, end-of-frame coroutines, the destroy queue,
+		// One frame: the return from a URL opened, pending Starts, Update, coroutines, LateUpdate, end-of-frame coroutines, the destroy queue,
 		// pending level loads, then game time advances by FrameTime. While a WWW request is on its way the frame
 		// first waits for it up to FrameTime of real time, so game time does not run ahead of the network.
 		public static void RunFrame()
 		{
 			WWW.WaitForAny(FrameTime);
+			Application.ProcessReturn();
 			Input.BeginFrame();
 			Engine.RunStarts();
 			Engine.RunUpdate("Update");

@@ -5,23 +5,14 @@ using CommunicationRTD;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.SocialSteps;
-using MENU_MODE = UIMainMenu.MENU_MODE;
 
 namespace Game.Tests
 {
-	// The friend jobs through the main menu's friend screens, another player acting straight on the same server.
+	// The friend jobs through the friend menu's screens as a player past the tutorial presses them, another player
+	// acting straight on the same server.
 	public class FriendTests
 	{
 		const int FRIEND = 0, SENT = 1, RECEIVED = 2;
-
-		static FriendPanel Row(UIMenuCtrl screen, uint userId)
-		{
-			foreach (FriendPanel p in screen.GetComponentsInChildren<FriendPanel>())
-			{
-				if (p.friendData != null && p.friendData.user_id == userId) return p;
-			}
-			return null;
-		}
 
 		static bool Has(List<FriendData> list, uint userId)
 		{
@@ -36,6 +27,17 @@ namespace Game.Tests
 			Assert.Equal(0x1000, (int)reply["code"]);
 		}
 
+		/// <summary>The friend menu's button pressed (Button_0_list, Button_1_post, Button_2_apply, Button_3_search): its screen.</summary>
+		static T Open<T>(GameHarness h, string button) where T : UIMenuCtrl
+		{
+			ShopSteps.Play(h, "click:m_TabColliders4");
+			ShopSteps.Play(h, "click:" + button);
+			T screen = ShopSteps.Screen<T>();
+			Assert.True(screen.menuActive);
+			h.TakeServerLog();
+			return screen;
+		}
+
 		[Fact]
 		public void SearchingAUserCodeShowsThatUser()
 		{
@@ -43,10 +45,11 @@ namespace Game.Tests
 			{
 				Other bob = NewOther(h, "Bob", 17264);
 				ToMainMenu(h);
-				MMFriendSearch search = Open<MMFriendSearch>(h, MENU_MODE.FRIEND_SEARCH);
+				// The Facebook button asks the player to sign in; the sign-in fails here and the search goes on.
+				MMFriendSearch search = Open<MMFriendSearch>(h, "Button_3_search");
+				ShopSteps.Play(h, "click:m_FaceBookButton");
 
-				h.Play("text:" + bob.Id + ",click:m_InputDialog/ButtonOK");
-				h.RunUntil(() => search.m_FriendData != null, "the search result");
+				ShopSteps.Play(h, "text:" + bob.Id + ",click:m_InputDialog/ButtonOK");
 
 				Assert.Equal(new List<string> { "select_user_code 1000" }, h.TakeServerLog());
 				Assert.Equal(bob.Id, ClientData.m_SearchedFriend.user_id);
@@ -65,15 +68,15 @@ namespace Game.Tests
 			using (GameHarness h = new GameHarness())
 			{
 				uint me = ToMainMenu(h);
-				MMFriendSearch search = Open<MMFriendSearch>(h, MENU_MODE.FRIEND_SEARCH);
+				MMFriendSearch search = Open<MMFriendSearch>(h, "Button_3_search");
 
 				// One's own code is not sent.
 				h.Play("text:" + me + ",click:m_InputDialog/ButtonOK,wait:30");
 				Assert.Empty(h.TakeServerLog());
 
-				h.Play("text:999999,click:m_InputDialog/ButtonOK");
-				h.RunUntil(() => GameHarness.Shown(DlgType.Button1) != null, "the no-user dialog");
+				ShopSteps.Play(h, "text:999999,click:m_InputDialog/ButtonOK");
 				// NO_USER is no error for the search: the result is cleared and a dialog says so.
+				Assert.NotNull(ShopSteps.Open(DlgType.Button1));
 				Assert.Equal(new List<string> { "select_user_code 2001" }, h.TakeServerLog());
 				Assert.Equal(PROC_CODE.OK, ComManager.m_LastError);
 				Assert.Null(ClientData.m_SearchedFriend);
@@ -83,13 +86,13 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ARequestFromTheSearchWaitsForTheOtherUser()
+		public void ARequestFromTheSearchWaitsForTheOtherUserAndShowsAmongTheApplications()
 		{
 			using (GameHarness h = new GameHarness())
 			{
 				Other bob = NewOther(h, "Bob");
 				uint me = ToMainMenu(h);
-				Open<MMFriendSearch>(h, MENU_MODE.FRIEND_SEARCH);
+				Open<MMFriendSearch>(h, "Button_3_search");
 
 				h.Play("text:" + bob.Id + ",click:m_InputDialog/ButtonOK,click:m_ResultDialog/ButtonOK,click:DialogButton1/ButtonOK");
 
@@ -97,10 +100,10 @@ namespace Game.Tests
 				Assert.Equal(new Dictionary<uint, int> { { me, RECEIVED } }, Friends(h, bob.Session));
 				Assert.True(Has(ClientData.m_FriendsApply, bob.Id));
 				Assert.Empty(ClientData.m_Friends);
-				// The list from the server puts the request in the same place.
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetFriends()));
-				Assert.True(Has(ClientData.m_FriendsApply, bob.Id));
-				Assert.Empty(ClientData.m_FriendsPost);
+				// The sent requests' screen lists it.
+				ShopSteps.Play(h, "click:m_BackButton");
+				MMFriendApply apply = Open<MMFriendApply>(h, "Button_2_apply");
+				Assert.NotNull(Row(apply, bob.Id));
 			}
 		}
 
@@ -112,13 +115,12 @@ namespace Game.Tests
 				Other bob = NewOther(h, "Bob");
 				uint me = ToMainMenu(h, id => Call(h, bob, "send_friend_request", new JsonObject { ["friend_user_id"] = id.ToString() }));
 				Assert.True(Has(ClientData.m_FriendsPost, bob.Id));
-				MMFriendPost post = Open<MMFriendPost>(h, MENU_MODE.FRIEND_POST);
+				MMFriendPost post = Open<MMFriendPost>(h, "Button_1_post");
 
-				Press(post, RowButton(Row(post, bob.Id), "Button_01"));
-				h.Play("click:DialogButton2/ButtonOK");
-				h.RunUntil(() => ComManager.IsEnd() && ClientData.m_FriendsPost.Count == 0, "the request accepted");
+				ShopSteps.Play(h, "click:" + Row(post, bob.Id) + "/Button_01,click:DialogButton2/ButtonOK");
 
 				Assert.Equal(new List<string> { "accept_friend_request 1000" }, h.TakeServerLog());
+				Assert.Empty(ClientData.m_FriendsPost);
 				Assert.Equal(new Dictionary<uint, int> { { me, FRIEND } }, Friends(h, bob.Session));
 				Assert.True(Has(ClientData.m_Friends, bob.Id));
 			}
@@ -132,15 +134,14 @@ namespace Game.Tests
 				Other bob = NewOther(h, "Bob");
 				Other cleo = NewOther(h, "Cleo");
 				uint me = ToMainMenu(h, id => { BefriendOnServer(h, bob, id); BefriendOnServer(h, cleo, id); });
-				MMFriendList list = Open<MMFriendList>(h, MENU_MODE.FRIEND_LIST);
+				MMFriendList list = Open<MMFriendList>(h, "Button_0_list");
 
-				Press(list, RowButton(Row(list, bob.Id), "Button_01"));
-				h.Play("click:DialogFriend/Button4,click:DialogButton2/ButtonOK");
-				h.RunUntil(() => ComManager.IsEnd() && !Has(ClientData.m_Friends, bob.Id), "the friend deleted");
+				ShopSteps.Play(h, "click:" + Row(list, bob.Id) + "/Button_01,click:DialogFriend/Button4,click:DialogButton2/ButtonOK");
 
 				Assert.Equal(new List<string> { "delete_friend 1000" }, h.TakeServerLog());
 				Assert.Empty(Friends(h, bob.Session));
 				Assert.Equal(new Dictionary<uint, int> { { me, FRIEND } }, Friends(h, cleo.Session));
+				Assert.False(Has(ClientData.m_Friends, bob.Id));
 				Assert.True(Has(ClientData.m_Friends, cleo.Id));
 				Assert.Null(Row(list, bob.Id));
 			}
@@ -153,16 +154,15 @@ namespace Game.Tests
 			{
 				Other bob = NewOther(h, "Bob");
 				ToMainMenu(h, id => BefriendOnServer(h, bob, id));
-				MMFriendList list = Open<MMFriendList>(h, MENU_MODE.FRIEND_LIST);
-				FriendPanel row = Row(list, bob.Id);
+				MMFriendList list = Open<MMFriendList>(h, "Button_0_list");
 
-				Press(list, RowButton(row, "Button_01"));
-				h.Play("click:DialogFriend/Button1");
-				h.RunUntil(() => ComManager.IsEnd() && row.friendData.isFavorite, "the favourite mark");
+				ShopSteps.Play(h, "click:" + Row(list, bob.Id) + "/Button_01,click:DialogFriend/Button1");
 
 				Assert.Equal(new List<string> { "favorite_friend 1000" }, h.TakeServerLog());
 				JsonObject friends = h.Api("get_friends", new JsonObject(), h.ServerSession());
 				Assert.True((bool)friends["result"][0]["isFavorite"]);
+				FriendPanel row = list.transform.Find(Row(list, bob.Id)).GetComponent<FriendPanel>();
+				Assert.True(row.friendData.isFavorite, "row " + row.friendData.isFavorite + " same " + ReferenceEquals(row.friendData, ClientData.m_Friends.Find(f => f.user_id == bob.Id)) + " n " + ClientData.m_Friends.Count);
 				Assert.True(ClientData.m_Friends.Find(f => f.user_id == bob.Id).isFavorite);
 			}
 		}
@@ -177,12 +177,12 @@ namespace Game.Tests
 				for (int i = 0; i < 10; i++) friends.Add(NewOther(h, "F" + i));
 				ToMainMenu(h, id => friends.ForEach(f => BefriendOnServer(h, f, id)));
 				Assert.Equal(ClientData.m_ComPlayerData.max_friend, ClientData.m_Friends.Count);
-				Open<MMFriendSearch>(h, MENU_MODE.FRIEND_SEARCH);
+				Open<MMFriendSearch>(h, "Button_3_search");
 
-				h.Play("text:" + bob.Id + ",click:m_InputDialog/ButtonOK,click:m_ResultDialog/ButtonOK");
-				h.RunUntil(() => GameHarness.Shown(DlgType.Button1) != null, "the full list dialog");
+				ShopSteps.Play(h, "text:" + bob.Id + ",click:m_InputDialog/ButtonOK,click:m_ResultDialog/ButtonOK");
 
 				// MY_FRIENDS_FULL is taken as FRIEND_OVER: a dialog, and no request kept anywhere.
+				Assert.NotNull(ShopSteps.Open(DlgType.Button1));
 				Assert.Equal(new List<string> { "select_user_code 1000", "send_friend_request 2200" }, h.TakeServerLog());
 				Assert.Equal(PROC_CODE.FRIEND_OVER, ComManager.m_LastError);
 				Assert.Empty(Friends(h, bob.Session));

@@ -228,6 +228,16 @@ namespace Game.Tests
 			RunUntil(() => TakeServerLog().Contains("clear_quest3 1000"), "the first run's clear_quest3");
 			// TODO(tutorial): the rest of the new-player tutorial by input; until then the server is told it is done.
 			Api("notify_tutorial_progress", new JsonObject { ["user_type"] = 1, ["tutorial_no"] = (int)GlobalDefines.E_TUTO_NEW_500.COMPLEAT }, ServerSession());
+			StartAgain();
+			return ClientData.m_ComPlayerData.user_id;
+		}
+
+		/// <summary>
+		/// A new start of the program on the same data folder (Restart), from the title into the main menu by input, the
+		/// day's login bonus closed, ready for a change; the server's log cleared.
+		/// </summary>
+		public void StartAgain()
+		{
 			Restart();
 			Play("wait:60,tap,scene:MainMenu");
 			RunUntil(() => MainMenu.Instance != null && (MainMenu.Instance.IsMenuChangeEnable() || GameObject.Find("m_UILoginBonusDialog") != null), "the main menu or the login bonus");
@@ -235,7 +245,6 @@ namespace Game.Tests
 			RunUntil(() => UIMenuCtrl.m_Initialized && MainMenu.Instance.m_MenuMode != UIMainMenu.MENU_MODE.LOGIN && MainMenu.Instance.IsMenuChangeEnable() && ComManager.IsEnd()
 				&& UIMenuCtrl.m_OpenMenuCount == 0 && UIMenuCtrl.m_CloseMenuCount == 0, "the main menu ready for a change");
 			TakeServerLog();
-			return ClientData.m_ComPlayerData.user_id;
 		}
 
 		static void Expect(PROC_CODE code, string what)

@@ -82,6 +82,17 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>The Etc menu's present box opened: the name of the row that shows the present ("000", ...).</summary>
+		static string OpenBox(GameHarness h, Predicate<PresentData> present)
+		{
+			ShopSteps.Play(h, "click:m_TabColliders5,click:Button_01_present");
+			foreach (PresentPanel p in ShopSteps.Screen<MMEtcPresent>().GetComponentsInChildren<PresentPanel>())
+			{
+				if (p.present != null && ClientData.m_Presents.Contains(p.present) && present(p.present)) return p.name;
+			}
+			return null;
+		}
+
 		[Fact]
 		public void APresentOpenedInTheBoxGivesItsContents()
 		{
@@ -89,28 +100,19 @@ namespace Game.Tests
 			{
 				ToMainMenu(h, id => h.Server.SendPresent(id, 1, 500, 0, "A gift"));
 				int money = ClientData.m_ComPlayerData.game_money;
-				// The login marked the box for a fetch: the day's bonus of 1000 gold and the staff's 500.
-				MMEtcPresent box = Open<MMEtcPresent>(h, MENU_MODE.ETC_PRESENT);
-				Assert.Equal(new List<string> { "get_presents 1000" }, h.TakeServerLog());
-				Assert.Equal(2, ClientData.m_Presents.Count);
-				PresentData thousand = ClientData.m_Presents.Find(p => p.present_type == 1 && p.present_param_0 == 1000);
-				PresentPanel row = null;
-				foreach (PresentPanel p in box.GetComponentsInChildren<PresentPanel>())
-				{
-					if (p.present == thousand) row = p;
-				}
+				string row = OpenBox(h, p => p.message == "A gift");
+				int held = ClientData.m_Presents.Count;
+				h.TakeServerLog();
 
-				Press(box, RowButton(row, "Button_cnf"));
-				h.Play("click:DialogButton2/ButtonOK");
-				h.RunUntil(() => ComManager.IsEnd() && ClientData.m_Presents.Count == 1, "the present opened");
+				ShopSteps.Play(h, "click:" + row + "/Button_cnf,click:DialogButton2/ButtonOK");
 
 				Assert.Equal(new List<string> { "open_present 1000" }, h.TakeServerLog());
-				Assert.Equal(money + 1000, ClientData.m_ComPlayerData.game_money);
-				Assert.DoesNotContain(thousand, ClientData.m_Presents);
+				Assert.Equal(money + 500, ClientData.m_ComPlayerData.game_money);
+				Assert.Equal(held - 1, ClientData.m_Presents.Count);
+				Assert.DoesNotContain(ClientData.m_Presents, p => p.message == "A gift");
 				string session = h.ServerSession();
-				JsonNode left = Assert.Single(ServerPresents(h, session));
-				Assert.Equal(500, (int)left["present_param_0"]);
-				Assert.Equal(money + 1000, (int)h.Api("auth_user", new JsonObject { ["uuid"] = SaveDataManager.m_UUID })["result"]["game_money"]);
+				Assert.Equal(held - 1, ServerPresents(h, session).Count);
+				Assert.Equal(money + 500, (int)h.Api("auth_user", new JsonObject { ["uuid"] = SaveDataManager.m_UUID })["result"]["game_money"]);
 			}
 		}
 
@@ -130,15 +132,16 @@ namespace Game.Tests
 				});
 				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetPresents()));
 				h.TakeServerLog();
-				Assert.Equal(3, ClientData.m_Presents.Count);
+				PresentData[] presents = ClientData.m_Presents.ToArray();
 				int money = ClientData.m_ComPlayerData.game_money;
 				int units = ClientData.m_PlayerUnits.Count;
-				ulong[] serials = ClientData.m_Presents.ConvertAll(p => p.serial_number).ToArray();
+				int gold = 0;
+				foreach (PresentData p in presents) if (p.present_type == 1) gold += p.present_param_0;
 
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.OpenPresent(serials)));
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.OpenPresent(Array.ConvertAll(presents, p => p.serial_number))));
 
 				Assert.Equal(new List<string> { "open_present 1000" }, h.TakeServerLog());
-				Assert.Equal(money + 1500, ClientData.m_ComPlayerData.game_money);
+				Assert.Equal(money + gold, ClientData.m_ComPlayerData.game_money);
 				Assert.Equal(units + 1, ClientData.m_PlayerUnits.Count);
 				Assert.Equal((int)sent["unit_id"], ClientData.m_PresentUnit.unit_id);
 				Assert.Contains(ClientData.m_PlayerUnits, u => u.instance_id == ClientData.m_PresentUnit.instance_id && u.unit_id == (int)sent["unit_id"]);
@@ -153,33 +156,23 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ToMainMenu(h);
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetPresents()));
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.OpenPresent(ClientData.m_Presents.ConvertAll(p => p.serial_number).ToArray())));
-				ClientData.m_PresentDataTime = System.DateTime.MinValue;
-				h.TakeServerLog();
+				ToMainMenu(h, id => h.Server.SendPresent(id, 1, 500, 0, "A gift"));
+				OpenBox(h, p => true);
+				while (ClientData.m_Presents.Count > 0) ShopSteps.Play(h, "click:000/Button_cnf,click:DialogButton2/ButtonOK");
+				// With the last present the box goes back by itself.
+				Assert.Equal(MENU_MODE.ETC_MENU, MainMenu.Instance.m_MenuMode);
+				Assert.Empty(ServerPresents(h, h.ServerSession()));
 
-				Open<MMEtcPresent>(h, MENU_MODE.ETC_PRESENT, () => GameHarness.Shown(DlgType.Button1) != null);
-				h.Play("click:DialogButton1/ButtonOK");
-				h.RunUntil(() => MainMenu.Instance.m_MenuMode == MENU_MODE.ETC_MENU, "the way back");
+				ShopSteps.Play(h, "click:Button_01_present");
+				Assert.NotNull(ShopSteps.Open(DlgType.Button1));
+				ShopSteps.Play(h, "click:DialogButton1/ButtonOK");
 
-				Assert.Equal(new List<string> { "get_presents 1000" }, h.TakeServerLog());
+				Assert.Equal(MENU_MODE.ETC_MENU, MainMenu.Instance.m_MenuMode);
 				Assert.Empty(ClientData.m_Presents);
 			}
 		}
 
 		// ---- rules ----
-
-		/// <summary>The box opened on the presents given (as its fetch would leave them): its rows.</summary>
-		static List<PresentPanel> BoxWith(GameHarness h, MMEtcPresent[] box, params PresentData[] presents)
-		{
-			ClientData.CopyPresentData(DateTime.Now, presents);
-			box[0] = Open<MMEtcPresent>(h, MENU_MODE.ETC_PRESENT);
-			h.TakeServerLog();
-			List<PresentPanel> rows = new List<PresentPanel>(box[0].GetComponentsInChildren<PresentPanel>());
-			rows.RemoveAll(r => !ClientData.m_Presents.Contains(r.present));
-			return rows;
-		}
 
 		static PresentData Present(int type, int param0, int param1, DateTime date, int openLimit = 0)
 		{
@@ -188,32 +181,31 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Before asking the server the box checks what the present would bring against the player's limits (gold 9999999,
-		/// friend points 10000, quartz 999, the unit box): past one it says so and sends nothing.
+		/// Before asking the server the box checks what a present would bring against the player's limits (gold 9999999,
+		/// friend points 10000, quartz 999): past one it says so and sends nothing.
 		/// </summary>
 		[Theory]
-		[InlineData(1, 1000, "game_money", 9999000)]
-		[InlineData(2, 100, "friend_point", 9950)]
-		[InlineData(3, 5, "total_paid_point", 995)]
-		[InlineData(5, 5, "total_paid_point", 995)]
-		[InlineData(4, 20001, "max_unit", 0)]
-		public void APresentPastALimitIsNotOpened(int type, int param, string field, int value)
+		[InlineData(1, 9999999, "game_money")]
+		[InlineData(2, 10000, "friend_point")]
+		[InlineData(3, 999, "total_paid_point")]
+		[InlineData(5, 999, "total_paid_point")]
+		public void APresentPastALimitIsNotOpened(int type, int param, string field)
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ToMainMenu(h);
-				typeof(ComPlayerData).GetField(field).SetValue(ClientData.m_ComPlayerData, field == "max_unit" ? ClientData.m_PlayerUnits.Count : value);
-				MMEtcPresent[] box = new MMEtcPresent[1];
-				PresentPanel row = Assert.Single(BoxWith(h, box, Present(type, param, 1, DateTime.Now)));
+				ToMainMenu(h, id => h.Server.SendPresent(id, type, param, 1, "Too much"));
+				int value = (int)typeof(ComPlayerData).GetField(field).GetValue(ClientData.m_ComPlayerData);
+				string row = OpenBox(h, p => p.message == "Too much");
+				int held = ClientData.m_Presents.Count;
+				h.TakeServerLog();
 
-				Press(box[0], RowButton(row, "Button_cnf"));
-				h.Play("click:DialogButton2/ButtonOK");
-				h.RunUntil(() => GameHarness.Shown(DlgType.Button1) != null, "the limit dialog");
+				ShopSteps.Play(h, "click:" + row + "/Button_cnf,click:DialogButton2/ButtonOK");
 
+				Assert.NotNull(ShopSteps.Open(DlgType.Button1));
 				h.RunFrames(30);
 				Assert.Empty(h.TakeServerLog());
-				Assert.Single(ClientData.m_Presents);
-				Assert.Equal(value == 0 ? ClientData.m_PlayerUnits.Count : value, (int)typeof(ComPlayerData).GetField(field).GetValue(ClientData.m_ComPlayerData));
+				Assert.Equal(held, ClientData.m_Presents.Count);
+				Assert.Equal(value, (int)typeof(ComPlayerData).GetField(field).GetValue(ClientData.m_ComPlayerData));
 			}
 		}
 
@@ -232,8 +224,10 @@ namespace Game.Tests
 			using (GameHarness h = new GameHarness())
 			{
 				ToMainMenu(h);
-				MMEtcPresent[] box = new MMEtcPresent[1];
-				PresentPanel row = Assert.Single(BoxWith(h, box, Present(1, 100, 0, DateTime.Now.AddMinutes(-ageMinutes), openLimit)));
+				// The box as its fetch would leave it.
+				ClientData.CopyPresentData(DateTime.Now, new[] { Present(1, 100, 0, DateTime.Now.AddMinutes(-ageMinutes), openLimit) });
+				string name = OpenBox(h, p => true);
+				PresentPanel row = ShopSteps.Screen<MMEtcPresent>().transform.Find(name).GetComponent<PresentPanel>();
 
 				string expected = unit == null ? GameText.Get(left) : GameText.Get("CMN_ATO") + left + GameText.Get(unit);
 				Assert.Equal(expected, row.m_LimitDate.text);

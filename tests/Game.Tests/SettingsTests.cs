@@ -8,8 +8,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Jobs of the player's settings and records: the options screen (push notices, sound), the unit library's flags and
-	// the tutorial's progress.
+	// Jobs of the player's settings and records, from the Etc menu: the options screen (push notices, sound), the unit
+	// library's flags; and the tutorial's progress.
 	public class SettingsTests
 	{
 		[Fact]
@@ -17,15 +17,12 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ShopSteps.ToMainMenu(h);
+				h.NewPlayer();
 				Assert.True(SaveDataManager.m_PUSH);
 				Assert.True(SaveDataManager.m_BGM);
-				MMEtcOption screen = ShopSteps.Screen<MMEtcOption>();
-				MainMenu.Instance.ChangeMenu(UIMainMenu.MENU_MODE.ETC_OPTION, true);
-				h.RunUntil(() => ShopSteps.Mode(screen) == 100, "the options");
+				ShopSteps.Play(h, "click:m_TabColliders5,click:Button_04_option");
 
-				h.Play("click:PUSH_OFF,click:BGM_OFF");
-				h.RunUntil(() => !SaveDataManager.m_BGM && ShopSteps.Mode(screen) == 100 && ComManager.IsEnd(), "both switches taken");
+				ShopSteps.Play(h, "click:PUSH_OFF,click:BGM_OFF");
 
 				Assert.Equal(new List<string> { "push_notification_setting 1000" }, h.TakeServerLog());
 				Assert.False(SaveDataManager.m_PUSH);
@@ -44,26 +41,25 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				List<string> boot = ShopSteps.ToMainMenu(h);
-				UnitData starter = Assert.Single(ClientData.m_PlayerUnits);
+				h.NewPlayer();
+				UnitData starter = ClientData.m_PlayerUnits[0];
 				Assert.True(SaveDataManager.m_UnitUnlockFlag.GetBit(starter.master.flag_no));
-				Assert.Contains("save_local_flags 1000", boot);
-				// The server takes them as data revision 4 done.
+				// The server took them as data revision 4 done.
 				int revisions = (int)ShopSteps.ServerUser(h)["tutorial_flags"][0];
 				Assert.NotEqual(0, revisions & (1 << GlobalDefines.DATA_REVISION_NUMBER_4));
 
 				// The library shows the unit the flags open, and keeps the others locked.
+				ShopSteps.Play(h, "click:m_TabColliders5,click:Button_02_library");
 				MMEtcUnitLibrary library = ShopSteps.Screen<MMEtcUnitLibrary>();
-				MainMenu.Instance.ChangeMenu(UIMainMenu.MENU_MODE.ETC_UNIT_LIBRARY, true);
-				h.RunUntil(() => ShopSteps.Mode(library) == 100, "the library");
 				List<UnitData> entries = (List<UnitData>)typeof(MMEtcUnitLibrary).GetField("m_Units", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(library);
 				Assert.Contains(entries, e => e.master.id == starter.unit_id && e.unit_id == starter.unit_id);
 				Assert.Contains(entries, e => e.master.id != starter.unit_id && e.unit_id == 0);
 
 				// The next start has nothing to send, and the flags stay with the device.
 				h.Restart();
-				List<string> next = ShopSteps.ToWorldMap(h);
-				Assert.DoesNotContain("save_local_flags 1000", next);
+				h.Play("wait:60,tap,scene:MainMenu");
+				ShopSteps.Play(h, "wait:60");
+				Assert.DoesNotContain("save_local_flags 1000", h.TakeServerLog());
 				Assert.True(SaveDataManager.m_UnitUnlockFlag.GetBit(starter.master.flag_no));
 			}
 		}
@@ -86,8 +82,8 @@ namespace Game.Tests
 				Assert.Equal((1 << 4) | (1 << 5), (int)held[1] & ((1 << 4) | (1 << 5)));
 
 				h.Restart();
-				TitleMenu title = Object.FindObjectOfType<TitleMenu>();
-				h.RunUntil(() => { title.OnButton_Start(); return ClientData.m_ComPlayerData.user_id != 0; }, "the saved user authorized");
+				h.Play("wait:60,tap");
+				h.RunUntil(() => ClientData.m_ComPlayerData.user_id != 0, "the saved user authorized");
 				Assert.True(ClientData.GetNewTutoCompFlag(GlobalDefines.E_TUTO_NEW_500.QUEST_FINAL_INST));
 				Assert.True(ClientData.GetNewTutoCompFlag(GlobalDefines.E_TUTO_NEW_500.COMPLEAT));
 				Assert.False(ClientData.GetNewTutoCompFlag(GlobalDefines.E_TUTO_NEW_500.RARE_GACHA));

@@ -59,8 +59,19 @@ namespace Game.Tests
 			h.Play(steps);
 			h.RunFrames(5);
 			h.RunUntil(() => MainMenu.Instance == null || (ComManager.IsEnd() && Array.TrueForAll(ResidentManager.Instance.Dialogs, d => d.dmode == Dialog.Mode.Deactive || d.dmode == Dialog.Mode.Stay)
-				&& (Dialog.IsOpenDialog() || MainMenu.Instance.IsMenuChangeEnable())), "the main menu still after \"" + steps + "\"\n" + UnitKit.State());
+				&& (Dialog.IsOpenDialog() || MainMenu.Instance.IsMenuChangeEnable())), "the main menu still after \"" + steps + "\"\n" + State());
 			h.RunFrames(5);
+		}
+
+		/// <summary>What keeps the main menu from being still, for a failure's message.</summary>
+		static string State()
+		{
+			string r = "mode " + MainMenu.Instance.m_MenuMode + ", menus closing " + UIMenuCtrl.m_CloseMenuCount + ", opening " + UIMenuCtrl.m_OpenMenuCount + ", dialogs " + Dialogs();
+			foreach (UIMenuCtrl c in MainMenu.Instance.m_MenuCtrls)
+			{
+				if (c.gameObject.activeSelf) r += "\n " + c.GetType().Name + " step " + Mode(c) + " active " + c.menuActive + " close " + c.closeRequest + " open " + c.openRequest;
+			}
+			return r;
 		}
 
 		/// <summary>The main menu's screen of the class.</summary>

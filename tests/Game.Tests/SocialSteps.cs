@@ -1,10 +1,9 @@
-// Steps the friend, present and tree tests share: other users straight on the server, the main menu reached by
-// the title as a returning player does, a screen of the menu opened as the menu does, a press on a row's button.
+// Steps the friend, present and tree tests share: other users straight on the server, a player past the tutorial in
+// the main menu, the row of a screen's list that shows a friend.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 using CommunicationRTD;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -46,56 +45,26 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// A new account (the harness's NewUser) that has been through the tutorial (before() runs with its id), then
-		/// the title started as a returning player does: the main menu downloads, logs in, and the day's login bonus
-		/// dialogs are closed. Ends with the menu set up and idle.
+		/// A new player past the tutorial (GameHarness.NewPlayer); when others act meanwhile (before() runs with the
+		/// player's id), the program is started again, so that the main menu's downloads bring what they did.
 		/// </summary>
 		public static uint ToMainMenu(GameHarness h, Action<uint> before = null)
 		{
-			uint id = h.NewUser();
-			JsonObject done = h.Api("notify_tutorial_progress", new JsonObject { ["user_type"] = 1, ["tutorial_no"] = (int)GlobalDefines.E_TUTO_NEW_500.COMPLEAT }, h.ServerSession());
-			Assert.Equal(0x1000, (int)done["code"]);
-			if (before != null) before(id);
-			TitleMenu title = UnityEngine.Object.FindObjectOfType<TitleMenu>();
-			h.RunUntil(() => { title.OnButton_Start(); return Application.loadedLevelName == "MainMenu"; }, "the main menu");
-			h.Play("click:m_UILoginBonusDialog/ButtonOK,click:DialogButton1/ButtonOK");
-			h.RunUntil(() => UIMenuCtrl.m_Initialized && MainMenu.Instance.m_MenuMode != UIMainMenu.MENU_MODE.LOGIN && ComManager.IsEnd() && UIMenuCtrl.m_OpenMenuCount == 0 && UIMenuCtrl.m_CloseMenuCount == 0,
-				"the main menu set up", 600);
-			h.TakeServerLog();
+			uint id = h.NewPlayer();
+			if (before == null) return id;
+			before(id);
+			h.StartAgain();
 			return id;
 		}
 
-		/// <summary>The menu's screen of the class.</summary>
-		public static T Screen<T>() where T : UIMenuCtrl
+		/// <summary>The name of the row of a screen's friend list that shows the user ("000", ...), null if none does.</summary>
+		public static string Row(UIMenuCtrl screen, uint userId)
 		{
-			foreach (UIMenuCtrl c in MainMenu.Instance.m_MenuCtrls)
+			foreach (FriendPanel p in screen.GetComponentsInChildren<FriendPanel>())
 			{
-				if (c is T) return (T)c;
+				if (p.friendData != null && p.friendData.user_id == userId) return p.name;
 			}
-			throw new InvalidOperationException("no " + typeof(T).Name + " in the main menu");
-		}
-
-		/// <summary>Changes the menu to the mode as its tabs and buttons do, and runs until the screen is open or ready().</summary>
-		public static T Open<T>(GameHarness h, UIMainMenu.MENU_MODE mode, Func<bool> ready = null) where T : UIMenuCtrl
-		{
-			T screen = Screen<T>();
-			h.RunUntil(() => MainMenu.Instance.m_MenuMode == mode || MainMenu.Instance.ChangeMenu(mode), "the change to " + mode, 300);
-			h.RunUntil(ready ?? (() => screen.menuActive && ComManager.IsEnd()), typeof(T).Name + " open", 900);
-			return screen;
-		}
-
-		/// <summary>A press on a button of the screen, delivered as the input manager delivers the button its ray hit.</summary>
-		public static void Press(UIMenuCtrl screen, GameObject button)
-		{
-			Assert.NotNull(button);
-			screen.SendMessage("PushButton", button);
-		}
-
-		/// <summary>The named button of a row (a list entry made from the screen's template).</summary>
-		public static GameObject RowButton(Component row, string name)
-		{
-			Transform t = row.transform.Find(name);
-			return t != null ? t.gameObject : null;
+			return null;
 		}
 	}
 }

@@ -15,11 +15,20 @@ namespace Game.Tests
 			h.Restart();
 		}
 
-		/// <summary>The transfer screen's answer to a user id and password typed in and sent.</summary>
+		/// <summary>The Etc menu's transfer menu: the password it makes for this device.</summary>
+		static string MakePassword(GameHarness h)
+		{
+			ShopSteps.Play(h, "click:m_TabColliders5,click:Button_16_transfar,click:Button_pass");
+			Assert.Equal(new List<string> { "make_password 1000" }, h.TakeServerLog());
+			ShopSteps.Play(h, "click:m_BackButton,click:m_BackButton");
+			return ClientData.m_PlayerLogin.move_password;
+		}
+
+		/// <summary>The transfer form, from the Etc menu's transfer menu: its answer to a user id and password typed in and sent.</summary>
 		static MMEtcMultiplaySearch SendTransfer(GameHarness h, uint userId, string password)
 		{
 			MMEtcMultiplaySearch screen = ShopSteps.Screen<MMEtcMultiplaySearch>();
-			MainMenu.Instance.ChangeMenu(UIMainMenu.MENU_MODE.ETC_DATA_TRANCE_ENTER, true);
+			ShopSteps.Play(h, "click:m_TabColliders5,click:Button_16_transfar,click:Button_enter");
 			h.Play("click:DialogButton1/ButtonOK");
 			h.RunUntil(() => ShopSteps.Mode(screen) == 3, "the transfer form");
 			h.TakeServerLog();
@@ -36,14 +45,12 @@ namespace Game.Tests
 				string first = h.DataDir;
 				try
 				{
-					ShopSteps.ToMainMenu(h);
-					uint moved = ClientData.m_ComPlayerData.user_id;
-					Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.MakePassword()));
-					string password = ClientData.m_PlayerLogin.move_password;
+					uint moved = h.NewPlayer();
+					string password = MakePassword(h);
 					Assert.Matches("^[0-9]{6}$", password);
 
 					UseDevice(h, Path.Combine(first, "second-device"));
-					ShopSteps.ToMainMenu(h);
+					h.NewPlayer();
 					string uuid = SaveDataManager.m_UUID;
 					Assert.NotEqual(moved, ClientData.m_ComPlayerData.user_id);
 					MMEtcMultiplaySearch screen = SendTransfer(h, moved, password);
@@ -53,8 +60,8 @@ namespace Game.Tests
 					// After OK the game goes back to the title, where this device opens the moved user.
 					h.Play("click:DialogButton1/ButtonOK");
 					h.RunUntil(() => Application.loadedLevelName == "TitleMenu" && ComManager.IsEnd(), "the title");
-					TitleMenu title = Object.FindObjectOfType<TitleMenu>();
-					h.RunUntil(() => { title.OnButton_Start(); return ClientData.m_ComPlayerData.user_id != 0; }, "the moved user authorized");
+					h.Play("wait:60,tap");
+					h.RunUntil(() => ClientData.m_ComPlayerData.user_id != 0, "the moved user authorized");
 					Assert.Equal(moved, ClientData.m_ComPlayerData.user_id);
 					Assert.Equal(uuid, SaveDataManager.m_UUID);
 					Assert.Equal(moved.ToString(), LocalStorage.GetKeyChainItem(GlobalDefines.USERID_KEY, true));
@@ -72,11 +79,9 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ShopSteps.ToMainMenu(h);
-				uint id = ClientData.m_ComPlayerData.user_id;
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.MakePassword()));
+				uint id = h.NewPlayer();
 
-				MMEtcMultiplaySearch screen = SendTransfer(h, id, ClientData.m_PlayerLogin.move_password);
+				MMEtcMultiplaySearch screen = SendTransfer(h, id, MakePassword(h));
 
 				Assert.Equal(new List<string> { "move_save_data 2501" }, h.TakeServerLog());
 				Assert.Equal(PROC_CODE.MOVE_SAME_USER_ID, ComManager.m_LastError);
