@@ -20,15 +20,21 @@ namespace UnityEngine
 		// inactive object): the scripts its root holds and the parts their references point at.
 		public static Action<string, GameObject> PrefabLoader;
 
+		// The project's script execution order settings: the scripts of a type listed here run Start, Update and LateUpdate
+		// after the default order 0 (a higher number) or before it (a lower one); scripts of one order run in the order
+		// they were made.
+		public static Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
+
 		// Set by Application.Quit.
 		public static bool QuitRequested { get; internal set; }
 
 		// Exceptions thrown by the game's scripts and coroutines (Unity logs them and goes on).
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 
-		// One frame: the return from a URL opened, pending Starts, Update, coroutines, LateUpdate, end-of-frame coroutines, the destroy queue,
-		// pending level loads, then game time advances by FrameTime. While a WWW request is on its way the frame
-		// first waits for it up to FrameTime of real time, so game time does not run ahead of the network.
+		// One frame: the return from a URL opened, pending Starts, Update, coroutines, LateUpdate, end-of-frame
+		// coroutines, the destroy queue, pending level loads, then game time advances by FrameTime. While a WWW request
+		// is on its way the frame first waits for it up to FrameTime of real time, so game time does not run ahead of the
+		// network.
 		public static void RunFrame()
 		{
 			WWW.WaitForAny(FrameTime);
@@ -45,7 +51,8 @@ namespace UnityEngine
 		}
 
 		// Destroys everything (with OnDisable/OnDestroy) and clears the engine state: time, frame count, input,
-		// coroutines, pending loads and requests, scenes, the prefabs loaded, the quit request and the recorded exceptions.
+		// coroutines, pending loads and requests, scenes, the execution order, the prefabs loaded, the quit request and
+		// the recorded exceptions.
 		public static void Reset()
 		{
 			Engine.DestroyAll();
@@ -57,17 +64,19 @@ namespace UnityEngine
 			Scenes = new string[0];
 			SceneLoader = null;
 			PrefabLoader = null;
+			ExecutionOrder = new Dictionary<Type, int>();
 			Resources.Reset();
 			FrameTime = 1f / 30f;
 			QuitRequested = false;
 			Exceptions.Clear();
 		}
 
-		// A tap at a screen position: TouchPhase.Began (and mouse button 0 down) next frame, Ended (button up) the frame after.
-		public static void Touch(Vector2 position)
+		// A tap of one or more fingers at a screen position: TouchPhase.Began (and mouse button 0 down) next frame, Ended
+		// (button up) the frame after.
+		public static void Touch(Vector2 position, int fingers = 1)
 		{
-			Input.Enqueue(true, position);
-			Input.Enqueue(false, position);
+			Input.Enqueue(true, position, fingers);
+			Input.Enqueue(false, position, fingers);
 		}
 
 		// A key held (true) or released (false) from the next frame on.
