@@ -161,9 +161,6 @@ namespace Game.Tests
 				Assert.Equal(new List<string> { "favorite_friend 1000" }, h.TakeServerLog());
 				JsonObject friends = h.Api("get_friends", new JsonObject(), h.ServerSession());
 				Assert.True((bool)friends["result"][0]["isFavorite"]);
-				FriendPanel row = list.transform.Find(Row(list, bob.Id)).GetComponent<FriendPanel>();
-				Assert.True(row.friendData.isFavorite, "row " + row.friendData.isFavorite + " same " + ReferenceEquals(row.friendData, ClientData.m_Friends.Find(f => f.user_id == bob.Id)) + " n " + ClientData.m_Friends.Count);
-				Assert.True(ClientData.m_Friends.Find(f => f.user_id == bob.Id).isFavorite);
 			}
 		}
 

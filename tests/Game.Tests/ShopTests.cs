@@ -1,75 +1,94 @@
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 using CommunicationRTD;
+using UnityEngine;
 using Xunit;
+using MENU_MODE = UIMainMenu.MENU_MODE;
 
 namespace Game.Tests
 {
-	// Jobs of the shop's screens: quartz for action points and for more unit, friend and accessory slots, the quartz
-	// store (which never takes money here), and the review reward.
+	// Jobs of the shop as a player past the tutorial presses it (the shop tab's buttons, the header's): quartz for action
+	// points and for more unit, friend and accessory slots, the quartz store (which never takes money here), and the
+	// review reward.
 	public class ShopTests
 	{
-		/// <summary>Orders a quest of 5 action points, as the quest screen does before a battle.</summary>
-		static void SpendActionPoints(GameHarness h)
-		{
-			ClientData.m_SelectedQuest = ClientData.GetQuestMaster(10002);
-			ClientData.m_QuestHierarchy = 0;
-			ComManager.Instance.OrderQuest(10002, 0u, 0);
-			h.RunUntil(ComManager.IsEnd, "order_quest");
-			Assert.Equal(PROC_CODE.OK, ComManager.m_LastError);
-			h.TakeServerLog();
-		}
+		/// <summary>
+		/// A quest of area 2 started from the world map (its first row, the first helper) and given up at once with the
+		/// battle's back key: the action points it took stay spent. Back in the main menu.
+		/// </summary>
+		const string SpendActionPoints = "click:FieldIcon_00_1,wait:60,click:AreaIcon_01_area_icon_02,wait:60,click:000,click:001/A,"
+			+ "click:m_BtnGoQuestTrans/Button,scene:Main,wait:400,key:Escape,click:DialogButton2/ButtonOK,scene:MainMenu";
 
 		static int Field(string name)
 		{
 			return (int)typeof(ComPlayerData).GetField(name).GetValue(ClientData.m_ComPlayerData);
 		}
 
-		[Theory]
-		[InlineData(UIMainMenu.MENU_MODE.SHOP_AP, "buy_recover_ap", "action_point")]
-		[InlineData(UIMainMenu.MENU_MODE.SHOP_SLOT_PLUS, "buy_max_unit", "max_unit")]
-		[InlineData(UIMainMenu.MENU_MODE.SHOP_FRIEND_PLUS, "buy_max_friend", "max_friend")]
-		[InlineData(UIMainMenu.MENU_MODE.SHOP_ACCESSORY_SLOT_PLUS, "buy_max_accessory", "max_accessory")]
-		public void AQuartzBuysFiveMoreOnTheScreensConfirmation(UIMainMenu.MENU_MODE screen, string endpoint, string field)
-		{
-			using (GameHarness h = new GameHarness())
-			{
-				ShopSteps.ToMainMenu(h);
-				SpendActionPoints(h);
-				int before = Field(field);
-
-				MainMenu.Instance.ChangeMenu(screen, true);
-				h.RunUntil(() => GameHarness.Shown(DlgType.Button2) != null, "the confirmation");
-				h.Play("click:DialogButton2/ButtonOK");
-				h.RunUntil(() => GameHarness.Shown(DlgType.Button1) != null && ComManager.IsEnd(), "the purchase's message");
-
-				Assert.Equal(new List<string> { endpoint + " 1000" }, h.TakeServerLog());
-				Assert.Equal(before + 5, Field(field));
-				Assert.Equal(9, ClientData.m_ComPlayerData.total_paid_point);
-				JsonObject user = ShopSteps.ServerUser(h);
-				Assert.Equal(before + 5, (int)user[field]);
-				Assert.Equal(9, (int)user["total_paid_point"]);
-			}
-		}
-
 		[Fact]
-		public void BoughtUnitSlotsCloseTheirScreenAndTheShopGoesOn()
+		public void TheShopsButtonsOpenTheirScreens()
 		{
 			using (GameHarness h = new GameHarness())
 			{
 				h.NewPlayer();
-				int slots = ClientData.m_ComPlayerData.max_unit;
 				ShopSteps.Play(h, "click:m_TabColliders2");
-				ShopSteps.Play(h, "click:m_PlayerInfo/Button_slotplus");
-				h.Play("click:DialogButton2/ButtonOK");
-				h.RunUntil(() => GameHarness.Shown(DlgType.Button1) != null && ComManager.IsEnd(), "the purchase's message");
-				Assert.Equal(slots + 5, ClientData.m_ComPlayerData.max_unit);
+				// The accessory slots' button shows once accessories are open.
+				Assert.Equal(ClientData.openAccessory, GameObject.Find("Button_5_accessory_slotplus") != null);
+				List<MENU_MODE> seen = new List<MENU_MODE>();
 
-				// The screen closes in the frame after OK, when it sees its message close (the dialogs run after the
-				// screens), and the shop takes presses again.
-				ShopSteps.Play(h, "click:DialogButton1/ButtonOK");
+				// The quartz store; back.
+				ShopSteps.Play(h, "click:Button_1_quartz");
+				seen.Add(MainMenu.Instance.m_MenuMode);
+				ShopSteps.Play(h, "click:m_BackButton");
+				// Action points (full: a message); unit and friend slots (a confirmation, cancelled): each leads back.
+				foreach (string button in new[] { "Button_2_stamina", "Button_3_slotplus", "Button_4_friendplus" })
+				{
+					ShopSteps.Play(h, "click:" + button);
+					seen.Add(MainMenu.Instance.m_MenuMode);
+					ShopSteps.Play(h, GameHarness.Shown(DlgType.Button1) != null ? "click:DialogButton1/ButtonOK" : "click:DialogButton2/ButtonCancel");
+					Assert.Equal(MENU_MODE.SHOP_MENU, MainMenu.Instance.m_MenuMode);
+				}
+
+				Assert.Equal(new[] { MENU_MODE.SHOP_QUARTZ, MENU_MODE.SHOP_AP, MENU_MODE.SHOP_SLOT_PLUS, MENU_MODE.SHOP_FRIEND_PLUS }, seen);
+				Assert.Equal(new List<string> { "get_product_list 1000" }, h.TakeServerLog());
 				Assert.Equal(100, ShopSteps.Mode(ShopSteps.Screen<MMShop>()));
-				Assert.False(ShopSteps.Screen<MMShopUnitSlot>().menuActive);
+			}
+		}
+
+		/// <summary>
+		/// A quartz for five more: the header's buttons (unit and accessory slots; action points, in full, after a quest) and
+		/// the shop's (friend slots); the screen closes after its message and the menu goes on.
+		/// </summary>
+		[Theory]
+		[InlineData("m_PlayerInfo/Button_slotplus", "buy_max_unit", "max_unit")]
+		[InlineData("Button_4_friendplus", "buy_max_friend", "max_friend")]
+		[InlineData("m_PlayerInfo/Button_accessory_slotplus", "buy_max_accessory", "max_accessory")]
+		[InlineData("m_PlayerInfo/Button_stamina", "buy_recover_ap", "action_point")]
+		public void AQuartzBuysFiveMoreOnTheScreensConfirmation(string button, string endpoint, string field)
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				h.NewPlayer();
+				if (field == "action_point") h.Play(SpendActionPoints);
+				// Action points come back in full, the others grow by five.
+				int expected = field == "action_point" ? ClientData.m_ComPlayerData.max_action_point : Field(field) + 5;
+				Assert.NotEqual(expected, Field(field));
+				int quartz = ClientData.m_ComPlayerData.total_paid_point;
+				ShopSteps.Play(h, "click:m_TabColliders2");
+				h.TakeServerLog();
+
+				ShopSteps.Play(h, "click:" + button);
+				UIMenuCtrl screen = System.Array.Find(MainMenu.Instance.m_MenuCtrls, c => c.m_MyMode == MainMenu.Instance.m_MenuMode);
+				ShopSteps.Play(h, "click:DialogButton2/ButtonOK");
+
+				Assert.Equal(new List<string> { endpoint + " 1000" }, h.TakeServerLog());
+				Assert.Equal(expected, Field(field));
+				Assert.Equal(quartz - 1, ClientData.m_ComPlayerData.total_paid_point);
+				JsonObject user = ShopSteps.ServerUser(h);
+				Assert.Equal(expected, (int)user[field]);
+				Assert.Equal(quartz - 1, (int)user["total_paid_point"]);
+				ShopSteps.Play(h, "click:DialogButton1/ButtonOK");
+				Assert.False(screen.gameObject.activeSelf);
+				Assert.NotEqual(screen.m_MyMode, MainMenu.Instance.m_MenuMode);
 			}
 		}
 
@@ -103,23 +122,23 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ShopSteps.ToMainMenu(h);
+				h.NewPlayer();
 				Assert.Equal(ClientData.m_ComPlayerData.max_action_point, ClientData.m_ComPlayerData.action_point);
+				int quartz = ClientData.m_ComPlayerData.total_paid_point;
 
-				// The screen tells so at once, offers no purchase and sends nothing; OK leads back.
-				MMShopAP screen = ShopSteps.Screen<MMShopAP>();
-				MainMenu.Instance.ChangeMenu(UIMainMenu.MENU_MODE.SHOP_AP, true);
-				h.RunUntil(() => GameHarness.Shown(DlgType.Button1) != null, "the message");
-				Assert.Null(GameHarness.Shown(DlgType.Button2));
-				h.Play("click:DialogButton1/ButtonOK");
-				h.RunUntil(() => ShopSteps.Mode(screen) == 3000, "the way back");
+				// The header's button: the screen tells so at once, offers no purchase and sends nothing; OK leads back.
+				ShopSteps.Play(h, "click:m_PlayerInfo/Button_stamina");
+				Assert.Equal(MENU_MODE.SHOP_AP, MainMenu.Instance.m_MenuMode);
+				Assert.NotNull(ShopSteps.Open(DlgType.Button1));
+				ShopSteps.Play(h, "click:DialogButton1/ButtonOK");
+				Assert.Equal(MENU_MODE.WORLD_MAP, MainMenu.Instance.m_MenuMode);
 				Assert.Empty(h.TakeServerLog());
 
 				// The server refuses it too, and the client takes it as the screen's own case, without an error dialog.
 				Assert.Equal(PROC_CODE.ACTION_POINT_FULL, h.Run(ComManager.Instance.BuyActionPoint()));
 				Assert.Null(GameHarness.Shown(DlgType.NetError));
-				Assert.Equal(10, ClientData.m_ComPlayerData.total_paid_point);
-				Assert.Equal(10, (int)ShopSteps.ServerUser(h)["total_paid_point"]);
+				Assert.Equal(quartz, ClientData.m_ComPlayerData.total_paid_point);
+				Assert.Equal(quartz, (int)ShopSteps.ServerUser(h)["total_paid_point"]);
 			}
 		}
 
@@ -128,23 +147,24 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ShopSteps.ToMainMenu(h);
+				h.NewPlayer();
+				int quartz = ClientData.m_ComPlayerData.total_paid_point;
 				MMShopQuartz shop = ShopSteps.Screen<MMShopQuartz>();
-				MainMenu.Instance.ChangeMenu(UIMainMenu.MENU_MODE.SHOP_QUARTZ, true);
-				h.RunUntil(() => ShopSteps.Mode(shop) == 5700, "the product list");
+				ShopSteps.Play(h, "click:m_PlayerInfo/Button_quartz");
+				Assert.Equal(5700, ShopSteps.Mode(shop));
 				Assert.Equal(new List<string> { "get_product_list 1000" }, h.TakeServerLog());
 				Assert.Equal(3, shop.m_List.Count);
 				Assert.Equal("quartz_001", StoreManager.Instance.saleProductList[0].product_id);
 
-				h.Play("click:ShopItem_01/01");
-				h.RunUntil(() => ShopSteps.Mode(shop) == 5700 && ComManager.IsEnd(), "the product list again");
+				ShopSteps.Play(h, "click:ShopItem_01/01");
 
 				// The store reports the purchase cancelled: the begun purchase is cancelled on the server, no receipt is sent.
+				Assert.Equal(5700, ShopSteps.Mode(shop));
 				Assert.Equal(new List<string> { "google_play_bill_begin 1000", "purchase_cancel 1000" }, h.TakeServerLog());
 				Assert.False(StoreManager.Instance.paymentSuccess);
 				Assert.Equal("", ShopSteps.Dialogs());
-				Assert.Equal(10, ClientData.m_ComPlayerData.total_paid_point);
-				Assert.Equal(10, (int)ShopSteps.ServerUser(h)["total_paid_point"]);
+				Assert.Equal(quartz, ClientData.m_ComPlayerData.total_paid_point);
+				Assert.Equal(quartz, (int)ShopSteps.ServerUser(h)["total_paid_point"]);
 			}
 		}
 
@@ -155,35 +175,35 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ShopSteps.ToMainMenu(h);
+				h.NewPlayer();
+				int quartz = ClientData.m_ComPlayerData.total_paid_point;
 				PROC_CODE result = h.Run(endpoint == "app_store_purchase_point"
 					? ComManager.Instance.AppStorePurchasePoint("receipt", "1.20")
 					: ComManager.Instance.GooglePlayBillPoint("{}", "signature", "{\"productId\":\"quartz_006\"}"));
 
 				Assert.Equal(PROC_CODE.INVALID_PURCHASE, result);
 				Assert.Equal(new List<string> { endpoint + " 2400" }, h.TakeServerLog());
-				Assert.Equal(10, ClientData.m_ComPlayerData.total_paid_point);
-				Assert.Equal(10, (int)ShopSteps.ServerUser(h)["total_paid_point"]);
+				Assert.Equal(quartz, ClientData.m_ComPlayerData.total_paid_point);
+				Assert.Equal(quartz, (int)ShopSteps.ServerUser(h)["total_paid_point"]);
 			}
 		}
 
+		/// <summary>The second product adds 6: with 9995 (the server's start for new users) that is past the 9999 the client allows.</summary>
 		[Theory]
 		[InlineData(0, 1)]
 		[InlineData(9995, 0)]
-		public void AQuartzPurchaseBeginsOnlyBelowTheHoldingLimit(int quartz, int begun)
+		public void AQuartzPurchaseBeginsOnlyBelowTheHoldingLimit(int start, int begun)
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ShopSteps.StartWith(h, "free_paid_point", quartz);
-				ShopSteps.ToMainMenu(h);
+				ShopSteps.StartWith(h, "free_paid_point", start);
+				h.NewPlayer();
+				int quartz = ClientData.m_ComPlayerData.total_paid_point;
 				MMShopQuartz shop = ShopSteps.Screen<MMShopQuartz>();
-				MainMenu.Instance.ChangeMenu(UIMainMenu.MENU_MODE.SHOP_QUARTZ, true);
-				h.RunUntil(() => ShopSteps.Mode(shop) == 5700, "the product list");
+				ShopSteps.Play(h, "click:m_PlayerInfo/Button_quartz");
 				h.TakeServerLog();
 
-				// The second product adds 6: 9995 + 6 is past the 9999 the client allows.
-				h.Play("click:ShopItem_02/02");
-				h.RunUntil(() => ComManager.IsEnd() && (ShopSteps.Mode(shop) == 5700 || ShopSteps.Mode(shop) == 6200), "the purchase's end");
+				ShopSteps.Play(h, "click:ShopItem_02/02");
 
 				Assert.Equal(begun, h.TakeServerLog().FindAll(l => l.StartsWith("google_play_bill_begin")).Count);
 				Assert.Equal(begun == 0 ? 6200 : 5700, ShopSteps.Mode(shop));
@@ -197,20 +217,21 @@ namespace Game.Tests
 			const string Thanks = "Thank you for your review!";
 			using (GameHarness h = new GameHarness())
 			{
-				ShopSteps.ToMainMenu(h);
+				h.NewPlayer();
 				Assert.False(ClientData.m_PlayerLogin.review_bonus);
-				MMShop shop = ShopSteps.Screen<MMShop>();
-				MainMenu.Instance.ChangeMenu(UIMainMenu.MENU_MODE.SHOP_MENU, true);
-				h.RunUntil(() => ShopSteps.Mode(shop) == 100, "the shop");
+				ShopSteps.Play(h, "click:m_TabColliders2");
 
-				shop.SendMessage("OnClickReview");
-				h.Play("click:DialogButton2/ButtonOK");
-				h.RunUntil(() => ShopSteps.Mode(shop) == 301 && ComManager.IsEnd(), "the review page");
+				// The review page opens outside the game; back in the shop a dialog thanks the player.
+				ShopSteps.Play(h, "click:m_ReviewButton,click:DialogButton2/ButtonOK");
+				Assert.Equal(GameText.Get("REVIEW_AFTER"), ShopSteps.Open(DlgType.Button1).Messages[0].text);
+				ShopSteps.Play(h, "click:DialogButton1/ButtonOK");
 
 				Assert.Equal(new List<string> { "post_review_present 1000" }, h.TakeServerLog());
 				Assert.True(ClientData.m_PlayerLogin.review_bonus);
-				Assert.Equal(System.DateTime.MinValue, ClientData.m_PresentDataTime);
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetPresents()));
+				Assert.Null(GameObject.Find("m_ReviewButton"));
+				// The present box fetches again and holds the reward.
+				ShopSteps.Play(h, "click:m_TabColliders5,click:Button_01_present");
+				Assert.Equal(new List<string> { "get_presents 1000" }, h.TakeServerLog());
 				PresentData gift = Assert.Single(ClientData.m_Presents, p => p.message == Thanks);
 				Assert.Equal(3, gift.present_type);
 				Assert.Equal(5, gift.present_param_0);
