@@ -161,6 +161,9 @@ namespace Game.Tests
 				Assert.Equal(new List<string> { "favorite_friend 1000" }, h.TakeServerLog());
 				JsonObject friends = h.Api("get_friends", new JsonObject(), h.ServerSession());
 				Assert.True((bool)friends["result"][0]["isFavorite"]);
+				// The row's badge turns to the favourite's and the list goes on, the mark kept.
+				Assert.Equal(100, ShopSteps.Mode(list));
+				Assert.True(ClientData.m_Friends.Find(f => f.user_id == bob.Id).isFavorite);
 			}
 		}
 
