@@ -29,7 +29,8 @@ namespace Player
 					{
 						string verb = step.Trim().Split(':')[0];
 						if (verb.Length == 0) continue;
-						if (Array.IndexOf(new[] { "scene", "wait", "tap", "click", "text" }, verb) < 0) throw new ArgumentException("unknown input step: " + step);
+						if (Array.IndexOf(new[] { "scene", "wait", "tap", "click", "text",
+							"drag" }, verb) < 0) throw new ArgumentException("unknown input step: " + step);
 						m_Steps.Enqueue(step.Trim());
 					}
 				}
@@ -61,6 +62,11 @@ namespace Player
 					pos = new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
 				}
 				EngineHost.Touch(pos);
+				done = true;
+				break;
+			case "drag":
+				float[] d = Array.ConvertAll(arg.Split(';'), v => float.Parse(v, CultureInfo.InvariantCulture));
+				EngineHost.Drag(new Vector2(d[0], d[1]), new Vector2(d[2], d[3]));
 				done = true;
 				break;
 			case "click":

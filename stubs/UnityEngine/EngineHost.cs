@@ -69,6 +69,16 @@ namespace UnityEngine
 			Input.Enqueue(false, position);
 		}
 
+		// A drag: touched at from (Began), moved towards to by at most 20 pixels a frame (Moved), let go at to (Ended).
+		public static void Drag(Vector2 from, Vector2 to)
+		{
+			float dx = to.x - from.x, dy = to.y - from.y;
+			int steps = (int)System.Math.Ceiling(System.Math.Sqrt(dx * dx + dy * dy) / 20.0);
+			Input.Enqueue(true, from);
+			for (int i = 1; i <= steps; i++) Input.EnqueueMove(new Vector2(from.x + dx * i / steps, from.y + dy * i / steps));
+			Input.Enqueue(false, to);
+		}
+
 		// A key held (true) or released (false) from the next frame on.
 		public static void SetKey(KeyCode key, bool down) { Input.QueueKey(key, down); }
 

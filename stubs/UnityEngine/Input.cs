@@ -8,6 +8,7 @@ namespace UnityEngine
 	public enum TouchPhase
 	{
 		Began = 0,
+		Moved = 1,
 		Stationary = 2,
 		Ended = 3,
 	}
@@ -33,6 +34,7 @@ namespace UnityEngine
 		struct TouchEvent
 		{
 			public bool Down;
+			public bool Move;
 			public Vector2 Position;
 		}
 
@@ -69,6 +71,11 @@ namespace UnityEngine
 			s_Events.Enqueue(new TouchEvent { Down = down, Position = position });
 		}
 
+		internal static void EnqueueMove(Vector2 position)
+		{
+			s_Events.Enqueue(new TouchEvent { Move = true, Position = position });
+		}
+
 		internal static void QueueKey(KeyCode key, bool down)
 		{
 			s_KeyChanges.Add(new KeyValuePair<KeyCode, bool>(key, down));
@@ -90,6 +97,14 @@ namespace UnityEngine
 					s_Position = e.Position;
 					s_MouseDown = true;
 					s_MouseHeld = true;
+				}
+				else if (e.Move)
+				{
+					if (s_TouchActive)
+					{
+						s_Phase = TouchPhase.Moved;
+						s_Position = e.Position;
+					}
 				}
 				else if (s_TouchActive)
 				{
