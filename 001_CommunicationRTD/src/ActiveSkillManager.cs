@@ -581,14 +581,9 @@ public class ActiveSkillManager : Singleton<ActiveSkillManager>
 		{
 			return;
 		}
+		// Effects without a production end with the skill wait, which checks the battle and gives the turn back.
 		ApplySkill(type, charaData, asMaster);
 		RefreshPlayerUI();
-
-		// Effects without a production go straight back to panel input after the skill wait.
-		if (battle)
-		{
-			bm.SetNextSeqToPartyAttack_FromActiveSkill();
-		}
 	}
 
 	/// <summary>

@@ -2107,9 +2107,9 @@ UpdateHelpButton();
 		}
 		else
 		{
-			// When not on the event list, the last map choice picks the world map or the area
-			// list.
-			mode = ClientData.m_useLastMapWorld ? MENU_MODE.WORLD_MAP : MENU_MODE.SELECT_AREA;	// イベント中はエリアリスト画面に戻す.
+			// When not on the event list, the last map shown picks the world map or the field map
+			// (no screen takes SELECT_AREA).
+			mode = ClientData.m_useLastMapWorld ? MENU_MODE.WORLD_MAP : MENU_MODE.FIELD_MAP;
 		}
 		
 		return mode;

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The Green Meadow's battle scene, entered once through the quest screens and started, for the rule tests.</summary>
+	/// <summary>The Green Meadow's battle scene, entered once by a new player through the quest screens and started, for the rule tests.</summary>
 	public sealed class BattleScene : IDisposable
 	{
 		public readonly GameHarness Harness;
@@ -14,11 +14,8 @@ namespace Game.Tests
 		public BattleScene()
 		{
 			Harness = new GameHarness();
-			QuestScreens.ToWorldMap(Harness);
-			QuestScreens.PickQuest(QuestScreens.OpenArea(Harness, 1, 2), 10001);
-			QuestScreens.PickHelper(Harness, 1);
-			QuestScreens.Start(Harness);
-			if (QuestScreens.StartQuest(Harness) != PROC_CODE.OK) throw new InvalidOperationException("order_quest failed");
+			QuestScreens.EnterBattle(Harness);
+			if (ComManager.m_LastError != PROC_CODE.OK) throw new InvalidOperationException("order_quest failed");
 			// The tests make parties of their own; Party.Init takes a party's life and soul from the battle's restore save
 			// while there is one, so the quest's save is dropped as the main menu drops it.
 			SaveDataManager.SaveFuncGameRestoreClear();

@@ -7,19 +7,23 @@ using Xunit.Sdk;
 
 namespace Game.Tests
 {
-	// The player's way through the main menu's quest screens as the screens take it: the map icons call the screens'
-	// touch callbacks, a button sends PushButton (what NGUI hands the screen through InputManager), frames run between.
+	// The player's way through the quest screens and the battle by input, with the names the README gives: the map's
+	// icons, the list's rows, the helper's row, the confirm's start; in the battle taps and drags on the panels.
 	internal static class QuestScreens
 	{
-		/// <summary>A new user in the main menu, the world map taking input (the day's first login bonus closed).</summary>
-		public static void ToWorldMap(GameHarness h)
+		/// <summary>From the world map to the Frontier's quest list (the field's icon, then the area's).</summary>
+		public const string ToFrontier = "click:FieldIcon_00_1,wait:60,click:AreaIcon_01_area_icon_02,wait:60";
+
+		/// <summary>The Frontier's quest list from the map on screen: the world map (after the title) or the field map (after a quest).</summary>
+		public static void OpenFrontier(GameHarness h)
 		{
-			h.NewUser();
-			TitleMenu title = UnityEngine.Object.FindObjectOfType<TitleMenu>();
-			h.RunUntil(() => { title.OnButton_Start(); return Application.loadedLevelName == "MainMenu"; }, "the main menu");
-			h.Play("click:m_UILoginBonusDialog/ButtonOK,click:DialogButton1/ButtonOK");
-			Wait<MMWorldMap>(h, UIMainMenu.MENU_MODE.WORLD_MAP);
+			h.RunUntil(() => MainMenu.Instance != null && MainMenu.Instance.IsMenuChangeEnable() && ComManager.IsEnd()
+				&& Array.Exists(MainMenu.Instance.m_MenuCtrls, c => (c is MMWorldMap || c is MMFieldMap) && c.menuActive), "a map taking input");
+			h.Play(MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.WORLD_MAP ? ToFrontier : "click:AreaIcon_01_area_icon_02,wait:60");
 		}
+
+		/// <summary>The helper list's second row, then the confirm's start: the battle scene.</summary>
+		public const string HelperAndStart = "click:001/A,click:m_BtnGoQuestTrans/Button,scene:Main";
 
 		/// <summary>The screen of the mode once it takes input.</summary>
 		public static T Wait<T>(GameHarness h, UIMainMenu.MENU_MODE mode) where T : UIMenuCtrl
@@ -33,51 +37,60 @@ namespace Game.Tests
 			return screen;
 		}
 
-		/// <summary>Touches the field's icon on the world map and the area's icon on the field map: the area's quest list.</summary>
-		public static MMQuest OpenArea(GameHarness h, uint fieldId, uint areaId)
+		/// <summary>The list's row of the quest, as the player finds it on screen: "click:NNN".</summary>
+		public static string Row(GameHarness h, int questId)
 		{
-			Wait<MMWorldMap>(h, UIMainMenu.MENU_MODE.WORLD_MAP).OnFieldIcon(new GameObject("FieldIcon"), WorldMap.eIconEventType.TOUCH_FIELDICON, fieldId);
-			Wait<MMFieldMap>(h, UIMainMenu.MENU_MODE.FIELD_MAP).OnAreaIcon(new GameObject("AreaIcon"), WorldMap.eIconEventType.TOUCH_AREAICON, areaId);
-			return Wait<MMQuest>(h, UIMainMenu.MENU_MODE.SELECT_QUEST);
+			UIQuestPlate plate = Wait<MMQuest>(h, UIMainMenu.MENU_MODE.SELECT_QUEST).m_List.Find(p => p.GetQuestMaster().id == questId);
+			if (plate == null) throw new XunitException("no row of quest " + questId + " in the list");
+			return "click:" + plate.name;
 		}
 
-		/// <summary>Presses the quest's plate in the list.</summary>
-		public static void PickQuest(MMQuest list, int questId)
+		/// <summary>A new player's Green Meadow with the second helper: the battle, ordered and taking the first move.</summary>
+		public static void EnterBattle(GameHarness h)
 		{
-			UIQuestPlate plate = list.m_List.Find(p => p.GetQuestMaster().id == questId);
-			if (plate == null) throw new XunitException("no plate of quest " + questId + " in the list");
-			list.PushButton(plate.gameObject);
-		}
-
-		/// <summary>Presses the select button ("A") of the helper list's row (rows are named 000, 001, ... in list order).</summary>
-		public static void PickHelper(GameHarness h, int row)
-		{
-			MMHelper helpers = Wait<MMHelper>(h, UIMainMenu.MENU_MODE.SELECT_HELPER);
-			helpers.PushButton(helpers.m_OriginalButton.parent.Find(string.Format("{0:000}", row)).Find("A").gameObject);
-		}
-
-		/// <summary>Presses the confirm screen's start button ("Button"); the screen takes the party into the battle scene.</summary>
-		public static void Start(GameHarness h)
-		{
-			MMQuestConfirm confirm = Wait<MMQuestConfirm>(h, UIMainMenu.MENU_MODE.QUEST_CONFIRM);
-			foreach (Transform t in confirm.GetComponentsInChildren<Transform>(true))
-			{
-				if (t.name == "Button") { confirm.PushButton(t.gameObject); break; }
-			}
-			h.RunUntil(() => Application.loadedLevelName == "Main" && GameManager.Instance != null
-				&& StatusManager.Instance.CurrentGameState == GameState.LoadingBundle, "the battle scene");
+			h.NewPlayer();
+			h.Play(ToFrontier);
+			h.Play(Row(h, 10001) + "," + HelperAndStart);
+			StartQuest(h);
 		}
 
 		/// <summary>
-		/// The quest's start in the battle scene: the level loads (LevelLoader), the game starts (the party, the panels,
-		/// the comments, the restore save of the level's cells), GameManager's SaveFunck orders the quest, and the panels
-		/// take the player's first move.
+		/// The quest's start in the battle scene: the level loads, the game starts (the party, the panels, the restore save),
+		/// GameManager orders the quest and the panels take the player's first move. Gives order_quest's result.
 		/// </summary>
 		public static PROC_CODE StartQuest(GameHarness h)
 		{
-			h.RunUntil(() => StatusManager.Instance.CurrentGameState == GameState.GameStateField && ClientData.m_LastGetEnemyInfo != null
-				&& ComManager.IsEnd() && Singleton<SelectPanelManager>.Instance.CanSelect(), "the quest's start, order and first move");
+			h.RunUntil(() => Application.loadedLevelName == "Main" && StatusManager.Instance != null && StatusManager.Instance.CurrentGameState == GameState.GameStateField
+				&& ClientData.m_LastGetEnemyInfo != null && ComManager.IsEnd() && Singleton<SelectPanelManager>.Instance.CanSelect(), "the quest's start, order and first move");
 			return ComManager.m_LastError;
+		}
+
+		/// <summary>
+		/// Plays the battle until done() holds: on the road a tap on the top row's right panel (it moves the party along
+		/// it), in a fight the move given (a drag along the bottom row chains what links; a tap sends one panel); then
+		/// the next turn.
+		/// </summary>
+		public static void Fight(GameHarness h, Func<bool> done, string fightMove = "drag:80;72;560;72", int maxTurns = 300)
+		{
+			for (int i = 0; i < maxTurns; i++)
+			{
+				Still(h, done);
+				if (done()) return;
+				// The move's touches take a frame each (a drag 20 pixels a frame); the battle takes it after them.
+				h.Play((Singleton<SelectPanelManager>.Instance.IsFieldMode() ? "tap:560;216" : fightMove) + ",wait:30");
+			}
+			throw new XunitException("the battle not over after " + maxTurns + " turns (life " + Party.Life + ", state " + StatusManager.Instance.CurrentGameState + ")");
+		}
+
+		/// <summary>Runs until the panels take the next move (or done() holds).</summary>
+		public static void Still(GameHarness h, Func<bool> done = null)
+		{
+			h.RunUntil(() => (done != null && done()) || Singleton<SelectPanelManager>.Instance.CanSelect(), "the panels taking a move", 6000);
+		}
+
+		public static bool InState(GameState state)
+		{
+			return Application.loadedLevelName == "Main" && StatusManager.Instance != null && StatusManager.Instance.CurrentGameState == state;
 		}
 	}
 }

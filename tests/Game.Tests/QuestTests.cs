@@ -71,99 +71,92 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				QuestScreens.ToWorldMap(h);
-				h.TakeServerLog();
-				MMQuest list = QuestScreens.OpenArea(h, 1, 2);
-				// Area 2 lists its first quest; the next opens once it is cleared.
-				Assert.Equal(new List<int> { 10001 }, list.m_List.ConvertAll(p => p.GetQuestMaster().id));
-				QuestScreens.PickQuest(list, 10001);
-				QuestScreens.PickHelper(h, 1);
-				QuestScreens.Start(h);
+				h.NewPlayer();
+				h.Play(QuestScreens.ToFrontier);
+				// The Frontier lists its first quest; the next opens once it is cleared.
+				Assert.Equal(new List<int> { 10001 }, QuestScreens.Wait<MMQuest>(h, UIMainMenu.MENU_MODE.SELECT_QUEST).m_List.ConvertAll(p => p.GetQuestMaster().id));
+				h.Play(QuestScreens.Row(h, 10001) + "," + QuestScreens.HelperAndStart);
+				Assert.Equal(PROC_CODE.OK, QuestScreens.StartQuest(h));
 
-				Assert.Equal(new List<string> { "get_helpers 1000", "get_level_master 1000", "form_units 1000" }, h.TakeServerLog());
+				Assert.Equal(new List<string> { "get_helpers 1000", "get_level_master 1000", "form_units 1000", "order_quest 1000" }, h.TakeServerLog());
 				HelperData helper = ClientData.m_Helpers[1];
 				Assert.Same(helper, MainMenu.m_HelperData);
 				Assert.Equal(10001, ClientData.m_SelectedQuest.id);
 				Assert.True(ClientData.m_Battling);
 				// The battle party: the leader first, the helper in the quest's last slot (4 members).
-				Assert.Equal(6, ClientData.m_BattleParty.Length);
-				Assert.Equal(17270, ClientData.m_BattleParty[0].m_UnitData.unit_id);
-				Assert.Equal(helper.unit_id, ClientData.m_BattleParty[3].m_UnitData.unit_id);
-				Assert.Equal(helper.unit_level, ClientData.m_BattleParty[3].m_UnitData.level);
-				Assert.True(ClientData.m_BattleParty[3].m_UnitData.isHelper);
+				Assert.Equal(ClientData.GetUnitActiveParty(0).unit_id, Party.PartyUnit[0].CharaData.m_UnitData.unit_id);
+				Assert.Equal(helper.unit_id, Party.PartyUnit[3].CharaData.m_UnitData.unit_id);
+				Assert.Equal(helper.unit_level, Party.PartyUnit[3].CharaData.m_UnitData.level);
+				Assert.True(Party.PartyUnit[3].CharaData.m_UnitData.isHelper);
 				// The level's enemies come from the level data the confirm screen fetched.
 				Assert.Equal(SaveDataManager.LoadLevelDataMasterDB("10001").enemy_table_master.enemy_list.Length, ClientData.m_EnemyTable.enemy_list.Length);
 			}
 		}
 
+		// Each run of the Green Meadow (3 action points) is ordered by its battle and retired from the battle menu; with 2 of
+		// 20 points left the list stops the quest with a dialog that offers the shop or another quest.
 		[Fact]
 		public void AQuestCostingMoreActionPointsThanLeftIsStoppedAtTheListAndRefusedByTheServer()
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				QuestScreens.ToWorldMap(h);
-				// Two runs of the Ogre's Den (8 each) and one of the Green Meadow (3), ordered as the battle scene orders
-				// its quest: 1 of 20 left.
-				foreach (int quest in new[] { 10003, 10003, 10001 })
+				h.NewPlayer();
+				int runs = 0;
+				QuestScreens.OpenFrontier(h);
+				while (ClientData.m_ComPlayerData.action_point >= 3)
 				{
-					ClientData.m_SelectedQuest = ClientData.GetQuestMaster(quest);
-					ComManager.Instance.OrderQuest(quest, 0, 0);
-					h.RunUntil(ComManager.IsEnd, "order_quest");
-					Assert.Equal(PROC_CODE.OK, ComManager.m_LastError);
+					h.Play(QuestScreens.Row(h, 10001) + "," + QuestScreens.HelperAndStart);
+					Assert.Equal(PROC_CODE.OK, QuestScreens.StartQuest(h));
+					h.Play("click:m_MenuBtnTrans,click:QuestMenu/Button_retire,click:DialogButton2/ButtonOK,scene:MainMenu");
+					runs++;
+					QuestScreens.OpenFrontier(h);
 				}
-				Assert.Equal(1, ClientData.m_ComPlayerData.action_point);
+				Assert.Equal(6, runs);
+				Assert.Equal(2, ClientData.m_ComPlayerData.action_point);
 				h.TakeServerLog();
 
-				// The list stops the Green Meadow (3): the dialog offers the shop or another quest.
-				MMQuest list = QuestScreens.OpenArea(h, 1, 2);
-				QuestScreens.PickQuest(list, 10001);
+				h.Play(QuestScreens.Row(h, 10001));
 				h.RunUntil(() => GameHarness.Shown(DlgType.Button2) != null, "the dialog of too few action points");
 				Assert.Equal(GameText.Get("DLG_NOST"), GameHarness.Shown(DlgType.Button2).Messages[0].text);
 				h.Play("click:DialogButton2/ButtonCancel");
 				QuestScreens.Wait<MMQuest>(h, UIMainMenu.MENU_MODE.SELECT_QUEST);
 				Assert.Empty(h.TakeServerLog());
 
-				// Ordered anyway (as the battle scene does), the server refuses it and takes nothing.
+				// Ordered anyway (as the battle scene orders it), the server refuses it and takes nothing.
 				ClientData.m_SelectedQuest = ClientData.GetQuestMaster(10001);
 				ComManager.Instance.OrderQuest(10001, 0, 0);
 				h.RunUntil(ComManager.IsEnd, "order_quest");
 				Assert.Equal(PROC_CODE.QUEST_BAD_CONDITION, ComManager.m_LastError);
 				Assert.Equal(new List<string> { "order_quest 2102" }, h.TakeServerLog());
-				Assert.Equal(1, ClientData.m_ComPlayerData.action_point);
 				JsonObject auth = h.Api("auth_user", new JsonObject { ["uuid"] = SaveDataManager.m_UUID });
-				Assert.Equal(1, (int)auth["result"]["action_point"]);
+				Assert.Equal(2, (int)auth["result"]["action_point"]);
 			}
 		}
 
+		// The field map's event icons: the merchant (a reward event) gives its gift to the present box; the caravan (a quest
+		// event) lists its quest, whose run it counts when its battle orders it.
 		[Fact]
 		public void AMapEventGivesItsRewardAndAnotherOpensItsQuestWhoseRunsItCounts()
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				QuestScreens.ToWorldMap(h);
-				QuestScreens.Wait<MMWorldMap>(h, UIMainMenu.MENU_MODE.WORLD_MAP).OnFieldIcon(new GameObject("FieldIcon"), WorldMap.eIconEventType.TOUCH_FIELDICON, 1);
-				MMFieldMap field = QuestScreens.Wait<MMFieldMap>(h, UIMainMenu.MENU_MODE.FIELD_MAP);
+				h.NewPlayer();
+				h.Play("click:FieldIcon_00_1,wait:60");
 				h.TakeServerLog();
 
-				// The merchant (a reward event): its dialog's OK claims the gift, which goes to the present box.
-				Assert.True(field.OnMapEventIcon(new GameObject("EventIcon"), WorldMap.eIconEventType.TOUCH_MAPEVENTICON, 1));
-				h.Play("click:m_ButtonOK");
+				h.Play("click:event_icon_01(00),click:UIMapEventDialog/m_ButtonOK");
 				h.RunUntil(() => ComManager.IsEnd() && ClientData.GetMapEventCount(1) != 0 && ClientData.m_Presents.Count != 0, "the present box updated");
 				Assert.Equal(new List<string> { "post_map_event 1000", "get_presents 1000" }, h.TakeServerLog());
 				Assert.Equal(1, ClientData.GetMapEventCount(1));
 				Assert.Single(ClientData.m_Presents, p => p.present_type == 1 && p.present_param_0 == 500 && p.message == "A gift from the wandering merchant.");
 
-				// The caravan (a quest event): its dialog's OK lists the event's quest, which counts a run when ordered.
-				h.RunUntil(() => field.OnMapEventIcon(new GameObject("EventIcon"), WorldMap.eIconEventType.TOUCH_MAPEVENTICON, 2), "the field map taking the touch");
-				h.Play("click:m_ButtonOK");
-				MMQuest list = QuestScreens.Wait<MMQuest>(h, UIMainMenu.MENU_MODE.SELECT_QUEST);
-				Assert.Equal(new List<int> { 10005 }, list.m_List.ConvertAll(p => p.GetQuestMaster().id));
-				QuestScreens.PickQuest(list, 10005);
-				QuestScreens.PickHelper(h, 0);
-				QuestScreens.Start(h);
-				Assert.Equal(1, ClientData.GetMapEventCount(2));
+				h.Play("wait:60,click:event_icon_02(01),click:UIMapEventDialog/m_ButtonOK");
+				Assert.Equal(new List<int> { 10005 }, QuestScreens.Wait<MMQuest>(h, UIMainMenu.MENU_MODE.SELECT_QUEST).m_List.ConvertAll(p => p.GetQuestMaster().id));
+				int ap = ClientData.m_ComPlayerData.action_point;
+				h.Play(QuestScreens.Row(h, 10005) + "," + QuestScreens.HelperAndStart);
 				Assert.Equal(PROC_CODE.OK, QuestScreens.StartQuest(h));
-				Assert.Equal(18, ClientData.m_ComPlayerData.action_point);
+				Assert.Equal(1, ClientData.GetMapEventCount(2));
+				Assert.Equal(ap - 2, ClientData.m_ComPlayerData.action_point);
 
 				string session = h.ServerSession();
 				JsonArray box = (JsonArray)h.Api("get_presents", new JsonObject(), session)["result"];
