@@ -42,6 +42,36 @@ namespace Game.Tests
 			}
 		}
 
+		// The battle keeps a restore save, written again when the program ends. Quit in the middle of the road, the next
+		// start's title sets the quest, its party and helper up again from it, asks the server for its battle info and loads
+		// the battle, where the party stands where it stood with the life and soul it had, and plays on to the clear.
+		[Fact]
+		public void ABattleLeftByQuittingIsResumedByTheNextStartAndPlayedToItsEnd()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				QuestScreens.EnterBattle(h);
+				h.Play("3*tap:560;216+wait:30");
+				QuestScreens.Still(h);
+				int x = Singleton<LevelCellManager>.Instance.CurrentX, y = Singleton<LevelCellManager>.Instance.CurrentY;
+				int[] was = { x, y, Party.Life, Party.Soul };
+				Assert.NotEqual(0, y);
+
+				h.Restart();
+				h.TakeServerLog();
+				h.Play("wait:60,tap,scene:Main");
+				QuestScreens.Still(h);
+				Assert.Equal(new List<string> { "auth_user 1000", "get_quest_info 1000" }, h.TakeServerLog());
+				Assert.Equal(10001, ClientData.m_SelectedQuest.id);
+				Assert.Equal(was, new[] { Singleton<LevelCellManager>.Instance.CurrentX, Singleton<LevelCellManager>.Instance.CurrentY, Party.Life, Party.Soul });
+				Assert.True(Party.PartyUnit[3].CharaData.m_UnitData.isHelper);
+
+				QuestScreens.Fight(h, () => QuestScreens.InState(GameState.GameStateGameClear));
+				h.Play("click:DialogButton1/ButtonOK,scene:MainMenu");
+				h.RunUntil(() => h.TakeServerLog().Contains("clear_quest3 1000"), "the result's clear_quest3");
+			}
+		}
+
 		// A game over, told to the server (which keeps the quest open), opens the continue panel. Continuing pays the server its
 		// quartz, fills the party's life and goes on with the battle; at the next game over, giving up tells the server again,
 		// which ends the quest, and goes to the main menu.
