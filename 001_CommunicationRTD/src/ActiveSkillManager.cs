@@ -159,9 +159,12 @@ public class ActiveSkillManager : Singleton<ActiveSkillManager>
 			return;
 		}
 		// Only one of the two skill dialogs is open at a time, and the limit skill dialog's
-		// conditions (no tutorial dialog, no panel being linked, time running) hold here too.
+		// conditions (no tutorial dialog, no panel being linked, time running) hold here too. A tutorial's lesson that
+		// points at a skill (TutorialManager.mb_UseSkill) lets it be used while the panels take no input.
 		LimitSkillManager lsm = Singleton<LimitSkillManager>.Instance;
-		if (!IsCloseSkillDialog() || lsm == null || !lsm.CanOpenSkillDialog())
+		TutorialManager tuto = Singleton<TutorialManager>.Instance;
+		bool lesson = tuto != null && tuto.mb_UseSkill && tuto.IsEnd() && !SelectPanelManager.Instance.CanSelect();
+		if (!IsCloseSkillDialog() || lsm == null || !(lsm.CanOpenSkillDialog() || (lesson && CheckUseSkillInQuest())))
 		{
 			return;
 		}
