@@ -423,7 +423,7 @@ public static class EffectData
 			"ef_gimmick_thunder",			// EVENT_GIMMICK_THUNDER
 			"Exp_ball_L_02",				// STAGE_GIMMICK_EXP_L_2
 			"Exp_ball_L_03",				// STAGE_GIMMICK_EXP_L_3
-			"Exp_ball_S_02 ",				// STAGE_GIMMICK_EXP_S_2
+			"Exp_ball_S_02",				// STAGE_GIMMICK_EXP_S_2
 			"Exp_ball_S_03",				// STAGE_GIMMICK_EXP_S_3
 			"ef_ui_get_expball",			// GET_EXPBALL
 			"Exp_ball_L_01",				// STAGE_GIMMICK_EXP_L_1

@@ -177,9 +177,22 @@ public class LevelPanel : MonoBehaviour
 			TreasureManager treasures = Singleton<TreasureManager>.Instance;
 			if( treasures != null )
 			{
-				treasures.PlaceTreasure( m_PosX, m_PosY, m_Cell.TreasureID, transform.position );
-				m_TreasureX = m_PosX;
-				m_TreasureY = m_PosY;
+				if( m_TreasureX == m_PosX && m_TreasureY == m_PosY )
+				{
+					Treasure placed = treasures.GetTreasure( m_PosX, m_PosY );
+					if( placed != null )
+					{
+						placed.transform.position = transform.position;
+					}
+				}
+				else
+				{
+					// The chest of the cell shown before is given back; this cell's chest is referenced by this panel.
+					ReleaseTreasure();
+					treasures.PlaceTreasure( m_PosX, m_PosY, m_Cell.TreasureID, transform.position );
+					m_TreasureX = m_PosX;
+					m_TreasureY = m_PosY;
+				}
 			}
 		}
 		else

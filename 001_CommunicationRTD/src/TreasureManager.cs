@@ -49,6 +49,7 @@ public class TreasureManager : Singleton<TreasureManager>
 		if( treasure != null )
 		{
 			treasure.transform.position = pos;
+			treasure.RefCount++;
 			return treasure;
 		}
 
