@@ -33,7 +33,7 @@ namespace Player
 					{
 						string verb = step.Trim().Split(':')[0];
 						if (verb.Length == 0) continue;
-						if (Array.IndexOf(new[] { "scene", "wait", "tap", "click", "text", "key", "flick", "sleep" }, verb) < 0) throw new ArgumentException("unknown input step: " + step);
+						if (Array.IndexOf(new[] { "scene", "wait", "tap", "click", "text", "key", "flick", "sleep", "drag" }, verb) < 0) throw new ArgumentException("unknown input step: " + step);
 						if (verb == "key") Enum.Parse(typeof(KeyCode), step.Trim().Substring(4));
 						m_Steps.Enqueue(step.Trim());
 					}
@@ -74,6 +74,11 @@ namespace Player
 					if (xy.Length > 2) fingers = int.Parse(xy[2], CultureInfo.InvariantCulture);
 				}
 				EngineHost.Touch(pos, fingers);
+				done = true;
+				break;
+			case "drag":
+				float[] d = Array.ConvertAll(arg.Split(';'), v => float.Parse(v, CultureInfo.InvariantCulture));
+				EngineHost.Drag(new Vector2(d[0], d[1]), new Vector2(d[2], d[3]));
 				done = true;
 				break;
 			case "click":
