@@ -98,5 +98,28 @@ namespace Game.Tests
 				Assert.Empty((JsonArray)h.Api("get_quest_info", new JsonObject(), h.ServerSession())["result"]);
 			}
 		}
+
+		// On blank art the battle plays to its clear: the party takes a chest the road leads over, and guards the enemies'
+		// blows (its guard chance raised each turn, as a super defence skill raises it; no unit here has one), each guard
+		// with its effect, its sign and its text.
+		[Fact]
+		public void ABattleWithGuardsAndChestsPlaysToItsClear()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				QuestScreens.EnterBattle(h);
+				QuestScreens.Fight(h, () =>
+				{
+					Party.SuperDefenceSupport = 100;
+					return QuestScreens.InState(GameState.GameStateGameClear);
+				});
+
+				Assert.Empty(EngineHost.Exceptions);
+				Assert.True(BattleManager.Instance.m_BattleChallengeData.m_ChallengeData.TreasureCount > 0);
+				// Every blow guarded: the party never lost life.
+				Assert.False(BattleManager.Instance.m_BattleChallengeData.m_ChallengeData.Damage);
+				Assert.Equal(Party.MaxLife, Party.Life);
+			}
+		}
 	}
 }
