@@ -102,6 +102,7 @@ namespace Game.Tests
 			UIMenuCtrl.m_CloseMenuCount = 0;
 			UIMenuCtrl.m_OpenMenuCount = 0;
 			UIMenuCtrl.m_Initialized = false;
+			PlayGameServices.signOut();
 		}
 
 		public void Dispose()

@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using System.IO;
-using CommunicationRTD;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-	// The save data's move to another device: a password made on the old device, the transfer screen on the new one.
+	// The save data's move to another device: a password made on the old device, the transfer form on the new one (a
+	// second data folder), both reached through the Etc menu's data transfer.
 	public class TransferTests
 	{
 		static void UseDevice(GameHarness h, string dataDir)
@@ -15,17 +15,15 @@ namespace Game.Tests
 			h.Restart();
 		}
 
-		/// <summary>The transfer screen's answer to a user id and password typed in and sent.</summary>
-		static MMEtcMultiplaySearch SendTransfer(GameHarness h, uint userId, string password)
+		static string Label(string name)
 		{
-			MMEtcMultiplaySearch screen = ShopSteps.Screen<MMEtcMultiplaySearch>();
-			MainMenu.Instance.ChangeMenu(UIMainMenu.MENU_MODE.ETC_DATA_TRANCE_ENTER, true);
-			h.Play("click:DialogButton1/ButtonOK");
-			h.RunUntil(() => ShopSteps.Mode(screen) == 3, "the transfer form");
-			h.TakeServerLog();
-			h.Play("text:m_Label_InputID=" + userId + ",text:m_Label_InputPass=" + password + ",click:m_Btn");
-			h.RunUntil(() => ComManager.IsEnd() && GameHarness.Shown(DlgType.Button1) != null && ShopSteps.Mode(screen) != 5, "the transfer's answer");
-			return screen;
+			return GameObject.Find(name).GetComponent<UILabel>().text;
+		}
+
+		/// <summary>The message of the one-button dialog on screen.</summary>
+		static string Shown()
+		{
+			return GameHarness.Shown(DlgType.Button1).Messages[0].text;
 		}
 
 		[Fact]
@@ -36,29 +34,44 @@ namespace Game.Tests
 				string first = h.DataDir;
 				try
 				{
-					ShopSteps.ToMainMenu(h);
-					uint moved = ClientData.m_ComPlayerData.user_id;
-					Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.MakePassword()));
-					string password = ClientData.m_PlayerLogin.move_password;
+					uint moved = h.NewPlayer();
+					ShopSteps.Play(h, "click:m_TabColliders5,click:Button_16_transfar,click:Button_pass");
+					Assert.Equal(new List<string> { "make_password 1000" }, h.TakeServerLog());
+					Assert.Equal(moved.ToString(), Label("m_Label_UserID"));
+					string password = Label("m_Label_Password");
 					Assert.Matches("^[0-9]{6}$", password);
 
 					UseDevice(h, Path.Combine(first, "second-device"));
-					ShopSteps.ToMainMenu(h);
-					string uuid = SaveDataManager.m_UUID;
-					Assert.NotEqual(moved, ClientData.m_ComPlayerData.user_id);
-					MMEtcMultiplaySearch screen = SendTransfer(h, moved, password);
+					uint own = h.NewPlayer();
+					ShopSteps.Play(h, "click:m_TabColliders5,click:Button_16_transfar,click:Button_enter");
+					Assert.Equal(GameText.Get("ETC_MOVE_DATA_ALERT"), Shown());
+					ShopSteps.Play(h, "click:DialogButton1/ButtonOK");
+
+					// Empty fields are refused before anything is sent, a wrong password by the server.
+					ShopSteps.Play(h, "click:MMEtcMultiplaySearch/m_Btn");
+					Assert.Equal(GameText.Get("ETC_MOVE_PASS_FAILD"), Shown());
+					ShopSteps.Play(h, "click:DialogButton1/ButtonOK,text:m_Label_InputID=" + moved + ",text:m_Label_InputPass=" + (password == "123456" ? "654321" : "123456")
+						+ ",click:MMEtcMultiplaySearch/m_Btn");
+					Assert.Equal(GameText.Get("ETC_MOVE_PASS_FAILD"), Shown());
+					Assert.Equal(new List<string> { "move_save_data 0105" }, h.TakeServerLog());
+
+					ShopSteps.Play(h, "click:DialogButton1/ButtonOK,text:m_Label_InputPass=" + password + ",click:MMEtcMultiplaySearch/m_Btn");
+					Assert.Equal(GameText.Get("ETC_MOVE_PASS_SUCCESS"), Shown());
 					Assert.Equal(new List<string> { "move_save_data 1000" }, h.TakeServerLog());
-					Assert.Equal(100, ShopSteps.Mode(screen));
 
 					// After OK the game goes back to the title, where this device opens the moved user.
-					h.Play("click:DialogButton1/ButtonOK");
-					h.RunUntil(() => Application.loadedLevelName == "TitleMenu" && ComManager.IsEnd(), "the title");
-					TitleMenu title = Object.FindObjectOfType<TitleMenu>();
-					h.RunUntil(() => { title.OnButton_Start(); return ClientData.m_ComPlayerData.user_id != 0; }, "the moved user authorized");
+					h.Play("click:DialogButton1/ButtonOK,scene:TitleMenu,wait:60,tap,scene:MainMenu");
+					h.RunUntil(() => ClientData.m_ComPlayerData.user_id != 0, "the moved user authorized");
 					Assert.Equal(moved, ClientData.m_ComPlayerData.user_id);
-					Assert.Equal(uuid, SaveDataManager.m_UUID);
-					Assert.Equal(moved.ToString(), LocalStorage.GetKeyChainItem(GlobalDefines.USERID_KEY, true));
-					Assert.Equal(moved, (uint)ShopSteps.ServerUser(h)["user_id"]);
+					Assert.NotEqual(own, moved);
+
+					// The old device's data is no more: its next start goes back to the title.
+					UseDevice(h, first);
+					h.Play("wait:60,tap");
+					h.RunUntil(() => GameHarness.Shown(DlgType.Button1) != null, "the old device told its data moved");
+					Assert.Equal(GameText.Get("ETC_MOVE_DATA_ALREADY"), Shown());
+					h.Play("click:DialogButton1/ButtonOK,scene:TitleMenu");
+					Assert.Null(ComManager.GetUUID());
 				}
 				finally
 				{
@@ -72,22 +85,21 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ShopSteps.ToMainMenu(h);
-				uint id = ClientData.m_ComPlayerData.user_id;
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.MakePassword()));
+				uint id = h.NewPlayer();
+				ShopSteps.Play(h, "click:m_TabColliders5,click:Button_16_transfar,click:Button_pass");
+				string password = Label("m_Label_Password");
+				ShopSteps.Play(h, "click:m_BackButton,click:Button_enter,click:DialogButton1/ButtonOK");
+				h.TakeServerLog();
 
-				MMEtcMultiplaySearch screen = SendTransfer(h, id, ClientData.m_PlayerLogin.move_password);
+				ShopSteps.Play(h, "text:m_Label_InputID=" + id + ",text:m_Label_InputPass=" + password + ",click:MMEtcMultiplaySearch/m_Btn");
 
 				Assert.Equal(new List<string> { "move_save_data 2501" }, h.TakeServerLog());
-				Assert.Equal(PROC_CODE.MOVE_SAME_USER_ID, ComManager.m_LastError);
-				Assert.Null(GameHarness.Shown(DlgType.NetError));
-				// The screen says it failed and lets the player try again; the device keeps its data.
-				Assert.Equal(50, ShopSteps.Mode(screen));
-				h.Play("click:DialogButton1/ButtonOK");
-				h.RunUntil(() => ShopSteps.Mode(screen) == 3, "the transfer form again");
-				Assert.Equal("MainMenu", Application.loadedLevelName);
+				Assert.Equal(CommunicationRTD.PROC_CODE.MOVE_SAME_USER_ID, ComManager.m_LastError);
+				Assert.Equal(GameText.Get("ETC_MOVE_PASS_FAILD"), Shown());
+				// The form takes another try; the device keeps its data.
+				ShopSteps.Play(h, "click:DialogButton1/ButtonOK,click:MMEtcMultiplaySearch/m_Btn");
+				Assert.Equal(new List<string> { "move_save_data 2501" }, h.TakeServerLog());
 				Assert.Equal(id.ToString(), SaveDataManager.m_UserID);
-				Assert.Equal(id, (uint)ShopSteps.ServerUser(h)["user_id"]);
 			}
 		}
 	}

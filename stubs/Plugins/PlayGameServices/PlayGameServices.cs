@@ -1,7 +1,15 @@
-// Stand-in for Prime31's PlayGameServices (Google Play Games): nobody is ever signed in here; an
-// authentication attempt does nothing, and there are no toasts to place or achievement screens to show.
+// Stand-in for Prime31's PlayGameServices (Google Play Games): it never signs anyone in by itself (an authentication
+// attempt does nothing); only a test's own call (SignInForTest) makes the player signed in, as on a device where the
+// player signed in before, and signOut ends that. There are no toasts to place or achievement screens to show.
 public class PlayGameServices
 {
+	static bool s_SignedIn;
+
+	public static void SignInForTest()
+	{
+		s_SignedIn = true;
+	}
+
 	public static void setWelcomeBackToastSettings(GPGToastPlacement placement, int offset)
 	{
 	}
@@ -16,11 +24,12 @@ public class PlayGameServices
 
 	public static void signOut()
 	{
+		s_SignedIn = false;
 	}
 
 	public static bool isSignedIn()
 	{
-		return false;
+		return s_SignedIn;
 	}
 
 	public static void showAchievements()
