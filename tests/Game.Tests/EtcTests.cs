@@ -5,12 +5,13 @@ using MENU_MODE = UIMainMenu.MENU_MODE;
 
 namespace Game.Tests
 {
-	// The Etc menu's own screens as a player past the tutorial reaches them (the Etc tab, then the menu's buttons).
+	// The Etc menu's change-name and Google+ screens as a player past the tutorial reaches them (the Etc tab, then the
+	// menu's buttons). Its pages and the transfer: MainMenuTests, TransferTests.
 	public class EtcTests
 	{
-		static string Title()
+		static string Label(string name)
 		{
-			return GameObject.Find("m_TitleLabel").GetComponent<UILabel>().text;
+			return GameObject.Find(name).GetComponent<UILabel>().text;
 		}
 
 		[Fact]
@@ -20,7 +21,7 @@ namespace Game.Tests
 			{
 				h.NewPlayer();
 				ShopSteps.Play(h, "click:m_TabColliders5,click:Button_05_change_name");
-				Assert.Equal("Change name", Title());
+				Assert.Equal(GameText.Get("MT_ETC_CHANGE_NAME"), Label("m_TitleLabel"));
 
 				// An empty name is refused before it is sent, a name the server refuses after; the name stays.
 				ShopSteps.Play(h, "click:MMEtcChangeName/m_Btn");
@@ -28,73 +29,36 @@ namespace Game.Tests
 				ShopSteps.Play(h, "click:DialogButton1/ButtonOK,text:<Player>,click:MMEtcChangeName/m_Btn");
 				Assert.Equal(GameText.Get("ER_NG_NAME"), GameHarness.Shown(DlgType.Button1).Messages[0].text);
 				Assert.Equal(new List<string> { "change_user_name 2002" }, h.TakeServerLog());
-				Assert.Equal("Player1", GameObject.Find("Label_username").GetComponent<UILabel>().text);
+				Assert.Equal("Player1", Label("Label_username"));
 
 				ShopSteps.Play(h, "click:DialogButton1/ButtonOK,text:Renamed,click:MMEtcChangeName/m_Btn");
 
 				Assert.Equal(new List<string> { "change_user_name 1000" }, h.TakeServerLog());
 				Assert.Equal(MENU_MODE.ETC_MENU, MainMenu.Instance.m_MenuMode);
-				Assert.Equal("Renamed", GameObject.Find("Label_username").GetComponent<UILabel>().text);
+				Assert.Equal("Renamed", Label("Label_username"));
 				Assert.Equal("Renamed", (string)ShopSteps.ServerUser(h)["user_name"]);
 			}
 		}
 
 		[Fact]
-		public void TheUpdateInfoCreditAndGooglePlusScreensOpenAndClose()
+		public void TheGooglePlusScreenOpensForASignedInPlayerAndSignsOut()
 		{
 			using (GameHarness h = new GameHarness())
 			{
 				h.NewPlayer();
-				ShopSteps.Play(h, "click:m_TabColliders5");
 				// Not signed in to Play Games: the Etc menu offers no Google+ button.
+				ShopSteps.Play(h, "click:m_TabColliders5");
 				Assert.Null(GameObject.Find("Button_06_google_plus"));
 
-				string[] buttons = { "Button_03_info", "Button_12_credit" };
-				string[] titles = { "Update info", "Credits" };
-				for (int i = 0; i < buttons.Length; i++)
-				{
-					ShopSteps.Play(h, "click:" + buttons[i]);
-					Assert.Equal(titles[i], Title());
-					ShopSteps.Play(h, "click:m_BackButton");
-					Assert.Equal(MENU_MODE.ETC_MENU, MainMenu.Instance.m_MenuMode);
-				}
-
-				// Signed in, the button is there; the player signs out on the Google+ screen and goes back.
 				PlayGameServices.SignInForTest();
 				ShopSteps.Play(h, "click:m_TabColliders0,click:m_TabColliders5,click:Button_06_google_plus");
-				Assert.Equal("Google+", Title());
-				ShopSteps.Play(h, "click:Button_achievement,click:Button_signout,click:m_BackButton");
+				Assert.Equal(GameText.Get("MT_ETC_GOOGLE_PLUS"), Label("m_TitleLabel"));
+				ShopSteps.Play(h, "click:Button_achievement,click:Button_leaderboard,click:Button_signout,click:m_BackButton");
 
 				Assert.False(PlayGameServices.isSignedIn());
 				Assert.Equal(MENU_MODE.ETC_MENU, MainMenu.Instance.m_MenuMode);
 				Assert.Null(GameObject.Find("Button_06_google_plus"));
 				Assert.Empty(h.TakeServerLog());
-			}
-		}
-
-		[Fact]
-		public void TheHelpButtonAndEachHelpPageShowTheirTexts()
-		{
-			using (GameHarness h = new GameHarness())
-			{
-				h.NewPlayer();
-				ShopSteps.Play(h, "click:m_TabColliders5,click:m_HelpButton");
-				Assert.Equal("Presents, options, help and more.", GameHarness.Shown(DlgType.Story).Messages[0].text);
-				ShopSteps.Play(h, "click:DialogStory/ButtonOK,click:Button_15_gamehelp");
-
-				// Each page from the help menu, and an item of it.
-				string[] pages = { "Button_rule", "Button_unit", "Button_quest", "Button_union", "Button_other" };
-				string[] items = { "Button_panel_use", "Button_unit_base", "Button_area_normal", "Button_union_base", "Button_01_user_rank" };
-				string[] keys = { "HELP_MSG_PANEL_USE", "HELP_MSG_UNIT_BASE", "HELP_MSG_AREA_NORMAL", "HELP_MSG_UNION", "HELP_MSG_USER_RANK" };
-				for (int i = 0; i < pages.Length; i++)
-				{
-					ShopSteps.Play(h, "click:" + pages[i] + ",click:" + items[i]);
-					string text = GameHarness.Shown(DlgType.Button1).Messages[0].text;
-					Assert.Equal(GameText.Get(keys[i]), text);
-					Assert.NotEqual("?????", text);
-					ShopSteps.Play(h, "click:DialogButton1/ButtonOK,click:m_BackButton");
-					Assert.Equal(MENU_MODE.ETC_HELP_MENU, MainMenu.Instance.m_MenuMode);
-				}
 			}
 		}
 	}

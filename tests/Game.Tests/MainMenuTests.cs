@@ -99,21 +99,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheThanksLicenceAndTransferPagesOpenFromTheEtcMenu()
+		public void TheEtcMenusPagesOpenAndGoBack()
 		{
 			using (GameHarness h = new GameHarness())
 			{
 				h.NewPlayer();
 				ShopSteps.Play(h, "click:m_TabColliders5");
 				List<string> titles = new List<string>();
-				foreach (string button in new[] { "Button_11_thanks", "Button_13_license", "Button_16_transfar" })
+				foreach (string button in new[] { "Button_11_thanks", "Button_13_license", "Button_16_transfar", "Button_03_info", "Button_12_credit" })
 				{
 					ShopSteps.Play(h, "click:" + button);
 					titles.Add(Title());
 					ShopSteps.Play(h, "click:m_BackButton");
 				}
 
-				Assert.Equal(new[] { GameText.Get("MT_ETC_THANKS"), GameText.Get("MT_ETC_LICENSE"), GameText.Get("MT_ETC_TRANS") }, titles);
+				Assert.Equal(new[] { GameText.Get("MT_ETC_THANKS"), GameText.Get("MT_ETC_LICENSE"), GameText.Get("MT_ETC_TRANS"), GameText.Get("MT_ETC_UPDATE_INFO"),
+					GameText.Get("MT_ETC_CREDIT") }, titles);
 				Assert.Equal(MENU_MODE.ETC_MENU, MainMenu.Instance.m_MenuMode);
 				Assert.Empty(h.TakeServerLog());
 			}
