@@ -5,108 +5,84 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Accessories: units made into accessories on MMUnitAccessoryConvert and back, worn and taken off.
+	// Accessories: a unit made an accessory on MMUnitAccessoryConvert, worn and taken off on MMUnitAccessoryEquip (chosen
+	// through the wearer's Dialog_AccessoryEquip), made a unit again from MMUnitAccessoryView's detail dialog.
 	public class AccessoryTests
 	{
 		[Fact]
-		public void TheConvertScreenMakesAUnitAnAccessoryUntilTheBoxIsFull()
+		public void AUnitIsMadeAnAccessoryWornTakenOffAndMadeAUnitAgain()
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				h.NewUser();
-				UnitKit.MainMenuWith(h, typeof(MMUnitAccessoryMenu), typeof(MMUnitAccessoryConvert));
-				h.Server.SendPresent(ClientData.m_ComPlayerData.user_id, 1, 20000, 0, "gold");
-				int[] drakes = new int[42];
-				for (int i = 0; i < drakes.Length; i += 2) { drakes[i] = 20001; drakes[i + 1] = 1; }
-				List<MasterDataRTD.UnitData> got = UnitKit.Give(h, drakes);
-				// The box (20) all but full.
-				for (int i = 0; i < 19; i++) Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.ConvertUnitToAccessory(got[i].instance_id)));
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetUnits()));
-				Assert.Equal(19, ClientData.m_PlayerAccessories.Count);
-				Assert.Equal(20, ClientData.m_ComPlayerData.max_accessory);
+				h.NewPlayer();
+				MasterDataRTD.UnitData drake = UnitKit.Give(h, 20001, 1)[0];
+				MasterDataRTD.UnitData leader = ClientData.GetUnitData(ClientData.m_PartyInfo.GetLeaderInstanceID());
 				int money = ClientData.m_ComPlayerData.game_money;
+				UnitKit.UnitMenu(h);
+				UnitKit.Open<MMUnitAccessoryConvert>(h, "click:Button_05,click:Button_convert");
 				h.TakeServerLog();
 
-				MainMenu.Instance.ClickTabbar_Unit();
-				MMUnitMenu menu = UnitKit.Screen<MMUnitMenu>();
-				h.RunUntil(() => menu.menuActive, "the unit menu");
-				UnitKit.Press(menu, "Button_05");
-				MMUnitAccessoryMenu acce = UnitKit.Screen<MMUnitAccessoryMenu>();
-				h.RunUntil(() => acce.menuActive, "the accessory menu");
-				UnitKit.Press(acce, "Button_convert");
-				MMUnitAccessoryConvert convert = UnitKit.Screen<MMUnitAccessoryConvert>();
-				h.RunUntil(() => convert.menuActive, "the convert screen");
-
-				UnitKit.Tap(convert, got[19]);
-				h.RunFrames(2);
-				Assert.Equal("1,000", convert.m_LabelPrice.text);
-				convert.ClickConvert();
-				h.RunUntil(() => convert.m_ConvDialog.gameObject.activeSelf && !convert.m_ConvDialog.animation.isPlaying, "the confirmation");
-				convert.m_ConvDialog.ClickOK();
-				h.RunUntil(() => GameHarness.Shown(DlgType.Button1) != null, "the dialog of the converted unit");
-				h.Play("click:DialogButton1/ButtonOK");
-				h.RunUntil(() => convert.menuActive && ClientData.GetUnitData(got[19].instance_id) == null, "the unit gone from the list");
-				Assert.Equal(new List<string> { "convert_unit_to_accessory 1000" }, h.TakeServerLog());
+				h.Play("click:" + UnitKit.Row(drake) + ",click:m_ConvButton,click:m_ConvDialog/ButtonOK,click:DialogButton1/ButtonOK");
+				Assert.Equal(new List<string> { "convert_unit_to_accessory 1000" }, UnitKit.Served(h, "convert_unit_to_accessory"));
+				h.RunUntil(() => ClientData.GetUnitData(drake.instance_id) == null, "the unit gone from the list");
+				MasterDataRTD.AccessoryData scale = Assert.Single(ClientData.m_PlayerAccessories);
+				Assert.Equal(20001, scale.unit_id);
 				Assert.Equal(money - 1000, ClientData.m_ComPlayerData.game_money);
-				Assert.Equal(20, ClientData.m_PlayerAccessories.Count);
-				Assert.Equal(20001, ClientData.m_PlayerAccessories[19].unit_id);
 
-				// The box is full: the next one is refused with a notice and nothing is sent.
-				UnitKit.Tap(convert, got[20]);
-				h.RunFrames(2);
-				convert.ClickConvert();
-				h.RunUntil(() => GameHarness.Shown(DlgType.Button1) != null, "the full box notice");
-				Assert.False(convert.m_ConvDialog.gameObject.activeSelf);
+				// The leader's accessories (an empty slot's icon leads to the list), then the scale worn and taken off.
+				UnitKit.UnitMenu(h);
+				UnitKit.Open<MMUnitAccessoryEquipBase>(h, "click:Button_05,click:Button_equip");
+				UnitKit.Open<MMUnitAccessoryEquip>(h, "click:" + UnitKit.Row(leader) + ",click:000/m_IconRootObject");
+				h.Play("click:m_AccessoryList/000,click:m_ConvButton");
+				Assert.Equal(new List<string> { "equip_accessory 1000" }, UnitKit.Served(h, "equip_accessory"));
+				h.RunUntil(() => scale.equip_instance_id != 0, "the accessory worn");
+				Assert.Equal(leader.instance_id, scale.equip_instance_id);
+				Assert.Equal(1, leader.GetEquipAcceNum());
+				h.Play("click:m_ConvButton");
+				Assert.Equal(new List<string> { "unequip_accessory 1000" }, UnitKit.Served(h, "unequip_accessory"));
+				h.RunUntil(() => scale.equip_instance_id == 0, "the accessory taken off");
+				Assert.Equal(0, leader.GetEquipAcceNum());
+
+				UnitKit.UnitMenu(h);
+				UnitKit.Open<MMUnitAccessoryView>(h, "click:Button_05,click:Button_view");
+				h.Play("click:m_AccessoryList/000,click:Button_select,click:m_DetailDialog/ButtonConvUnit,click:m_ConvDialog/ButtonOK");
+				Assert.Equal(new List<string> { "convert_accessory_to_unit 1000" }, UnitKit.Served(h, "convert_accessory_to_unit"));
 				h.Play("click:DialogButton1/ButtonOK");
-				Assert.Empty(h.TakeServerLog());
-				Assert.NotNull(ClientData.GetUnitData(got[20].instance_id));
-
+				h.RunUntil(() => ClientData.m_PlayerAccessories.Count == 0, "the accessory gone");
+				MasterDataRTD.UnitData back = ClientData.m_PlayerUnits.Find(u => u.unit_id == 20001);
+				Assert.NotNull(back);
 				JsonObject player;
 				JsonObject held = UnitKit.Held(h, out player);
-				Assert.Equal(20, ((JsonArray)held["accessories"]).Count);
-				Assert.Null(UnitKit.HeldUnit(held, got[19].instance_id));
-				Assert.NotNull(UnitKit.HeldUnit(held, got[20].instance_id));
-				// The conversions of the set-up were sent without the screen, which takes the money on the client.
-				Assert.Equal(money - 19 * 1000 - 1000, (int)player["game_money"]);
+				Assert.Empty((JsonArray)held["accessories"]);
+				Assert.Equal(20001, (int)UnitKit.HeldUnit(held, back.instance_id)["unit_id"]);
 			}
 		}
 
 		[Fact]
-		public void AnAccessoryIsWornTakenOffAndMadeAUnitAgain()
+		public void TheConvertScreenRefusesAUnitWhenTheAccessoryBoxIsFull()
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				UnitKit.UserWithMaster(h);
-				List<MasterDataRTD.UnitData> got = UnitKit.Give(h, 17264, 1, 20001, 1, 20002, 1);
-				MasterDataRTD.UnitData knight = got[0];
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.ConvertUnitToAccessory(got[1].instance_id)));
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.ConvertUnitToAccessory(got[2].instance_id)));
-				MasterDataRTD.AccessoryData scale = ClientData.m_PlayerAccessories[0], dew = ClientData.m_PlayerAccessories[1];
-				Assert.Equal(20001, scale.unit_id);
-				Assert.Equal(20002, dew.unit_id);
+				ShopSteps.StartWith(h, "max_accessory", 1);
+				h.NewPlayer();
+				List<MasterDataRTD.UnitData> got = UnitKit.Give(h, 20001, 1, 20002, 1);
+				UnitKit.UnitMenu(h);
+				UnitKit.Open<MMUnitAccessoryConvert>(h, "click:Button_05,click:Button_convert");
+				h.Play("click:" + UnitKit.Row(got[0]) + ",click:m_ConvButton,click:m_ConvDialog/ButtonOK");
+				UnitKit.Served(h, "convert_unit_to_accessory");
+				h.Play("click:DialogButton1/ButtonOK");
+				h.RunUntil(() => ClientData.GetUnitData(got[0].instance_id) == null, "the first unit converted");
+				h.TakeServerLog();
 
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.EquipAccessory(knight.instance_id, scale.instance_id)));
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.EquipAccessory(knight.instance_id, dew.instance_id)));
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.UnEquipAccessory(knight.instance_id, scale.instance_id)));
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.ConvertAccessoryToUnit(scale.instance_id)));
-				MasterDataRTD.UnitData drake = ClientData.m_PlayerUnits.Find(u => u.unit_id == 20001 && u.instance_id != got[1].instance_id);
-				Assert.NotNull(drake);
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetUnits()));
-
-				// The Knight wears the dew alone; the scale is a unit again.
-				MasterDataRTD.AccessoryData worn = Assert.Single(ClientData.m_PlayerAccessories);
-				Assert.Equal(dew.instance_id, worn.instance_id);
-				Assert.Equal(knight.instance_id, worn.equip_instance_id);
-				knight = ClientData.GetUnitData(knight.instance_id);
-				Assert.Equal(1, knight.GetEquipAcceNum());
-				Assert.Same(worn, knight.accessories[0]);
-				Assert.NotNull(ClientData.GetUnitData(drake.instance_id));
+				// The box is full: the next one is refused with a notice and nothing is sent.
+				h.Play("click:" + UnitKit.Row(got[1]) + ",click:m_ConvButton");
+				h.RunUntil(() => GameHarness.Shown(DlgType.Button1) != null, "the full box notice");
+				Assert.False(ShopSteps.Screen<MMUnitAccessoryConvert>().m_ConvDialog.gameObject.activeSelf);
+				h.Play("click:DialogButton1/ButtonOK");
+				Assert.Empty(h.TakeServerLog());
+				Assert.NotNull(ClientData.GetUnitData(got[1].instance_id));
 				JsonObject player;
-				JsonObject held = UnitKit.Held(h, out player);
-				JsonObject acce = (JsonObject)Assert.Single((JsonArray)held["accessories"]);
-				Assert.Equal(dew.instance_id, (ulong)acce["instance_id"]);
-				Assert.Equal(knight.instance_id, (ulong)acce["equip_instance_id"]);
-				Assert.Equal(20001, (int)UnitKit.HeldUnit(held, drake.instance_id)["unit_id"]);
+				Assert.Single((JsonArray)UnitKit.Held(h, out player)["accessories"]);
 			}
 		}
 	}

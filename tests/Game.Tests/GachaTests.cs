@@ -6,6 +6,7 @@ using CommunicationRTD;
 using MasterDataRTD;
 using UnityEngine;
 using Xunit;
+using MENU_MODE = UIMainMenu.MENU_MODE;
 
 namespace Game.Tests
 {
@@ -62,23 +63,22 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ShopSteps.ToMainMenu(h);
-				GachaItemMaster rare10 = ClientData.GetGachaItemMasterRecordByID(RareGacha10);
-				Assert.True(rare10.price > ClientData.m_ComPlayerData.total_paid_point);
+				h.NewPlayer();
+				int quartz = ClientData.m_ComPlayerData.total_paid_point;
+				Assert.True(ClientData.GetGachaItemMasterRecordByID(RareGacha10).price > quartz);
 				GachaGetUnitDatas[] shown = ClientData.m_GachaGetUnits;
+				UnitKit.GachaMenu(h);
+				h.TakeServerLog();
 
-				h.Start(ComManager.Instance.BuyGacha(rare10.id));
-				h.RunUntil(() => GameHarness.Shown(DlgType.NetError) != null, "the error dialog");
-				// PAID_POINT_NOT_ENOUGH is an error the client does not recover from: its code is shown, then the title.
-				Assert.Equal(PROC_CODE.ERROR, ComManager.m_LastError);
-				Assert.Equal("2101", ComManager.m_DisplayErrorCode);
+				// The menu's buttons: _00 the friend gacha, _05 the rare gacha, _06 its ten draws.
+				h.Play("click:m_ButtonOriginal_06");
+				h.RunUntil(() => GameHarness.Shown(DlgType.Button1) != null, "the refusal");
+				Assert.Equal(MENU_MODE.GACHA_COMMON, MainMenu.Instance.m_MenuMode);
+				h.RunFrames(30);
+				Assert.DoesNotContain(h.TakeServerLog(), l => l.StartsWith("buy_gacha"));
 				Assert.Same(shown, ClientData.m_GachaGetUnits);
-				Assert.Equal(10, ClientData.m_ComPlayerData.total_paid_point);
-				h.Play("click:DialogNetError/ButtonOK");
-				h.RunUntil(() => Application.loadedLevelName == "TitleMenu" && ComManager.IsEnd(), "the title");
-
-				Assert.Equal(10, (int)ShopSteps.ServerUser(h)["total_paid_point"]);
-				Assert.Single(ServerUnits(h));
+				Assert.Equal(quartz, ClientData.m_ComPlayerData.total_paid_point);
+				Assert.Equal(quartz, (int)ShopSteps.ServerUser(h)["total_paid_point"]);
 			}
 		}
 

@@ -224,8 +224,10 @@ namespace Game.Tests
 			UnityEngine.Random.seed = 1;
 			Play(FirstRun, 9000);
 			RunUntil(() => TakeServerLog().Contains("clear_quest3 1000"), "the first run's clear_quest3");
-			// TODO(tutorial): the rest of the new-player tutorial by input; until then the server is told it is done.
+			// TODO(tutorial): the rest of the new-player tutorial by input; until then the server is told it is done (and that its
+			// last lesson opened the accessories, tutorial flag 15).
 			Api("notify_tutorial_progress", new JsonObject { ["user_type"] = 1, ["tutorial_no"] = (int)GlobalDefines.E_TUTO_NEW_500.COMPLEAT }, ServerSession());
+			Api("save_tutorial_flags", new JsonObject { ["flag_no"] = 15 }, ServerSession());
 			Restart();
 			Play("wait:60,tap,scene:MainMenu");
 			RunUntil(() => MainMenu.Instance != null && (MainMenu.Instance.IsMenuChangeEnable() || GameObject.Find("m_UILoginBonusDialog") != null), "the main menu or the login bonus");

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Selling units on MMUnitSell.
+	// Selling units on MMUnitSell and its Dialog_Sell (sale_unit).
 	public class SellTests
 	{
 		[Fact]
@@ -13,49 +13,37 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				h.NewUser();
-				UnitKit.MainMenuWith(h, typeof(MMUnitSell));
+				h.NewPlayer();
 				List<MasterDataRTD.UnitData> got = UnitKit.Give(h, 30001, 1, 20001, 5, 20002, 1);
 				MasterDataRTD.UnitData leader = ClientData.GetUnitData(ClientData.m_PartyInfo.GetLeaderInstanceID());
 				int money = ClientData.m_ComPlayerData.game_money;
+				UnitKit.UnitMenu(h);
+				MMUnitSell sell = UnitKit.Open<MMUnitSell>(h, "click:Button_06");
 				h.TakeServerLog();
 
-				MainMenu.Instance.ClickTabbar_Unit();
-				MMUnitMenu menu = UnitKit.Screen<MMUnitMenu>();
-				h.RunUntil(() => menu.menuActive, "the unit menu");
-				UnitKit.Press(menu, "Button_06");
-				MMUnitSell sell = UnitKit.Screen<MMUnitSell>();
-				h.RunUntil(() => sell.menuActive, "the sell screen");
-
 				// Nothing chosen: the sell button opens no dialog. The leader cannot be chosen.
-				sell.ClickSell();
-				h.RunFrames(5);
+				h.Play("click:Button_sell,wait:5,click:" + UnitKit.Row(leader) + ",wait:5");
 				Assert.False(sell.m_SellDialog.gameObject.activeSelf);
-				UnitKit.Tap(sell, leader);
-				h.RunFrames(2);
 				Assert.Equal("0/10", sell.m_LabelSelectNum.text);
 
-				UnitKit.Tap(sell, got[0]);
-				h.RunFrames(2);
-				UnitKit.Tap(sell, got[1]);
-				h.RunFrames(2);
+				h.Play("click:" + UnitKit.Row(got[0]) + ",click:" + UnitKit.Row(got[1]) + ",click:Button_sell");
 				Assert.Equal("2/10", sell.m_LabelSelectNum.text);
 				// Growth Book 50 x level 1, Fire Drake 500 x level 5.
 				Assert.Equal("2,550", sell.m_LabelPrice.text);
-				sell.ClickSell();
-				h.RunUntil(() => sell.m_SellDialog.gameObject.activeSelf, "the confirmation");
-				sell.m_SellDialog.ClickOK();
-				h.RunUntil(() => ComManager.IsEnd() && sell.m_LabelSelectNum.text == "0/10", "the sale's end");
-				Assert.Equal(new List<string> { "sale_unit 1000" }, h.TakeServerLog());
+				h.Play("click:m_SellDialog/ButtonOK");
+				Assert.Equal(new List<string> { "sale_unit 1000" }, UnitKit.Served(h, "sale_unit"));
+				h.RunUntil(() => sell.m_LabelSelectNum.text == "0/10", "the list after the sale");
 
 				Assert.Equal(money + 2550, ClientData.m_ComPlayerData.game_money);
-				Assert.Equal(new[] { leader.instance_id, got[2].instance_id }, ClientData.m_PlayerUnits.ConvertAll(u => u.instance_id).ToArray());
+				Assert.Null(ClientData.GetUnitData(got[0].instance_id));
+				Assert.Null(ClientData.GetUnitData(got[1].instance_id));
+				Assert.NotNull(ClientData.GetUnitData(got[2].instance_id));
 				JsonObject player;
 				JsonObject held = UnitKit.Held(h, out player);
 				Assert.Equal(money + 2550, (int)player["game_money"]);
-				Assert.Equal(2, ((JsonArray)held["units"]).Count);
+				Assert.Equal(ClientData.m_PlayerUnits.Count, ((JsonArray)held["units"]).Count);
+				Assert.Null(UnitKit.HeldUnit(held, got[0].instance_id));
 				Assert.NotNull(UnitKit.HeldUnit(held, leader.instance_id));
-				Assert.NotNull(UnitKit.HeldUnit(held, got[2].instance_id));
 			}
 		}
 	}
