@@ -66,6 +66,10 @@ namespace Game.Tests
 				Assert.Equal(17265, (int)UnitKit.HeldUnit(held, knight.instance_id)["unit_id"]);
 				Assert.Null(UnitKit.HeldUnit(held, got[1].instance_id));
 				Assert.Equal(money - 3000, (int)player["game_money"]);
+
+				// The show ends on the unit's detail; a touch on it goes back to the evolution's list.
+				UnitKit.Open<MMUnitDetail>(h, "wait:1");
+				UnitKit.Open<MMUnitEvoBase>(h, "click:m_Bg");
 			}
 		}
 
@@ -79,7 +83,7 @@ namespace Game.Tests
 				UnitKit.UserWithMaster(h);
 				h.Server.SendPresent(ClientData.m_ComPlayerData.user_id, 1, 10000, 0, "gold");
 				// A Knight+ at its last level needs 80 points (three Evolution Books) and 8000 gold.
-				List<MasterDataRTD.UnitData> got = UnitKit.Give(h, 17265, 40, 30002, 1, 30002, 1, 30002, 1);
+				List<MasterDataRTD.UnitData> got = UnitKit.Present(h, 17265, 40, 30002, 1, 30002, 1, 30002, 1);
 				List<ulong> materials = new List<ulong> { got[1].instance_id, got[2].instance_id, got[3].instance_id };
 
 				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.UltimateEvolve(got[0].instance_id, materials, attribute)));

@@ -15,7 +15,7 @@ namespace Game.Tests
 			{
 				UnitKit.UserWithMaster(h);
 				// A Knight, a Life Crystal and a Power Crystal.
-				List<MasterDataRTD.UnitData> got = UnitKit.Give(h, 17264, 1, 30003, 1, 30004, 1);
+				List<MasterDataRTD.UnitData> got = UnitKit.Present(h, 17264, 1, 30003, 1, 30004, 1);
 				MasterDataRTD.UnitData knight = got[0];
 				int hp = knight.hp, attack = knight.attack;
 				int money = ClientData.m_ComPlayerData.game_money;

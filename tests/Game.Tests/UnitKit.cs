@@ -10,21 +10,38 @@ namespace Game.Tests
 	static class UnitKit
 	{
 		/// <summary>
-		/// Units (id, level pairs) sent by the staff to the present box, the box opened (with what else it holds) and the
-		/// unit list fetched again; gives the new units as ClientData holds them, in the order given.
+		/// Units (id, level pairs) sent by the staff to the present box, and the box opened by input in the main menu (with
+		/// what else it holds); gives the new units as ClientData holds them, in the order given.
 		/// </summary>
 		public static List<MasterDataRTD.UnitData> Give(GameHarness h, params int[] idLevel)
+		{
+			return Opened(h, idLevel, () =>
+			{
+				// The Etc menu's present box: each present's receive button, then the dialog's; the box goes back when empty.
+				Open<MMEtcPresent>(h, "click:m_TabColliders5,click:Button_01_present");
+				h.Play(ClientData.m_Presents.Count + "*click:000/Button_cnf+click:DialogButton2/ButtonOK");
+				h.RunUntil(() => ClientData.m_Presents.Count == 0 && MainMenu.Instance.IsMenuChangeEnable(), "the present box emptied");
+			});
+		}
+
+		/// <summary>The units sent by the staff and the box opened by the game's calls, for the rule tests outside the menu.</summary>
+		public static List<MasterDataRTD.UnitData> Present(GameHarness h, params int[] idLevel)
+		{
+			return Opened(h, idLevel, () =>
+			{
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetPresents()));
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.OpenPresent(ClientData.m_Presents.ConvertAll(p => p.serial_number).ToArray())));
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetUnits()));
+			});
+		}
+
+		static List<MasterDataRTD.UnitData> Opened(GameHarness h, int[] idLevel, System.Action open)
 		{
 			HashSet<ulong> before = new HashSet<ulong>();
 			foreach (MasterDataRTD.UnitData u in ClientData.m_PlayerUnits) before.Add(u.instance_id);
 			uint user = ClientData.m_ComPlayerData.user_id;
 			for (int i = 0; i < idLevel.Length; i += 2) h.Server.SendPresent(user, 4, idLevel[i], idLevel[i + 1], "unit");
-			// TODO(issue 17): the present box opened by input (the Etc menu's present button) once the Etc menu is there.
-			Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetPresents()));
-			List<ulong> serials = new List<ulong>();
-			foreach (PresentData p in ClientData.m_Presents) serials.Add(p.serial_number);
-			Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.OpenPresent(serials.ToArray())));
-			Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetUnits()));
+			open();
 			List<MasterDataRTD.UnitData> opened = ClientData.m_PlayerUnits.FindAll(u => !before.Contains(u.instance_id));
 			// In the order given (the server numbers the units as it opens the presents); the box may hold other units.
 			opened.Sort((a, b) => a.instance_id.CompareTo(b.instance_id));
@@ -51,17 +68,14 @@ namespace Game.Tests
 		public static void UnitMenu(GameHarness h)
 		{
 			bool first = SaveDataManager.Tutorial_Union == 0;
-			// TODO(issue 17): "click:m_TabColliders1" once the tab bar is in the scene.
-			h.RunUntil(() => { MainMenu.Instance.ClickTabbar_Unit(); return MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.UNIT_MENU; }, "the unit menu");
+			Open<MMUnitMenu>(h, "click:m_TabColliders1");
 			if (first) h.Play("click:DialogButton1/ButtonOK");
 		}
 
 		/// <summary>The gacha tab of the main menu pressed: the gacha menu, ready for input.</summary>
 		public static MMGachaMenu GachaMenu(GameHarness h)
 		{
-			// TODO(issue 17): "click:m_TabColliders3" once the tab bar is in the scene.
-			h.RunUntil(() => { MainMenu.Instance.ClickTabbar_Gacha(); return MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.GACHA_MENU; }, "the gacha menu");
-			return Open<MMGachaMenu>(h, "wait:1");
+			return Open<MMGachaMenu>(h, "click:m_TabColliders3");
 		}
 
 		/// <summary>A button of the unit menu (or another screen) pressed, then the screen it opens, ready for input.</summary>
@@ -85,6 +99,14 @@ namespace Game.Tests
 		public static string Row(MasterDataRTD.UnitData unit)
 		{
 			return "m_UnitList/" + ClientData.m_PlayerUnitsSort.IndexOf(unit).ToString("000");
+		}
+
+		/// <summary>What keeps the main menu from a menu change, for a failure's message.</summary>
+		public static string State()
+		{
+			string r = "mode " + MainMenu.Instance.m_MenuMode + " chg " + MainMenu.Instance.mb_ChangeEnable + " first " + MainMenu.m_FirstDownload + " talk " + (UITalkManager.Instance == null ? "-" : UITalkManager.Instance.IsEnd().ToString()) + " close " + UIMenuCtrl.m_CloseMenuCount + " open " + UIMenuCtrl.m_OpenMenuCount + " fx " + ResidentManager.Instance.isEffectEnd + " com " + ComManager.IsEnd();
+			foreach (UIMenuCtrl c in MainMenu.Instance.m_MenuCtrls) r += "\n " + c.GetType().Name + " act " + c.menuActive + " self " + c.gameObject.activeSelf + " cr " + c.closeRequest + " or " + c.openRequest + " wc " + c.waitClose;
+			return r;
 		}
 
 		/// <summary>
