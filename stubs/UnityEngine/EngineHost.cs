@@ -31,12 +31,14 @@ namespace UnityEngine
 		// Exceptions thrown by the game's scripts and coroutines (Unity logs them and goes on).
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 
-		// One frame: pending Starts, Update, coroutines, LateUpdate, end-of-frame coroutines, the destroy queue,
-		// pending level loads, then game time advances by FrameTime. While a WWW request is on its way the frame
-		// first waits for it up to FrameTime of real time, so game time does not run ahead of the network.
+		// One frame: the return from a URL opened, pending Starts, Update, coroutines, LateUpdate, end-of-frame
+		// coroutines, the destroy queue, pending level loads, then game time advances by FrameTime. While a WWW request
+		// is on its way the frame first waits for it up to FrameTime of real time, so game time does not run ahead of the
+		// network.
 		public static void RunFrame()
 		{
 			WWW.WaitForAny(FrameTime);
+			Application.ProcessReturn();
 			Input.BeginFrame();
 			Engine.RunStarts();
 			Engine.RunUpdate("Update");
@@ -75,6 +77,16 @@ namespace UnityEngine
 		{
 			Input.Enqueue(true, position, fingers);
 			Input.Enqueue(false, position, fingers);
+		}
+
+		// A drag: touched at from (Began), moved towards to by at most 20 pixels a frame (Moved), let go at to (Ended).
+		public static void Drag(Vector2 from, Vector2 to)
+		{
+			float dx = to.x - from.x, dy = to.y - from.y;
+			int steps = (int)System.Math.Ceiling(System.Math.Sqrt(dx * dx + dy * dy) / 20.0);
+			Input.Enqueue(true, from, 1);
+			for (int i = 1; i <= steps; i++) Input.EnqueueMove(new Vector2(from.x + dx * i / steps, from.y + dy * i / steps));
+			Input.Enqueue(false, to, 1);
 		}
 
 		// A key held (true) or released (false) from the next frame on.

@@ -232,6 +232,16 @@ namespace Game.Tests
 			// last lesson opened the accessories, tutorial flag 15).
 			Api("notify_tutorial_progress", new JsonObject { ["user_type"] = 1, ["tutorial_no"] = (int)GlobalDefines.E_TUTO_NEW_500.COMPLEAT }, ServerSession());
 			Api("save_tutorial_flags", new JsonObject { ["flag_no"] = 15 }, ServerSession());
+			StartAgain();
+			return ClientData.m_ComPlayerData.user_id;
+		}
+
+		/// <summary>
+		/// A new start of the program on the same data folder (Restart), from the title into the main menu by input, the
+		/// day's login bonus closed, ready for a change; the server's log cleared.
+		/// </summary>
+		public void StartAgain()
+		{
 			Restart();
 			Play("wait:60,tap,scene:MainMenu");
 			RunUntil(() => MainMenu.Instance != null && ((MainMenu.Instance.IsMenuChangeEnable() && MainMenu.Instance.m_MenuMode != UIMainMenu.MENU_MODE.LOGIN) || GameObject.Find("m_UILoginBonusDialog") != null), "the main menu or the login bonus");
@@ -239,7 +249,6 @@ namespace Game.Tests
 			RunUntil(() => UIMenuCtrl.m_Initialized && MainMenu.Instance.m_MenuMode != UIMainMenu.MENU_MODE.LOGIN && MainMenu.Instance.IsMenuChangeEnable() && ComManager.IsEnd()
 				&& UIMenuCtrl.m_OpenMenuCount == 0 && UIMenuCtrl.m_CloseMenuCount == 0, "the main menu ready for a change");
 			TakeServerLog();
-			return ClientData.m_ComPlayerData.user_id;
 		}
 
 		static void Expect(PROC_CODE code, string what)
