@@ -65,7 +65,7 @@ namespace Game.Tests
 			using (GameHarness h = new GameHarness())
 			{
 				UnitKit.UserWithMaster(h);
-				List<UnitData> got = UnitKit.Give(h, 17264, 1, material, level);
+				List<UnitData> got = UnitKit.Present(h, 17264, 1, material, level);
 				UnitSelector selector = new UnitSelector();
 				selector.SetupFromUnits(6, got[0], new[] { got[1], null, null, null, null, null });
 				int exp = selector.GetUnitUnionExp();
@@ -98,7 +98,7 @@ namespace Game.Tests
 				give[0] = baseId;
 				give[1] = level;
 				for (int i = 0; i < count; i++) { give[2 + 2 * i] = material; give[3 + 2 * i] = 1; }
-				List<UnitData> got = UnitKit.Give(h, give);
+				List<UnitData> got = UnitKit.Present(h, give);
 				UnitData baseUnit = got[0];
 				UnitData[] materials = got.GetRange(1, count).ToArray();
 				// The four material slots of the evolution screen.
