@@ -10,8 +10,9 @@ using MENU_MODE = UIMainMenu.MENU_MODE;
 
 namespace Game.Tests
 {
-	// Jobs of the gacha on MMGachaMenu and MMGachaCommon: a draw bought with quartz, one with friend points (buy_gacha), the
-	// ten draws refused for too few quartz; the rules the client picks a gacha by.
+	// Jobs of the gacha on MMGachaMenu and MMGachaCommon: a draw bought with quartz, one with friend points (buy_gacha), ten
+	// with friend points shown on Dialog_GetUnits (buy_gacha_special), ten refused for too few quartz; the rules the client
+	// picks a gacha by.
 	public class GachaTests
 	{
 		const int FriendGacha = 1, RareGacha = 2, RareGacha10 = 3, PastGacha = 4, FriendGacha10 = 5;
@@ -61,6 +62,39 @@ namespace Game.Tests
 				List<ulong> held = ServerUnits(h).Select(u => (ulong)u["instance_id"]).ToList();
 				Assert.Contains(got.instance_id, held);
 				Assert.Contains(second.instance_id, held);
+			}
+		}
+
+		[Fact]
+		public void TenDrawsForFriendPointsShowTheirUnitsOnTheGetUnitsDialog()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				ShopSteps.StartWith(h, "friend_point", 2300);
+				h.NewPlayer();
+				UnitKit.GachaMenu(h);
+				h.TakeServerLog();
+
+				// The points' dialog offers one draw (OK) or ten (its other button); then the confirmation and the crane.
+				h.Play("click:m_ButtonOriginal_00,click:DialogButton2/ButtonCancel,click:DialogButton1T3/ButtonOK");
+				Assert.Equal("buy_gacha_special 1000", Assert.Single(UnitKit.Served(h, "buy_gacha_special"), l => l.StartsWith("buy_")));
+				UnitData[] ten = Assert.Single(ClientData.m_GachaGetUnits).m_GetUnits;
+				Assert.Equal(10, ten.Length);
+				Assert.All(ten, u => Assert.Contains(u.unit_id, FriendUnits));
+				// The books open one by one; a unit new to the player shows its detail first, which a touch closes.
+				h.Play("click:Button_start");
+				GameObject ok = null;
+				h.RunUntil(() =>
+				{
+					if (MainMenu.Instance.m_MenuMode == MENU_MODE.UNIT_DETAIL && ShopSteps.Screen<MMUnitDetail>().menuActive) h.Play("click:m_Bg");
+					ok = GameObject.Find("m_Dialog_GetUnits/ButtonOK");
+					return ok != null;
+				}, "the get units dialog's OK");
+				Assert.Equal(10, Array.FindAll(ShopSteps.Screen<MMGachaCommon>().GetComponentsInChildren<SellUnitIcon>(), i => i.gameObject.activeInHierarchy).Length);
+				h.Play("click:m_Dialog_GetUnits/ButtonOK,click:DialogButton1/ButtonOK");
+				Assert.Equal(2300 - ClientData.GetGachaItemMasterRecordByID(FriendGacha10).price, ClientData.m_ComPlayerData.friend_point);
+				List<ulong> held = ServerUnits(h).Select(u => (ulong)u["instance_id"]).ToList();
+				Assert.All(ten, u => Assert.Contains(u.instance_id, held));
 			}
 		}
 

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Selling units on MMUnitSell and its Dialog_Sell (sale_unit).
+	// Selling units on MMUnitSell and its Dialog_Sell (sale_unit); the over-the-limit screen that leads there.
 	public class SellTests
 	{
 		[Fact]
@@ -44,6 +44,24 @@ namespace Game.Tests
 				Assert.Equal(ClientData.m_PlayerUnits.Count, ((JsonArray)held["units"]).Count);
 				Assert.Null(UnitKit.HeldUnit(held, got[0].instance_id));
 				Assert.NotNull(UnitKit.HeldUnit(held, leader.instance_id));
+			}
+		}
+
+		/// <summary>
+		/// A box of one unit: the first run's book takes it over its limit, and the main menu opens on the over-the-limit
+		/// screen (MMUnitOver), whose dialog offers more room, a fusion or a sale; the sale leads to the sell screen.
+		/// </summary>
+		[Fact]
+		public void ABoxOverItsLimitShowsTheOverScreenWhichLeadsToTheSale()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				ShopSteps.StartWith(h, "max_unit", 1);
+				h.NewPlayer();
+				Assert.True(ClientData.m_PlayerUnits.Count > ClientData.m_ComPlayerData.max_unit);
+				MMUnitOver over = ShopSteps.Screen<MMUnitOver>();
+				h.RunUntil(() => over.menuActive && GameHarness.Shown(DlgType.Button3) != null, "the over-the-limit screen and its dialog");
+				UnitKit.Open<MMUnitSell>(h, "click:DialogButton3/Button3");
 			}
 		}
 	}
