@@ -37,27 +37,34 @@ namespace Game.Tests
 			using (GameHarness h = new GameHarness())
 			{
 				Other bob = NewOther(h, "Bob");
-				JsonObject spare = null;
 				uint me = ToMainMenu(h, id =>
 				{
 					Call(h, bob, "send_friend_request", new JsonObject { ["friend_user_id"] = id.ToString() });
-					string session = h.ServerSession();
-					h.Api("accept_friend_request", new JsonObject { ["friend_user_id"] = new JsonArray(bob.Id) }, session);
-					spare = Draw(h, session);
+					h.Api("accept_friend_request", new JsonObject { ["friend_user_id"] = new JsonArray(bob.Id) }, h.ServerSession());
+					h.Server.SendPresent(id, 4, 20001, 1, "A drake");
 				});
-				ulong unit = (ulong)spare["instance_id"];
-				Assert.Contains(ClientData.m_PlayerUnits, u => u.instance_id == unit);
+				// The staff's unit taken from the box: a spare to give.
+				ShopSteps.Play(h, "click:" + OpenBox(h, p => p.message == "A drake") + "/Button_cnf,click:DialogButton2/ButtonOK");
+				MasterDataRTD.UnitData spare = ClientData.m_PlayerUnits.Find(u => u.instance_id == ClientData.m_PresentUnit.instance_id);
+				Assert.Equal(20001, spare.unit_id);
 
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.SendPresent(ClientData.m_Friends[0].user_id, unit)));
+				// The friend's menu in the friend list: a present, the unit picked, confirmed.
+				ShopSteps.Play(h, "click:m_TabColliders4,click:Button_0_list");
+				ShopSteps.Play(h, "click:" + Row(ShopSteps.Screen<MMFriendList>(), bob.Id) + "/Button_01,click:DialogFriend/Button3");
+				Assert.Equal(MENU_MODE.FRIEND_LIST_SELECT_PRESENT, MainMenu.Instance.m_MenuMode);
+				h.TakeServerLog();
+				ShopSteps.Play(h, "click:" + UnitKit.Row(spare));
+				Assert.Equal(string.Format(GameText.Get("DLG_PRESENT"), "Bob", spare.master.name), ShopSteps.Open(DlgType.Button2).Messages[0].text);
+				ShopSteps.Play(h, "click:DialogButton2/ButtonOK");
 
 				Assert.Equal(new List<string> { "send_present 1000" }, h.TakeServerLog());
+				Assert.Equal(MENU_MODE.FRIEND_LIST, MainMenu.Instance.m_MenuMode);
 				JsonNode present = Assert.Single(ServerPresents(h, bob.Session));
 				Assert.Equal(me, (uint)present["send_user_id"]);
 				Assert.Equal(4, (int)present["present_type"]);
-				Assert.Equal((int)spare["unit_id"], (int)present["present_param_0"]);
-				Assert.DoesNotContain(unit, ServerUnits(h, h.ServerSession()));
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetUnits()));
-				Assert.DoesNotContain(ClientData.m_PlayerUnits, u => u.instance_id == unit);
+				Assert.Equal(20001, (int)present["present_param_0"]);
+				Assert.DoesNotContain(spare.instance_id, ServerUnits(h, h.ServerSession()));
+				Assert.DoesNotContain(ClientData.m_PlayerUnits, u => u.instance_id == spare.instance_id);
 			}
 		}
 
