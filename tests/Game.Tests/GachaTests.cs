@@ -98,6 +98,29 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>
+		/// The first run's result: the book of a unit new to the player opens on the gacha's screen (MMGachaCommon), then the
+		/// unit's detail, whose touch leads back to the result.
+		/// </summary>
+		[Fact]
+		public void AQuestsNewUnitIsShownOnTheGachaScreenAndTheResultGoesOn()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				UnityEngine.Random.seed = 1;
+				h.Play(GameHarness.FirstRun, 9000);
+				h.RunUntil(() =>
+				{
+					if (MainMenu.Instance.m_MenuMode == MENU_MODE.QUEST_RESULT) h.Play("tap,wait:20");
+					return MainMenu.Instance.m_MenuMode == MENU_MODE.UNIT_DETAIL && ShopSteps.Screen<MMUnitDetail>().menuActive;
+				}, "the new unit's detail");
+				Assert.Equal(MENU_MODE.GACHA_COMMON, MainMenu.m_BackMode);
+				Assert.True(MMGachaCommon.RESULT_MODE);
+				h.Play("click:m_Bg");
+				h.RunUntil(() => MainMenu.Instance.m_MenuMode == MENU_MODE.QUEST_RESULT, "the result again");
+			}
+		}
+
 		[Fact]
 		public void TenDrawsForTooFewQuartzAreRefusedAndTakeNothing()
 		{
