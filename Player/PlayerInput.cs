@@ -78,7 +78,9 @@ namespace Player
 				break;
 			case "drag":
 				float[] d = Array.ConvertAll(arg.Split(';'), v => float.Parse(v, CultureInfo.InvariantCulture));
-				EngineHost.Drag(new Vector2(d[0], d[1]), new Vector2(d[2], d[3]));
+				Vector2[] points = new Vector2[d.Length / 2];
+				for (int i = 0; i < points.Length; i++) points[i] = new Vector2(d[2 * i], d[2 * i + 1]);
+				EngineHost.Drag(points);
 				done = true;
 				break;
 			case "click":

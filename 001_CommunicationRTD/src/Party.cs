@@ -125,6 +125,7 @@ public static class Party
 		Soul = GetQuestSoul();
 
 		SetupMoveEnhance();
+		Singleton<UIIconManager>.Instance.InitIcon();
 
 		if (SaveDataManager.CheckGameRestoreActive() && SaveDataManager.m_GameRestore != null)
 		{

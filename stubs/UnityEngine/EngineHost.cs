@@ -79,14 +79,19 @@ namespace UnityEngine
 			Input.Enqueue(false, position, fingers);
 		}
 
-		// A drag: touched at from (Began), moved towards to by at most 20 pixels a frame (Moved), let go at to (Ended).
-		public static void Drag(Vector2 from, Vector2 to)
+		// A drag: touched at the first point (Began), moved along each leg to the next point by at most 20 pixels a frame
+		// (Moved), let go at the last (Ended).
+		public static void Drag(params Vector2[] points)
 		{
-			float dx = to.x - from.x, dy = to.y - from.y;
-			int steps = (int)System.Math.Ceiling(System.Math.Sqrt(dx * dx + dy * dy) / 20.0);
-			Input.Enqueue(true, from, 1);
-			for (int i = 1; i <= steps; i++) Input.EnqueueMove(new Vector2(from.x + dx * i / steps, from.y + dy * i / steps));
-			Input.Enqueue(false, to, 1);
+			Input.Enqueue(true, points[0], 1);
+			for (int leg = 1; leg < points.Length; leg++)
+			{
+				Vector2 from = points[leg - 1];
+				float dx = points[leg].x - from.x, dy = points[leg].y - from.y;
+				int steps = (int)System.Math.Ceiling(System.Math.Sqrt(dx * dx + dy * dy) / 20.0);
+				for (int i = 1; i <= steps; i++) Input.EnqueueMove(new Vector2(from.x + dx * i / steps, from.y + dy * i / steps));
+			}
+			Input.Enqueue(false, points[points.Length - 1], 1);
 		}
 
 		// A key held (true) or released (false) from the next frame on.
