@@ -13,6 +13,61 @@ namespace Game.Tests
 	// by quitting the program and resumed by the next start.
 	public class BattleTests
 	{
+		static JsonObject ServerUser(GameHarness h)
+		{
+			return (JsonObject)h.Api("auth_user", new JsonObject { ["uuid"] = SaveDataManager.m_UUID })["result"];
+		}
+
+		// The Green Meadow played to its clear: taps along the road, drags along the panels in the fights, and in a fight the
+		// leader's skill from its icon and the skill dialog's OK. The won quest goes to the main menu, whose result screen
+		// sends the clear (clear_quest3) and shows its pages, the first clear's reward and the helper's dialog, then the map.
+		[Fact]
+		public void ABattleIsPlayedWithAnActiveSkillToItsClearAndItsResultPages()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				QuestScreens.EnterBattle(h);
+				int money = ClientData.m_ComPlayerData.game_money, quartz = ClientData.m_ComPlayerData.free_paid_point;
+				h.TakeServerLog();
+
+				// Single panels (a chain of one costs no soul) up to a fight with the soul the leader's skill (Slash, a blow
+				// to the enemy) costs; then the leader's icon and the skill dialog's OK.
+				int cost = ActiveSkillManager.GetCorrectedSkillSoul(Party.PartyUnit[0].CharaData.m_AsMaster);
+				QuestScreens.Fight(h, () => !SelectPanelManager.Instance.IsFieldMode() && SelectPanelManager.Instance.CanSelect() && Party.Soul >= cost
+					&& EnemyManager.Instance.GetCurrentEnemy() != null, "tap:80;72");
+				Enemy enemy = EnemyManager.Instance.GetCurrentEnemy();
+				int soul = Party.Soul, life = enemy.Life;
+				h.Play("click:UIIconManager/m_CharaIcon_40,click:ActiveSkillManager/Dialog/ButtonOK");
+				h.RunUntil(() => enemy.Life < life, "the skill's blow");
+				Assert.Equal(soul - cost, Party.Soul);
+
+				QuestScreens.Fight(h, () => QuestScreens.InState(GameState.GameStateGameClear));
+				h.Play("click:DialogButton1/ButtonOK,scene:MainMenu");
+				h.RunUntil(() => h.TakeServerLog().Contains("clear_quest3 1000"), "the result's clear_quest3");
+				h.RunUntil(ComManager.IsEnd, "the clear's answer");
+				Assert.Equal(UIMainMenu.MENU_MODE.QUEST_RESULT, MainMenu.Instance.m_MenuMode);
+				Assert.True(ClientData.GetQuestClearFlag(ClientData.GetQuestMaster(10001).flag_no));
+
+				// The pages (unit exp, the quest's exp, money and books), a tap each; a book of a unit new to the player shows
+				// the unit, whose detail goes back on a touch of its background. Then the first clear's reward, and the helper's
+				// dialog: a friend request to the helper, told.
+				for (int i = 0; i < 30 && GameObject.Find("m_DialogReward/ButtonOK") == null; i++)
+				{
+					h.Play((MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.UNIT_DETAIL ? "click:MMUnitDetail/m_Bg" : "tap") + ",wait:30");
+				}
+				h.Play("click:m_DialogReward/ButtonOK,click:m_HelpersDialog/ButtonOK,click:m_FriendsDialog/ButtonOK");
+				QuestScreens.Wait<MMFieldMap>(h, UIMainMenu.MENU_MODE.FIELD_MAP);
+				Assert.Contains("send_friend_request 1000", h.TakeServerLog());
+				// The first clear's reward, a quartz, and the quest's gains, on both sides.
+				JsonObject user = ServerUser(h);
+				Assert.Equal(quartz + 1, (int)user["free_paid_point"]);
+				Assert.Equal(quartz + 1, ClientData.m_ComPlayerData.free_paid_point);
+				Assert.True((int)user["game_money"] > money);
+				Assert.Equal((int)user["game_money"], ClientData.m_ComPlayerData.game_money);
+				Assert.Equal((int)user["exp"], ClientData.m_ComPlayerData.exp);
+			}
+		}
+
 		// The first run's tutorial battle as the player plays it: the starter unit and name, then on the battle scene a tap
 		// on the panel the tutorial points at (the top row's right end) and the tutorial's OK, again and again up to the
 		// boss, whose fall clears the quest; then the tips dialog, and the main menu's result. The panels' roads are random
@@ -126,6 +181,29 @@ namespace Game.Tests
 				Assert.False(ClientData.m_BattleWin);
 				// The run is over: the server has no quest in progress.
 				Assert.Empty((JsonArray)h.Api("get_quest_info", new JsonObject(), h.ServerSession())["result"]);
+			}
+		}
+
+		// On blank art the battle plays to its clear: the party takes a chest the road leads over, and guards the enemies'
+		// blows (its guard chance raised each turn, as a super defence skill raises it; no unit here has one), each guard
+		// with its effect, its sign and its text.
+		[Fact]
+		public void ABattleWithGuardsAndChestsPlaysToItsClear()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				QuestScreens.EnterBattle(h);
+				QuestScreens.Fight(h, () =>
+				{
+					Party.SuperDefenceSupport = 100;
+					return QuestScreens.InState(GameState.GameStateGameClear);
+				});
+
+				Assert.Empty(EngineHost.Exceptions);
+				Assert.True(BattleManager.Instance.m_BattleChallengeData.m_ChallengeData.TreasureCount > 0);
+				// Every blow guarded: the party never lost life.
+				Assert.False(BattleManager.Instance.m_BattleChallengeData.m_ChallengeData.Damage);
+				Assert.Equal(Party.MaxLife, Party.Life);
 			}
 		}
 	}

@@ -6,14 +6,15 @@ using CommunicationRTD;
 using MasterDataRTD;
 using UnityEngine;
 using Xunit;
+using MENU_MODE = UIMainMenu.MENU_MODE;
 
 namespace Game.Tests
 {
-	// Jobs of the gacha: a draw bought with quartz (buy_gacha), ten bought with friend points (buy_gacha_special), and the
-	// rules the client picks a gacha by.
+	// Jobs of the gacha on MMGachaMenu and MMGachaCommon: a draw bought with quartz, one with friend points (buy_gacha), the
+	// ten draws refused for too few quartz; the rules the client picks a gacha by.
 	public class GachaTests
 	{
-		const int RareGacha = 2, RareGacha10 = 3, PastGacha = 4, FriendGacha10 = 5;
+		const int FriendGacha = 1, RareGacha = 2, RareGacha10 = 3, PastGacha = 4, FriendGacha10 = 5;
 		static readonly int[] RareUnits = { 20001, 20002, 20003, 20004 };
 		static readonly int[] FriendUnits = { 30001, 30002, 20004 };
 
@@ -23,37 +24,43 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ADrawForQuartzAndTenForFriendPointsBringTheirUnits()
+		public void ADrawForQuartzAndOneForFriendPointsBringTheirUnits()
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ShopSteps.StartWith(h, "friend_point", 2300);
-				ShopSteps.ToMainMenu(h);
+				h.NewPlayer();
+				int quartz = ClientData.m_ComPlayerData.total_paid_point, points = ClientData.m_ComPlayerData.friend_point;
 				GachaItemMaster rare = ClientData.GetGachaItemMasterRecordByID(RareGacha);
-				GachaItemMaster friend10 = ClientData.GetGachaItemMasterRecordByID(FriendGacha10);
+				GachaItemMaster friend = ClientData.GetGachaItemMasterRecordByID(FriendGacha);
+				UnitKit.GachaMenu(h);
+				h.TakeServerLog();
 
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.BuyGacha(rare.id)));
-				Assert.Equal(10 - rare.price, ClientData.m_ComPlayerData.total_paid_point);
+				// The rare gacha: its confirmation, then a touch (once its prompt shows, after the fade) draws the book; the new
+				// unit's detail ends the show.
+				h.Play("click:m_ButtonOriginal_05,click:DialogButton1T3/ButtonOK");
+				Assert.Equal(new List<string> { "buy_gacha 1000" }, UnitKit.Served(h, "buy_gacha"));
 				UnitData got = Assert.Single(Assert.Single(ClientData.m_GachaGetUnits).m_GetUnits);
+				UnitKit.Open<MMUnitDetail>(h, "wait:60,tap");
+				Assert.Equal(got.master.name, ShopSteps.Screen<MMUnitDetail>().m_LabelUnitName.text);
 				Assert.Contains(got.unit_id, RareUnits);
-				Assert.Equal(got.unit_id, got.master.id);
+				Assert.Equal(quartz - rare.price, ClientData.m_ComPlayerData.total_paid_point);
 
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.BuyGacha_10(friend10.id)));
-				Assert.Equal(2300 - friend10.price, ClientData.m_ComPlayerData.friend_point);
-				Assert.Equal(10 - rare.price, ClientData.m_ComPlayerData.total_paid_point);
-				UnitData[] ten = Assert.Single(ClientData.m_GachaGetUnits).m_GetUnits;
-				Assert.Equal(10, ten.Length);
-				Assert.All(ten, u => Assert.Contains(u.unit_id, FriendUnits));
-				Assert.Equal(new List<string> { "buy_gacha 1000", "buy_gacha_special 1000" }, h.TakeServerLog());
+				// The friend gacha: its points' notice and confirmation, then the crane's start button.
+				UnitKit.GachaMenu(h);
+				h.Play("click:m_ButtonOriginal_00,click:DialogButton1T3/ButtonOK,click:DialogStory/ButtonOK");
+				Assert.Equal("buy_gacha 1000", Assert.Single(UnitKit.Served(h, "buy_gacha"), l => l.StartsWith("buy_gacha")));
+				UnitData second = Assert.Single(Assert.Single(ClientData.m_GachaGetUnits).m_GetUnits);
+				UnitKit.Open<MMUnitDetail>(h, "click:Button_start");
+				Assert.Contains(second.unit_id, FriendUnits);
+				Assert.Equal(points - friend.price, ClientData.m_ComPlayerData.friend_point);
 
-				// The server holds the starter, the rare draw and the ten, by the instances the client was shown.
+				// The server holds both units, by the instances the client was shown, and took the quartz and the points.
 				JsonObject user = ShopSteps.ServerUser(h);
-				Assert.Equal(10 - rare.price, (int)user["total_paid_point"]);
-				Assert.Equal(2300 - friend10.price, (int)user["friend_point"]);
+				Assert.Equal(quartz - rare.price, (int)user["total_paid_point"]);
+				Assert.Equal(points - friend.price, (int)user["friend_point"]);
 				List<ulong> held = ServerUnits(h).Select(u => (ulong)u["instance_id"]).ToList();
-				Assert.Equal(12, held.Count);
 				Assert.Contains(got.instance_id, held);
-				Assert.All(ten, u => Assert.Contains(u.instance_id, held));
+				Assert.Contains(second.instance_id, held);
 			}
 		}
 
@@ -62,23 +69,22 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ShopSteps.ToMainMenu(h);
-				GachaItemMaster rare10 = ClientData.GetGachaItemMasterRecordByID(RareGacha10);
-				Assert.True(rare10.price > ClientData.m_ComPlayerData.total_paid_point);
+				h.NewPlayer();
+				int quartz = ClientData.m_ComPlayerData.total_paid_point;
+				Assert.True(ClientData.GetGachaItemMasterRecordByID(RareGacha10).price > quartz);
 				GachaGetUnitDatas[] shown = ClientData.m_GachaGetUnits;
+				UnitKit.GachaMenu(h);
+				h.TakeServerLog();
 
-				h.Start(ComManager.Instance.BuyGacha(rare10.id));
-				h.RunUntil(() => GameHarness.Shown(DlgType.NetError) != null, "the error dialog");
-				// PAID_POINT_NOT_ENOUGH is an error the client does not recover from: its code is shown, then the title.
-				Assert.Equal(PROC_CODE.ERROR, ComManager.m_LastError);
-				Assert.Equal("2101", ComManager.m_DisplayErrorCode);
+				// The menu's buttons: _00 the friend gacha, _05 the rare gacha, _06 its ten draws.
+				h.Play("click:m_ButtonOriginal_06");
+				h.RunUntil(() => GameHarness.Shown(DlgType.Button1) != null, "the refusal");
+				Assert.Equal(MENU_MODE.GACHA_COMMON, MainMenu.Instance.m_MenuMode);
+				h.RunFrames(30);
+				Assert.DoesNotContain(h.TakeServerLog(), l => l.StartsWith("buy_gacha"));
 				Assert.Same(shown, ClientData.m_GachaGetUnits);
-				Assert.Equal(10, ClientData.m_ComPlayerData.total_paid_point);
-				h.Play("click:DialogNetError/ButtonOK");
-				h.RunUntil(() => Application.loadedLevelName == "TitleMenu" && ComManager.IsEnd(), "the title");
-
-				Assert.Equal(10, (int)ShopSteps.ServerUser(h)["total_paid_point"]);
-				Assert.Single(ServerUnits(h));
+				Assert.Equal(quartz, ClientData.m_ComPlayerData.total_paid_point);
+				Assert.Equal(quartz, (int)ShopSteps.ServerUser(h)["total_paid_point"]);
 			}
 		}
 

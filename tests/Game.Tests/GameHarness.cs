@@ -93,6 +93,7 @@ namespace Game.Tests
 			ClientData.m_useLastEventList = false;
 			MainMenu.m_SelectedQuest = null;
 			MainMenu.m_HelperData = null;
+			MMGachaCommon.EVOLUSION_MODE = false;
 			ClientData.m_ExtLife.InitPram();
 			ClientData.m_ExtAttack.InitPram();
 			ClientData.m_ExtHeal.InitPram();
@@ -100,9 +101,11 @@ namespace Game.Tests
 			if (ClientData.m_PlayerUnits != null) ClientData.m_PlayerUnits.Clear();
 			ClientData.m_UnitParty.Clear();
 			ClientData.m_PartyInfo = null;
+			MMGachaCommon.RESULT_MODE = false;
 			UIMenuCtrl.m_CloseMenuCount = 0;
 			UIMenuCtrl.m_OpenMenuCount = 0;
 			UIMenuCtrl.m_Initialized = false;
+			PlayGameServices.signOut();
 		}
 
 		public void Dispose()
@@ -227,8 +230,10 @@ namespace Game.Tests
 			UnityEngine.Random.seed = 1;
 			Play(FirstRun, 9000);
 			RunUntil(() => TakeServerLog().Contains("clear_quest3 1000"), "the first run's clear_quest3");
-			// TODO(tutorial): the rest of the new-player tutorial by input; until then the server is told it is done.
+			// TODO(tutorial): the rest of the new-player tutorial by input; until then the server is told it is done (and that its
+			// last lesson opened the accessories, tutorial flag 15).
 			Api("notify_tutorial_progress", new JsonObject { ["user_type"] = 1, ["tutorial_no"] = (int)GlobalDefines.E_TUTO_NEW_500.COMPLEAT }, ServerSession());
+			Api("save_tutorial_flags", new JsonObject { ["flag_no"] = 15 }, ServerSession());
 			StartAgain();
 			return ClientData.m_ComPlayerData.user_id;
 		}

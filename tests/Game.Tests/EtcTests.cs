@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+using MENU_MODE = UIMainMenu.MENU_MODE;
+
+namespace Game.Tests
+{
+	// The Etc menu's change-name and Google+ screens as a player past the tutorial reaches them (the Etc tab, then the
+	// menu's buttons). Its pages and the transfer: MainMenuTests, TransferTests.
+	public class EtcTests
+	{
+		static string Label(string name)
+		{
+			return GameObject.Find(name).GetComponent<UILabel>().text;
+		}
+
+		[Fact]
+		public void APlayerChangesItsNameAfterAnEmptyAndAnNgName()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				h.NewPlayer();
+				ShopSteps.Play(h, "click:m_TabColliders5,click:Button_05_change_name");
+				Assert.Equal(GameText.Get("MT_ETC_CHANGE_NAME"), Label("m_TitleLabel"));
+
+				// An empty name is refused before it is sent, a name the server refuses after; the name stays.
+				ShopSteps.Play(h, "click:MMEtcChangeName/m_Btn");
+				Assert.Equal(GameText.Get("INST_NAME_ERROR"), GameHarness.Shown(DlgType.Button1).Messages[0].text);
+				ShopSteps.Play(h, "click:DialogButton1/ButtonOK,text:<Player>,click:MMEtcChangeName/m_Btn");
+				Assert.Equal(GameText.Get("ER_NG_NAME"), GameHarness.Shown(DlgType.Button1).Messages[0].text);
+				Assert.Equal(new List<string> { "change_user_name 2002" }, h.TakeServerLog());
+				Assert.Equal("Player1", Label("Label_username"));
+
+				ShopSteps.Play(h, "click:DialogButton1/ButtonOK,text:Renamed,click:MMEtcChangeName/m_Btn");
+
+				Assert.Equal(new List<string> { "change_user_name 1000" }, h.TakeServerLog());
+				Assert.Equal(MENU_MODE.ETC_MENU, MainMenu.Instance.m_MenuMode);
+				Assert.Equal("Renamed", Label("Label_username"));
+				Assert.Equal("Renamed", (string)ShopSteps.ServerUser(h)["user_name"]);
+			}
+		}
+
+		[Fact]
+		public void TheGooglePlusScreenOpensForASignedInPlayerAndSignsOut()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				h.NewPlayer();
+				// Not signed in to Play Games: the Etc menu offers no Google+ button.
+				ShopSteps.Play(h, "click:m_TabColliders5");
+				Assert.Null(GameObject.Find("Button_06_google_plus"));
+
+				PlayGameServices.SignInForTest();
+				ShopSteps.Play(h, "click:m_TabColliders0,click:m_TabColliders5,click:Button_06_google_plus");
+				Assert.Equal(GameText.Get("MT_ETC_GOOGLE_PLUS"), Label("m_TitleLabel"));
+				ShopSteps.Play(h, "click:Button_achievement,click:Button_leaderboard,click:Button_signout,click:m_BackButton");
+
+				Assert.False(PlayGameServices.isSignedIn());
+				Assert.Equal(MENU_MODE.ETC_MENU, MainMenu.Instance.m_MenuMode);
+				Assert.Null(GameObject.Find("Button_06_google_plus"));
+				Assert.Empty(h.TakeServerLog());
+			}
+		}
+	}
+}
