@@ -127,33 +127,34 @@ namespace Game.Tests
 			}
 		}
 
-		// A game over, told to the server (which keeps the quest open), opens the continue panel. Continuing pays the server its
-		// quartz, fills the party's life and goes on with the battle; at the next game over, giving up tells the server again,
-		// which ends the quest, and goes to the main menu.
+		// The caravan's quest (the field map's event, its boss the Bandit Lord) played with single panels: the party falls and
+		// the game over, told to the server (which keeps the quest open), opens the continue panel. Continuing pays the
+		// server a quartz, fills the party's life and goes on with the battle; at the next fall giving up tells the server
+		// again, which ends the quest, and goes to the main menu.
 		[Fact]
 		public void AGameOverIsContinuedForQuartzOrGivenUp()
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				QuestScreens.EnterBattle(h);
+				h.NewPlayer();
+				h.Play("click:FieldIcon_00_1,wait:60,click:event_icon_02(01),click:UIMapEventDialog/m_ButtonOK");
+				h.Play(QuestScreens.Row(h, 10005) + "," + QuestScreens.HelperAndStart);
+				Assert.Equal(PROC_CODE.OK, QuestScreens.StartQuest(h));
 				int quartz = ClientData.m_ComPlayerData.paid_point + ClientData.m_ComPlayerData.free_paid_point;
 
-				// The party falls: BattleManager tells the server of the game over, which keeps the quest open for a continue.
-				Party.Life = 0;
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.NotifyGameoverRetire(Gameover_Retire_Factor.GAMEOVER)));
-				h.TakeServerLog();
-				StatusManager.Instance.CurrentGameState = GameState.GameStateGameOver;
+				QuestScreens.Fight(h, () => QuestScreens.InState(GameState.GameStateGameOver), "tap:80;72");
+				h.RunUntil(ComManager.IsEnd, "the game over told");
+				Assert.Contains("notify_gameover_retire 1000", h.TakeServerLog());
 				h.Play("click:PanelContinue/Button_continue");
-				h.RunUntil(() => Party.Life > 0, "the continue");
+				h.RunUntil(() => Party.Life > 0 && ComManager.IsEnd(), "the continue");
 
 				Assert.Equal(new List<string> { "continue_quest 1000" }, h.TakeServerLog());
 				Assert.Equal(Party.MaxLife, Party.Life);
 				Assert.Equal(quartz - 1, ClientData.m_ComPlayerData.paid_point + ClientData.m_ComPlayerData.free_paid_point);
-				Assert.NotEqual(GameState.GameStateGameOver, StatusManager.Instance.CurrentGameState);
 
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.NotifyGameoverRetire(Gameover_Retire_Factor.GAMEOVER)));
+				QuestScreens.Fight(h, () => QuestScreens.InState(GameState.GameStateGameOver), "tap:80;72");
+				h.RunUntil(ComManager.IsEnd, "the game over told");
 				h.TakeServerLog();
-				StatusManager.Instance.CurrentGameState = GameState.GameStateGameOver;
 				h.Play("click:PanelContinue/Button_giveup,scene:MainMenu");
 
 				Assert.Equal("notify_gameover_retire 1000", h.TakeServerLog()[0]);
