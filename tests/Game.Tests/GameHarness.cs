@@ -104,6 +104,7 @@ namespace Game.Tests
 			if (ClientData.m_PlayerUnits != null) ClientData.m_PlayerUnits.Clear();
 			ClientData.m_UnitParty.Clear();
 			ClientData.m_PartyInfo = null;
+			MMGachaCommon.RESULT_MODE = false;
 			UIMenuCtrl.m_CloseMenuCount = 0;
 			UIMenuCtrl.m_OpenMenuCount = 0;
 			UIMenuCtrl.m_Initialized = false;
