@@ -94,7 +94,6 @@ namespace Game.Tests
 			MainMenu.m_SelectedQuest = null;
 			MainMenu.m_HelperData = null;
 			MMGachaCommon.EVOLUSION_MODE = false;
-			MMGachaCommon.RESULT_MODE = false;
 			MMGachaCommon.m_GachaProduction = MMGachaCommon.E_GACHA_PRODUCTION.NORMAL_BRANCH;
 			SaveDataManager.m_UnitUnlockFlag = new BitFlag(256, false);
 			ClientData.m_ExtLife.InitPram();
