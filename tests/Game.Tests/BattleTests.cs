@@ -13,6 +13,61 @@ namespace Game.Tests
 	// by quitting the program and resumed by the next start.
 	public class BattleTests
 	{
+		static JsonObject ServerUser(GameHarness h)
+		{
+			return (JsonObject)h.Api("auth_user", new JsonObject { ["uuid"] = SaveDataManager.m_UUID })["result"];
+		}
+
+		// The Green Meadow played to its clear: taps along the road, drags along the panels in the fights, and in a fight the
+		// leader's skill from its icon and the skill dialog's OK. The won quest goes to the main menu, whose result screen
+		// sends the clear (clear_quest3) and shows its pages, the first clear's reward and the helper's dialog, then the map.
+		[Fact]
+		public void ABattleIsPlayedWithAnActiveSkillToItsClearAndItsResultPages()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				QuestScreens.EnterBattle(h);
+				int money = ClientData.m_ComPlayerData.game_money, quartz = ClientData.m_ComPlayerData.free_paid_point;
+				h.TakeServerLog();
+
+				// Single panels (a chain of one costs no soul) up to a fight with the soul the leader's skill (Slash, a blow
+				// to the enemy) costs; then the leader's icon and the skill dialog's OK.
+				int cost = ActiveSkillManager.GetCorrectedSkillSoul(Party.PartyUnit[0].CharaData.m_AsMaster);
+				QuestScreens.Fight(h, () => !SelectPanelManager.Instance.IsFieldMode() && SelectPanelManager.Instance.CanSelect() && Party.Soul >= cost
+					&& EnemyManager.Instance.GetCurrentEnemy() != null, "tap:80;72");
+				Enemy enemy = EnemyManager.Instance.GetCurrentEnemy();
+				int soul = Party.Soul, life = enemy.Life;
+				h.Play("click:UIIconManager/m_CharaIcon_40,click:ActiveSkillManager/Dialog/ButtonOK");
+				h.RunUntil(() => enemy.Life < life, "the skill's blow");
+				Assert.Equal(soul - cost, Party.Soul);
+
+				QuestScreens.Fight(h, () => QuestScreens.InState(GameState.GameStateGameClear));
+				h.Play("click:DialogButton1/ButtonOK,scene:MainMenu");
+				h.RunUntil(() => h.TakeServerLog().Contains("clear_quest3 1000"), "the result's clear_quest3");
+				h.RunUntil(ComManager.IsEnd, "the clear's answer");
+				Assert.Equal(UIMainMenu.MENU_MODE.QUEST_RESULT, MainMenu.Instance.m_MenuMode);
+				Assert.True(ClientData.GetQuestClearFlag(ClientData.GetQuestMaster(10001).flag_no));
+
+				// The pages (unit exp, the quest's exp, money and books), a tap each; a book of a unit new to the player shows
+				// the unit, whose detail goes back on a touch of its background. Then the first clear's reward, and the helper's
+				// dialog: a friend request to the helper, told.
+				for (int i = 0; i < 30 && GameObject.Find("m_DialogReward/ButtonOK") == null; i++)
+				{
+					h.Play((MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.UNIT_DETAIL ? "click:MMUnitDetail/m_Bg" : "tap") + ",wait:30");
+				}
+				h.Play("click:m_DialogReward/ButtonOK,click:m_HelpersDialog/ButtonOK,click:m_FriendsDialog/ButtonOK");
+				QuestScreens.Wait<MMFieldMap>(h, UIMainMenu.MENU_MODE.FIELD_MAP);
+				Assert.Contains("send_friend_request 1000", h.TakeServerLog());
+				// The first clear's reward, a quartz, and the quest's gains, on both sides.
+				JsonObject user = ServerUser(h);
+				Assert.Equal(quartz + 1, (int)user["free_paid_point"]);
+				Assert.Equal(quartz + 1, ClientData.m_ComPlayerData.free_paid_point);
+				Assert.True((int)user["game_money"] > money);
+				Assert.Equal((int)user["game_money"], ClientData.m_ComPlayerData.game_money);
+				Assert.Equal((int)user["exp"], ClientData.m_ComPlayerData.exp);
+			}
+		}
+
 		// The first run's tutorial battle as the player plays it: the starter unit and name, then on the battle scene a tap
 		// on the panel the tutorial points at (the top row's right end) and the tutorial's OK, again and again up to the
 		// boss, whose fall clears the quest; then the tips dialog, and the main menu's result. The panels' roads are random
@@ -72,33 +127,34 @@ namespace Game.Tests
 			}
 		}
 
-		// A game over, told to the server (which keeps the quest open), opens the continue panel. Continuing pays the server its
-		// quartz, fills the party's life and goes on with the battle; at the next game over, giving up tells the server again,
-		// which ends the quest, and goes to the main menu.
+		// The caravan's quest (the field map's event, its boss the Bandit Lord) played with single panels: the party falls and
+		// the game over, told to the server (which keeps the quest open), opens the continue panel. Continuing pays the
+		// server a quartz, fills the party's life and goes on with the battle; at the next fall giving up tells the server
+		// again, which ends the quest, and goes to the main menu.
 		[Fact]
 		public void AGameOverIsContinuedForQuartzOrGivenUp()
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				QuestScreens.EnterBattle(h);
+				h.NewPlayer();
+				h.Play("click:FieldIcon_00_1,wait:60,click:event_icon_02(01),click:UIMapEventDialog/m_ButtonOK");
+				h.Play(QuestScreens.Row(h, 10005) + "," + QuestScreens.HelperAndStart);
+				Assert.Equal(PROC_CODE.OK, QuestScreens.StartQuest(h));
 				int quartz = ClientData.m_ComPlayerData.paid_point + ClientData.m_ComPlayerData.free_paid_point;
 
-				// The party falls: BattleManager tells the server of the game over, which keeps the quest open for a continue.
-				Party.Life = 0;
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.NotifyGameoverRetire(Gameover_Retire_Factor.GAMEOVER)));
-				h.TakeServerLog();
-				StatusManager.Instance.CurrentGameState = GameState.GameStateGameOver;
+				QuestScreens.Fight(h, () => QuestScreens.InState(GameState.GameStateGameOver), "tap:80;72");
+				h.RunUntil(ComManager.IsEnd, "the game over told");
+				Assert.Contains("notify_gameover_retire 1000", h.TakeServerLog());
 				h.Play("click:PanelContinue/Button_continue");
-				h.RunUntil(() => Party.Life > 0, "the continue");
+				h.RunUntil(() => Party.Life > 0 && ComManager.IsEnd(), "the continue");
 
 				Assert.Equal(new List<string> { "continue_quest 1000" }, h.TakeServerLog());
 				Assert.Equal(Party.MaxLife, Party.Life);
 				Assert.Equal(quartz - 1, ClientData.m_ComPlayerData.paid_point + ClientData.m_ComPlayerData.free_paid_point);
-				Assert.NotEqual(GameState.GameStateGameOver, StatusManager.Instance.CurrentGameState);
 
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.NotifyGameoverRetire(Gameover_Retire_Factor.GAMEOVER)));
+				QuestScreens.Fight(h, () => QuestScreens.InState(GameState.GameStateGameOver), "tap:80;72");
+				h.RunUntil(ComManager.IsEnd, "the game over told");
 				h.TakeServerLog();
-				StatusManager.Instance.CurrentGameState = GameState.GameStateGameOver;
 				h.Play("click:PanelContinue/Button_giveup,scene:MainMenu");
 
 				Assert.Equal("notify_gameover_retire 1000", h.TakeServerLog()[0]);

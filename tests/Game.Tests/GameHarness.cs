@@ -94,6 +94,8 @@ namespace Game.Tests
 			MainMenu.m_SelectedQuest = null;
 			MainMenu.m_HelperData = null;
 			MMGachaCommon.EVOLUSION_MODE = false;
+			MMGachaCommon.m_GachaProduction = MMGachaCommon.E_GACHA_PRODUCTION.NORMAL_BRANCH;
+			SaveDataManager.m_UnitUnlockFlag = new BitFlag(256, false);
 			ClientData.m_ExtLife.InitPram();
 			ClientData.m_ExtAttack.InitPram();
 			ClientData.m_ExtHeal.InitPram();
@@ -101,6 +103,7 @@ namespace Game.Tests
 			if (ClientData.m_PlayerUnits != null) ClientData.m_PlayerUnits.Clear();
 			ClientData.m_UnitParty.Clear();
 			ClientData.m_PartyInfo = null;
+			MMGachaCommon.RESULT_MODE = false;
 			UIMenuCtrl.m_CloseMenuCount = 0;
 			UIMenuCtrl.m_OpenMenuCount = 0;
 			UIMenuCtrl.m_Initialized = false;
