@@ -33,7 +33,7 @@ namespace Player
 					{
 						string verb = step.Trim().Split(':')[0];
 						if (verb.Length == 0) continue;
-						if (Array.IndexOf(new[] { "scene", "wait", "tap", "click", "text", "key", "flick", "sleep", "drag" }, verb) < 0) throw new ArgumentException("unknown input step: " + step);
+						if (Array.IndexOf(new[] { "scene", "wait", "tap", "taps", "click", "text", "key", "flick", "sleep", "drag" }, verb) < 0) throw new ArgumentException("unknown input step: " + step);
 						if (verb == "key") Enum.Parse(typeof(KeyCode), step.Trim().Substring(4));
 						m_Steps.Enqueue(step.Trim());
 					}
@@ -75,6 +75,21 @@ namespace Player
 				}
 				EngineHost.Touch(pos, fingers);
 				done = true;
+				break;
+			case "taps":
+				// Taps at the screen's centre, one every 30 frames, until the object PATH is on screen (as click waits for
+				// it); it is not pressed. Pages that go on at any touch (a result's) take as many taps as they need.
+				if (Ready(OnScreen(arg) != null))
+				{
+					done = true;
+					break;
+				}
+				if (m_Seen == 0 && m_Wait-- <= 0)
+				{
+					EngineHost.Touch(new Vector2(Screen.width * 0.5f, Screen.height * 0.5f), 1);
+					m_Wait = 30;
+				}
+				done = false;
 				break;
 			case "drag":
 				float[] d = Array.ConvertAll(arg.Split(';'), v => float.Parse(v, CultureInfo.InvariantCulture));

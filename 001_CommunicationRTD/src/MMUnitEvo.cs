@@ -770,8 +770,9 @@ public class MMUnitEvo : UIMenuCtrl
 
 	private void RemoveEvoUnits()
 	{
-		// Remove Current units...
-		ClientData.DeleteUnit(m_BaseUnit.instance_id);
+		// Remove Current units... The evolved unit comes back under the base's instance id, so the base keeps its
+		// party slots and accessories (as on the server); only the materials leave the parties.
+		ClientData.DeleteUnit(m_BaseUnit.instance_id, false);
 		for (int i = 0; i < m_UnitPanels.Length; ++i)
 		{
 			if (m_UnitPanels[i].unit != null)

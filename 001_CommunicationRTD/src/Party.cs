@@ -118,6 +118,13 @@ public static class Party
 			}
 			PartyUnit[i] = CreateUnit(partyList[i].unit, i);
 		}
+		// The player's own units in the quest, by slot (0 for the helper and empty slots): clear_quest and
+		// clear_quest3 send them as party_instance_id, the units that get the quest's unit and attribute exp.
+		for (int i = 0; i < ClientData.m_uBattleUnitInstanceIds.Length; i++)
+		{
+			bool own = i < num && partyList[i] != null && partyList[i].unit != null && partyList[i].kind == ClientData.UnitParty.E_KIND.PLAYER;
+			ClientData.m_uBattleUnitInstanceIds[i] = own ? partyList[i].unit.instance_id : 0;
+		}
 
 		MaxLife = Mathf.Min(ClientData.GetPartyHP(ref ClientData.m_UnitParty, num), GlobalDefines.PartyMaxLife);
 		m_Recover = ClientData.GetPartyRecover(ref ClientData.m_UnitParty, num);

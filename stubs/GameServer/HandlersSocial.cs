@@ -88,12 +88,20 @@ namespace GameServer
 			return list;
 		}
 
+		/// <summary>
+		/// Favourite friends, friends, then by rank distance. A new player in the tutorial (its last step, 13, not told)
+		/// is offered the stand-in's own helpers first: the lessons are made for them, whoever else plays.
+		/// </summary>
 		static int HelperOrder(User u, User o)
 		{
 			FriendLink link;
 			if (u.Friends.TryGetValue(o.Id, out link) && link.Status == FriendLink.FRIEND) return link.Favorite ? -2000000 : -1000000;
+			if (o.Npc && !User.GetBit(u.TutorialNew, TUTORIAL_DONE)) return -500000 + Math.Abs(o.Rank - u.Rank);
 			return Math.Abs(o.Rank - u.Rank);
 		}
+
+		/// <summary>The new-player tutorial's last step (GlobalDefines.E_TUTO_NEW_500.COMPLEAT).</summary>
+		const int TUTORIAL_DONE = 13;
 
 		/// <summary>The user of a code (the user id); NO_USER for none or oneself.</summary>
 		User Other(Call c, long code)

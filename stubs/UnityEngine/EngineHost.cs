@@ -10,6 +10,10 @@ namespace UnityEngine
 		// Game time added per frame (seconds).
 		public static float FrameTime = 1f / 30f;
 
+		// Real seconds a frame waits at most for a request on its way (0: FrameTime, as a device's frame would). A test
+		// harness waits longer, so that the frames a reply takes do not depend on how busy the machine is.
+		public static float NetworkWait = 0f;
+
 		// Scene names in build order (Application.LoadLevel by index reads them).
 		public static string[] Scenes = new string[0];
 
@@ -33,11 +37,11 @@ namespace UnityEngine
 
 		// One frame: the return from a URL opened, pending Starts, Update, coroutines, LateUpdate, end-of-frame
 		// coroutines, the destroy queue, pending level loads, then game time advances by FrameTime. While a WWW request
-		// is on its way the frame first waits for it up to FrameTime of real time, so game time does not run ahead of the
-		// network.
+		// is on its way the frame first waits for it up to FrameTime (or NetworkWait) of real time, so game time does not
+		// run ahead of the network.
 		public static void RunFrame()
 		{
-			WWW.WaitForAny(FrameTime);
+			WWW.WaitForAny(NetworkWait > 0f ? NetworkWait : FrameTime);
 			Application.ProcessReturn();
 			Input.BeginFrame();
 			Engine.RunStarts();

@@ -58,6 +58,8 @@ namespace Game.Tests
 			EngineHost.SceneLoader = Player.SceneContent.Load;
 			EngineHost.PrefabLoader = Player.SceneContent.LoadPrefab;
 			EngineHost.ExecutionOrder = Player.SceneContent.ExecutionOrder;
+			// A reply takes as many frames on a busy machine as on an idle one: the input lists' fixed waits hold.
+			EngineHost.NetworkWait = 5f;
 			Application.LoadLevel(0);
 			RunUntil(() => Application.loadedLevelName == "TitleMenu" && SceneManager.isLoaded && ResidentManager.Instance != null
 				&& ResidentManager.Instance.isComTextLoaded && ComManager.Instance != null, "the title with the resident scene");
@@ -96,6 +98,12 @@ namespace Game.Tests
 			MMGachaCommon.EVOLUSION_MODE = false;
 			MMGachaCommon.m_GachaProduction = MMGachaCommon.E_GACHA_PRODUCTION.NORMAL_BRANCH;
 			SaveDataManager.m_UnitUnlockFlag = new BitFlag(256, false);
+			// The saved flags a fresh data folder does not hold keep their start values (SaveDataManager.Load leaves a
+			// flag whose key is missing as it was).
+			SaveDataManager.m_UnitNewFlag = new BitFlag(256, true);
+			SaveDataManager.m_YorishiroNewFlag = new BitFlag(16, true);
+			SaveDataManager.m_QuestNewFlag = new BitFlag(1024, true);
+			SaveDataManager.m_QuestFirstSelectFlag = new BitFlag(1024, true);
 			ClientData.m_ExtLife.InitPram();
 			ClientData.m_ExtAttack.InitPram();
 			ClientData.m_ExtHeal.InitPram();
@@ -222,20 +230,60 @@ namespace Game.Tests
 			+ "click:m_NameInputMsg/ButtonOK,text:Player1,click:m_NameInputDialog/ButtonOK,click:DialogButton2/ButtonOK,scene:Main,wait:150,"
 			+ "35*tap:560;216+wait:90+click:Dialog_tutorial(Clone)/ButtonOK,click:DialogButton1/ButtonOK,scene:MainMenu";
 
+		// The lessons' steps: the tutorial's OK (its dialog), and a drag through the battle's eight panels (bottom row from the
+		// right, then the top row from the left), which chains every panel a lesson lets the party take.
+		const string DT = "click:Dialog_tutorial(Clone)/ButtonOK";
+		const string SN = "560;216;400;216;240;216;80;216;80;72;240;72;400;72;560;72";
+		const string QuestRow = "click:000,wait:30,click:000/A,wait:30,click:m_BtnGoQuestTrans/Button,scene:Main";
+
+		/// <summary>
+		/// The README's new-player tutorial after the first run, by input, from a later start of the title: the login
+		/// bonus, talk 20000 and the quest list's lesson 80001 (row 000, the helper row 000, the party's confirm), its battle
+		/// and result (a new unit shown, the first clear's reward), talk 20001 and the unit evolve lesson (the unit tab,
+		/// evolution, the starter at its last level, the route dialog, the lesson's book, Go, the evolved unit's show and
+		/// detail), talk 20002 and lesson 80002 (the souls and the helper's skill), talk 20003 and lesson 80005 (life and
+		/// healing; its first clear opens the accessories), talk 20004 and the no-loop question (OK), talk 20005 and the rare
+		/// gacha (the gacha tab, the rare draw, its show and detail), the main menu's guides, the world map's field, the
+		/// field map's guide, the tutorial's last page (notify_tutorial_progress 13), the main menu with the tutorial done.
+		/// The battles' steps wait fixed frames: the lessons' dialogs come at set turns.
+		/// </summary>
+		public const string Tutorial = "wait:60,tap,scene:MainMenu,click:m_UILoginBonusDialog/ButtonOK,click:DialogButton1/ButtonOK,"
+			// talk 20000, lesson 80001 (moves, a chain, the soul skill's panels, the boss)
+			+ "wait:60,tap,wait:30,tap,wait:60," + QuestRow + ","
+			+ "wait:100,tap:240;216,wait:80,tap:240;72,wait:80,tap:560;216,wait:80,tap:240;216,wait:80,tap:80;216,wait:150," + DT + ",wait:40,drag:560;216;560;72,wait:150,tap:80;72,wait:200," + DT + ",wait:40,drag:" + SN + ",wait:150," + DT + ",wait:40," + DT + ",wait:150," + DT + ",wait:40,drag:" + SN + ",wait:150,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:150," + DT + ",wait:40,drag:" + SN + ",wait:150," + DT + ",wait:60,click:DialogButton1/ButtonOK" + ","
+			+ "scene:MainMenu,taps:m_Bg,click:m_Bg,taps:m_DialogReward/ButtonOK,click:m_DialogReward/ButtonOK,"
+			// talk 20001, the unit evolve lesson
+			+ "wait:100,tap,wait:100,click:m_TabColliders1,wait:160,click:Button_03,wait:150,click:DialogGuidChara/ButtonOK,wait:60,"
+			+ "click:m_UnitList/000,wait:60,click:Button_sele_fav,wait:60,click:m_EvoRootSelectDialog/ButtonSelect,wait:100,"
+			+ "click:DialogGuidChara/ButtonOK,wait:60,click:m_BtnGo,taps:m_Bg,click:m_Bg,wait:100,click:DialogGuidChara/ButtonOK,"
+			// talk 20002, lesson 80002 (the souls, the helper's skill)
+			+ "wait:100,tap,wait:100,tap,wait:60," + QuestRow + ","
+			+ "wait:100," + DT + ",wait:40,tap:80;72,wait:80,tap:560;216,wait:150," + DT + ",wait:40," + DT + ",wait:40,click:UIIconManager/m_CharaIcon_43,wait:40,click:ActiveSkillManager/Dialog/ButtonOK,wait:200," + DT + ",wait:150," + DT + ",wait:40," + DT + ",wait:40,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:150," + DT + ",wait:40,click:UIIconManager/m_CharaIcon_43,wait:40,click:ActiveSkillManager/Dialog/ButtonOK,wait:200,click:DialogButton1/ButtonOK" + ","
+			+ "scene:MainMenu,taps:m_DialogReward/ButtonOK,click:m_DialogReward/ButtonOK,"
+			// talk 20003, lesson 80005 (life, healing), the accessories' dialog
+			+ "wait:100,tap,wait:100,tap,wait:60," + QuestRow + ","
+			+ "wait:100," + DT + ",wait:40," + DT + ",wait:40,tap:80;72,wait:100," + DT + ",wait:40,tap:560;72,wait:80,tap:560;72,wait:80,tap:560;216,wait:80,tap:560;72,wait:150,drag:240;216;80;72,wait:150," + DT + ",wait:40," + DT + ",wait:40,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:150,drag:" + SN + ",wait:150,drag:" + SN + ",wait:150," + DT + ",wait:40,drag:" + SN + ",wait:150," + DT + ",wait:60,click:DialogButton1/ButtonOK" + ","
+			+ "scene:MainMenu,taps:m_DialogReward/ButtonOK,click:m_DialogReward/ButtonOK,wait:60,click:DialogButton1/ButtonOK,"
+			// talk 20004, the no-loop question, talk 20005, the rare gacha
+			+ "wait:100,tap,wait:100,click:DialogButton2/ButtonOK,wait:100,tap,wait:100,click:m_TabColliders3,wait:100,"
+			+ "click:m_ButtonOriginal_05,wait:60,click:DialogButton1T3/ButtonOK,taps:m_Bg,click:m_Bg,"
+			// the guides, the world map, the field map, the tutorial's last page
+			+ "wait:100,3*click:DialogGuidChara/ButtonOK+wait:60,click:FieldIcon_00_1,wait:100,click:DialogGuidChara/ButtonOK,"
+			+ "scene:Tutorial,click:m_FirstMsgDialog/ButtonOK,scene:MainMenu";
+
 		/// <summary>
 		/// A new player past the new-player tutorial, as a user gets there: the first run by input, the rest of the
-		/// tutorial, then a start of the title into the main menu (the day's login bonus closed), ready for a change.
-		/// Gives the user id.
+		/// tutorial by input (Tutorial) from a later start, then a start of the title into the main menu (the day's login
+		/// bonus closed), ready for a change. Gives the user id.
 		/// </summary>
 		public uint NewPlayer()
 		{
 			UnityEngine.Random.seed = 1;
 			Play(FirstRun, 9000);
 			RunUntil(() => TakeServerLog().Contains("clear_quest3 1000"), "the first run's clear_quest3");
-			// TODO(tutorial): the rest of the new-player tutorial by input; until then the server is told it is done (and that its
-			// last lesson opened the accessories, tutorial flag 15).
-			Api("notify_tutorial_progress", new JsonObject { ["user_type"] = 1, ["tutorial_no"] = (int)GlobalDefines.E_TUTO_NEW_500.COMPLEAT }, ServerSession());
-			Api("save_tutorial_flags", new JsonObject { ["flag_no"] = 15 }, ServerSession());
+			Restart();
+			Play(Tutorial, 20000);
+			RunUntil(() => MainMenu.Instance != null && MainMenu.curTutoFlow_New == GlobalDefines.E_TUTO_NEW_500.COMPLEAT && ComManager.IsEnd(), "the tutorial's end");
 			StartAgain();
 			return ClientData.m_ComPlayerData.user_id;
 		}

@@ -37,6 +37,48 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// The README's tutorial by input after the first run, from a later start: the lessons 80001, 80002 and 80005 from the
+		/// quest list with a helper, the unit evolve lesson, the no-loop talk and the rare gacha, to the tutorial's last page
+		/// (notify_tutorial_progress 13 served); the server holds each step. After it the tabs work, and the unit menu shows
+		/// the accessories' button that the last lesson's clear opened.
+		/// </summary>
+		[Fact]
+		public void ANewUserPlaysTheTutorialByInputToItsEnd()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				UnityEngine.Random.seed = 1;
+				h.Play(GameHarness.FirstRun, 9000);
+				h.RunUntil(() => h.TakeServerLog().Contains("clear_quest3 1000"), "the first run's clear_quest3");
+				h.Restart();
+				h.Play(GameHarness.Tutorial, 20000);
+				h.RunUntil(() => MainMenu.curTutoFlow_New == GlobalDefines.E_TUTO_NEW_500.COMPLEAT && ComManager.IsEnd(), "the tutorial's end");
+				List<string> log = h.TakeServerLog();
+				Assert.Equal(3, log.FindAll(l => l == "clear_quest3 1000").Count);
+				Assert.Contains("evolve_unit 1000", log);
+				Assert.Contains("buy_gacha 1000", log);
+				Assert.Contains("notify_tutorial_progress 1000", log);
+				Assert.True(ClientData.IsTutorialCompleat());
+				Assert.False(ClientData.IsOldUser());
+				foreach (int quest in new[] { 80000, 80001, 80002, 80005 }) Assert.True(ClientData.GetClearQuest(quest), "quest " + quest);
+
+				// The server's view, from a new start: the tutorial done, the starter evolved, the accessories open.
+				h.StartAgain();
+				Assert.True(ClientData.IsTutorialCompleat());
+				Assert.True(ClientData.openAccessory);
+				Assert.Contains(ClientData.m_PlayerUnits, u => u.unit_id == 17265);
+				h.Play("click:m_TabColliders1");
+				MMUnitMenu menu = QuestScreens.Wait<MMUnitMenu>(h, UIMainMenu.MENU_MODE.UNIT_MENU);
+				h.RunFrames(30);
+				Assert.True(GameObject.Find("Button_05") != null && GameObject.Find("Button_05").activeInHierarchy, "the accessories' button");
+				h.Play("click:m_TabColliders3");
+				QuestScreens.Wait<MMGachaMenu>(h, UIMainMenu.MENU_MODE.GACHA_MENU);
+				h.Play("click:m_TabColliders0");
+				h.RunUntil(() => MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.WORLD_MAP || MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.FIELD_MAP, "the area tab's map");
+			}
+		}
+
+		/// <summary>
 		/// Every talk the tutorial plays has its row in the downloaded talk table and its lines on the server (a talk the
 		/// server cannot give is skipped unread, and the tutorial would wait on it again); an unknown talk is refused.
 		/// </summary>
