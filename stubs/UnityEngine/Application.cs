@@ -114,8 +114,9 @@ namespace UnityEngine
 			s_Pending.Add(new PendingLoad { Name = name, Index = index, Additive = additive });
 		}
 
-		// At the end of the frame: a plain load destroys what DontDestroyOnLoad does not keep, then the host builds
-		// the scene; OnLevelWasLoaded(index) follows a plain load.
+		// At the end of the frame: a plain load destroys what DontDestroyOnLoad does not keep, starts Random again from
+		// one seed (a scene meets the same draws on every run, whatever ran before it in the process, so an input list
+		// plays alike each time), then the host builds the scene; OnLevelWasLoaded(index) follows a plain load.
 		internal static void ProcessLoads()
 		{
 			if (s_Pending.Count == 0) return;
@@ -125,6 +126,7 @@ namespace UnityEngine
 				if (!load.Additive)
 				{
 					Engine.DestroyForLevelLoad();
+					Random.seed = 1;
 					s_LoadedLevelName = load.Name;
 				}
 				if (EngineHost.SceneLoader != null)

@@ -250,7 +250,7 @@ namespace Game.Tests
 		public const string Tutorial = "wait:60,tap,scene:MainMenu,click:m_UILoginBonusDialog/ButtonOK,click:DialogButton1/ButtonOK,"
 			// talk 20000, lesson 80001 (moves, a chain, the soul skill's panels, the boss)
 			+ "wait:60,tap,wait:30,tap,wait:60," + QuestRow + ","
-			+ "wait:100,tap:240;216,wait:80,tap:240;72,wait:80,tap:560;216,wait:80,tap:240;216,wait:80,tap:80;216,wait:150," + DT + ",wait:40,drag:560;216;560;72,wait:150,tap:80;72,wait:200," + DT + ",wait:40,drag:" + SN + ",wait:150," + DT + ",wait:40," + DT + ",wait:150," + DT + ",wait:40,drag:" + SN + ",wait:150,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:150," + DT + ",wait:40,drag:" + SN + ",wait:150," + DT + ",wait:60,click:DialogButton1/ButtonOK" + ","
+			+ "wait:100,tap:240;216,wait:80,tap:240;72,wait:80,tap:560;216,wait:80,tap:240;216,wait:80,tap:80;216,wait:150," + DT + ",wait:40,drag:560;216;560;72,wait:150,tap:80;72,wait:200," + DT + ",wait:40,drag:" + SN + ",wait:150," + DT + ",wait:40," + DT + ",wait:150," + DT + ",wait:40,drag:" + SN + ",wait:150,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:150," + DT + ",wait:40,drag:" + SN + ",wait:150," + DT + ",wait:40," + DT + ",wait:60,click:DialogButton1/ButtonOK" + ","
 			+ "scene:MainMenu,taps:m_Bg,click:m_Bg,taps:m_DialogReward/ButtonOK,click:m_DialogReward/ButtonOK,"
 			// talk 20001, the unit evolve lesson
 			+ "wait:100,tap,wait:100,click:m_TabColliders1,wait:160,click:Button_03,wait:150,click:DialogGuidChara/ButtonOK,wait:60,"
@@ -262,7 +262,7 @@ namespace Game.Tests
 			+ "scene:MainMenu,taps:m_DialogReward/ButtonOK,click:m_DialogReward/ButtonOK,"
 			// talk 20003, lesson 80005 (life, healing), the accessories' dialog
 			+ "wait:100,tap,wait:100,tap,wait:60," + QuestRow + ","
-			+ "wait:100," + DT + ",wait:40," + DT + ",wait:40,tap:80;72,wait:100," + DT + ",wait:40,tap:560;72,wait:80,tap:560;72,wait:80,tap:560;216,wait:80,tap:560;72,wait:150,drag:240;216;80;72,wait:150," + DT + ",wait:40," + DT + ",wait:40,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:150,drag:" + SN + ",wait:150,drag:" + SN + ",wait:150," + DT + ",wait:40,drag:" + SN + ",wait:150," + DT + ",wait:60,click:DialogButton1/ButtonOK" + ","
+			+ "wait:100," + DT + ",wait:40," + DT + ",wait:40,tap:80;72,wait:100," + DT + ",wait:40,tap:560;72,wait:80,tap:560;72,wait:80,tap:560;216,wait:80,tap:560;72,wait:150,drag:240;216;80;72,wait:150," + DT + ",wait:40," + DT + ",wait:40,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:80,tap:560;216,wait:150,drag:560;216;400;216;240;216;80;216,wait:150,drag:" + SN + ",wait:150," + DT + ",wait:40,drag:80;72;240;72;400;72;560;72,wait:150," + DT + ",wait:60,click:DialogButton1/ButtonOK" + ","
 			+ "scene:MainMenu,taps:m_DialogReward/ButtonOK,click:m_DialogReward/ButtonOK,wait:60,click:DialogButton1/ButtonOK,"
 			// talk 20004, the no-loop question, talk 20005, the rare gacha
 			+ "wait:100,tap,wait:100,click:DialogButton2/ButtonOK,wait:100,tap,wait:100,click:m_TabColliders3,wait:100,"
