@@ -186,19 +186,18 @@ namespace Game.Tests
 		}
 
 		// On blank art the battle plays to its clear: the party takes a chest the road leads over, and guards the enemies'
-		// blows (its guard chance raised each turn, as a super defence skill raises it; no unit here has one), each guard
-		// with its effect, its sign and its text.
+		// blows (the helper Dara's Light Golem brings the party skill Iron Wall, a guard on every blow), each guard with its
+		// effect, its sign and its text.
 		[Fact]
 		public void ABattleWithGuardsAndChestsPlaysToItsClear()
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				QuestScreens.EnterBattle(h);
-				QuestScreens.Fight(h, () =>
-				{
-					Party.SuperDefenceSupport = 100;
-					return QuestScreens.InState(GameState.GameStateGameClear);
-				});
+				h.NewPlayer();
+				h.Play(QuestScreens.ToFrontier);
+				h.Play(QuestScreens.Row(h, 10001) + ",click:003/A,click:m_BtnGoQuestTrans/Button,scene:Main");
+				QuestScreens.StartQuest(h);
+				QuestScreens.Fight(h, () => QuestScreens.InState(GameState.GameStateGameClear));
 
 				Assert.Empty(EngineHost.Exceptions);
 				Assert.True(BattleManager.Instance.m_BattleChallengeData.m_ChallengeData.TreasureCount > 0);

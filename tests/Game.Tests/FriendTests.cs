@@ -173,9 +173,8 @@ namespace Game.Tests
 			using (GameHarness h = new GameHarness())
 			{
 				Other bob = NewOther(h, "Bob");
-				List<Other> friends = new List<Other>();
-				for (int i = 0; i < 10; i++) friends.Add(NewOther(h, "F" + i));
-				ToMainMenu(h, id => friends.ForEach(f => BefriendOnServer(h, f, id)));
+				// As many friends as the player's rank allows after the tutorial.
+				ToMainMenu(h, id => { for (int i = 0; i < ClientData.m_ComPlayerData.max_friend; i++) BefriendOnServer(h, NewOther(h, "F" + i), id); });
 				Assert.Equal(ClientData.m_ComPlayerData.max_friend, ClientData.m_Friends.Count);
 				Open<MMFriendSearch>(h, "Button_3_search");
 

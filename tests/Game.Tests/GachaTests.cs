@@ -72,6 +72,7 @@ namespace Game.Tests
 			{
 				ShopSteps.StartWith(h, "friend_point", 2300);
 				h.NewPlayer();
+				int points = ClientData.m_ComPlayerData.friend_point;
 				UnitKit.GachaMenu(h);
 				h.TakeServerLog();
 
@@ -92,7 +93,7 @@ namespace Game.Tests
 				}, "the get units dialog's OK");
 				Assert.Equal(10, Array.FindAll(ShopSteps.Screen<MMGachaCommon>().GetComponentsInChildren<SellUnitIcon>(), i => i.gameObject.activeInHierarchy).Length);
 				h.Play("click:m_Dialog_GetUnits/ButtonOK,click:DialogButton1/ButtonOK");
-				Assert.Equal(2300 - ClientData.GetGachaItemMasterRecordByID(FriendGacha10).price, ClientData.m_ComPlayerData.friend_point);
+				Assert.Equal(points - ClientData.GetGachaItemMasterRecordByID(FriendGacha10).price, ClientData.m_ComPlayerData.friend_point);
 				List<ulong> held = ServerUnits(h).Select(u => (ulong)u["instance_id"]).ToList();
 				Assert.All(ten, u => Assert.Contains(u.instance_id, held));
 			}

@@ -5,9 +5,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Text.Json.Nodes;
 using CommunicationRTD;
@@ -65,9 +67,37 @@ namespace Game.Tests
 				&& ResidentManager.Instance.isComTextLoaded && ComManager.Instance != null, "the title with the resident scene");
 		}
 
+		// The static fields of the game and of its plug-ins' stand-ins (their events among them) that hold a plain value (a
+		// number, a flag, an enum, a text) or nothing, as a new process starts with them (taken when the tests load, before any
+		// test); every start puts them back before the resets below.
+		static List<KeyValuePair<FieldInfo, object>> s_StartStatics;
+
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void TakeStartStatics()
+		{
+			s_StartStatics = StartStatics();
+		}
+
+		static List<KeyValuePair<FieldInfo, object>> StartStatics()
+		{
+			List<KeyValuePair<FieldInfo, object>> list = new List<KeyValuePair<FieldInfo, object>>();
+			foreach (Type t in typeof(ClientData).Assembly.GetTypes().Concat(typeof(GoogleIABManager).Assembly.GetTypes()))
+			{
+				if (t.ContainsGenericParameters) continue;
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsLiteral || f.IsInitOnly || f.Name.Contains("<")) continue;
+					object value = f.GetValue(null);
+					if (value == null || value is string || f.FieldType.IsPrimitive || f.FieldType.IsEnum) list.Add(new KeyValuePair<FieldInfo, object>(f, value));
+				}
+			}
+			return list;
+		}
+
 		// What a new process starts with and the game does not reset itself (as ComManager does when the data moved away).
 		static void ResetGameState()
 		{
+			foreach (KeyValuePair<FieldInfo, object> start in s_StartStatics) start.Key.SetValue(null, start.Value);
 			typeof(SceneManager).GetField("s_SceneLoading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 			typeof(SceneManager).GetField("s_ResidentLoading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 			ComManager.m_SeqEnd = true;

@@ -93,14 +93,15 @@ namespace Game.Tests
 			}
 		}
 
-		// Each run of the Green Meadow (3 action points) is ordered by its battle and retired from the battle menu; with 2 of
-		// 20 points left the list stops the quest with a dialog that offers the shop or another quest.
+		// Each run of the Green Meadow (3 action points) is ordered by its battle and retired from the battle menu; with fewer
+		// than 3 points left the list stops the quest with a dialog that offers the shop or another quest.
 		[Fact]
 		public void AQuestCostingMoreActionPointsThanLeftIsStoppedAtTheListAndRefusedByTheServer()
 		{
 			using (GameHarness h = new GameHarness())
 			{
 				h.NewPlayer();
+				int start = ClientData.m_ComPlayerData.action_point;
 				int runs = 0;
 				QuestScreens.OpenFrontier(h);
 				while (ClientData.m_ComPlayerData.action_point >= 3)
@@ -111,8 +112,8 @@ namespace Game.Tests
 					runs++;
 					QuestScreens.OpenFrontier(h);
 				}
-				Assert.Equal(6, runs);
-				Assert.Equal(2, ClientData.m_ComPlayerData.action_point);
+				Assert.Equal(start / 3, runs);
+				Assert.Equal(start % 3, ClientData.m_ComPlayerData.action_point);
 				h.TakeServerLog();
 
 				h.Play(QuestScreens.Row(h, 10001));
@@ -129,7 +130,7 @@ namespace Game.Tests
 				Assert.Equal(PROC_CODE.QUEST_BAD_CONDITION, ComManager.m_LastError);
 				Assert.Equal(new List<string> { "order_quest 2102" }, h.TakeServerLog());
 				JsonObject auth = h.Api("auth_user", new JsonObject { ["uuid"] = SaveDataManager.m_UUID });
-				Assert.Equal(2, (int)auth["result"]["action_point"]);
+				Assert.Equal(start % 3, (int)auth["result"]["action_point"]);
 			}
 		}
 
@@ -145,7 +146,7 @@ namespace Game.Tests
 				h.TakeServerLog();
 
 				h.Play("click:event_icon_01(00),click:UIMapEventDialog/m_ButtonOK");
-				h.RunUntil(() => ComManager.IsEnd() && ClientData.GetMapEventCount(1) != 0 && ClientData.m_Presents.Count != 0, "the present box updated");
+				h.RunUntil(() => ComManager.IsEnd() && ClientData.GetMapEventCount(1) != 0 && ClientData.m_Presents.Exists(p => p.present_param_0 == 500), "the present box updated");
 				Assert.Equal(new List<string> { "post_map_event 1000", "get_presents 1000" }, h.TakeServerLog());
 				Assert.Equal(1, ClientData.GetMapEventCount(1));
 				Assert.Single(ClientData.m_Presents, p => p.present_type == 1 && p.present_param_0 == 500 && p.message == "A gift from the wandering merchant.");

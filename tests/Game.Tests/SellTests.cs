@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 using CommunicationRTD;
+using GameStatusManager;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -48,16 +50,25 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// A box of one unit: the first run's book takes it over its limit, and the main menu opens on the over-the-limit
-		/// screen (MMUnitOver), whose dialog offers more room, a fusion or a sale; the sale leads to the sell screen.
+		/// A box of three units, full after the tutorial: the book a quest's boss leaves takes it over its limit, and after
+		/// the result the main menu opens on the over-the-limit screen (MMUnitOver), whose dialog offers more room, a fusion
+		/// or a sale; the sale leads to the sell screen.
 		/// </summary>
 		[Fact]
 		public void ABoxOverItsLimitShowsTheOverScreenWhichLeadsToTheSale()
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ShopSteps.StartWith(h, "max_unit", 1);
-				h.NewPlayer();
+				ShopSteps.StartWith(h, "max_unit", 3);
+				QuestScreens.EnterBattle(h);
+				Assert.Equal(ClientData.m_ComPlayerData.max_unit, ClientData.m_PlayerUnits.Count);
+				QuestScreens.Fight(h, () => QuestScreens.InState(GameState.GameStateGameClear));
+				h.Play("click:DialogButton1/ButtonOK,scene:MainMenu");
+				for (int i = 0; i < 30 && GameObject.Find("m_DialogReward/ButtonOK") == null; i++)
+				{
+					h.Play((MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.UNIT_DETAIL ? "click:MMUnitDetail/m_Bg" : "tap") + ",wait:30");
+				}
+				h.Play("click:m_DialogReward/ButtonOK,click:m_HelpersDialog/ButtonOK,click:m_FriendsDialog/ButtonOK");
 				Assert.True(ClientData.m_PlayerUnits.Count > ClientData.m_ComPlayerData.max_unit);
 				MMUnitOver over = ShopSteps.Screen<MMUnitOver>();
 				h.RunUntil(() => over.menuActive && GameHarness.Shown(DlgType.Button3) != null, "the over-the-limit screen and its dialog");

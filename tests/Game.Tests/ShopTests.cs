@@ -31,16 +31,16 @@ namespace Game.Tests
 			{
 				h.NewPlayer();
 				ShopSteps.Play(h, "click:m_TabColliders2");
-				// The accessory slots' button shows once accessories are open.
-				Assert.Equal(ClientData.openAccessory, GameObject.Find("Button_5_accessory_slotplus") != null);
+				// The accessory slots' button shows: the tutorial's last lesson opened the accessories.
+				Assert.True(ClientData.openAccessory && GameObject.Find("Button_5_accessory_slotplus") != null);
 				List<MENU_MODE> seen = new List<MENU_MODE>();
 
 				// The quartz store; back.
 				ShopSteps.Play(h, "click:Button_1_quartz");
 				seen.Add(MainMenu.Instance.m_MenuMode);
 				ShopSteps.Play(h, "click:m_BackButton");
-				// Action points (full: a message); unit and friend slots (a confirmation, cancelled): each leads back.
-				foreach (string button in new[] { "Button_2_stamina", "Button_3_slotplus", "Button_4_friendplus" })
+				// Action points (full: a message); unit, friend and accessory slots (a confirmation, cancelled): each leads back.
+				foreach (string button in new[] { "Button_2_stamina", "Button_3_slotplus", "Button_4_friendplus", "Button_5_accessory_slotplus" })
 				{
 					ShopSteps.Play(h, "click:" + button);
 					seen.Add(MainMenu.Instance.m_MenuMode);
@@ -48,7 +48,7 @@ namespace Game.Tests
 					Assert.Equal(MENU_MODE.SHOP_MENU, MainMenu.Instance.m_MenuMode);
 				}
 
-				Assert.Equal(new[] { MENU_MODE.SHOP_QUARTZ, MENU_MODE.SHOP_AP, MENU_MODE.SHOP_SLOT_PLUS, MENU_MODE.SHOP_FRIEND_PLUS }, seen);
+				Assert.Equal(new[] { MENU_MODE.SHOP_QUARTZ, MENU_MODE.SHOP_AP, MENU_MODE.SHOP_SLOT_PLUS, MENU_MODE.SHOP_FRIEND_PLUS, MENU_MODE.SHOP_ACCESSORY_SLOT_PLUS }, seen);
 				Assert.Equal(new List<string> { "get_product_list 1000" }, h.TakeServerLog());
 				Assert.Equal(100, ShopSteps.Mode(ShopSteps.Screen<MMShop>()));
 			}
@@ -190,7 +190,7 @@ namespace Game.Tests
 
 		/// <summary>The second product adds 6: with 9995 (the server's start for new users) that is past the 9999 the client allows.</summary>
 		[Theory]
-		[InlineData(0, 1)]
+		[InlineData(100, 1)]
 		[InlineData(9995, 0)]
 		public void AQuartzPurchaseBeginsOnlyBelowTheHoldingLimit(int start, int begun)
 		{
