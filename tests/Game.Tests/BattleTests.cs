@@ -77,7 +77,6 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				UnityEngine.Random.seed = 1;
 				string moves = "";
 				for (int i = 0; i < 35; i++) moves += ",tap:560;216,wait:90,click:Dialog_tutorial(Clone)/ButtonOK";
 				h.Play("wait:60,tap,click:m_FirstMsgDialog/ButtonOK,click:m_SelectChara1,click:m_SelectDialog/ButtonOK,click:m_PartyDialog/ButtonOK,"

@@ -108,7 +108,6 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				UnityEngine.Random.seed = 1;
 				h.Play(GameHarness.FirstRun, 9000);
 				h.RunUntil(() =>
 				{

@@ -125,8 +125,6 @@ namespace Game.Tests
 			ClientData.m_useLastEventList = false;
 			MainMenu.m_SelectedQuest = null;
 			MainMenu.m_HelperData = null;
-			MMGachaCommon.EVOLUSION_MODE = false;
-			MMGachaCommon.m_GachaProduction = MMGachaCommon.E_GACHA_PRODUCTION.NORMAL_BRANCH;
 			SaveDataManager.m_UnitUnlockFlag = new BitFlag(256, false);
 			// The saved flags a fresh data folder does not hold keep their start values (SaveDataManager.Load leaves a
 			// flag whose key is missing as it was).
@@ -141,11 +139,9 @@ namespace Game.Tests
 			if (ClientData.m_PlayerUnits != null) ClientData.m_PlayerUnits.Clear();
 			ClientData.m_UnitParty.Clear();
 			ClientData.m_PartyInfo = null;
-			MMGachaCommon.RESULT_MODE = false;
 			UIMenuCtrl.m_CloseMenuCount = 0;
 			UIMenuCtrl.m_OpenMenuCount = 0;
 			UIMenuCtrl.m_Initialized = false;
-			PlayGameServices.signOut();
 		}
 
 		public void Dispose()
@@ -260,8 +256,8 @@ namespace Game.Tests
 			+ "click:m_NameInputMsg/ButtonOK,text:Player1,click:m_NameInputDialog/ButtonOK,click:DialogButton2/ButtonOK,scene:Main,wait:150,"
 			+ "35*tap:560;216+wait:90+click:Dialog_tutorial(Clone)/ButtonOK,click:DialogButton1/ButtonOK,scene:MainMenu";
 
-		// The lessons' steps: the tutorial's OK (its dialog), and a drag through the battle's eight panels (bottom row from the
-		// right, then the top row from the left), which chains every panel a lesson lets the party take.
+		// The lessons' steps: the tutorial's OK (its dialog), and a drag through the battle's eight panels (the top row from
+		// the right, then the bottom row from the left), which chains every panel a lesson lets the party take.
 		const string DT = "click:Dialog_tutorial(Clone)/ButtonOK";
 		const string SN = "560;216;400;216;240;216;80;216;80;72;240;72;400;72;560;72";
 		const string QuestRow = "click:000,wait:30,click:000/A,wait:30,click:m_BtnGoQuestTrans/Button,scene:Main";
@@ -308,7 +304,6 @@ namespace Game.Tests
 		/// </summary>
 		public uint NewPlayer()
 		{
-			UnityEngine.Random.seed = 1;
 			Play(FirstRun, 9000);
 			RunUntil(() => TakeServerLog().Contains("clear_quest3 1000"), "the first run's clear_quest3");
 			Restart();

@@ -19,7 +19,6 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				UnityEngine.Random.seed = 1;
 				h.Play(GameHarness.FirstRun, 9000);
 				h.RunUntil(() => h.TakeServerLog().Contains("clear_quest3 1000"), "the first run's clear_quest3");
 				h.Restart();
@@ -47,7 +46,6 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				UnityEngine.Random.seed = 1;
 				h.Play(GameHarness.FirstRun, 9000);
 				h.RunUntil(() => h.TakeServerLog().Contains("clear_quest3 1000"), "the first run's clear_quest3");
 				h.Restart();
