@@ -1,7 +1,7 @@
 // The player's part: a short list of steps (see the README, "## Start") delivered the way the engine and NGUI
 // deliver them: a tap through the engine's touch input, a press as NGUI's click on the button's object, a flick as
-// NGUI's drag on the object, text into the UIInput on screen, a key held down for a frame, real time let pass. A step
-// waits until what it acts on is on screen and has stayed there a few frames.
+// NGUI's drag on the object, text into the UIInput on screen, a key held down for a frame, real time let pass, a label's
+// text printed. A step waits until what it acts on is on screen and has stayed there a few frames.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,7 +33,7 @@ namespace Player
 					{
 						string verb = step.Trim().Split(':')[0];
 						if (verb.Length == 0) continue;
-						if (Array.IndexOf(new[] { "scene", "wait", "tap", "taps", "click", "text", "key", "flick", "sleep", "drag" }, verb) < 0) throw new ArgumentException("unknown input step: " + step);
+						if (Array.IndexOf(new[] { "scene", "wait", "tap", "taps", "click", "text", "key", "flick", "sleep", "drag", "read" }, verb) < 0) throw new ArgumentException("unknown input step: " + step);
 						if (verb == "key") Enum.Parse(typeof(KeyCode), step.Trim().Substring(4));
 						m_Steps.Enqueue(step.Trim());
 					}
@@ -112,6 +112,13 @@ namespace Player
 				m_KeyDown = !m_KeyDown;
 				EngineHost.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), arg), m_KeyDown);
 				done = !m_KeyDown;
+				break;
+			case "read":
+				// Prints the text of the label PATH once it shows one.
+				GameObject shown = OnScreen(arg);
+				UILabel label = shown != null ? shown.GetComponent<UILabel>() : null;
+				done = Ready(label != null && !string.IsNullOrEmpty(label.text));
+				if (done) Debug.Log("[player] " + arg + ": " + label.text);
 				break;
 			case "text":
 				// "FIELD=TEXT" names the field (a name or parent/child) when there is more than one on screen.

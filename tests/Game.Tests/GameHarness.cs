@@ -201,6 +201,30 @@ namespace Game.Tests
 			RunUntil(() => m_Player.Pending == null, "end of the input \"" + steps + "\"", maxFrames);
 		}
 
+		/// <summary>The text of the label PATH on screen, as the step read:PATH prints it ("[player] PATH: text").</summary>
+		public string Read(string path)
+		{
+			string line = "[player] " + path + ": ", log = Logged(() => Play("read:" + path));
+			return log.Substring(log.IndexOf(line) + line.Length).Split('\n')[0].TrimEnd('\r');
+		}
+
+		/// <summary>The game's log (the console's lines) while play() runs.</summary>
+		public static string Logged(Action play)
+		{
+			StringWriter log = new StringWriter();
+			TextWriter console = Console.Out;
+			Console.SetOut(log);
+			try
+			{
+				play();
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			return log.ToString();
+		}
+
 		/// <summary>The resident dialog of the type when it is on screen, else null.</summary>
 		public static Dialog Shown(DlgType type)
 		{

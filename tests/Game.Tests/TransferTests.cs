@@ -37,8 +37,9 @@ namespace Game.Tests
 					uint moved = h.NewPlayer();
 					ShopSteps.Play(h, "click:m_TabColliders5,click:Button_16_transfar,click:Button_pass");
 					Assert.Equal(new List<string> { "make_password 1000" }, h.TakeServerLog());
-					Assert.Equal(moved.ToString(), Label("m_Label_UserID"));
-					string password = Label("m_Label_Password");
+					// The player reads them off the screen (read:PATH).
+					Assert.Equal(moved.ToString(), h.Read("m_Label_UserID"));
+					string password = h.Read("m_Label_Password");
 					Assert.Matches("^[0-9]{6}$", password);
 
 					UseDevice(h, Path.Combine(first, "second-device"));
