@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using MENU_MODE = UIMainMenu.MENU_MODE;
@@ -40,25 +42,48 @@ namespace Game.Tests
 			}
 		}
 
-		[Fact]
-		public void TheGooglePlusScreenOpensForASignedInPlayerAndSignsOut()
+		/// <summary>The lines of the game's log that begin with the text, each without it.</summary>
+		static List<string> Lines(string log, string begin)
 		{
-			using (GameHarness h = new GameHarness())
+			return log.Split('\n').Where(l => l.StartsWith(begin)).Select(l => l.Substring(begin.Length).TrimEnd('\r')).ToList();
+		}
+
+		// With PLAY_GAMES_SIGNED_IN=1 each start finds the device's player signed in to Play Games: a quest's result unlocks
+		// the achievements of the quests cleared and the rank reached, and the Etc menu offers the Google+ screen, whose
+		// sign-out hides its button. A start without the setting offers none.
+		[Fact]
+		public void APlayGamesPlayerUnlocksAchievementsAndSignsOutOnTheGooglePlusScreen()
+		{
+			Environment.SetEnvironmentVariable("PLAY_GAMES_SIGNED_IN", "1");
+			try
 			{
-				h.NewPlayer();
-				// Not signed in to Play Games: the Etc menu offers no Google+ button.
-				ShopSteps.Play(h, "click:m_TabColliders5");
-				Assert.Null(GameObject.Find("Button_06_google_plus"));
+				using (GameHarness h = new GameHarness())
+				{
+					// The results of the lessons 80001, 80002 (rank 10) and 80005.
+					string log = GameHarness.Logged(() => h.NewPlayer());
+					Assert.Equal(new[] { "clear_quest_01", "clear_quest_01", "clear_quest_02", "player_rank_01", "clear_quest_01", "clear_quest_02", "clear_quest_03",
+						"player_rank_01" }, Lines(log, "PlayGameServices.unlockAchievement: achievement_"));
 
-				PlayGameServices.SignInForTest();
-				ShopSteps.Play(h, "click:m_TabColliders0,click:m_TabColliders5,click:Button_06_google_plus");
-				Assert.Equal(GameText.Get("MT_ETC_GOOGLE_PLUS"), Label("m_TitleLabel"));
-				ShopSteps.Play(h, "click:Button_achievement,click:Button_leaderboard,click:Button_signout,click:m_BackButton");
+					Environment.SetEnvironmentVariable("PLAY_GAMES_SIGNED_IN", null);
+					h.StartAgain();
+					ShopSteps.Play(h, "click:m_TabColliders5");
+					Assert.Null(GameObject.Find("Button_06_google_plus"));
 
-				Assert.False(PlayGameServices.isSignedIn());
-				Assert.Equal(MENU_MODE.ETC_MENU, MainMenu.Instance.m_MenuMode);
-				Assert.Null(GameObject.Find("Button_06_google_plus"));
-				Assert.Empty(h.TakeServerLog());
+					Environment.SetEnvironmentVariable("PLAY_GAMES_SIGNED_IN", "1");
+					h.StartAgain();
+					ShopSteps.Play(h, "click:m_TabColliders5,click:Button_06_google_plus");
+					Assert.Equal(GameText.Get("MT_ETC_GOOGLE_PLUS"), Label("m_TitleLabel"));
+					log = GameHarness.Logged(() => ShopSteps.Play(h, "click:Button_achievement,click:Button_leaderboard,click:Button_signout,click:m_BackButton"));
+
+					Assert.Equal(new[] { "showAchievements", "showLeaderboards" }, Lines(log, "PlayGameServices."));
+					Assert.Equal(MENU_MODE.ETC_MENU, MainMenu.Instance.m_MenuMode);
+					Assert.Null(GameObject.Find("Button_06_google_plus"));
+					Assert.Empty(h.TakeServerLog());
+				}
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("PLAY_GAMES_SIGNED_IN", null);
 			}
 		}
 	}
