@@ -7,8 +7,8 @@ using MENU_MODE = UIMainMenu.MENU_MODE;
 
 namespace Game.Tests
 {
-	// The Etc menu's change-name and Google+ screens as a player past the tutorial reaches them (the Etc tab, then the
-	// menu's buttons). Its pages and the transfer: MainMenuTests, TransferTests.
+	// The Etc menu's change-name, Google+ and unit library screens as a player past the tutorial reaches them (the Etc tab,
+	// then the menu's buttons). Its pages and the transfer: MainMenuTests, TransferTests.
 	public class EtcTests
 	{
 		static string Label(string name)
@@ -84,6 +84,27 @@ namespace Game.Tests
 			finally
 			{
 				Environment.SetEnvironmentVariable("PLAY_GAMES_SIGNED_IN", null);
+			}
+		}
+
+		// The unit library's rows in the book's order: the starter's (000) opens its detail, whose background goes back to
+		// the library; a unit not collected (002) takes no press.
+		[Fact]
+		public void ACollectedUnitsRowOfTheLibraryOpensItsDetailAndAnUncollectedOneNothing()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				h.NewPlayer();
+				ShopSteps.Play(h, "click:m_TabColliders5,click:Button_02_library,click:000");
+				Assert.Equal(MENU_MODE.UNIT_DETAIL, MainMenu.Instance.m_MenuMode);
+				Assert.Equal("Knight", h.Read("MMUnitDetail/m_LabelUnitName"));
+
+				ShopSteps.Play(h, "click:MMUnitDetail/m_Bg");
+				Assert.Equal(MENU_MODE.ETC_UNIT_LIBRARY, MainMenu.Instance.m_MenuMode);
+				ShopSteps.Play(h, "click:002");
+
+				Assert.Equal(MENU_MODE.ETC_UNIT_LIBRARY, MainMenu.Instance.m_MenuMode);
+				Assert.True(ShopSteps.Screen<MMEtcUnitLibrary>().menuActive);
 			}
 		}
 	}
