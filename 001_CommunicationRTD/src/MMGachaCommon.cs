@@ -466,8 +466,9 @@ public class MMGachaCommon : UIMenuCtrl
             if (m_dialog.dmode == Dialog.Mode.Stay)
             {
 				// With two buttons, Ok means the single draw and any other button means the ten
-				// draw. The one-button dialogs below do not check which button was pressed.
-				if( 0 < m_FPGacha_1 && 0 < m_FPGacha_10 )
+				// draw, once one is pressed. The one-button dialogs below do not check which button
+				// was pressed.
+				if( 0 < m_FPGacha_1 && 0 < m_FPGacha_10 && m_dialog.button != DlgButton.Close )
 				{
 					if( m_dialog.button == DlgButton.Ok )
 					{
@@ -1480,7 +1481,7 @@ public class MMGachaCommon : UIMenuCtrl
 
 
         case 2000:
-            if (m_dialog.dmode == Dialog.Mode.Stay)
+            if (m_dialog.dmode == Dialog.Mode.Deactive)
             {
                 // This path sets the buyer age to 20 or above without asking before it opens the
                 // shop.

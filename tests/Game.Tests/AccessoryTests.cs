@@ -61,9 +61,8 @@ namespace Game.Tests
 		[Fact]
 		public void TheConvertScreenRefusesAUnitWhenTheAccessoryBoxIsFull()
 		{
-			using (GameHarness h = new GameHarness())
+			using (GameHarness h = new GameHarness("max_accessory", 1))
 			{
-				ShopSteps.StartWith(h, "max_accessory", 1);
 				h.NewPlayer();
 				List<MasterDataRTD.UnitData> got = UnitKit.Give(h, 20001, 1, 20002, 1);
 				UnitKit.UnitMenu(h);

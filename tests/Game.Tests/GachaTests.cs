@@ -11,8 +11,8 @@ using MENU_MODE = UIMainMenu.MENU_MODE;
 namespace Game.Tests
 {
 	// Jobs of the gacha on MMGachaMenu and MMGachaCommon: a draw bought with quartz, one with friend points (buy_gacha), ten
-	// with friend points shown on Dialog_GetUnits (buy_gacha_special), ten refused for too few quartz; the rules the client
-	// picks a gacha by.
+	// with friend points shown on Dialog_GetUnits (buy_gacha_special), the drawn units in the unit list at once; ten refused
+	// for too few quartz, whose "buy" leads to the quartz shop; the rules the client picks a gacha by.
 	public class GachaTests
 	{
 		const int FriendGacha = 1, RareGacha = 2, RareGacha10 = 3, PastGacha = 4, FriendGacha10 = 5;
@@ -22,6 +22,19 @@ namespace Game.Tests
 		static JsonArray ServerUnits(GameHarness h)
 		{
 			return (JsonArray)ShopSteps.ServerCall(h, "get_units")["result"]["units"];
+		}
+
+		/// <summary>The unit list opened from the unit tab: each drawn unit has its row there (m_UnitList/NNN).</summary>
+		static void InUnitList(GameHarness h, IEnumerable<UnitData> drawn)
+		{
+			UnitKit.UnitMenu(h);
+			UnitKit.Open<MMUnitView>(h, "click:Button_07");
+			foreach (UnitData u in drawn)
+			{
+				GameObject row = GameObject.Find(UnitKit.Row(u));
+				Assert.True(row != null, "no row of the drawn unit " + u.unit_id);
+				Assert.Equal(u.instance_id, row.GetComponent<UnitPanel>().unit.instance_id);
+			}
 		}
 
 		[Fact]
@@ -46,9 +59,9 @@ namespace Game.Tests
 				Assert.Contains(got.unit_id, RareUnits);
 				Assert.Equal(quartz - rare.price, ClientData.m_ComPlayerData.total_paid_point);
 
-				// The friend gacha: its points' notice and confirmation, then the crane's start button.
+				// The friend gacha: its points' dialog offers one draw (OK) or ten, then the confirmation and the crane's start.
 				UnitKit.GachaMenu(h);
-				h.Play("click:m_ButtonOriginal_00,click:DialogButton1T3/ButtonOK,click:DialogStory/ButtonOK");
+				h.Play("click:m_ButtonOriginal_00,click:DialogButton2/ButtonOK,click:DialogButton1T3/ButtonOK");
 				Assert.Equal("buy_gacha 1000", Assert.Single(UnitKit.Served(h, "buy_gacha"), l => l.StartsWith("buy_gacha")));
 				UnitData second = Assert.Single(Assert.Single(ClientData.m_GachaGetUnits).m_GetUnits);
 				UnitKit.Open<MMUnitDetail>(h, "click:Button_start");
@@ -62,6 +75,8 @@ namespace Game.Tests
 				List<ulong> held = ServerUnits(h).Select(u => (ulong)u["instance_id"]).ToList();
 				Assert.Contains(got.instance_id, held);
 				Assert.Contains(second.instance_id, held);
+				// The unit list at once, without a new start, shows both.
+				InUnitList(h, new[] { got, second });
 			}
 		}
 
@@ -70,7 +85,6 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ShopSteps.StartWith(h, "friend_point", 2300);
 				h.NewPlayer();
 				int points = ClientData.m_ComPlayerData.friend_point;
 				UnitKit.GachaMenu(h);
@@ -96,6 +110,7 @@ namespace Game.Tests
 				Assert.Equal(points - ClientData.GetGachaItemMasterRecordByID(FriendGacha10).price, ClientData.m_ComPlayerData.friend_point);
 				List<ulong> held = ServerUnits(h).Select(u => (ulong)u["instance_id"]).ToList();
 				Assert.All(ten, u => Assert.Contains(u.instance_id, held));
+				InUnitList(h, ten);
 			}
 		}
 
@@ -122,7 +137,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TenDrawsForTooFewQuartzAreRefusedAndTakeNothing()
+		public void TenDrawsForTooFewQuartzAreRefusedAndTheirBuyButtonLeadsToTheQuartzShop()
 		{
 			using (GameHarness h = new GameHarness())
 			{
@@ -142,6 +157,14 @@ namespace Game.Tests
 				Assert.Same(shown, ClientData.m_GachaGetUnits);
 				Assert.Equal(quartz, ClientData.m_ComPlayerData.total_paid_point);
 				Assert.Equal(quartz, (int)ShopSteps.ServerUser(h)["total_paid_point"]);
+
+				// The refusal's "buy" opens the quartz shop; the menu then takes the next tab.
+				h.Play("click:DialogButton1/ButtonOK");
+				MMShopQuartz shop = ShopSteps.Screen<MMShopQuartz>();
+				h.RunUntil(() => MainMenu.Instance.m_MenuMode == MENU_MODE.SHOP_QUARTZ && shop.menuActive && ComManager.IsEnd(), "the quartz shop");
+				Assert.Contains("get_product_list 1000", h.TakeServerLog());
+				UnitKit.UnitMenu(h);
+				Assert.Equal(MENU_MODE.UNIT_MENU, MainMenu.Instance.m_MenuMode);
 			}
 		}
 

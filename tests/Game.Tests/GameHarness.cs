@@ -35,12 +35,35 @@ namespace Game.Tests
 		public int Frame { get; private set; }
 
 		/// <summary>Starts a server and boots the game on an empty data folder up to the title (resident scene up, common texts in).</summary>
-		public GameHarness()
+		public GameHarness() : this(null, 0)
 		{
-			Server = GameServer.Server.Start();
-			Server.Log = line => { lock (m_ServerLog) m_ServerLog.Add(line); };
+		}
+
+		/// <summary>
+		/// The same with a server whose new users start with another value (server.json "start": free_paid_point, max_unit,
+		/// ...), as a user may edit it: the server runs on a copy of its data folder with that value.
+		/// </summary>
+		public GameHarness(string startKey, int startValue)
+		{
 			DataDir = Path.Combine(Path.GetTempPath(), "rtd-test-" + Guid.NewGuid().ToString("N"));
+			Server = GameServer.Server.Start(0, startKey == null ? null : ServerData(startKey, startValue));
+			Server.Log = line => { lock (m_ServerLog) m_ServerLog.Add(line); };
 			Restart();
+		}
+
+		string ServerData(string startKey, int startValue)
+		{
+			string from = Path.Combine(AppContext.BaseDirectory, "data"), to = DataDir + "-server";
+			foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+			{
+				string copy = Path.Combine(to, Path.GetRelativePath(from, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
+			}
+			JsonObject rules = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(to, "server.json")));
+			rules["start"][startKey] = startValue;
+			File.WriteAllText(Path.Combine(to, "server.json"), rules.ToJsonString());
+			return to;
 		}
 
 		/// <summary>
@@ -148,7 +171,10 @@ namespace Game.Tests
 		{
 			EngineHost.Reset();
 			Server.Dispose();
-			try { Directory.Delete(DataDir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+			foreach (string dir in new[] { DataDir, DataDir + "-server" })
+			{
+				try { Directory.Delete(dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+			}
 		}
 
 		// ---- frames ----

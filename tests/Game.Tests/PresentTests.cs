@@ -11,7 +11,7 @@ namespace Game.Tests
 	// Presents: a unit sent to a friend (as the friend list's present screen sends it) and the present box.
 	public class PresentTests
 	{
-		/// <summary>A friend gacha draw straight on the server (200 of the 300 friend points a player starts with): the unit drawn.</summary>
+		/// <summary>A friend gacha draw straight on the server (200 of the 2000 friend points a player starts with): the unit drawn.</summary>
 		static JsonObject Draw(GameHarness h, string session)
 		{
 			JsonObject reply = h.Api("buy_gacha", new JsonObject { ["gacha_id"] = 1 }, session);

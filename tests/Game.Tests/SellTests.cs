@@ -57,9 +57,8 @@ namespace Game.Tests
 		[Fact]
 		public void ABoxOverItsLimitShowsTheOverScreenWhichLeadsToTheSale()
 		{
-			using (GameHarness h = new GameHarness())
+			using (GameHarness h = new GameHarness("max_unit", 3))
 			{
-				ShopSteps.StartWith(h, "max_unit", 3);
 				QuestScreens.EnterBattle(h);
 				Assert.Equal(ClientData.m_ComPlayerData.max_unit, ClientData.m_PlayerUnits.Count);
 				QuestScreens.Fight(h, () => QuestScreens.InState(GameState.GameStateGameClear));

@@ -12,18 +12,6 @@ namespace Game.Tests
 	static class ShopSteps
 	{
 		/// <summary>
-		/// A start value of the server's new users (server.json "start": free_paid_point, friend_point, ...), set before
-		/// the user is made. The server keeps its rules in memory; this is the only way in besides its data folder.
-		/// </summary>
-		public static void StartWith(GameHarness h, string key, int value)
-		{
-			object game = typeof(GameServer.Server).GetField("m_Game", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(h.Server);
-			object data = game.GetType().GetField("Data").GetValue(game);
-			JsonObject rules = (JsonObject)data.GetType().GetField("Rules").GetValue(data);
-			rules["start"][key] = JsonNode.Parse(value.ToString());
-		}
-
-		/// <summary>
 		/// A new user through the title into the main menu (download, login, the day's bonus dialogs), on the world map.
 		/// Gives the calls the server served on the way.
 		/// </summary>

@@ -194,9 +194,8 @@ namespace Game.Tests
 		[InlineData(9995, 0)]
 		public void AQuartzPurchaseBeginsOnlyBelowTheHoldingLimit(int start, int begun)
 		{
-			using (GameHarness h = new GameHarness())
+			using (GameHarness h = new GameHarness("free_paid_point", start))
 			{
-				ShopSteps.StartWith(h, "free_paid_point", start);
 				h.NewPlayer();
 				int quartz = ClientData.m_ComPlayerData.total_paid_point;
 				MMShopQuartz shop = ShopSteps.Screen<MMShopQuartz>();

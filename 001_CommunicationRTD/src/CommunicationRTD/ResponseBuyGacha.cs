@@ -12,8 +12,8 @@ namespace CommunicationRTD
 		public MasterDataRTD.UnitData[][] get_units;	//!< 引いたユニット
 
 		/// <summary>
-		/// One GachaGetUnitDatas per batch, the units linked to their masters; null when the
-		/// reply has no units.
+		/// One GachaGetUnitDatas per batch, the units linked to their masters and added to the
+		/// player's units; null when the reply has no units.
 		/// </summary>
 		public void GetUnitData(out MasterDataRTD.GachaGetUnitDatas[] datas)
 		{
@@ -29,9 +29,8 @@ namespace CommunicationRTD
 					continue;
 				}
 				for (int j = 0; j < get_units[i].Length; j++) {
-					if (get_units[i][j] != null) {
-						get_units[i][j].SetMasterRecord();
-					}
+					// Added to the player's units, as the other replies that bring units add them.
+					ClientData.AddUnitData(get_units[i][j]);
 				}
 			}
 		}
