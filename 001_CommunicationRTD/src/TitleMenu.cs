@@ -129,6 +129,7 @@ public class TitleMenu : UIBase
 						Debug.Log(">Title : resume quest " + SaveDataManager.m_GameRestore.m_QuestID.ToString());
 						MainMenu.m_HelperData = SaveDataManager.m_GameRestore.m_MemberHelper;
 						ClientData.CreateUnitPartyFromUnitList(MainMenu.m_HelperData, SaveDataManager.m_GameRestore.m_MemberData);
+						ClientData.mb_AccessoryOpened = SaveDataManager.m_GameRestore.m_PreAccessoryFlag;
 						ClientData.LD_SetupRestoreQuest(SaveDataManager.m_GameRestore.m_QuestID);
 						StartCoroutine(Singleton<ComManager>.Instance.GetQuestInfo());
 						m_Mode = 400;

@@ -48,13 +48,8 @@ namespace Game.Tests
 				Assert.Equal(UIMainMenu.MENU_MODE.QUEST_RESULT, MainMenu.Instance.m_MenuMode);
 				Assert.True(ClientData.GetQuestClearFlag(ClientData.GetQuestMaster(10001).flag_no));
 
-				// The pages (unit exp, the quest's exp, money and books), a tap each; a book of a unit new to the player shows
-				// the unit, whose detail goes back on a touch of its background. Then the first clear's reward, and the helper's
-				// dialog: a friend request to the helper, told.
-				for (int i = 0; i < 30 && GameObject.Find("m_DialogReward/ButtonOK") == null; i++)
-				{
-					h.Play((MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.UNIT_DETAIL ? "click:MMUnitDetail/m_Bg" : "tap") + ",wait:30");
-				}
+				// The pages, then the first clear's reward, and the helper's dialog: a friend request to the helper, told.
+				QuestScreens.ResultPages(h);
 				h.Play("click:m_DialogReward/ButtonOK,click:m_HelpersDialog/ButtonOK,click:m_FriendsDialog/ButtonOK");
 				QuestScreens.Wait<MMFieldMap>(h, UIMainMenu.MENU_MODE.FIELD_MAP);
 				Assert.Contains("send_friend_request 1000", h.TakeServerLog());
@@ -98,7 +93,8 @@ namespace Game.Tests
 
 		// The battle keeps a restore save, written again when the program ends. Quit in the middle of the road, the next
 		// start's title sets the quest, its party and helper up again from it, asks the server for its battle info and loads
-		// the battle, where the party stands where it stood with the life and soul it had, and plays on to the clear.
+		// the battle, where the party stands where it stood with the life and soul it had, and plays on to the clear. Its
+		// result shows what the first play's does: no dialog of the accessories, open before the quest was ordered.
 		[Fact]
 		public void ABattleLeftByQuittingIsResumedByTheNextStartAndPlayedToItsEnd()
 		{
@@ -120,9 +116,33 @@ namespace Game.Tests
 				Assert.Equal(was, new[] { Singleton<LevelCellManager>.Instance.CurrentX, Singleton<LevelCellManager>.Instance.CurrentY, Party.Life, Party.Soul });
 				Assert.True(Party.PartyUnit[3].CharaData.m_UnitData.isHelper);
 
+				QuestScreens.PlayToReward(h);
+				h.Play("click:m_DialogReward/ButtonOK");
+				h.RunUntil(() => GameObject.Find("m_HelpersDialog/ButtonCancel") != null || GameHarness.Shown(DlgType.Button1) != null, "the helper's dialog");
+				Assert.Null(GameHarness.Shown(DlgType.Button1));
+			}
+		}
+
+		// A battle left with no soul (the leader's skill spent the last of it in a fight) is resumed by the next start as it
+		// was, the empty soul's check and all, and played on to the clear.
+		[Fact]
+		public void ABattleLeftWithNoSoulIsResumedAndPlayedToItsClear()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				QuestScreens.EnterBattle(h);
+				int cost = ActiveSkillManager.GetCorrectedSkillSoul(Party.PartyUnit[0].CharaData.m_AsMaster);
+				QuestScreens.Fight(h, () => !SelectPanelManager.Instance.IsFieldMode() && SelectPanelManager.Instance.CanSelect() && Party.Soul == cost
+					&& EnemyManager.Instance.GetCurrentEnemy() != null, "tap:80;72");
+				h.Play("click:UIIconManager/m_CharaIcon_40,click:ActiveSkillManager/Dialog/ButtonOK");
+				h.RunUntil(() => Party.Soul == 0, "the skill's soul spent");
+
+				h.Restart();
+				h.Play("wait:60,tap,scene:Main");
+				QuestScreens.Still(h);
+				Assert.Equal(0, Party.Soul);
 				QuestScreens.Fight(h, () => QuestScreens.InState(GameState.GameStateGameClear));
-				h.Play("click:DialogButton1/ButtonOK,scene:MainMenu");
-				h.RunUntil(() => h.TakeServerLog().Contains("clear_quest3 1000"), "the result's clear_quest3");
+				Assert.Empty(EngineHost.Exceptions);
 			}
 		}
 

@@ -55,6 +55,47 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// The Frontier's quest played from the map on screen to its clear (with the second helper) and through its result to
+		/// the field map (PlayToFieldMap).
+		/// </summary>
+		public static void Clear(GameHarness h, int questId)
+		{
+			OpenFrontier(h);
+			h.Play(Row(h, questId) + "," + HelperAndStart);
+			StartQuest(h);
+			PlayToFieldMap(h);
+		}
+
+		/// <summary>The battle played to its clear, then its result (PlayToReward), the reward closed, the helper's dialog declined: the field map.</summary>
+		public static void PlayToFieldMap(GameHarness h)
+		{
+			PlayToReward(h);
+			h.Play("click:m_DialogReward/ButtonOK,click:m_HelpersDialog/ButtonCancel");
+			Wait<MMFieldMap>(h, UIMainMenu.MENU_MODE.FIELD_MAP);
+		}
+
+		/// <summary>The battle played to its clear, the tips dialog closed, the main menu's result (clear_quest3 served) and its pages.</summary>
+		public static void PlayToReward(GameHarness h)
+		{
+			Fight(h, () => InState(GameState.GameStateGameClear));
+			h.Play("click:DialogButton1/ButtonOK,scene:MainMenu");
+			h.RunUntil(() => h.TakeServerLog().Contains("clear_quest3 1000"), "the result's clear_quest3");
+			ResultPages(h);
+		}
+
+		/// <summary>
+		/// The result's pages up to the first clear's reward: a tap each (unit exp, the quest's exp, money and books); a book
+		/// of a unit new to the player shows the unit, whose detail goes back on a touch of its background.
+		/// </summary>
+		public static void ResultPages(GameHarness h)
+		{
+			for (int i = 0; i < 30 && GameObject.Find("m_DialogReward/ButtonOK") == null; i++)
+			{
+				h.Play((MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.UNIT_DETAIL ? "click:MMUnitDetail/m_Bg" : "tap") + ",wait:30");
+			}
+		}
+
+		/// <summary>
 		/// The quest's start in the battle scene: the level loads, the game starts (the party, the panels, the restore save),
 		/// GameManager orders the quest and the panels take the player's first move. Gives order_quest's result.
 		/// </summary>

@@ -166,5 +166,85 @@ namespace Game.Tests
 				Assert.Equal(new[] { "1:1", "2:1" }, counts.Select(c => (uint)c["event_id"] + ":" + (uint)c["count"]).OrderBy(c => c));
 			}
 		}
+
+		// Dusty Road, a quest of six, opens once the Frontier's first three quests are cleared by play; its list tells of the
+		// party of six, and the helper leads to the six-slot confirm. Its first visit shows its tips; Go with the leader alone
+		// is refused (five members are needed); each empty slot opens the party list, whose unit joins the party on that slot.
+		// Go then takes the five and the helper into the battle, played to its clear and its result. The units come by play
+		// too: the rare gacha draws fighters (the server starts the player with more quartz), which the next start downloads.
+		[Fact]
+		public void DustyRoadStartsFromItsSixSlotConfirmWithTheMembersPickedOnItsSlots()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				ShopSteps.StartWith(h, "free_paid_point", 20);
+				h.NewPlayer();
+				for (int i = 0; i < 3; i++)
+				{
+					UnitKit.GachaMenu(h);
+					h.Play("click:m_ButtonOriginal_05,click:DialogButton1T3/ButtonOK,wait:60,tap,click:MMUnitDetail/m_Bg");
+				}
+				h.StartAgain();
+				foreach (int quest in new[] { 10001, 10002, 10003 }) QuestScreens.Clear(h, quest);
+				h.Play("click:AreaIcon_01_area_icon_02");
+				h.RunUntil(() => GameHarness.Shown(DlgType.Button1) != null, "the notice of the quest of six");
+				Assert.Equal(GameText.Get("DLG_DINOSAUR_INST_QUEST"), GameHarness.Shown(DlgType.Button1).Messages[0].text);
+				h.Play("click:DialogButton1/ButtonOK");
+				h.Play(QuestScreens.Row(h, 10004) + ",click:001/A,click:DialogButton1/ButtonOK,click:m_BtnGoQuestTrans/Button");
+				h.RunUntil(() => GameHarness.Shown(DlgType.Button1) != null, "the refusal of too few members");
+				Assert.Equal(GameText.Get("DLG_ERR_UNDER_SELECT"), GameHarness.Shown(DlgType.Button1).Messages[0].text);
+				h.Play("click:DialogButton1/ButtonOK");
+				h.TakeServerLog();
+
+				List<ulong> picked = new List<ulong>();
+				for (int slot = 2; slot <= 5; slot++)
+				{
+					h.Play("click:unitIcon_0" + slot);
+					QuestScreens.Wait<MMUnitPartyList>(h, UIMainMenu.MENU_MODE.UNIT_PARTY_LIST);
+					int row = 0;
+					UnitPanel panel;
+					while ((panel = GameObject.Find("m_UnitList/" + row.ToString("000")).GetComponentInChildren<UnitPanel>()).selected || panel.unit.master.kind != 1) row++;
+					picked.Add(panel.unit.instance_id);
+					h.Play("click:m_UnitList/" + row.ToString("000") + ",click:Button_sele_fav");
+					QuestScreens.Wait<MMQuestConfirm_6>(h, UIMainMenu.MENU_MODE.QUEST_CONFIRM_6);
+					Assert.Equal(panel.unit.instance_id, GameObject.Find("unitIcon_0" + slot).GetComponent<UnitPanel>().unit.instance_id);
+				}
+				h.Play("click:m_BtnGoQuestTrans/Button,scene:Main");
+				Assert.Equal(PROC_CODE.OK, QuestScreens.StartQuest(h));
+				Assert.Equal(new List<string> { "get_level_master 1000", "form_units 1000", "get_field_crash_master 1000", "order_quest 1000" }, h.TakeServerLog());
+				// The battle's party: the five in their slots, the helper last.
+				Assert.Equal(6, Party.PartyUnit.Length);
+				Assert.Equal(picked, Party.PartyUnit.Skip(1).Take(4).Select(u => u.CharaData.m_UnitData.instance_id));
+				Assert.True(Party.PartyUnit[5].CharaData.m_UnitData.isHelper);
+
+				QuestScreens.PlayToFieldMap(h);
+				Assert.True(ClientData.GetQuestClearFlag(ClientData.GetQuestMaster(10004).flag_no));
+				Assert.Empty(EngineHost.Exceptions);
+				// The server holds them in the active party (form_units).
+				JsonObject party = (JsonObject)ShopSteps.ServerCall(h, "get_units")["result"]["party"];
+				Assert.Equal(picked, ((JsonArray)party["party"][(int)party["active"]]["instanceIds"]).Skip(1).Take(4).Select(id => (ulong)id));
+			}
+		}
+
+		// The event icon of the map opens the list of the event areas, whose row opens its quests; the festival's quest is
+		// started from it as any other.
+		[Fact]
+		public void TheEventIconOpensTheEventQuestListWhoseQuestIsStarted()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				h.NewPlayer();
+				h.Play("click:UIEventFieldIcon");
+				QuestScreens.Wait<MMAreaEvent>(h, UIMainMenu.MENU_MODE.SELECT_AREA_EVENT);
+				h.Play("click:000");
+				Assert.Equal(new List<int> { 10006 }, QuestScreens.Wait<MMQuest>(h, UIMainMenu.MENU_MODE.SELECT_QUEST).m_List.ConvertAll(p => p.GetQuestMaster().id));
+				Assert.Equal(3u, ClientData.m_QuestAreaID);
+				h.Play(QuestScreens.Row(h, 10006) + "," + QuestScreens.HelperAndStart);
+				Assert.Equal(PROC_CODE.OK, QuestScreens.StartQuest(h));
+				Assert.Equal(10006, ClientData.m_SelectedQuest.id);
+				Assert.Contains("order_quest 1000", h.TakeServerLog());
+				Assert.Empty(EngineHost.Exceptions);
+			}
+		}
 	}
 }
