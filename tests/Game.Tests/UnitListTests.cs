@@ -6,9 +6,47 @@ using Xunit;
 namespace Game.Tests
 {
 	// The unit list (MMUnitView): a unit's menu marks and unmarks it as a favourite (save_unit_favorite_flags) and opens its
-	// detail (MMUnitDetail).
+	// detail (MMUnitDetail); the main menu's sort button and dialog sort it (MMUnitList.SortUnit).
 	public class UnitListTests
 	{
+		/// <summary>The units of the list's rows on screen, in the rows' order (000, 001, ...).</summary>
+		static List<MasterDataRTD.UnitData> Rows()
+		{
+			List<MasterDataRTD.UnitData> units = new List<MasterDataRTD.UnitData>();
+			for (int i = 0; i < ClientData.m_PlayerUnitsSort.Count; i++)
+			{
+				units.Add(UnityEngine.GameObject.Find("m_UnitList/" + i.ToString("000")).GetComponent<UnitPanel>().unit);
+			}
+			return units;
+		}
+
+		[Fact]
+		public void TheUnitListIsSortedByTheKindChosenInTheSortDialog()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				// After the tutorial: the Knight+ (the leader), a lesson's drop and the rare gacha's unit.
+				h.NewPlayer();
+				UnitKit.UnitMenu(h);
+				MMUnitView view = UnitKit.Open<MMUnitView>(h, "click:Button_07");
+				Assert.Equal(3, Rows().Count);
+
+				h.Play("click:m_UnitSort,click:m_DialogSortType/Button_Physical");
+				h.RunUntil(() => view.menuActive && ClientData.m_UnitSortKind == ClientData.E_SORT.HP && !MainMenu.m_UnitSortSw, "the list sorted by life");
+				List<MasterDataRTD.UnitData> rows = Rows();
+				Assert.True(rows[0].hp >= rows[1].hp && rows[1].hp >= rows[2].hp);
+				Assert.Equal(GameText.Get("MML_SORT2"), MainMenu.Instance.m_UnitSortLabel.text);
+
+				// By the date got: in the order the units came.
+				h.Play("click:m_UnitSort,click:m_DialogSortType/Button_Get");
+				h.RunUntil(() => view.menuActive && ClientData.m_UnitSortKind == ClientData.E_SORT.DATE && !MainMenu.m_UnitSortSw, "the list sorted by date");
+				rows = Rows();
+				Assert.True(rows[0].instance_id < rows[1].instance_id && rows[1].instance_id < rows[2].instance_id);
+				Assert.Equal(GameText.Get("MML_SORT1"), MainMenu.Instance.m_UnitSortLabel.text);
+				Assert.Empty(UnityEngine.EngineHost.Exceptions);
+			}
+		}
+
 		[Fact]
 		public void AUnitIsMarkedAndUnmarkedAsAFavouriteAndItsDetailOpens()
 		{
