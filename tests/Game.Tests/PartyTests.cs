@@ -8,6 +8,35 @@ namespace Game.Tests
 	// Forming the party on MMUnitPartyBase: a slot's unit menu opens MMUnitPartyList, whose choice is sent (form_units).
 	public class PartyTests
 	{
+		// The party screen lets the leader be chosen for any slot: chosen for an empty one it stays the leader (PartyInfo keeps
+		// the leader's slot filled), and a quest starts with the party.
+		[Fact]
+		public void TheLeaderChosenForAnEmptySlotStaysTheLeaderAndAQuestStarts()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				h.NewPlayer();
+				MasterDataRTD.UnitData leader = ClientData.GetUnitData(ClientData.m_PartyInfo.GetLeaderInstanceID());
+				UnitKit.UnitMenu(h);
+				MMUnitPartyBase party = UnitKit.Open<MMUnitPartyBase>(h, "click:Button_01");
+				Assert.Null(party.m_UnitPanels[2].unit);
+				UnitKit.Open<MMUnitPartyList>(h, "click:unitIcon3,click:Button_sele_fav");
+				h.Play("click:" + UnitKit.Row(leader) + ",click:Button_sele_fav");
+				UnitKit.Open<MMUnitPartyBase>(h, "wait:1");
+				Assert.Equal(new ulong[] { leader.instance_id, 0, 0, 0, 0 }, ClientData.m_PartyInfo.party[0].instanceIds);
+				Assert.Same(leader, party.m_UnitPanels[0].unit);
+
+				h.Play("click:m_TabColliders0,wait:60");
+				QuestScreens.OpenFrontier(h);
+				h.Play(QuestScreens.Row(h, 10001) + "," + QuestScreens.HelperAndStart);
+				Assert.Equal(PROC_CODE.OK, QuestScreens.StartQuest(h));
+				Assert.Equal(leader.instance_id, Party.PartyUnit[0].CharaData.m_UnitData.instance_id);
+				Assert.Empty(UnityEngine.EngineHost.Exceptions);
+				JsonObject player;
+				Assert.Equal(leader.instance_id, (ulong)UnitKit.Held(h, out player)["party"]["party"][0]["instanceIds"][0]);
+			}
+		}
+
 		[Fact]
 		public void ThePartyFormedOnTheScreenIsWhatTheServerAndClientDataHold()
 		{

@@ -69,7 +69,8 @@ namespace MasterDataRTD
 		/// <summary>
 		/// Puts the unit into slot member_num of the active party. When the unit already sits in
 		/// another slot of that party, the unit that was in member_num moves to that slot, so the
-		/// two trade places.
+		/// two trade places; the leader's slot is never left empty (the leader chosen for an empty
+		/// slot stays the leader).
 		/// </summary>
 		public void SetActivePartyMember(int member_num, ulong instance_id)
 		{
@@ -85,6 +86,10 @@ namespace MasterDataRTD
 			int oldSlot = GetMemberSlot(active, instance_id);
 			if (oldSlot >= 0 && oldSlot != member_num)
 			{
+				if (oldSlot == 0 && ids[member_num] == 0)
+				{
+					return;
+				}
 				ids[oldSlot] = ids[member_num];
 			}
 			ids[member_num] = instance_id;
