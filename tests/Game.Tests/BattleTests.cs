@@ -68,6 +68,32 @@ namespace Game.Tests
 			}
 		}
 
+		// A crystal in the party fights as a member: Green Meadow's boss leaves a Life Crystal, put in the party's second slot,
+		// and the quest is played again to its clear with it.
+		[Fact]
+		public void APartyWithACrystalPlaysABattleToItsClear()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				QuestScreens.EnterBattle(h);
+				QuestScreens.ClearToFieldMap(h);
+				MasterDataRTD.UnitData crystal = ClientData.m_PlayerUnits.Find(u => u.unit_id == 30003);
+				Assert.NotNull(crystal);
+				UnitKit.UnitMenu(h);
+				UnitKit.Open<MMUnitPartyList>(h, "click:Button_01,wait:60,click:unitIcon2,click:Button_sele_fav");
+				h.Play("click:" + UnitKit.Row(crystal) + ",click:Button_sele_fav");
+				UnitKit.Open<MMUnitPartyBase>(h, "wait:1");
+				h.Play("click:m_TabColliders0");
+				QuestScreens.OpenFrontier(h);
+				h.Play(QuestScreens.Row(h, 10001) + "," + QuestScreens.HelperAndStart);
+				QuestScreens.StartQuest(h);
+				Assert.Same(crystal, Party.PartyUnit[1].CharaData.m_UnitData);
+
+				QuestScreens.Fight(h, () => QuestScreens.InState(GameState.GameStateGameClear));
+				Assert.Empty(EngineHost.Exceptions);
+			}
+		}
+
 		// The first run's tutorial battle as the player plays it: the starter unit and name, then on the battle scene a tap
 		// on the panel the tutorial points at (the top row's right end) and the tutorial's OK, again and again up to the
 		// boss, whose fall clears the quest; then the tips dialog, and the main menu's result. The panels' roads are random
