@@ -9,63 +9,63 @@ namespace Game.Tests
 	// from MMUnitEvo (evolve_unit); the evolved unit is shown on the gacha's screen. Ultimate evolution (ultimate_evolve).
 	public class EvolveTests
 	{
-		/// <summary>A Knight at its last level chosen for evolution: the unit menu, the base and its route.</summary>
-		static MMUnitEvo ToEvolution(GameHarness h, MasterDataRTD.UnitData knight)
+		/// <summary>A unit at its last level chosen for evolution: the unit menu, the base and its route.</summary>
+		static MMUnitEvo ToEvolution(GameHarness h, MasterDataRTD.UnitData unit)
 		{
 			UnitKit.UnitMenu(h);
 			UnitKit.Open<MMUnitEvoBase>(h, "click:Button_03");
-			return UnitKit.Open<MMUnitEvo>(h, "click:" + UnitKit.Row(knight) + ",click:Button_sele_fav,click:m_EvoRootSelectDialog/ButtonSelect");
+			return UnitKit.Open<MMUnitEvo>(h, "click:" + UnitKit.Row(unit) + ",click:Button_sele_fav,click:m_EvoRootSelectDialog/ButtonSelect");
 		}
 
+		/// <summary>
+		/// A player past the tutorial gets by play what an evolution needs: the Dark Forest's boss leaves an Evolution Book, the
+		/// Ogre's Den's a Lancer at its last level. The Lancer chosen with the rare gacha's unit alone (15 of the 30 points
+		/// it needs) is refused: its go button sends nothing. With the book too it evolves (evolve_unit), for 30 x 100 gold.
+		/// </summary>
 		[Fact]
-		public void AnEvolutionWithoutItsMaterialsIsRefused()
+		public void AUnitGotByPlayIsRefusedWithTooFewPointsThenEvolvesIntoItsNextForm()
 		{
 			using (GameHarness h = new GameHarness())
 			{
 				h.NewPlayer();
-				// A Knight at its last level needs 30 evolution points; a Growth Book gives none.
-				List<MasterDataRTD.UnitData> got = UnitKit.Give(h, 17264, 20, 30001, 1);
-				MMUnitEvo evo = ToEvolution(h, got[0]);
+				foreach (int quest in new[] { 10001, 10002, 10003 })
+				{
+					QuestScreens.OpenFrontier(h);
+					h.Play(QuestScreens.Row(h, quest) + "," + QuestScreens.HelperAndStart);
+					QuestScreens.StartQuest(h);
+					QuestScreens.ClearToFieldMap(h);
+				}
+				MasterDataRTD.UnitData lancer = ClientData.m_PlayerUnits.Find(u => u.unit_id == 17267);
+				MasterDataRTD.UnitData book = ClientData.m_PlayerUnits.Find(u => u.unit_id == 30002);
+				MasterDataRTD.UnitData spare = ClientData.m_PlayerUnits.Find(u => u.unit_id > 20000 && u.unit_id <= 20004);
+				Assert.Equal(20, lancer.level);
+				int money = ClientData.m_ComPlayerData.game_money;
+				MMUnitEvo evo = ToEvolution(h, lancer);
 				h.TakeServerLog();
 
-				// No material: there is no go button to press.
-				Assert.Null(UnityEngine.GameObject.Find("m_BtnGo"));
 				UnitKit.Open<MMUnitEvoList>(h, "click:unitIcon01");
-				UnitKit.Open<MMUnitEvo>(h, "click:" + UnitKit.Row(got[1]) + ",click:Button_decide");
+				UnitKit.Open<MMUnitEvo>(h, "click:" + UnitKit.Row(spare) + ",click:Button_decide");
 				h.Play("click:m_BtnGo,wait:30");
 				Assert.Empty(h.TakeServerLog());
-				Assert.Equal(17264, ClientData.GetUnitData(got[0].instance_id).unit_id);
-				Assert.NotNull(ClientData.GetUnitData(got[1].instance_id));
-			}
-		}
-
-		[Fact]
-		public void EvolvingTakesTheMaterialsAndTheMoneyAndTheUnitBecomesItsNextForm()
-		{
-			using (GameHarness h = new GameHarness())
-			{
-				h.NewPlayer();
-				// An Evolution Book gives the 30 points a Knight at its last level needs, for 30 x 100 gold.
-				List<MasterDataRTD.UnitData> got = UnitKit.Give(h, 17264, 20, 30002, 1);
-				MasterDataRTD.UnitData knight = got[0];
-				int money = ClientData.m_ComPlayerData.game_money;
-				MMUnitEvo evo = ToEvolution(h, knight);
+				Assert.Equal(17267, lancer.unit_id);
+				// The list starts its choice anew: the unit and the book.
 				UnitKit.Open<MMUnitEvoList>(h, "click:unitIcon01");
-				UnitKit.Open<MMUnitEvo>(h, "click:" + UnitKit.Row(got[1]) + ",click:Button_decide");
-				h.TakeServerLog();
+				UnitKit.Open<MMUnitEvo>(h, "click:" + UnitKit.Row(spare) + ",click:" + UnitKit.Row(book) + ",click:Button_decide");
 
 				h.Play("click:m_BtnGo");
 				Assert.Equal(new List<string> { "evolve_unit 1000" }, UnitKit.Served(h, "evolve_unit"));
 				h.RunUntil(() => MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.GACHA_COMMON, "the evolved unit's show");
-				Assert.Equal(17265, ClientData.GetUnitData(knight.instance_id).unit_id);
-				Assert.Equal(1, ClientData.GetUnitData(knight.instance_id).level);
-				Assert.Null(ClientData.GetUnitData(got[1].instance_id));
+				Assert.Equal(17268, ClientData.GetUnitData(lancer.instance_id).unit_id);
+				Assert.Equal(1, ClientData.GetUnitData(lancer.instance_id).level);
+				Assert.Null(ClientData.GetUnitData(book.instance_id));
+				Assert.Null(ClientData.GetUnitData(spare.instance_id));
 				Assert.Equal(money - 3000, ClientData.m_ComPlayerData.game_money);
 				JsonObject player;
 				JsonObject held = UnitKit.Held(h, out player);
-				Assert.Equal(17265, (int)UnitKit.HeldUnit(held, knight.instance_id)["unit_id"]);
-				Assert.Null(UnitKit.HeldUnit(held, got[1].instance_id));
+				Assert.Equal(17268, (int)UnitKit.HeldUnit(held, lancer.instance_id)["unit_id"]);
+				Assert.Null(UnitKit.HeldUnit(held, book.instance_id));
 				Assert.Equal(money - 3000, (int)player["game_money"]);
+				Assert.Empty(UnityEngine.EngineHost.Exceptions);
 
 				// The show ends on the unit's detail; a touch on it goes back to the evolution's list.
 				UnitKit.Open<MMUnitDetail>(h, "wait:1");

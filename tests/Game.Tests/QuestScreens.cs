@@ -84,7 +84,7 @@ namespace Game.Tests
 
 		/// <summary>
 		/// The battle on screen played to its clear, then the main menu's result: its pages (a new unit's show and detail),
-		/// the first clear's reward and the helper's dialog (a friend request), up to the field map.
+		/// the first clear's reward and the helper's dialog (no friend request), up to the field map.
 		/// </summary>
 		public static void ClearToFieldMap(GameHarness h)
 		{
@@ -94,7 +94,7 @@ namespace Game.Tests
 			{
 				h.Play((MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.UNIT_DETAIL ? "click:MMUnitDetail/m_Bg" : "tap") + ",wait:30");
 			}
-			h.Play("click:m_DialogReward/ButtonOK,click:m_HelpersDialog/ButtonOK,click:m_FriendsDialog/ButtonOK");
+			h.Play("click:m_DialogReward/ButtonOK,click:m_HelpersDialog/ButtonCancel");
 			Wait<MMFieldMap>(h, UIMainMenu.MENU_MODE.FIELD_MAP);
 		}
 
