@@ -8,6 +8,46 @@ namespace Game.Tests
 	// Bonus points from crystals (sp_compose_unit), as MMUnitSpComp sends them one at a time.
 	public class SpComposeTests
 	{
+		// The Green Meadow's boss leaves a Life Crystal; special compose (the base on MMUnitSpCompBase, the crystal on
+		// MMUnitSpCompList, each screen's tips at its first visit) gives the leader its life bonus on MMUnitSpComp, whose
+		// models stand on blank art, and shows the leader's detail.
+		[Fact]
+		public void ACrystalGotByPlayGivesTheLeaderItsBonusBySpecialCompose()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				h.NewPlayer();
+				QuestScreens.OpenFrontier(h);
+				h.Play(QuestScreens.Row(h, 10001) + "," + QuestScreens.HelperAndStart);
+				QuestScreens.StartQuest(h);
+				QuestScreens.ClearToFieldMap(h);
+				MasterDataRTD.UnitData leader = ClientData.GetUnitData(ClientData.m_PartyInfo.GetLeaderInstanceID());
+				MasterDataRTD.UnitData crystal = ClientData.m_PlayerUnits.Find(u => u.unit_id == 30003);
+				int hp = leader.hp, money = ClientData.m_ComPlayerData.game_money;
+				UnitKit.UnitMenu(h);
+				UnitKit.Open<MMUnitSpCompBase>(h, "click:Button_04");
+				UnitKit.Open<MMUnitSpCompList>(h, "click:DialogButton1/ButtonOK,click:" + UnitKit.Row(leader) + ",click:Button_sele_fav");
+				MMUnitSpComp sp = UnitKit.Open<MMUnitSpComp>(h, "click:DialogButton1/ButtonOK,click:" + UnitKit.Row(crystal) + ",click:Button_sele_fav");
+				Assert.NotNull(sp.GetComponentInChildren<Character>());
+				h.TakeServerLog();
+
+				h.Play("click:DialogButton1/ButtonOK,click:m_BtnGo");
+				Assert.Equal(new List<string> { "sp_compose_unit 1000" }, UnitKit.Served(h, "sp_compose_unit"));
+				UnitKit.Open<MMUnitDetail>(h, "wait:1");
+				leader = ClientData.GetUnitData(leader.instance_id);
+				Assert.Equal(1, leader.bonus_life);
+				Assert.Equal(hp + 10, leader.hp);
+				Assert.Null(ClientData.GetUnitData(crystal.instance_id));
+				Assert.Equal(money - 1000, ClientData.m_ComPlayerData.game_money);
+				JsonObject player;
+				JsonObject held = UnitKit.Held(h, out player);
+				Assert.Equal(1, (int)UnitKit.HeldUnit(held, leader.instance_id)["bonus_life"]);
+				Assert.Null(UnitKit.HeldUnit(held, crystal.instance_id));
+				Assert.Equal(money - 1000, (int)player["game_money"]);
+				Assert.Empty(UnityEngine.EngineHost.Exceptions);
+			}
+		}
+
 		[Fact]
 		public void CrystalsGiveTheirBonusPointsForARisingPriceAndAreUsedUp()
 		{
