@@ -57,14 +57,8 @@ namespace Game.Tests
 				h.RunUntil(() => MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.GACHA_COMMON, "the evolved unit's show");
 				Assert.Equal(17268, ClientData.GetUnitData(lancer.instance_id).unit_id);
 				Assert.Equal(1, ClientData.GetUnitData(lancer.instance_id).level);
-				Assert.Null(ClientData.GetUnitData(book.instance_id));
-				Assert.Null(ClientData.GetUnitData(spare.instance_id));
-				Assert.Equal(money - 3000, ClientData.m_ComPlayerData.game_money);
-				JsonObject player;
-				JsonObject held = UnitKit.Held(h, out player);
+				JsonObject held = UnitKit.UsedUp(h, money - 3000, book, spare);
 				Assert.Equal(17268, (int)UnitKit.HeldUnit(held, lancer.instance_id)["unit_id"]);
-				Assert.Null(UnitKit.HeldUnit(held, book.instance_id));
-				Assert.Equal(money - 3000, (int)player["game_money"]);
 				Assert.Empty(UnityEngine.EngineHost.Exceptions);
 
 				// The show ends on the unit's detail; a touch on it goes back to the evolution's list.

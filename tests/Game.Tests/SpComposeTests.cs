@@ -37,13 +37,8 @@ namespace Game.Tests
 				leader = ClientData.GetUnitData(leader.instance_id);
 				Assert.Equal(1, leader.bonus_life);
 				Assert.Equal(hp + 10, leader.hp);
-				Assert.Null(ClientData.GetUnitData(crystal.instance_id));
-				Assert.Equal(money - 1000, ClientData.m_ComPlayerData.game_money);
-				JsonObject player;
-				JsonObject held = UnitKit.Held(h, out player);
+				JsonObject held = UnitKit.UsedUp(h, money - 1000, crystal);
 				Assert.Equal(1, (int)UnitKit.HeldUnit(held, leader.instance_id)["bonus_life"]);
-				Assert.Null(UnitKit.HeldUnit(held, crystal.instance_id));
-				Assert.Equal(money - 1000, (int)player["game_money"]);
 				Assert.Empty(UnityEngine.EngineHost.Exceptions);
 			}
 		}

@@ -120,6 +120,23 @@ namespace Game.Tests
 			return (JsonObject)h.Api("get_units", new JsonObject(), (string)auth["session_id"])["result"];
 		}
 
+		/// <summary>
+		/// The units a change used up, gone, and the money left, on the client and on the server; gives get_units' result.
+		/// </summary>
+		public static JsonObject UsedUp(GameHarness h, int money, params MasterDataRTD.UnitData[] used)
+		{
+			Assert.Equal(money, ClientData.m_ComPlayerData.game_money);
+			JsonObject player;
+			JsonObject held = Held(h, out player);
+			Assert.Equal(money, (int)player["game_money"]);
+			foreach (MasterDataRTD.UnitData u in used)
+			{
+				Assert.Null(ClientData.GetUnitData(u.instance_id));
+				Assert.Null(HeldUnit(held, u.instance_id));
+			}
+			return held;
+		}
+
 		/// <summary>The unit of the instance id in get_units' result, or null.</summary>
 		public static JsonObject HeldUnit(JsonObject held, ulong instanceId)
 		{
