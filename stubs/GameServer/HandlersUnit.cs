@@ -281,7 +281,7 @@ namespace GameServer
 		{
 			User u = c.User;
 			Accessory acc = u.FindAccessory(J.ULong(c.Req, "instance_id"));
-			Check(acc != null && acc.EquipUnit == 0 && Data.Unit(acc.UnitId) != null && u.Units.Count < u.MaxUnit, LOGIC_ERROR);
+			Check(acc != null && Data.Unit(acc.UnitId) != null && u.Units.Count < u.MaxUnit, LOGIC_ERROR);
 			u.Accessories.Remove(acc);
 			Unit unit = AddUnit(u, acc.UnitId, 1, c.Now);
 			return new JsonObject { ["conv_unit"] = UnitDataJson(u, unit) };
