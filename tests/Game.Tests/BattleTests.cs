@@ -71,7 +71,7 @@ namespace Game.Tests
 			using (GameHarness h = new GameHarness())
 			{
 				QuestScreens.EnterBattle(h);
-				QuestScreens.ClearToFieldMap(h);
+				QuestScreens.PlayToFieldMap(h);
 				MasterDataRTD.UnitData crystal = ClientData.m_PlayerUnits.Find(u => u.unit_id == 30003);
 				Assert.NotNull(crystal);
 				UnitKit.UnitMenu(h);

@@ -28,13 +28,7 @@ namespace Game.Tests
 			using (GameHarness h = new GameHarness())
 			{
 				h.NewPlayer();
-				foreach (int quest in new[] { 10001, 10002, 10003 })
-				{
-					QuestScreens.OpenFrontier(h);
-					h.Play(QuestScreens.Row(h, quest) + "," + QuestScreens.HelperAndStart);
-					QuestScreens.StartQuest(h);
-					QuestScreens.ClearToFieldMap(h);
-				}
+				foreach (int quest in new[] { 10001, 10002, 10003 }) QuestScreens.Clear(h, quest);
 				MasterDataRTD.UnitData lancer = ClientData.m_PlayerUnits.Find(u => u.unit_id == 17267);
 				MasterDataRTD.UnitData book = ClientData.m_PlayerUnits.Find(u => u.unit_id == 30002);
 				MasterDataRTD.UnitData spare = ClientData.m_PlayerUnits.Find(u => u.unit_id > 20000 && u.unit_id <= 20004);

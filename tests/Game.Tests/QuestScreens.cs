@@ -123,22 +123,6 @@ namespace Game.Tests
 			throw new XunitException("the battle not over after " + maxTurns + " turns (life " + Party.Life + ", state " + StatusManager.Instance.CurrentGameState + ")");
 		}
 
-		/// <summary>
-		/// The battle on screen played to its clear, then the main menu's result: its pages (a new unit's show and detail),
-		/// the first clear's reward and the helper's dialog (no friend request), up to the field map.
-		/// </summary>
-		public static void ClearToFieldMap(GameHarness h)
-		{
-			Fight(h, () => InState(GameState.GameStateGameClear));
-			h.Play("click:DialogButton1/ButtonOK,scene:MainMenu");
-			for (int i = 0; i < 30 && GameObject.Find("m_DialogReward/ButtonOK") == null; i++)
-			{
-				h.Play((MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.UNIT_DETAIL ? "click:MMUnitDetail/m_Bg" : "tap") + ",wait:30");
-			}
-			h.Play("click:m_DialogReward/ButtonOK,click:m_HelpersDialog/ButtonCancel");
-			Wait<MMFieldMap>(h, UIMainMenu.MENU_MODE.FIELD_MAP);
-		}
-
 		/// <summary>Runs until the panels take the next move (or done() holds).</summary>
 		public static void Still(GameHarness h, Func<bool> done = null)
 		{

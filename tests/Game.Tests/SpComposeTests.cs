@@ -17,10 +17,7 @@ namespace Game.Tests
 			using (GameHarness h = new GameHarness())
 			{
 				h.NewPlayer();
-				QuestScreens.OpenFrontier(h);
-				h.Play(QuestScreens.Row(h, 10001) + "," + QuestScreens.HelperAndStart);
-				QuestScreens.StartQuest(h);
-				QuestScreens.ClearToFieldMap(h);
+				QuestScreens.Clear(h, 10001);
 				MasterDataRTD.UnitData leader = ClientData.GetUnitData(ClientData.m_PartyInfo.GetLeaderInstanceID());
 				MasterDataRTD.UnitData crystal = ClientData.m_PlayerUnits.Find(u => u.unit_id == 30003);
 				int hp = leader.hp, money = ClientData.m_ComPlayerData.game_money;
