@@ -41,12 +41,12 @@ namespace Game.Tests
 				{
 					Call(h, bob, "send_friend_request", new JsonObject { ["friend_user_id"] = id.ToString() });
 					h.Api("accept_friend_request", new JsonObject { ["friend_user_id"] = new JsonArray(bob.Id) }, h.ServerSession());
-					h.Server.SendPresent(id, 4, 20001, 1, "A drake");
 				});
-				// The staff's unit taken from the box: a spare to give.
-				ShopSteps.Play(h, "click:" + OpenBox(h, p => p.message == "A drake") + "/Button_cnf,click:DialogButton2/ButtonOK");
-				MasterDataRTD.UnitData spare = ClientData.m_PlayerUnits.Find(u => u.instance_id == ClientData.m_PresentUnit.instance_id);
-				Assert.Equal(20001, spare.unit_id);
+				// A spare to give: one draw of the friend gacha (its points' dialog, the confirmation, the crane, the unit's detail).
+				UnitKit.GachaMenu(h);
+				ShopSteps.Play(h, "click:m_ButtonOriginal_00,click:DialogButton2/ButtonOK,click:DialogButton1T3/ButtonOK,click:Button_start,click:MMUnitDetail/m_Bg");
+				ulong drawn = Assert.Single(Assert.Single(ClientData.m_GachaGetUnits).m_GetUnits).instance_id;
+				MasterDataRTD.UnitData spare = ClientData.m_PlayerUnits.Find(u => u.instance_id == drawn);
 
 				// The friend's menu in the friend list: a present, the unit picked, confirmed.
 				ShopSteps.Play(h, "click:m_TabColliders4,click:Button_0_list");
@@ -62,7 +62,7 @@ namespace Game.Tests
 				JsonNode present = Assert.Single(ServerPresents(h, bob.Session));
 				Assert.Equal(me, (uint)present["send_user_id"]);
 				Assert.Equal(4, (int)present["present_type"]);
-				Assert.Equal(20001, (int)present["present_param_0"]);
+				Assert.Equal(spare.unit_id, (int)present["present_param_0"]);
 				Assert.DoesNotContain(spare.instance_id, ServerUnits(h, h.ServerSession()));
 				Assert.DoesNotContain(ClientData.m_PlayerUnits, u => u.instance_id == spare.instance_id);
 			}
