@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 using CommunicationRTD;
 using Xunit;
@@ -77,9 +78,8 @@ namespace Game.Tests
 				Other bob = NewOther(h, "Bob"), alice = NewOther(h, "Alice");
 				Call(h, bob, "send_friend_request", new JsonObject { ["friend_user_id"] = alice.Id.ToString() });
 				Call(h, alice, "accept_friend_request", new JsonObject { ["friend_user_id"] = new JsonArray(bob.Id) });
-				h.Server.SendPresent(alice.Id, 4, 30003, 1, "crystal");
-				JsonNode box = Assert.Single(ServerPresents(h, alice.Session));
-				JsonNode crystal = Call(h, alice, "open_present", new JsonObject { ["serial_number_list"] = new JsonArray((ulong)box["serial_number"]) })["get_units"][0];
+				// Alice's crystal: the Green Meadow's boss leaves a Life Crystal.
+				JsonNode crystal = ((JsonArray)ClearOnServer(h, alice, 10001)["get_units"]).First(u => (int)u["unit_id"] == 30003);
 
 				JsonObject reply = h.Api("send_present", new JsonObject { ["friend_user_id"] = bob.Id, ["unit_instance_id"] = (ulong)crystal["instance_id"] }, alice.Session);
 

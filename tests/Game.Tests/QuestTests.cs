@@ -14,22 +14,6 @@ namespace Game.Tests
 	// the battle; the battle scene orders the quest.
 	public class QuestTests
 	{
-		/// <summary>
-		/// A quest ordered and cleared straight on the server, as the battle and the result screen send them: every enemy beaten
-		/// and its book taken. Gives the clear's entry (its user and the units got).
-		/// </summary>
-		static JsonObject ClearOnServer(GameHarness h, Other o, int questId)
-		{
-			JsonNode order = Call(h, o, "order_quest", new JsonObject { ["quest_id"] = questId });
-			JsonArray books = new JsonArray();
-			foreach (JsonNode e in (JsonArray)order["enemy_info_list"])
-			{
-				if ((int)e["drop_unit_id"] != 0) books.Add(new JsonObject { ["unit_id"] = (int)e["drop_unit_id"], ["level"] = (int)e["drop_unit_level"] });
-			}
-			JsonObject clear = new JsonObject { ["quest_id"] = questId, ["units"] = books };
-			return (JsonObject)Call(h, o, "clear_quest3", new JsonObject { ["list"] = new JsonArray(clear) })[0];
-		}
-
 		/// <summary>A boss always leaves a book, and a full unit box takes it all the same: over its limit, not to the presents.</summary>
 		[Fact]
 		public void AQuestsBooksTakeAFullBoxOverItsLimit()

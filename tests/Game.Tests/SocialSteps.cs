@@ -1,5 +1,5 @@
-// Steps the friend, present and tree tests share: other users straight on the server, a player past the tutorial in
-// the main menu, the row of a screen's list that shows a friend.
+// Steps the friend, present, quest and tree tests share: other users straight on the server (their quests among them),
+// a player past the tutorial in the main menu, the row of a screen's list that shows a friend.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -33,6 +33,22 @@ namespace Game.Tests
 			JsonObject reply = h.Api(api, request, o.Session);
 			Assert.True((int)reply["code"] == 0x1000, api + " answered " + reply.ToJsonString());
 			return reply["result"];
+		}
+
+		/// <summary>
+		/// A quest ordered and cleared straight on the server, as the battle and the result screen send them: every enemy beaten
+		/// and its book taken. Gives the clear's entry (its user and the units got).
+		/// </summary>
+		public static JsonObject ClearOnServer(GameHarness h, Other o, int questId)
+		{
+			JsonNode order = Call(h, o, "order_quest", new JsonObject { ["quest_id"] = questId });
+			JsonArray books = new JsonArray();
+			foreach (JsonNode e in (JsonArray)order["enemy_info_list"])
+			{
+				if ((int)e["drop_unit_id"] != 0) books.Add(new JsonObject { ["unit_id"] = (int)e["drop_unit_id"], ["level"] = (int)e["drop_unit_level"] });
+			}
+			JsonObject clear = new JsonObject { ["quest_id"] = questId, ["units"] = books };
+			return (JsonObject)Call(h, o, "clear_quest3", new JsonObject { ["list"] = new JsonArray(clear) })[0];
 		}
 
 		/// <summary>The friend list the server keeps for a player: user id → friend_status (0 friend, 1 sent, 2 received).</summary>
