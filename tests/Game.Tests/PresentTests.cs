@@ -105,21 +105,23 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ToMainMenu(h, id => h.Server.SendPresent(id, 1, 500, 0, "A gift"));
+				// The gold the tutorial left in the box (the first day's login bonus).
+				ToMainMenu(h);
 				int money = ClientData.m_ComPlayerData.game_money;
-				string row = OpenBox(h, p => p.message == "A gift");
+				string row = OpenBox(h, p => p.present_type == 1);
+				PresentData gift = ClientData.m_Presents.Find(p => p.present_type == 1);
 				int held = ClientData.m_Presents.Count;
 				h.TakeServerLog();
 
 				ShopSteps.Play(h, "click:" + row + "/Button_cnf,click:DialogButton2/ButtonOK");
 
 				Assert.Equal(new List<string> { "open_present 1000" }, h.TakeServerLog());
-				Assert.Equal(money + 500, ClientData.m_ComPlayerData.game_money);
+				Assert.Equal(money + gift.present_param_0, ClientData.m_ComPlayerData.game_money);
 				Assert.Equal(held - 1, ClientData.m_Presents.Count);
-				Assert.DoesNotContain(ClientData.m_Presents, p => p.message == "A gift");
+				Assert.DoesNotContain(ClientData.m_Presents, p => p.serial_number == gift.serial_number);
 				string session = h.ServerSession();
 				Assert.Equal(held - 1, ServerPresents(h, session).Count);
-				Assert.Equal(money + 500, (int)h.Api("auth_user", new JsonObject { ["uuid"] = SaveDataManager.m_UUID })["result"]["game_money"]);
+				Assert.Equal(money + gift.present_param_0, (int)h.Api("auth_user", new JsonObject { ["uuid"] = SaveDataManager.m_UUID })["result"]["game_money"]);
 			}
 		}
 
