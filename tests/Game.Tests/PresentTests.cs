@@ -137,11 +137,12 @@ namespace Game.Tests
 					Call(h, bob, "send_friend_request", new JsonObject { ["friend_user_id"] = id.ToString() });
 					h.Api("accept_friend_request", new JsonObject { ["friend_user_id"] = new JsonArray(bob.Id) }, h.ServerSession());
 					Call(h, bob, "send_present", new JsonObject { ["friend_user_id"] = id.ToString(), ["unit_instance_id"] = sent["instance_id"].ToString() });
-					h.Server.SendPresent(id, 1, 500, 0, "A gift");
 				});
+				// Bob's unit and the gold the tutorial left (the first day's login bonus).
 				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetPresents()));
 				h.TakeServerLog();
 				PresentData[] presents = ClientData.m_Presents.ToArray();
+				Assert.Contains(presents, p => p.present_type == 1);
 				int money = ClientData.m_ComPlayerData.game_money;
 				int units = ClientData.m_PlayerUnits.Count;
 				int gold = 0;
