@@ -166,8 +166,10 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ToMainMenu(h, id => h.Server.SendPresent(id, 1, 500, 0, "A gift"));
+				// The box holds what the tutorial left (the first day's login bonus).
+				ToMainMenu(h);
 				OpenBox(h, p => true);
+				Assert.NotEmpty(ClientData.m_Presents);
 				while (ClientData.m_Presents.Count > 0) ShopSteps.Play(h, "click:000/Button_cnf,click:DialogButton2/ButtonOK");
 				// With the last present the box goes back by itself.
 				Assert.Equal(MENU_MODE.ETC_MENU, MainMenu.Instance.m_MenuMode);
