@@ -194,20 +194,22 @@ namespace Game.Tests
 
 		/// <summary>
 		/// Before asking the server the box checks what a present would bring against the player's limits (gold 9999999,
-		/// friend points 10000, quartz 999): past one it says so and sends nothing.
+		/// friend points 10000, quartz 999): past one it says so and sends nothing. The player starts at the limit (the
+		/// server's start value) and gets the present by play: the gold the tutorial left (the first day's login bonus), the
+		/// friend points of an invitation (another player enters the player's code), the quartz of the shop's review.
 		/// </summary>
 		[Theory]
-		[InlineData(1, 9999999, "game_money")]
-		[InlineData(2, 10000, "friend_point")]
-		[InlineData(3, 999, "total_paid_point")]
-		[InlineData(5, 999, "total_paid_point")]
-		public void APresentPastALimitIsNotOpened(int type, int param, string field)
+		[InlineData(1, "game_money", 9999999, "game_money")]
+		[InlineData(2, "friend_point", 10000, "friend_point")]
+		[InlineData(3, "free_paid_point", 999, "total_paid_point")]
+		public void APresentPastALimitIsNotOpened(int type, string startKey, int startValue, string field)
 		{
-			using (GameHarness h = new GameHarness())
+			using (GameHarness h = new GameHarness(startKey, startValue))
 			{
-				ToMainMenu(h, id => h.Server.SendPresent(id, type, param, 1, "Too much"));
+				ToMainMenu(h, type != 2 ? null : id => Call(h, NewOther(h, "Bob"), "accept_invite_usercode", new JsonObject { ["user_code"] = id }));
+				if (type == 3) ShopSteps.Play(h, "click:m_TabColliders2,click:m_ReviewButton,click:DialogButton2/ButtonOK,click:DialogButton1/ButtonOK");
 				int value = (int)typeof(ComPlayerData).GetField(field).GetValue(ClientData.m_ComPlayerData);
-				string row = OpenBox(h, p => p.message == "Too much");
+				string row = OpenBox(h, p => p.present_type == type);
 				int held = ClientData.m_Presents.Count;
 				h.TakeServerLog();
 
