@@ -12,14 +12,6 @@ namespace Game.Tests
 	// Presents: a unit sent to a friend (as the friend list's present screen sends it) and the present box.
 	public class PresentTests
 	{
-		/// <summary>A friend gacha draw straight on the server (200 of the 2000 friend points a player starts with): the unit drawn.</summary>
-		static JsonObject Draw(GameHarness h, string session)
-		{
-			JsonObject reply = h.Api("buy_gacha", new JsonObject { ["gacha_id"] = 1 }, session);
-			Assert.Equal(0x1000, (int)reply["code"]);
-			return (JsonObject)reply["get_units"][0][0];
-		}
-
 		static JsonArray ServerPresents(GameHarness h, string session)
 		{
 			return (JsonArray)h.Api("get_presents", new JsonObject(), session)["result"];
@@ -131,7 +123,7 @@ namespace Game.Tests
 			using (GameHarness h = new GameHarness())
 			{
 				Other bob = NewOther(h, "Bob");
-				JsonObject sent = Draw(h, bob.Session);
+				JsonObject sent = Draw(h, bob);
 				ToMainMenu(h, id =>
 				{
 					Call(h, bob, "send_friend_request", new JsonObject { ["friend_user_id"] = id.ToString() });

@@ -18,22 +18,19 @@ namespace Game.Tests
 		[Fact]
 		public void AQuestsBooksTakeAFullBoxOverItsLimit()
 		{
-			using (GameHarness h = new GameHarness())
+			using (GameHarness h = new GameHarness("max_unit", 3))
 			{
-				// The box filled from the present box, which opens presents up to the box's limit and keeps the rest.
+				// The box filled by play: the server starts it with room for 3, Olga's starter and two friend gacha draws.
 				Other o = NewOther(h, "Olga");
-				for (int i = 0; i < 60; i++) h.Server.SendPresent(o.Id, 4, 30001, 1, "book");
-				JsonArray serials = new JsonArray();
-				foreach (JsonNode p in (JsonArray)Call(h, o, "get_presents", new JsonObject())) serials.Add((ulong)p["serial_number"]);
-				int max = (int)Call(h, o, "open_present", new JsonObject { ["serial_number_list"] = serials })["user"]["max_unit"];
-				Assert.Equal(max, ((JsonArray)Call(h, o, "get_units", new JsonObject())["units"]).Count);
-				int kept = ((JsonArray)Call(h, o, "get_presents", new JsonObject())).Count;
+				Draw(h, o);
+				Draw(h, o);
+				Assert.Equal(3, ((JsonArray)Call(h, o, "get_units", new JsonObject())["units"]).Count);
 
 				JsonObject clear = ClearOnServer(h, o, 10001);
 
 				Assert.NotEmpty((JsonArray)clear["get_units"]);
-				Assert.Equal(max + ((JsonArray)clear["get_units"]).Count, ((JsonArray)Call(h, o, "get_units", new JsonObject())["units"]).Count);
-				Assert.Equal(kept, ((JsonArray)Call(h, o, "get_presents", new JsonObject())).Count);
+				Assert.Equal(3 + ((JsonArray)clear["get_units"]).Count, ((JsonArray)Call(h, o, "get_units", new JsonObject())["units"]).Count);
+				Assert.Empty((JsonArray)Call(h, o, "get_presents", new JsonObject()));
 			}
 		}
 

@@ -35,6 +35,14 @@ namespace Game.Tests
 			return reply["result"];
 		}
 
+		/// <summary>A friend gacha draw of another player (200 of the 2000 friend points a player starts with): the unit drawn.</summary>
+		public static JsonObject Draw(GameHarness h, Other o)
+		{
+			JsonObject reply = h.Api("buy_gacha", new JsonObject { ["gacha_id"] = 1 }, o.Session);
+			Assert.Equal(0x1000, (int)reply["code"]);
+			return (JsonObject)reply["get_units"][0][0];
+		}
+
 		/// <summary>
 		/// A quest ordered and cleared straight on the server, as the battle and the result screen send them: every enemy beaten
 		/// and its book taken. Gives the clear's entry (its user and the units got).
