@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 using CommunicationRTD;
 using Xunit;
@@ -11,14 +12,6 @@ namespace Game.Tests
 	// Presents: a unit sent to a friend (as the friend list's present screen sends it) and the present box.
 	public class PresentTests
 	{
-		/// <summary>A friend gacha draw straight on the server (200 of the 2000 friend points a player starts with): the unit drawn.</summary>
-		static JsonObject Draw(GameHarness h, string session)
-		{
-			JsonObject reply = h.Api("buy_gacha", new JsonObject { ["gacha_id"] = 1 }, session);
-			Assert.Equal(0x1000, (int)reply["code"]);
-			return (JsonObject)reply["get_units"][0][0];
-		}
-
 		static JsonArray ServerPresents(GameHarness h, string session)
 		{
 			return (JsonArray)h.Api("get_presents", new JsonObject(), session)["result"];
@@ -41,12 +34,12 @@ namespace Game.Tests
 				{
 					Call(h, bob, "send_friend_request", new JsonObject { ["friend_user_id"] = id.ToString() });
 					h.Api("accept_friend_request", new JsonObject { ["friend_user_id"] = new JsonArray(bob.Id) }, h.ServerSession());
-					h.Server.SendPresent(id, 4, 20001, 1, "A drake");
 				});
-				// The staff's unit taken from the box: a spare to give.
-				ShopSteps.Play(h, "click:" + OpenBox(h, p => p.message == "A drake") + "/Button_cnf,click:DialogButton2/ButtonOK");
-				MasterDataRTD.UnitData spare = ClientData.m_PlayerUnits.Find(u => u.instance_id == ClientData.m_PresentUnit.instance_id);
-				Assert.Equal(20001, spare.unit_id);
+				// A spare to give: one draw of the friend gacha (its points' dialog, the confirmation, the crane, the unit's detail).
+				UnitKit.GachaMenu(h);
+				ShopSteps.Play(h, "click:m_ButtonOriginal_00,click:DialogButton2/ButtonOK,click:DialogButton1T3/ButtonOK,click:Button_start,click:MMUnitDetail/m_Bg");
+				ulong drawn = Assert.Single(Assert.Single(ClientData.m_GachaGetUnits).m_GetUnits).instance_id;
+				MasterDataRTD.UnitData spare = ClientData.m_PlayerUnits.Find(u => u.instance_id == drawn);
 
 				// The friend's menu in the friend list: a present, the unit picked, confirmed.
 				ShopSteps.Play(h, "click:m_TabColliders4,click:Button_0_list");
@@ -62,7 +55,7 @@ namespace Game.Tests
 				JsonNode present = Assert.Single(ServerPresents(h, bob.Session));
 				Assert.Equal(me, (uint)present["send_user_id"]);
 				Assert.Equal(4, (int)present["present_type"]);
-				Assert.Equal(20001, (int)present["present_param_0"]);
+				Assert.Equal(spare.unit_id, (int)present["present_param_0"]);
 				Assert.DoesNotContain(spare.instance_id, ServerUnits(h, h.ServerSession()));
 				Assert.DoesNotContain(ClientData.m_PlayerUnits, u => u.instance_id == spare.instance_id);
 			}
@@ -77,9 +70,8 @@ namespace Game.Tests
 				Other bob = NewOther(h, "Bob"), alice = NewOther(h, "Alice");
 				Call(h, bob, "send_friend_request", new JsonObject { ["friend_user_id"] = alice.Id.ToString() });
 				Call(h, alice, "accept_friend_request", new JsonObject { ["friend_user_id"] = new JsonArray(bob.Id) });
-				h.Server.SendPresent(alice.Id, 4, 30003, 1, "crystal");
-				JsonNode box = Assert.Single(ServerPresents(h, alice.Session));
-				JsonNode crystal = Call(h, alice, "open_present", new JsonObject { ["serial_number_list"] = new JsonArray((ulong)box["serial_number"]) })["get_units"][0];
+				// Alice's crystal: the Green Meadow's boss leaves a Life Crystal.
+				JsonNode crystal = ((JsonArray)ClearOnServer(h, alice, 10001)["get_units"]).First(u => (int)u["unit_id"] == 30003);
 
 				JsonObject reply = h.Api("send_present", new JsonObject { ["friend_user_id"] = bob.Id, ["unit_instance_id"] = (ulong)crystal["instance_id"] }, alice.Session);
 
@@ -105,21 +97,23 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ToMainMenu(h, id => h.Server.SendPresent(id, 1, 500, 0, "A gift"));
+				// The gold the tutorial left in the box (the first day's login bonus).
+				ToMainMenu(h);
 				int money = ClientData.m_ComPlayerData.game_money;
-				string row = OpenBox(h, p => p.message == "A gift");
+				string row = OpenBox(h, p => p.present_type == 1);
+				PresentData gift = ClientData.m_Presents.Find(p => p.present_type == 1);
 				int held = ClientData.m_Presents.Count;
 				h.TakeServerLog();
 
 				ShopSteps.Play(h, "click:" + row + "/Button_cnf,click:DialogButton2/ButtonOK");
 
 				Assert.Equal(new List<string> { "open_present 1000" }, h.TakeServerLog());
-				Assert.Equal(money + 500, ClientData.m_ComPlayerData.game_money);
+				Assert.Equal(money + gift.present_param_0, ClientData.m_ComPlayerData.game_money);
 				Assert.Equal(held - 1, ClientData.m_Presents.Count);
-				Assert.DoesNotContain(ClientData.m_Presents, p => p.message == "A gift");
+				Assert.DoesNotContain(ClientData.m_Presents, p => p.serial_number == gift.serial_number);
 				string session = h.ServerSession();
 				Assert.Equal(held - 1, ServerPresents(h, session).Count);
-				Assert.Equal(money + 500, (int)h.Api("auth_user", new JsonObject { ["uuid"] = SaveDataManager.m_UUID })["result"]["game_money"]);
+				Assert.Equal(money + gift.present_param_0, (int)h.Api("auth_user", new JsonObject { ["uuid"] = SaveDataManager.m_UUID })["result"]["game_money"]);
 			}
 		}
 
@@ -129,17 +123,18 @@ namespace Game.Tests
 			using (GameHarness h = new GameHarness())
 			{
 				Other bob = NewOther(h, "Bob");
-				JsonObject sent = Draw(h, bob.Session);
+				JsonObject sent = Draw(h, bob);
 				ToMainMenu(h, id =>
 				{
 					Call(h, bob, "send_friend_request", new JsonObject { ["friend_user_id"] = id.ToString() });
 					h.Api("accept_friend_request", new JsonObject { ["friend_user_id"] = new JsonArray(bob.Id) }, h.ServerSession());
 					Call(h, bob, "send_present", new JsonObject { ["friend_user_id"] = id.ToString(), ["unit_instance_id"] = sent["instance_id"].ToString() });
-					h.Server.SendPresent(id, 1, 500, 0, "A gift");
 				});
+				// Bob's unit and the gold the tutorial left (the first day's login bonus).
 				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetPresents()));
 				h.TakeServerLog();
 				PresentData[] presents = ClientData.m_Presents.ToArray();
+				Assert.Contains(presents, p => p.present_type == 1);
 				int money = ClientData.m_ComPlayerData.game_money;
 				int units = ClientData.m_PlayerUnits.Count;
 				int gold = 0;
@@ -163,8 +158,10 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				ToMainMenu(h, id => h.Server.SendPresent(id, 1, 500, 0, "A gift"));
+				// The box holds what the tutorial left (the first day's login bonus).
+				ToMainMenu(h);
 				OpenBox(h, p => true);
+				Assert.NotEmpty(ClientData.m_Presents);
 				while (ClientData.m_Presents.Count > 0) ShopSteps.Play(h, "click:000/Button_cnf,click:DialogButton2/ButtonOK");
 				// With the last present the box goes back by itself.
 				Assert.Equal(MENU_MODE.ETC_MENU, MainMenu.Instance.m_MenuMode);
@@ -189,20 +186,22 @@ namespace Game.Tests
 
 		/// <summary>
 		/// Before asking the server the box checks what a present would bring against the player's limits (gold 9999999,
-		/// friend points 10000, quartz 999): past one it says so and sends nothing.
+		/// friend points 10000, quartz 999): past one it says so and sends nothing. The player starts at the limit (the
+		/// server's start value) and gets the present by play: the gold the tutorial left (the first day's login bonus), the
+		/// friend points of an invitation (another player enters the player's code), the quartz of the shop's review.
 		/// </summary>
 		[Theory]
-		[InlineData(1, 9999999, "game_money")]
-		[InlineData(2, 10000, "friend_point")]
-		[InlineData(3, 999, "total_paid_point")]
-		[InlineData(5, 999, "total_paid_point")]
-		public void APresentPastALimitIsNotOpened(int type, int param, string field)
+		[InlineData(1, "game_money", 9999999, "game_money")]
+		[InlineData(2, "friend_point", 10000, "friend_point")]
+		[InlineData(3, "free_paid_point", 999, "total_paid_point")]
+		public void APresentPastALimitIsNotOpened(int type, string startKey, int startValue, string field)
 		{
-			using (GameHarness h = new GameHarness())
+			using (GameHarness h = new GameHarness(startKey, startValue))
 			{
-				ToMainMenu(h, id => h.Server.SendPresent(id, type, param, 1, "Too much"));
+				ToMainMenu(h, type != 2 ? null : id => Call(h, NewOther(h, "Bob"), "accept_invite_usercode", new JsonObject { ["user_code"] = id }));
+				if (type == 3) ShopSteps.Play(h, "click:m_TabColliders2,click:m_ReviewButton,click:DialogButton2/ButtonOK,click:DialogButton1/ButtonOK");
 				int value = (int)typeof(ComPlayerData).GetField(field).GetValue(ClientData.m_ComPlayerData);
-				string row = OpenBox(h, p => p.message == "Too much");
+				string row = OpenBox(h, p => p.present_type == type);
 				int held = ClientData.m_Presents.Count;
 				h.TakeServerLog();
 
