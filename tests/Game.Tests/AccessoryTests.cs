@@ -14,19 +14,20 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
+				// The tutorial's rare gacha gives a unit that becomes an accessory (Fire Drake, Water Sprite or Light Golem).
 				h.NewPlayer();
-				MasterDataRTD.UnitData drake = UnitKit.Give(h, 20001, 1)[0];
+				MasterDataRTD.UnitData unit = ClientData.m_PlayerUnits.Find(u => u.unit_id > 20000 && u.unit_id <= 20003);
 				MasterDataRTD.UnitData leader = ClientData.GetUnitData(ClientData.m_PartyInfo.GetLeaderInstanceID());
 				int money = ClientData.m_ComPlayerData.game_money;
 				UnitKit.UnitMenu(h);
 				UnitKit.Open<MMUnitAccessoryConvert>(h, "click:Button_05,click:Button_convert");
 				h.TakeServerLog();
 
-				h.Play("click:" + UnitKit.Row(drake) + ",click:m_ConvButton,click:m_ConvDialog/ButtonOK,click:DialogButton1/ButtonOK");
+				h.Play("click:" + UnitKit.Row(unit) + ",click:m_ConvButton,click:m_ConvDialog/ButtonOK,click:DialogButton1/ButtonOK");
 				Assert.Equal(new List<string> { "convert_unit_to_accessory 1000" }, UnitKit.Served(h, "convert_unit_to_accessory"));
-				h.RunUntil(() => ClientData.GetUnitData(drake.instance_id) == null, "the unit gone from the list");
+				h.RunUntil(() => ClientData.GetUnitData(unit.instance_id) == null, "the unit gone from the list");
 				MasterDataRTD.AccessoryData scale = Assert.Single(ClientData.m_PlayerAccessories);
-				Assert.Equal(20001, scale.unit_id);
+				Assert.Equal(unit.unit_id, scale.unit_id);
 				Assert.Equal(money - 1000, ClientData.m_ComPlayerData.game_money);
 
 				// The leader's accessories (an empty slot's icon leads to the list), then the scale worn and taken off.
@@ -45,16 +46,17 @@ namespace Game.Tests
 
 				UnitKit.UnitMenu(h);
 				UnitKit.Open<MMUnitAccessoryView>(h, "click:Button_05,click:Button_view");
+				List<ulong> had = ClientData.m_PlayerUnits.ConvertAll(u => u.instance_id);
 				h.Play("click:m_AccessoryList/000,click:Button_select,click:m_DetailDialog/ButtonConvUnit,click:m_ConvDialog/ButtonOK");
 				Assert.Equal(new List<string> { "convert_accessory_to_unit 1000" }, UnitKit.Served(h, "convert_accessory_to_unit"));
 				h.Play("click:DialogButton1/ButtonOK");
 				h.RunUntil(() => ClientData.m_PlayerAccessories.Count == 0, "the accessory gone");
-				MasterDataRTD.UnitData back = ClientData.m_PlayerUnits.Find(u => u.unit_id == 20001);
-				Assert.NotNull(back);
+				MasterDataRTD.UnitData back = Assert.Single(ClientData.m_PlayerUnits, u => !had.Contains(u.instance_id));
+				Assert.Equal(unit.unit_id, back.unit_id);
 				JsonObject player;
 				JsonObject held = UnitKit.Held(h, out player);
 				Assert.Empty((JsonArray)held["accessories"]);
-				Assert.Equal(20001, (int)UnitKit.HeldUnit(held, back.instance_id)["unit_id"]);
+				Assert.Equal(unit.unit_id, (int)UnitKit.HeldUnit(held, back.instance_id)["unit_id"]);
 			}
 		}
 
@@ -114,30 +116,29 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>
+		/// A box of no accessory slots (server.json "start"), full from the start: the tutorial's rare gacha unit, which could
+		/// become an accessory, is refused with a notice and nothing is sent.
+		/// </summary>
 		[Fact]
 		public void TheConvertScreenRefusesAUnitWhenTheAccessoryBoxIsFull()
 		{
-			using (GameHarness h = new GameHarness("max_accessory", 1))
+			using (GameHarness h = new GameHarness("max_accessory", 0))
 			{
 				h.NewPlayer();
-				List<MasterDataRTD.UnitData> got = UnitKit.Give(h, 20001, 1, 20002, 1);
+				MasterDataRTD.UnitData unit = ClientData.m_PlayerUnits.Find(u => u.unit_id > 20000 && u.unit_id <= 20003);
 				UnitKit.UnitMenu(h);
 				UnitKit.Open<MMUnitAccessoryConvert>(h, "click:Button_05,click:Button_convert");
-				h.Play("click:" + UnitKit.Row(got[0]) + ",click:m_ConvButton,click:m_ConvDialog/ButtonOK");
-				UnitKit.Served(h, "convert_unit_to_accessory");
-				h.Play("click:DialogButton1/ButtonOK");
-				h.RunUntil(() => ClientData.GetUnitData(got[0].instance_id) == null, "the first unit converted");
 				h.TakeServerLog();
 
-				// The box is full: the next one is refused with a notice and nothing is sent.
-				h.Play("click:" + UnitKit.Row(got[1]) + ",click:m_ConvButton");
+				h.Play("click:" + UnitKit.Row(unit) + ",click:m_ConvButton");
 				h.RunUntil(() => GameHarness.Shown(DlgType.Button1) != null, "the full box notice");
 				Assert.False(ShopSteps.Screen<MMUnitAccessoryConvert>().m_ConvDialog.gameObject.activeSelf);
 				h.Play("click:DialogButton1/ButtonOK");
 				Assert.Empty(h.TakeServerLog());
-				Assert.NotNull(ClientData.GetUnitData(got[1].instance_id));
+				Assert.NotNull(ClientData.GetUnitData(unit.instance_id));
 				JsonObject player;
-				Assert.Single((JsonArray)UnitKit.Held(h, out player)["accessories"]);
+				Assert.Empty((JsonArray)UnitKit.Held(h, out player)["accessories"]);
 			}
 		}
 	}
