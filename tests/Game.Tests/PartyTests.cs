@@ -42,9 +42,10 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
+				// The tutorial leaves two units besides the leader: a lesson's drop and the rare gacha's unit.
 				h.NewPlayer();
-				List<MasterDataRTD.UnitData> got = UnitKit.Give(h, 20001, 7, 20002, 1);
 				ulong leader = ClientData.m_PartyInfo.GetLeaderInstanceID();
+				List<MasterDataRTD.UnitData> got = ClientData.m_PlayerUnits.FindAll(u => u.instance_id != leader);
 				UnitKit.UnitMenu(h);
 				MMUnitPartyBase party = UnitKit.Open<MMUnitPartyBase>(h, "click:Button_01");
 				h.TakeServerLog();

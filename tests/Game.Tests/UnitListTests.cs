@@ -52,27 +52,28 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
+				// The tutorial's rare gacha unit.
 				h.NewPlayer();
-				MasterDataRTD.UnitData drake = UnitKit.Give(h, 20001, 7)[0];
+				MasterDataRTD.UnitData unit = ClientData.m_PlayerUnits.FindLast(u => u.unit_id > 20000 && u.unit_id <= 20003);
 				UnitKit.UnitMenu(h);
 				UnitKit.Open<MMUnitView>(h, "click:Button_07");
 				h.TakeServerLog();
 
-				h.Play("click:" + UnitKit.Row(drake) + ",click:Button_sele_fav");
+				h.Play("click:" + UnitKit.Row(unit) + ",click:Button_sele_fav");
 				Assert.Equal(new List<string> { "save_unit_favorite_flags 1000" }, UnitKit.Served(h, "save_unit_favorite_flags"));
-				Assert.Equal(1, drake.favorite);
+				Assert.Equal(1, unit.favorite);
 				JsonObject player;
-				Assert.Equal(1, (int)UnitKit.HeldUnit(UnitKit.Held(h, out player), drake.instance_id)["favorite"]);
+				Assert.Equal(1, (int)UnitKit.HeldUnit(UnitKit.Held(h, out player), unit.instance_id)["favorite"]);
 
-				h.Play("click:" + UnitKit.Row(drake) + ",click:Button_sele_fav");
+				h.Play("click:" + UnitKit.Row(unit) + ",click:Button_sele_fav");
 				UnitKit.Served(h, "save_unit_favorite_flags");
-				Assert.Equal(0, drake.favorite);
-				Assert.Equal(0, (int)UnitKit.HeldUnit(UnitKit.Held(h, out player), drake.instance_id)["favorite"]);
+				Assert.Equal(0, unit.favorite);
+				Assert.Equal(0, (int)UnitKit.HeldUnit(UnitKit.Held(h, out player), unit.instance_id)["favorite"]);
 
-				h.Play("click:" + UnitKit.Row(drake) + ",click:Button_detail");
+				h.Play("click:" + UnitKit.Row(unit) + ",click:Button_detail");
 				MMUnitDetail detail = ShopSteps.Screen<MMUnitDetail>();
 				h.RunUntil(() => detail.menuActive, "the unit's detail");
-				Assert.Equal(drake.master.name, detail.m_LabelUnitName.text);
+				Assert.Equal(unit.master.name, detail.m_LabelUnitName.text);
 			}
 		}
 	}
