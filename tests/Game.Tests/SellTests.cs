@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.Json.Nodes;
 using CommunicationRTD;
 using GameStatusManager;
@@ -15,8 +16,9 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
+				// The friend gacha's ten draws: two of their units sold, a third left.
 				h.NewPlayer();
-				List<MasterDataRTD.UnitData> got = UnitKit.Give(h, 30001, 1, 20001, 5, 20002, 1);
+				List<MasterDataRTD.UnitData> got = UnitKit.TenDraws(h, UnitKit.FriendTen);
 				MasterDataRTD.UnitData leader = ClientData.GetUnitData(ClientData.m_PartyInfo.GetLeaderInstanceID());
 				int money = ClientData.m_ComPlayerData.game_money;
 				UnitKit.UnitMenu(h);
@@ -30,19 +32,20 @@ namespace Game.Tests
 
 				h.Play("click:" + UnitKit.Row(got[0]) + ",click:" + UnitKit.Row(got[1]) + ",click:Button_sell");
 				Assert.Equal("2/10", sell.m_LabelSelectNum.text);
-				// Growth Book 50 x level 1, Fire Drake 500 x level 5.
-				Assert.Equal("2,550", sell.m_LabelPrice.text);
+				// Each unit pays its sale price times its level (Growth Book 50, Evolution Book 50, Shadow Cat 500).
+				int price = got[0].master.sale * got[0].level + got[1].master.sale * got[1].level;
+				Assert.Equal(price.ToString("#,0", CultureInfo.InvariantCulture), sell.m_LabelPrice.text);
 				h.Play("click:m_SellDialog/ButtonOK");
 				Assert.Equal(new List<string> { "sale_unit 1000" }, UnitKit.Served(h, "sale_unit"));
 				h.RunUntil(() => sell.m_LabelSelectNum.text == "0/10", "the list after the sale");
 
-				Assert.Equal(money + 2550, ClientData.m_ComPlayerData.game_money);
+				Assert.Equal(money + price, ClientData.m_ComPlayerData.game_money);
 				Assert.Null(ClientData.GetUnitData(got[0].instance_id));
 				Assert.Null(ClientData.GetUnitData(got[1].instance_id));
 				Assert.NotNull(ClientData.GetUnitData(got[2].instance_id));
 				JsonObject player;
 				JsonObject held = UnitKit.Held(h, out player);
-				Assert.Equal(money + 2550, (int)player["game_money"]);
+				Assert.Equal(money + price, (int)player["game_money"]);
 				Assert.Equal(ClientData.m_PlayerUnits.Count, ((JsonArray)held["units"]).Count);
 				Assert.Null(UnitKit.HeldUnit(held, got[0].instance_id));
 				Assert.NotNull(UnitKit.HeldUnit(held, leader.instance_id));

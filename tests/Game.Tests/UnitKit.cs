@@ -78,6 +78,29 @@ namespace Game.Tests
 			return Open<MMGachaMenu>(h, "click:m_TabColliders3");
 		}
 
+		/// <summary>The friend gacha's ten draws from the main menu: the gacha tab, the points' dialog (ten), the confirmation, the crane's start.</summary>
+		public const string FriendTen = "click:m_TabColliders3,click:m_ButtonOriginal_00,click:DialogButton2/ButtonCancel,click:DialogButton1T3/ButtonOK,click:Button_start";
+
+		/// <summary>The rare gacha's ten draws from the main menu: the gacha tab, the confirmation, a touch on the book once its prompt shows.</summary>
+		public const string RareTen = "click:m_TabColliders3,click:m_ButtonOriginal_06,click:DialogButton1T3/ButtonOK,wait:60,tap";
+
+		/// <summary>
+		/// Ten draws by input (steps: FriendTen, RareTen, ...): the books open one by one (a unit new to the player shows its
+		/// detail first, which a touch closes), then the get units dialog closes (and the friend gacha's bonus notice). Gives
+		/// the units drawn as ClientData holds them.
+		/// </summary>
+		public static List<MasterDataRTD.UnitData> TenDraws(GameHarness h, string steps)
+		{
+			h.Play(steps);
+			h.RunUntil(() =>
+			{
+				if (MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.UNIT_DETAIL && ShopSteps.Screen<MMUnitDetail>().menuActive) h.Play("click:m_Bg");
+				return UnityEngine.GameObject.Find("m_Dialog_GetUnits/ButtonOK") != null;
+			}, "the get units dialog's OK");
+			h.Play("click:m_Dialog_GetUnits/ButtonOK" + (steps == FriendTen ? ",click:DialogButton1/ButtonOK" : ""));
+			return new List<MasterDataRTD.UnitData>(System.Array.ConvertAll(Assert.Single(ClientData.m_GachaGetUnits).m_GetUnits, u => ClientData.GetUnitData(u.instance_id)));
+		}
+
 		/// <summary>A button of the unit menu (or another screen) pressed, then the screen it opens, ready for input.</summary>
 		public static T Open<T>(GameHarness h, string steps) where T : UIMenuCtrl
 		{
