@@ -66,11 +66,14 @@ namespace Game.Tests
 			PlayToFieldMap(h);
 		}
 
-		/// <summary>The battle played to its clear, then its result (PlayToReward), the reward closed, the helper's dialog declined: the field map.</summary>
+		/// <summary>
+		/// The battle played to its clear, then its result (PlayToReward), the first clear's reward closed, the helper's dialog
+		/// declined: the field map.
+		/// </summary>
 		public static void PlayToFieldMap(GameHarness h)
 		{
 			PlayToReward(h);
-			h.Play("click:m_DialogReward/ButtonOK,click:m_HelpersDialog/ButtonCancel");
+			h.Play((GameObject.Find("m_DialogReward/ButtonOK") != null ? "click:m_DialogReward/ButtonOK," : "") + "click:m_HelpersDialog/ButtonCancel");
 			Wait<MMFieldMap>(h, UIMainMenu.MENU_MODE.FIELD_MAP);
 		}
 
@@ -84,12 +87,13 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The result's pages up to the first clear's reward: a tap each (unit exp, the quest's exp, money and books); a book
-		/// of a unit new to the player shows the unit, whose detail goes back on a touch of its background.
+		/// The result's pages up to the first clear's reward (or a later clear's helper dialog): a tap each (unit exp, the
+		/// quest's exp, money and books); a book of a unit new to the player shows the unit, whose detail goes back on a touch
+		/// of its background.
 		/// </summary>
 		public static void ResultPages(GameHarness h)
 		{
-			for (int i = 0; i < 30 && GameObject.Find("m_DialogReward/ButtonOK") == null; i++)
+			for (int i = 0; i < 30 && GameObject.Find("m_DialogReward/ButtonOK") == null && GameObject.Find("m_HelpersDialog/ButtonCancel") == null; i++)
 			{
 				h.Play((MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.UNIT_DETAIL ? "click:MMUnitDetail/m_Bg" : "tap") + ",wait:30");
 			}

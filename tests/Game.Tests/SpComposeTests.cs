@@ -45,32 +45,36 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				UnitKit.UserWithMaster(h);
-				// A Knight, a Life Crystal and a Power Crystal.
-				List<MasterDataRTD.UnitData> got = UnitKit.Present(h, 17264, 1, 30003, 1, 30004, 1);
-				MasterDataRTD.UnitData knight = got[0];
-				int hp = knight.hp, attack = knight.attack;
-				int money = ClientData.m_ComPlayerData.game_money;
+				// Two clears of the Green Meadow: its boss leaves a Life Crystal each time, its other enemies may leave a Power
+				// Crystal. Two of them go to the leader (a Knight+).
+				h.NewPlayer();
+				QuestScreens.Clear(h, 10001);
+				QuestScreens.Clear(h, 10001);
+				MasterDataRTD.UnitData knight = ClientData.GetUnitData(ClientData.m_PartyInfo.GetLeaderInstanceID());
+				List<MasterDataRTD.UnitData> got = ClientData.m_PlayerUnits.FindAll(u => u.unit_id == 30003 || u.unit_id == 30004).GetRange(0, 2);
+				int life = got.FindAll(u => u.unit_id == 30003).Count, attack = 2 - life;
+				int hp = knight.hp, power = knight.attack;
+				int money = ClientData.m_ComPlayerData.game_money, units = ClientData.m_PlayerUnits.Count;
 
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.SpComposeUnit(knight.instance_id, got[0].instance_id)));
 				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.SpComposeUnit(knight.instance_id, got[1].instance_id)));
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.SpComposeUnit(knight.instance_id, got[2].instance_id)));
 				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetUnits()));
 
 				knight = ClientData.GetUnitData(knight.instance_id);
-				Assert.Equal(1, knight.bonus_life);
-				Assert.Equal(1, knight.bonus_attack);
+				Assert.Equal(life, knight.bonus_life);
+				Assert.Equal(attack, knight.bonus_attack);
 				Assert.Equal(2, knight.GetTotalBonus());
 				// One point is a step of global parameter 1000 (life 10) or 1001 (attack 5).
-				Assert.Equal(hp + 10, knight.hp);
-				Assert.Equal(attack + 5, knight.attack);
+				Assert.Equal(hp + 10 * life, knight.hp);
+				Assert.Equal(power + 5 * attack, knight.attack);
+				Assert.Null(ClientData.GetUnitData(got[0].instance_id));
 				Assert.Null(ClientData.GetUnitData(got[1].instance_id));
-				Assert.Null(ClientData.GetUnitData(got[2].instance_id));
 				JsonObject player;
 				JsonObject held = UnitKit.Held(h, out player);
 				JsonObject unit = UnitKit.HeldUnit(held, knight.instance_id);
-				Assert.Equal(1, (int)unit["bonus_life"]);
-				Assert.Equal(1, (int)unit["bonus_attack"]);
-				Assert.Equal(2, ((JsonArray)held["units"]).Count);
+				Assert.Equal(life, (int)unit["bonus_life"]);
+				Assert.Equal(attack, (int)unit["bonus_attack"]);
+				Assert.Equal(units - 2, ((JsonArray)held["units"]).Count);
 				// (bonus points + 1) x 1000: 1000, then 2000.
 				Assert.Equal(money - 3000, (int)player["game_money"]);
 			}
