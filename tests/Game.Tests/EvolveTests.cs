@@ -61,29 +61,49 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>
+		/// The leader after the tutorial, a Knight+ (14), brought to its last level (40) by play: fused with rare gacha units,
+		/// ten draws at a time, on a server whose new users start with 1000 quartz; three Dark Forest bosses leave the
+		/// Evolution Books for its 80 points.
+		/// </summary>
 		[Theory]
 		[InlineData(2, 17266)]
 		[InlineData(5, 17275)]
 		public void AnUltimateEvolutionTakesTheFormOfTheChosenAttribute(int attribute, int form)
 		{
-			using (GameHarness h = new GameHarness())
+			using (GameHarness h = new GameHarness("free_paid_point", 1000))
 			{
-				UnitKit.UserWithMaster(h);
-				h.Server.SendPresent(ClientData.m_ComPlayerData.user_id, 1, 10000, 0, "gold");
-				// A Knight+ at its last level needs 80 points (three Evolution Books) and 8000 gold.
-				List<MasterDataRTD.UnitData> got = UnitKit.Present(h, 17265, 40, 30002, 1, 30002, 1, 30002, 1);
-				List<ulong> materials = new List<ulong> { got[1].instance_id, got[2].instance_id, got[3].instance_id };
+				h.NewPlayer();
+				foreach (int quest in new[] { 10001, 10002, 10002, 10002 }) QuestScreens.Clear(h, quest);
+				MasterDataRTD.UnitData knight = ClientData.GetUnitData(ClientData.m_PartyInfo.GetLeaderInstanceID());
+				string draw = UnitKit.RareTen;
+				while (knight.level < knight.master.lv_max)
+				{
+					List<MasterDataRTD.UnitData> ten = UnitKit.TenDraws(h, draw);
+					// The gacha offers ten more at once while the quartz lasts.
+					draw = "click:DialogButton1T3/ButtonOK,wait:60,tap";
+					// Five materials a fusion (the fusion screen takes six).
+					for (int i = 0; i < ten.Count; i += 5)
+					{
+						Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.ComposeUnit(knight.instance_id, ten.GetRange(i, 5).ConvertAll(u => u.instance_id))));
+					}
+					Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetUnits()));
+					knight = ClientData.GetUnitData(knight.instance_id);
+				}
+				List<ulong> materials = ClientData.m_PlayerUnits.FindAll(u => u.unit_id == 30002).GetRange(0, 3).ConvertAll(u => u.instance_id);
+				int units = ClientData.m_PlayerUnits.Count, money = (int)ShopSteps.ServerUser(h)["game_money"];
 
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.UltimateEvolve(got[0].instance_id, materials, attribute)));
+				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.UltimateEvolve(knight.instance_id, materials, attribute)));
 				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetUnits()));
 
-				Assert.Equal(form, ClientData.GetUnitData(got[0].instance_id).unit_id);
+				Assert.Equal(form, ClientData.GetUnitData(knight.instance_id).unit_id);
 				foreach (ulong m in materials) Assert.Null(ClientData.GetUnitData(m));
 				JsonObject player;
 				JsonObject held = UnitKit.Held(h, out player);
-				Assert.Equal(form, (int)UnitKit.HeldUnit(held, got[0].instance_id)["unit_id"]);
-				Assert.Equal(2, ((JsonArray)held["units"]).Count);
-				Assert.Equal(3000 + 10000 - 8000, (int)player["game_money"]);
+				Assert.Equal(form, (int)UnitKit.HeldUnit(held, knight.instance_id)["unit_id"]);
+				Assert.Equal(units - 3, ((JsonArray)held["units"]).Count);
+				// 80 points x 100 gold.
+				Assert.Equal(money - 8000, (int)player["game_money"]);
 			}
 		}
 	}
