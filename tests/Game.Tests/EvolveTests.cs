@@ -80,8 +80,7 @@ namespace Game.Tests
 				while (knight.level < knight.master.lv_max)
 				{
 					List<MasterDataRTD.UnitData> ten = UnitKit.TenDraws(h, draw);
-					// The gacha offers ten more at once while the quartz lasts.
-					draw = "click:DialogButton1T3/ButtonOK,wait:60,tap";
+					draw = UnitKit.TenMore;
 					// Five materials a fusion (the fusion screen takes six).
 					for (int i = 0; i < ten.Count; i += 5)
 					{

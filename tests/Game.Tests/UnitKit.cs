@@ -78,19 +78,23 @@ namespace Game.Tests
 			return Open<MMGachaMenu>(h, "click:m_TabColliders3");
 		}
 
-		/// <summary>The friend gacha's ten draws from the main menu: the gacha tab, the points' dialog (ten), the confirmation, the crane's start.</summary>
-		public const string FriendTen = "click:m_TabColliders3,click:m_ButtonOriginal_00,click:DialogButton2/ButtonCancel,click:DialogButton1T3/ButtonOK,click:Button_start";
+		/// <summary>The friend gacha's ten draws from the gacha menu: the points' dialog (ten), the confirmation, the crane's start.</summary>
+		public const string FriendTen = "click:m_ButtonOriginal_00,click:DialogButton2/ButtonCancel,click:DialogButton1T3/ButtonOK,click:Button_start";
 
-		/// <summary>The rare gacha's ten draws from the main menu: the gacha tab, the confirmation, a touch on the book once its prompt shows.</summary>
-		public const string RareTen = "click:m_TabColliders3,click:m_ButtonOriginal_06,click:DialogButton1T3/ButtonOK,wait:60,tap";
+		/// <summary>The rare gacha's ten draws from the gacha menu: the confirmation, a touch on the book once its prompt shows.</summary>
+		public const string RareTen = "click:m_ButtonOriginal_06,click:DialogButton1T3/ButtonOK,wait:60,tap";
+
+		/// <summary>After the rare gacha's ten draws, the ten more it offers at once while the quartz lasts: the confirmation, the book.</summary>
+		public const string TenMore = "click:DialogButton1T3/ButtonOK,wait:60,tap";
 
 		/// <summary>
-		/// Ten draws by input (steps: FriendTen, RareTen, ...): the books open one by one (a unit new to the player shows its
-		/// detail first, which a touch closes), then the get units dialog closes (and the friend gacha's bonus notice). Gives
-		/// the units drawn as ClientData holds them.
+		/// Ten draws by input (steps: FriendTen or RareTen from the gacha tab, or TenMore): the books open one by one (a unit
+		/// new to the player shows its detail first, which a touch closes), then the get units dialog closes (and the friend
+		/// gacha's bonus notice). Gives the units drawn as ClientData holds them.
 		/// </summary>
 		public static List<MasterDataRTD.UnitData> TenDraws(GameHarness h, string steps)
 		{
+			if (steps != TenMore) GachaMenu(h);
 			h.Play(steps);
 			h.RunUntil(() =>
 			{

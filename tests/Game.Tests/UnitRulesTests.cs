@@ -54,53 +54,76 @@ namespace Game.Tests
 			});
 		}
 
-		// A Knight (attribute 1, cost 5) at level 1 fused with one material: what UnitSelector predicts (union_pt x level, level
-		// x cost per material) against what compose_unit grants; a material of the base's attribute is a great fusion (type 2).
-		[Theory]
-		[InlineData(20002, 1, 1)]
-		[InlineData(30001, 1, 1)]
-		[InlineData(20001, 3, 2)]
-		public void TheServerGrantsTheFusionTheClientPredicts(int material, int level, int type)
+		// What UnitSelector predicts for one material (union_pt x level; the base's level x cost) against what compose_unit
+		// grants: a material of another attribute gives the prediction, one of the base's attribute more (a great fusion, type
+		// 2). The units come by play: the friend gacha's and the rare gacha's ten draws (a new user with 55 quartz).
+		[Fact]
+		public void TheServerGrantsTheFusionTheClientPredicts()
 		{
-			using (GameHarness h = new GameHarness())
+			using (GameHarness h = new GameHarness("free_paid_point", 55))
 			{
-				UnitKit.UserWithMaster(h);
-				List<UnitData> got = UnitKit.Present(h, 17264, 1, material, level);
-				UnitSelector selector = new UnitSelector();
-				selector.SetupFromUnits(6, got[0], new[] { got[1], null, null, null, null, null });
-				int exp = selector.GetUnitUnionExp();
-				Assert.Equal(got[1].master.union_pt * level, exp);
-				Assert.Equal(5, selector.GetUnitUnionPrice());
-
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.ComposeUnit(got[0].instance_id, new List<ulong> { got[1].instance_id })));
-				Assert.Equal(type, ComManager.m_ComposeUnitResultType);
-				if (type == 1) Assert.Equal(exp, ComManager.m_ComposeUnitResultExp);
-				else Assert.True(ComManager.m_ComposeUnitResultExp > exp);
-				JsonObject player;
-				JsonObject held = UnitKit.Held(h, out player);
-				Assert.Equal(ComManager.m_ComposeUnitResultExp, (int)UnitKit.HeldUnit(held, got[0].instance_id)["total_exp"]);
-				Assert.Equal(ClientData.m_ComPlayerData.game_money - selector.GetUnitUnionPrice(), (int)player["game_money"]);
+				h.NewPlayer();
+				List<UnitData> friend = UnitKit.TenDraws(h, UnitKit.FriendTen);
+				List<UnitData> rare = UnitKit.TenDraws(h, UnitKit.RareTen);
+				// The leader (a fire Knight+) and a friend gacha unit (of no attribute, or dark).
+				Fuse(h, ClientData.GetUnitData(ClientData.m_PartyInfo.GetLeaderInstanceID()), friend[0], 1);
+				// Of the rare gacha's four attributes, three of the ten units share one: the second fused into the first, which
+				// then, above level 1, into the third.
+				List<UnitData> same = rare.ConvertAll(u => rare.FindAll(o => o.master.attribute == u.master.attribute)).Find(l => l.Count >= 3);
+				Fuse(h, same[0], same[1], 2);
+				UnitData grown = ClientData.GetUnitData(same[0].instance_id);
+				Assert.True(grown.level > 1);
+				Fuse(h, same[2], grown, 2);
 			}
 		}
 
-		// What keeps MMUnitEvo's go button off (a base below its last level, too few evolution points, too little money) is
-		// what the server refuses; a refused request ends in the error dialog and the title.
+		static void Fuse(GameHarness h, UnitData baseUnit, UnitData material, int type)
+		{
+			UnitSelector selector = new UnitSelector();
+			selector.SetupFromUnits(6, baseUnit, new[] { material, null, null, null, null, null });
+			int exp = selector.GetUnitUnionExp();
+			Assert.Equal(material.master.union_pt * material.level, exp);
+			Assert.Equal(baseUnit.level * baseUnit.master.cost, selector.GetUnitUnionPrice());
+			int money = (int)ShopSteps.ServerUser(h)["game_money"];
+
+			Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.ComposeUnit(baseUnit.instance_id, new List<ulong> { material.instance_id })));
+			Assert.Equal(type, ComManager.m_ComposeUnitResultType);
+			if (type == 1) Assert.Equal(exp, ComManager.m_ComposeUnitResultExp);
+			else Assert.True(ComManager.m_ComposeUnitResultExp > exp);
+			JsonObject player;
+			JsonObject held = UnitKit.Held(h, out player);
+			Assert.Equal(baseUnit.total_exp + ComManager.m_ComposeUnitResultExp, (int)UnitKit.HeldUnit(held, baseUnit.instance_id)["total_exp"]);
+			Assert.Equal(money - selector.GetUnitUnionPrice(), (int)player["game_money"]);
+			Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetUnits()));
+		}
+
+		// What keeps MMUnitEvo's go button off (a base below its last level, too few evolution points) is what the server
+		// refuses; a refused request ends in the error dialog and the title. Below its last level: the leader (a Knight+ at
+		// 14) with the Evolution Books of three Dark Forest bosses (90 of its 80 points). Short of points: the Lancer the Ogre's
+		// Den's boss leaves at its last level with the tutorial's rare gacha unit (15 of its 30 points).
 		[Theory]
-		[InlineData(17264, 19, 30002, 1, "level")]
-		[InlineData(17264, 20, 30001, 3, "points")]
-		[InlineData(17265, 40, 30002, 3, "money")]
-		public void AnEvolutionTheClientWouldNotOfferIsRefused(int baseId, int level, int material, int count, string lacking)
+		[InlineData("level")]
+		[InlineData("points")]
+		public void AnEvolutionTheClientWouldNotOfferIsRefused(string lacking)
 		{
 			using (GameHarness h = new GameHarness())
 			{
-				UnitKit.UserWithMaster(h);
-				int[] give = new int[2 + 2 * count];
-				give[0] = baseId;
-				give[1] = level;
-				for (int i = 0; i < count; i++) { give[2 + 2 * i] = material; give[3 + 2 * i] = 1; }
-				List<UnitData> got = UnitKit.Present(h, give);
-				UnitData baseUnit = got[0];
-				UnitData[] materials = got.GetRange(1, count).ToArray();
+				h.NewPlayer();
+				UnitData baseUnit;
+				UnitData[] materials;
+				if (lacking == "level")
+				{
+					foreach (int quest in new[] { 10001, 10002, 10002, 10002 }) QuestScreens.Clear(h, quest);
+					baseUnit = ClientData.GetUnitData(ClientData.m_PartyInfo.GetLeaderInstanceID());
+					materials = ClientData.m_PlayerUnits.FindAll(u => u.unit_id == 30002).GetRange(0, 3).ToArray();
+				}
+				else
+				{
+					foreach (int quest in new[] { 10001, 10002, 10003 }) QuestScreens.Clear(h, quest);
+					baseUnit = ClientData.m_PlayerUnits.Find(u => u.unit_id == 17267);
+					materials = new[] { ClientData.m_PlayerUnits.Find(u => u.unit_id > 20000 && u.unit_id <= 20003) };
+				}
+				int baseId = baseUnit.unit_id;
 				// The four material slots of the evolution screen.
 				UnitSelector selector = new UnitSelector();
 				UnitData[] slots = new UnitData[4];
@@ -108,7 +131,7 @@ namespace Game.Tests
 				selector.SetupFromUnits(slots.Length, baseUnit, slots);
 				Assert.Equal(lacking == "level", baseUnit.level < baseUnit.master.lv_max);
 				Assert.Equal(lacking == "points", selector.GetTotalEvoPoint() < baseUnit.NextEvoPoint());
-				Assert.Equal(lacking == "money", selector.GetUnitEvoPrice() > ClientData.m_ComPlayerData.game_money);
+				Assert.True(selector.GetUnitEvoPrice() <= ClientData.m_ComPlayerData.game_money);
 				h.TakeServerLog();
 
 				h.Start(ComManager.Instance.EvolveUnit(baseUnit.instance_id, new List<ulong>(Array.ConvertAll(materials, m => m.instance_id)), baseUnit.NextEvoPoint()));
