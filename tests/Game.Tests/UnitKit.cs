@@ -1,5 +1,5 @@
-// What the unit and gacha tests share: units given to the player through the present box (the staff's presents), the
-// unit tab of the main menu, the names of a list's rows, and what the server holds.
+// What the unit and gacha tests share: the unit and gacha tabs of the main menu, ten draws by input, the names of a
+// list's rows, and what the server holds.
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 using CommunicationRTD;
@@ -9,52 +9,6 @@ namespace Game.Tests
 {
 	static class UnitKit
 	{
-		/// <summary>
-		/// Units (id, level pairs) sent by the staff to the present box, and the box opened by input in the main menu (with
-		/// what else it holds); gives the new units as ClientData holds them, in the order given.
-		/// </summary>
-		public static List<MasterDataRTD.UnitData> Give(GameHarness h, params int[] idLevel)
-		{
-			return Opened(h, idLevel, () =>
-			{
-				// The Etc menu's present box: each present's receive button, then the dialog's; the box goes back when empty.
-				Open<MMEtcPresent>(h, "click:m_TabColliders5,click:Button_01_present");
-				h.Play(ClientData.m_Presents.Count + "*click:000/Button_cnf+click:DialogButton2/ButtonOK");
-				h.RunUntil(() => ClientData.m_Presents.Count == 0 && MainMenu.Instance.IsMenuChangeEnable(), "the present box emptied");
-			});
-		}
-
-		/// <summary>The units sent by the staff and the box opened by the game's calls, for the rule tests outside the menu.</summary>
-		public static List<MasterDataRTD.UnitData> Present(GameHarness h, params int[] idLevel)
-		{
-			return Opened(h, idLevel, () =>
-			{
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetPresents()));
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.OpenPresent(ClientData.m_Presents.ConvertAll(p => p.serial_number).ToArray())));
-				Assert.Equal(PROC_CODE.OK, h.Run(ComManager.Instance.GetUnits()));
-			});
-		}
-
-		static List<MasterDataRTD.UnitData> Opened(GameHarness h, int[] idLevel, System.Action open)
-		{
-			HashSet<ulong> before = new HashSet<ulong>();
-			foreach (MasterDataRTD.UnitData u in ClientData.m_PlayerUnits) before.Add(u.instance_id);
-			uint user = ClientData.m_ComPlayerData.user_id;
-			for (int i = 0; i < idLevel.Length; i += 2) h.Server.SendPresent(user, 4, idLevel[i], idLevel[i + 1], "unit");
-			open();
-			List<MasterDataRTD.UnitData> opened = ClientData.m_PlayerUnits.FindAll(u => !before.Contains(u.instance_id));
-			// In the order given (the server numbers the units as it opens the presents); the box may hold other units.
-			opened.Sort((a, b) => a.instance_id.CompareTo(b.instance_id));
-			List<MasterDataRTD.UnitData> got = new List<MasterDataRTD.UnitData>();
-			for (int i = 0; i < idLevel.Length; i += 2)
-			{
-				MasterDataRTD.UnitData u = opened.Find(o => o.unit_id == idLevel[i] && !got.Contains(o));
-				Assert.NotNull(u);
-				got.Add(u);
-			}
-			return got;
-		}
-
 		/// <summary>A new user with the master tables downloaded, as the main menu's download leaves them.</summary>
 		public static void UserWithMaster(GameHarness h)
 		{
