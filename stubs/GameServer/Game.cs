@@ -323,16 +323,6 @@ namespace GameServer
 			to.Presents.Add(new Present { Serial = m_NextSerial++, From = from, FromName = fromName ?? "", Type = type, Param0 = p0, Param1 = p1, Message = message ?? "", Date = now });
 		}
 
-		public void StaffPresent(uint userId, int type, int p0, int p1, string message)
-		{
-			lock (m_Lock)
-			{
-				User u;
-				if (!m_Users.TryGetValue(userId, out u)) throw new ArgumentException("no user " + userId);
-				SendPresent(u, 0, "", type, p0, p1, message, DateTime.Now);
-			}
-		}
-
 		void SendPresent(User to, JsonObject rule, DateTime now)
 		{
 			if (rule == null) return;

@@ -75,15 +75,6 @@ namespace GameServer
 			return p;
 		}
 
-		/// <summary>
-		/// A present from the game's staff, as their tools send one, to the user's present box: type 1 gold, 2 friend
-		/// points, 3 quartz, 4 a unit (param0 its id, param1 its level).
-		/// </summary>
-		public void SendPresent(uint userId, int type, int param0, int param1, string message)
-		{
-			m_Game.StaffPresent(userId, type, param0, param1, message);
-		}
-
 		public void Dispose()
 		{
 			if (m_Stopped) return;
