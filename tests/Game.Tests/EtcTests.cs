@@ -88,7 +88,8 @@ namespace Game.Tests
 		}
 
 		// The unit library's rows in the book's order: the starter's (000) opens its detail, whose background goes back to
-		// the library; a unit not collected (002) takes no press.
+		// the library; a unit not collected (002) takes no press. Its page button turns to the second page: the book's last
+		// three of the unit table's 23 units.
 		[Fact]
 		public void ACollectedUnitsRowOfTheLibraryOpensItsDetailAndAnUncollectedOneNothing()
 		{
@@ -105,6 +106,11 @@ namespace Game.Tests
 
 				Assert.Equal(MENU_MODE.ETC_UNIT_LIBRARY, MainMenu.Instance.m_MenuMode);
 				Assert.True(ShopSteps.Screen<MMEtcUnitLibrary>().menuActive);
+
+				ShopSteps.Play(h, "click:MMEtcUnitLibrary/Button_PageNext");
+				h.RunUntil(() => Label("MMEtcUnitLibrary/m_NowPage") == "2", "the library's second page");
+				Assert.NotNull(GameObject.Find("MMEtcUnitLibrary/002"));
+				Assert.Null(GameObject.Find("MMEtcUnitLibrary/003"));
 			}
 		}
 	}

@@ -76,5 +76,43 @@ namespace Game.Tests
 				Assert.Equal(unit.master.name, detail.m_LabelUnitName.text);
 			}
 		}
+
+		/// <summary>
+		/// Past 20 units the list pages (MMUnitList's paging layout): its page buttons turn the page (ClickPageNext and
+		/// ClickPageBack, then the unit view's ClickNextPage and ClickBackPage); back from the first page wraps to the last.
+		/// </summary>
+		[Fact]
+		public void AListPastTwentyUnitsTurnsToItsSecondPageWhoseRowsAreTheUnitsFromTheTwentyFirstOn()
+		{
+			using (GameHarness h = new GameHarness("friend_point", 4000))
+			{
+				// After the tutorial's three units, two friend gacha ten draws: 23 units, two pages.
+				h.NewPlayer();
+				UnitKit.TenDraws(h, UnitKit.FriendTen);
+				UnitKit.TenDraws(h, UnitKit.FriendTen);
+				UnitKit.UnitMenu(h);
+				UnitKit.Open<MMUnitView>(h, "click:Button_07");
+				Assert.Equal(23, ClientData.m_PlayerUnitsSort.Count);
+				Assert.Equal("1", h.Read("m_UnitList/m_NowPage"));
+				Assert.Equal("2", h.Read("m_UnitList/m_MaxPage"));
+				Assert.Null(UnityEngine.GameObject.Find("m_UnitList/020"));
+
+				h.Play("click:m_UnitList/m_Paging/Button_PageNext");
+				MasterDataRTD.UnitData unit = ClientData.m_PlayerUnitsSort[20];
+				h.RunUntil(() => UnityEngine.GameObject.Find("m_UnitList/000").GetComponent<UnitPanel>().unit == unit, "the second page");
+				Assert.Equal("2", h.Read("m_UnitList/m_NowPage"));
+				Assert.Null(UnityEngine.GameObject.Find("m_UnitList/003"));
+				h.Play("click:m_UnitList/000,click:Button_sele_fav");
+				UnitKit.Served(h, "save_unit_favorite_flags");
+				Assert.Equal(1, unit.favorite);
+
+				h.Play("click:m_UnitList/m_Paging/Button_PageBack");
+				h.RunUntil(() => h.Read("m_UnitList/m_NowPage") == "1", "the first page");
+				Assert.Equal(ClientData.m_PlayerUnitsSort[0], UnityEngine.GameObject.Find("m_UnitList/000").GetComponent<UnitPanel>().unit);
+				h.Play("click:m_UnitList/m_Paging/Button_PageBack");
+				h.RunUntil(() => h.Read("m_UnitList/m_NowPage") == "2", "back from the first page: the last");
+				Assert.Empty(UnityEngine.EngineHost.Exceptions);
+			}
+		}
 	}
 }
