@@ -34,7 +34,7 @@ namespace Game.Tests
 				UnitKit.UnitMenu(h);
 				UnitKit.Open<MMUnitAccessoryEquipBase>(h, "click:Button_05,click:Button_equip");
 				UnitKit.Open<MMUnitAccessoryEquip>(h, "click:" + UnitKit.Row(leader) + ",click:000/m_IconRootObject");
-				h.Play("click:m_AccessoryList/000,click:m_ConvButton");
+				h.Play("click:m_AccessoryList/m_Default/000,click:m_ConvButton");
 				Assert.Equal(new List<string> { "equip_accessory 1000" }, UnitKit.Served(h, "equip_accessory"));
 				h.RunUntil(() => scale.equip_instance_id != 0, "the accessory worn");
 				Assert.Equal(leader.instance_id, scale.equip_instance_id);
@@ -47,7 +47,7 @@ namespace Game.Tests
 				UnitKit.UnitMenu(h);
 				UnitKit.Open<MMUnitAccessoryView>(h, "click:Button_05,click:Button_view");
 				List<ulong> had = ClientData.m_PlayerUnits.ConvertAll(u => u.instance_id);
-				h.Play("click:m_AccessoryList/000,click:Button_select,click:m_DetailDialog/ButtonConvUnit,click:m_ConvDialog/ButtonOK");
+				h.Play("click:m_AccessoryList/m_Default/000,click:Button_select,click:m_DetailDialog/ButtonConvUnit,click:m_ConvDialog/ButtonOK");
 				Assert.Equal(new List<string> { "convert_accessory_to_unit 1000" }, UnitKit.Served(h, "convert_accessory_to_unit"));
 				h.Play("click:DialogButton1/ButtonOK");
 				h.RunUntil(() => ClientData.m_PlayerAccessories.Count == 0, "the accessory gone");
@@ -70,7 +70,7 @@ namespace Game.Tests
 			UnitKit.UnitMenu(h);
 			UnitKit.Open<MMUnitAccessoryEquipBase>(h, "click:Button_05,click:Button_equip");
 			UnitKit.Open<MMUnitAccessoryEquip>(h, "click:" + UnitKit.Row(leader) + ",click:000/m_IconRootObject");
-			h.Play("click:m_AccessoryList/000,click:m_ConvButton");
+			h.Play("click:m_AccessoryList/m_Default/000,click:m_ConvButton");
 			MasterDataRTD.AccessoryData worn = Assert.Single(ClientData.m_PlayerAccessories);
 			h.RunUntil(() => worn.equip_instance_id == leader.instance_id && ComManager.IsEnd(), "the accessory worn");
 			UnitKit.UnitMenu(h);
@@ -94,7 +94,7 @@ namespace Game.Tests
 				MasterDataRTD.UnitData leader = ClientData.GetUnitData(ClientData.m_PartyInfo.GetLeaderInstanceID());
 
 				WornByLeader(h, unit, leader);
-				h.Play("click:m_AccessoryList/000,click:Button_select,click:m_DetailDialog/ButtonConvUnit,click:m_UIRemoveDialog/ButtonOK,click:m_ConvDialog/ButtonOK");
+				h.Play("click:m_AccessoryList/m_Default/000,click:Button_select,click:m_DetailDialog/ButtonConvUnit,click:m_UIRemoveDialog/ButtonOK,click:m_ConvDialog/ButtonOK");
 				Assert.Equal(new List<string> { "convert_accessory_to_unit 1000" }, UnitKit.Served(h, "convert_accessory_to_unit"));
 				h.Play("click:DialogButton1/ButtonOK");
 				h.RunUntil(() => ClientData.m_PlayerAccessories.Count == 0, "the accessory gone");
@@ -103,7 +103,7 @@ namespace Game.Tests
 
 				MasterDataRTD.AccessoryData worn = WornByLeader(h, unit, leader);
 				int money = ClientData.m_ComPlayerData.game_money;
-				h.Play("click:m_AccessoryList/000,click:Button_select,click:m_DetailDialog/ButtonSellAcce,click:m_UIRemoveDialog/ButtonOK,click:DialogButton2/ButtonOK");
+				h.Play("click:m_AccessoryList/m_Default/000,click:Button_select,click:m_DetailDialog/ButtonSellAcce,click:m_UIRemoveDialog/ButtonOK,click:DialogButton2/ButtonOK");
 				Assert.Equal(new List<string> { "sale_unit 1000" }, UnitKit.Served(h, "sale_unit"));
 				h.RunUntil(() => ClientData.m_PlayerAccessories.Count == 0, "the accessory sold");
 				Assert.Equal(0, leader.GetEquipAcceNum());

@@ -24,7 +24,7 @@ namespace Game.Tests
 			return (JsonArray)ShopSteps.ServerCall(h, "get_units")["result"]["units"];
 		}
 
-		/// <summary>The unit list opened from the unit tab: each drawn unit has its row there (m_UnitList/NNN).</summary>
+		/// <summary>The unit list opened from the unit tab: each drawn unit has its row there (m_UnitList/m_Default/NNN).</summary>
 		static void InUnitList(GameHarness h, IEnumerable<UnitData> drawn)
 		{
 			UnitKit.UnitMenu(h);

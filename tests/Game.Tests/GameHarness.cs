@@ -330,7 +330,7 @@ namespace Game.Tests
 			+ "scene:MainMenu,taps:m_Bg,click:m_Bg,taps:m_DialogReward/ButtonOK,click:m_DialogReward/ButtonOK,"
 			// talk 20001, the unit evolve lesson
 			+ "wait:100,tap,wait:100,click:m_TabColliders1,wait:160,click:Button_03,wait:150,click:DialogGuidChara/ButtonOK,wait:60,"
-			+ "click:m_UnitList/000,wait:60,click:Button_sele_fav,wait:60,click:m_EvoRootSelectDialog/ButtonSelect,wait:100,"
+			+ "click:m_UnitList/m_Default/000,wait:60,click:Button_sele_fav,wait:60,click:m_EvoRootSelectDialog/ButtonSelect,wait:100,"
 			+ "click:DialogGuidChara/ButtonOK,wait:60,click:m_BtnGo,taps:m_Bg,click:m_Bg,wait:100,click:DialogGuidChara/ButtonOK,"
 			// talk 20002, lesson 80002 (the souls, the helper's skill)
 			+ "wait:100,tap,wait:100,tap,wait:60," + QuestRow + ","

@@ -183,9 +183,9 @@ namespace Game.Tests
 					QuestScreens.Wait<MMUnitPartyList>(h, UIMainMenu.MENU_MODE.UNIT_PARTY_LIST);
 					int row = 0;
 					UnitPanel panel;
-					while ((panel = GameObject.Find("m_UnitList/" + row.ToString("000")).GetComponentInChildren<UnitPanel>()).selected || panel.unit.master.kind != 1) row++;
+					while ((panel = GameObject.Find("m_UnitList/m_Default/" + row.ToString("000")).GetComponentInChildren<UnitPanel>()).selected || panel.unit.master.kind != 1) row++;
 					picked.Add(panel.unit.instance_id);
-					h.Play("click:m_UnitList/" + row.ToString("000") + ",click:Button_sele_fav");
+					h.Play("click:m_UnitList/m_Default/" + row.ToString("000") + ",click:Button_sele_fav");
 					QuestScreens.Wait<MMQuestConfirm_6>(h, UIMainMenu.MENU_MODE.QUEST_CONFIRM_6);
 					Assert.Equal(panel.unit.instance_id, GameObject.Find("unitIcon_0" + slot).GetComponent<UnitPanel>().unit.instance_id);
 				}

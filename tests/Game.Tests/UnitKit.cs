@@ -79,7 +79,7 @@ namespace Game.Tests
 		/// <summary>The path of a unit's row in the unit list on screen: rows are named by their place in the sorted list.</summary>
 		public static string Row(MasterDataRTD.UnitData unit)
 		{
-			return "m_UnitList/" + ClientData.m_PlayerUnitsSort.IndexOf(unit).ToString("000");
+			return "m_UnitList/m_Default/" + ClientData.m_PlayerUnitsSort.IndexOf(unit).ToString("000");
 		}
 
 		/// <summary>What keeps the main menu from a menu change, for a failure's message.</summary>

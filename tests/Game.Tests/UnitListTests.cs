@@ -15,7 +15,7 @@ namespace Game.Tests
 			List<MasterDataRTD.UnitData> units = new List<MasterDataRTD.UnitData>();
 			for (int i = 0; i < ClientData.m_PlayerUnitsSort.Count; i++)
 			{
-				units.Add(UnityEngine.GameObject.Find("m_UnitList/" + i.ToString("000")).GetComponent<UnitPanel>().unit);
+				units.Add(UnityEngine.GameObject.Find("m_UnitList/m_Default/" + i.ToString("000")).GetComponent<UnitPanel>().unit);
 			}
 			return units;
 		}
@@ -86,29 +86,33 @@ namespace Game.Tests
 		{
 			using (GameHarness h = new GameHarness("friend_point", 4000))
 			{
-				// After the tutorial's three units, two friend gacha ten draws: 23 units, two pages.
+				// The tutorial's three units in one list; then two friend gacha ten draws: 23 units, two pages, the first
+				// layout's rows hidden.
 				h.NewPlayer();
-				UnitKit.TenDraws(h, UnitKit.FriendTen);
-				UnitKit.TenDraws(h, UnitKit.FriendTen);
 				UnitKit.UnitMenu(h);
 				UnitKit.Open<MMUnitView>(h, "click:Button_07");
+				UnitKit.TenDraws(h, UnitKit.FriendTen);
+				UnitKit.TenDraws(h, UnitKit.FriendTen);
+				UnitKit.Open<MMUnitMenu>(h, "click:m_TabColliders1");
+				UnitKit.Open<MMUnitView>(h, "click:Button_07");
 				Assert.Equal(23, ClientData.m_PlayerUnitsSort.Count);
+				Assert.Null(UnityEngine.GameObject.Find("m_UnitList/m_Default/000"));
 				Assert.Equal("1", h.Read("m_UnitList/m_NowPage"));
 				Assert.Equal("2", h.Read("m_UnitList/m_MaxPage"));
-				Assert.Null(UnityEngine.GameObject.Find("m_UnitList/020"));
+				Assert.Null(UnityEngine.GameObject.Find("m_UnitList/m_Paging/020"));
 
 				h.Play("click:m_UnitList/m_Paging/Button_PageNext");
 				MasterDataRTD.UnitData unit = ClientData.m_PlayerUnitsSort[20];
-				h.RunUntil(() => UnityEngine.GameObject.Find("m_UnitList/000").GetComponent<UnitPanel>().unit == unit, "the second page");
+				h.RunUntil(() => UnityEngine.GameObject.Find("m_UnitList/m_Paging/000").GetComponent<UnitPanel>().unit == unit, "the second page");
 				Assert.Equal("2", h.Read("m_UnitList/m_NowPage"));
-				Assert.Null(UnityEngine.GameObject.Find("m_UnitList/003"));
-				h.Play("click:m_UnitList/000,click:Button_sele_fav");
+				Assert.Null(UnityEngine.GameObject.Find("m_UnitList/m_Paging/003"));
+				h.Play("click:m_UnitList/m_Paging/000,click:Button_sele_fav");
 				UnitKit.Served(h, "save_unit_favorite_flags");
 				Assert.Equal(1, unit.favorite);
 
 				h.Play("click:m_UnitList/m_Paging/Button_PageBack");
 				h.RunUntil(() => h.Read("m_UnitList/m_NowPage") == "1", "the first page");
-				Assert.Equal(ClientData.m_PlayerUnitsSort[0], UnityEngine.GameObject.Find("m_UnitList/000").GetComponent<UnitPanel>().unit);
+				Assert.Equal(ClientData.m_PlayerUnitsSort[0], UnityEngine.GameObject.Find("m_UnitList/m_Paging/000").GetComponent<UnitPanel>().unit);
 				h.Play("click:m_UnitList/m_Paging/Button_PageBack");
 				h.RunUntil(() => h.Read("m_UnitList/m_NowPage") == "2", "back from the first page: the last");
 				Assert.Empty(UnityEngine.EngineHost.Exceptions);
