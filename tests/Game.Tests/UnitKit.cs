@@ -76,7 +76,7 @@ namespace Game.Tests
 			return log;
 		}
 
-		/// <summary>The path of a unit's row in the unit list on screen: rows are named by their place in the sorted list.</summary>
+		/// <summary>The path of a unit's row in the unit list on screen (a list of one page): rows are named by their place in the sorted list.</summary>
 		public static string Row(MasterDataRTD.UnitData unit)
 		{
 			return "m_UnitList/m_Default/" + ClientData.m_PlayerUnitsSort.IndexOf(unit).ToString("000");

@@ -6,9 +6,16 @@ using Xunit;
 namespace Game.Tests
 {
 	// The unit list (MMUnitView): a unit's menu marks and unmarks it as a favourite (save_unit_favorite_flags) and opens its
-	// detail (MMUnitDetail); the main menu's sort button and dialog sort it (MMUnitList.SortUnit).
+	// detail (MMUnitDetail); the main menu's sort button and dialog sort it (MMUnitList.SortUnit); past 20 units its page
+	// buttons turn it.
 	public class UnitListTests
 	{
+		/// <summary>The page the list shows (its m_NowPage label).</summary>
+		static string Page()
+		{
+			return UnityEngine.GameObject.Find("m_UnitList/m_NowPage").GetComponent<UILabel>().text;
+		}
+
 		/// <summary>The units of the list's rows on screen, in the rows' order (000, 001, ...).</summary>
 		static List<MasterDataRTD.UnitData> Rows()
 		{
@@ -97,24 +104,24 @@ namespace Game.Tests
 				UnitKit.Open<MMUnitView>(h, "click:Button_07");
 				Assert.Equal(23, ClientData.m_PlayerUnitsSort.Count);
 				Assert.Null(UnityEngine.GameObject.Find("m_UnitList/m_Default/000"));
-				Assert.Equal("1", h.Read("m_UnitList/m_NowPage"));
-				Assert.Equal("2", h.Read("m_UnitList/m_MaxPage"));
+				Assert.Equal("1", Page());
+				Assert.Equal("2", UnityEngine.GameObject.Find("m_UnitList/m_MaxPage").GetComponent<UILabel>().text);
 				Assert.Null(UnityEngine.GameObject.Find("m_UnitList/m_Paging/020"));
 
 				h.Play("click:m_UnitList/m_Paging/Button_PageNext");
 				MasterDataRTD.UnitData unit = ClientData.m_PlayerUnitsSort[20];
 				h.RunUntil(() => UnityEngine.GameObject.Find("m_UnitList/m_Paging/000").GetComponent<UnitPanel>().unit == unit, "the second page");
-				Assert.Equal("2", h.Read("m_UnitList/m_NowPage"));
+				Assert.Equal("2", Page());
 				Assert.Null(UnityEngine.GameObject.Find("m_UnitList/m_Paging/003"));
 				h.Play("click:m_UnitList/m_Paging/000,click:Button_sele_fav");
 				UnitKit.Served(h, "save_unit_favorite_flags");
 				Assert.Equal(1, unit.favorite);
 
 				h.Play("click:m_UnitList/m_Paging/Button_PageBack");
-				h.RunUntil(() => h.Read("m_UnitList/m_NowPage") == "1", "the first page");
+				h.RunUntil(() => Page() == "1", "the first page");
 				Assert.Equal(ClientData.m_PlayerUnitsSort[0], UnityEngine.GameObject.Find("m_UnitList/m_Paging/000").GetComponent<UnitPanel>().unit);
 				h.Play("click:m_UnitList/m_Paging/Button_PageBack");
-				h.RunUntil(() => h.Read("m_UnitList/m_NowPage") == "2", "back from the first page: the last");
+				h.RunUntil(() => Page() == "2", "back from the first page: the last");
 				Assert.Empty(UnityEngine.EngineHost.Exceptions);
 			}
 		}
