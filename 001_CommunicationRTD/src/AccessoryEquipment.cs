@@ -555,6 +555,10 @@ public class AccessoryEquipment
         m_CutInGradeUp = 0;
         m_SpDefenceRate = 0;
         m_FirstAtkRate = 0;
+        m_WeaknessEnhance = 0;
+        m_CounterRate = 0;
+        m_CounterAtkEnhance = 0;
+        m_MobKillerEnhance = 0;
         m_AttriPanelGradeUp = 0;
         // The three scales start at 100 while the other sums start at 0; accessories add onto
         // those bases.
