@@ -182,6 +182,7 @@ public class AssetBundleLoader : Singleton<AssetBundleLoader>
 		// AssetBundleダウンロードループ
 		switch (m_SinglePhase) {
 		case E_LOAD_STEP.FILESET:
+			m_SinglePhase = E_LOAD_STEP.LOADING;
 			StartCoroutine(LoadAssetBundle_Sound(m_aLoadAsset[m_nLoadAssetIndex]));
 			break;
 
@@ -376,6 +377,9 @@ public class AssetBundleLoader : Singleton<AssetBundleLoader>
 				yield return new WaitForSeconds(0.016f);
 			}
 
+			if (!string.IsNullOrEmpty(www.error)) {	//! エラーチェック
+				m_SinglePhase = E_LOAD_STEP.ERROR;
+			}
 			if (m_SinglePhase != E_LOAD_STEP.ERROR) {
 				m_SinglePhase = E_LOAD_STEP.FINISH;
 
@@ -467,6 +471,9 @@ public class AssetBundleLoader : Singleton<AssetBundleLoader>
 				yield return new WaitForSeconds(0.016f);
 			}
 
+			if (!string.IsNullOrEmpty(www.error)) {	//! エラーチェック
+				m_SinglePhase = E_LOAD_STEP.ERROR;
+			}
 			if (m_SinglePhase != E_LOAD_STEP.ERROR) {
 				m_SinglePhase = E_LOAD_STEP.FINISH;
 
@@ -544,6 +551,9 @@ public class AssetBundleLoader : Singleton<AssetBundleLoader>
 				yield return new WaitForSeconds(0.016f);
 			}
 
+			if (!string.IsNullOrEmpty(www.error)) {	//! エラーチェック
+				m_SinglePhase = E_LOAD_STEP.ERROR;
+			}
 			if (m_SinglePhase != E_LOAD_STEP.ERROR) {
 				m_SinglePhase = E_LOAD_STEP.FINISH;
 
@@ -779,6 +789,9 @@ public class AssetBundleLoader : Singleton<AssetBundleLoader>
 				yield return new WaitForSeconds(0.016f);
 			}
 
+			if ( !string.IsNullOrEmpty(www.error) ) {	//! エラーチェック
+				m_SinglePhase = E_LOAD_STEP.ERROR;
+			}
 			if ( m_SinglePhase != E_LOAD_STEP.ERROR ) {
 				m_SinglePhase = E_LOAD_STEP.FINISH;
 				
