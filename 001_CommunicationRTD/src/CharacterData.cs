@@ -177,9 +177,9 @@ public class CharacterData
 		PrefabName		= m_UnitMaster.model;
 		Level			= unitData.level;
 		dicID			= m_UnitMaster.flag_no;
-		// When sub_a1 is 0 the sub attribute is left at whatever it held before, so a reused
-		// instance keeps its old value.
+		// When sub_a1 is 0 the sub attribute is reset to its default value, as on a new instance.
 		if(m_UnitMaster.sub_a1 != 0) SubAttribute = ConvertServerToClient.ConvertAttribute( m_UnitMaster.sub_a1 );
+		else SubAttribute = default(PlayerUnitData.UnitAttribute);
 		Life			= unitData.hp;
 		RecoveryVolume	= unitData.heal;
 		Attack			= unitData.attack;
