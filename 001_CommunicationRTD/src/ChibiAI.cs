@@ -205,7 +205,10 @@ public class ChibiAI : MonoBehaviour
 			// Resuming a saved action: elapsed = total - remaining, so an action of 120 s with 30
 			// s left resumes at 90. This must come after InstructAction, which resets
 			// m_ElapsedSeconds to 0.
-			m_ElapsedSeconds = m_SpiritsAction.action_sec - m_Param.action_sec;
+			if (null != m_SpiritsAction)
+			{
+				m_ElapsedSeconds = m_SpiritsAction.action_sec - m_Param.action_sec;
+			}
 		}
 		else if (isBirth)
 		{
