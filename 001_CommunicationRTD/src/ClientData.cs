@@ -1647,10 +1647,14 @@ public class ClientData
                     //交換の場合
                     //交換相手のIDをsrcUnitの位置に移す.
                     //ドラッグしたユニットを交換IDに置く.
+                    if (destUnitPartyNum == -1)
+                    {
+                        destUnitPartyNum = member_id - 1;
+                    }
                     if (m_UnitParty[destUnitPartyNum] != null)
                     {
                         m_UnitParty[srcUnitPartyNum].unit = m_UnitParty[destUnitPartyNum].unit;
-                        m_UnitParty[srcUnitPartyNum].unit.member_id = m_UnitParty[destUnitPartyNum].unit.member_id;
+                        m_UnitParty[srcUnitPartyNum].unit.member_id = srcUnitPartyNum + 1;
                     }
                     else
                     {
