@@ -47,7 +47,7 @@ public partial class ComManager : Singleton<ComManager>
 		string s = str.Substring(0, 16);
 		string[] array = s.Split(","[0]);
 		string[] array2 = array[0].Split(":"[0]);
-		if (!int.TryParse(array2[1], out result_code))
+		if (array2.Length < 2 || !int.TryParse(array2[1], out result_code))
 		{
 			// Unlike the length check above, an unreadable code is reported as ERROR, not RETRY.
 			m_LastError = CommunicationRTD.PROC_CODE.ERROR;
