@@ -545,12 +545,11 @@ public sealed class CommentManager : Singleton<CommentManager>
         string[] array = new string[] { "{", ":", "}" };
         string[] result = msg.Split(array, System.StringSplitOptions.RemoveEmptyEntries);
 
-        if (result != null && result.Length > 1)
+        if (result != null && result.Length > 1 && int.TryParse(result[1], out type))
         {
-            // int.Parse throws on a non-numeric second piece, and a header with no text after it
-            // leaves no result[2]. Both come straight from the level data.
-            type = int.Parse(result[1]);
-            SelectMessage = result[2];
+            // A header with no text after it leaves no result[2], so the text is empty. Both
+            // pieces come straight from the level data.
+            SelectMessage = result.Length > 2 ? result[2] : string.Empty;
         }
         else
         {
@@ -558,7 +557,8 @@ public sealed class CommentManager : Singleton<CommentManager>
             // An empty stored string yields no pieces, so the bubble would open with nothing to
             // type. PlayMessage screens out exactly empty entries before this point.
             if (result.Length == 0) SelectMessage = string.Empty;
-            else SelectMessage = result[0];
+            else if (result.Length == 1) SelectMessage = result[0];
+            else SelectMessage = msg;
         }
 
         m_SpGuid.SetGuidChara(type);
