@@ -74,7 +74,7 @@ namespace CommunicationRTD
 		public int exp_next {
 			get {
 				int need_exp_span = 0;
-				if(ClientData.m_ComPlayerData.rank < ClientData.m_UserRankMaster.Length) {
+				if(rank < ClientData.m_UserRankMaster.Length) {
 					need_exp_span = ClientData.m_UserRankMaster[rank].need_exp - ClientData.m_UserRankMaster[rank - 1].need_exp;
 				} else {
 					need_exp_span = 9999999;
