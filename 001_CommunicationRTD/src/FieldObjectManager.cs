@@ -393,10 +393,11 @@ public sealed class FieldObjectManager : Singleton<FieldObjectManager> {
 				ClientData.m_QuestNextHierarchy = false;
 				//現在の階段を削除.
 				Enemy enemy = Singleton<EnemyManager>.Instance.GetCurrentEnemy();
-				if (enemy != null) {
+				if (enemy != null && enemy.Type == GlobalDefines.onStairsEnemyType) {
 				//ステージ移行時のみ.
-					Party.FluctuationSoul(-enemy.Soul);
-					UICounterFactory.SoulSubCreate( -enemy.Soul, false );
+					enemy.Killed();
+					enemy.SetAlpha(0.0f,0.0f);
+					enemy.RefCount = 0;
 				}
 				//現在の位置からフィールドマネージャーの処理を始める.
 				ChangeStatusField();
