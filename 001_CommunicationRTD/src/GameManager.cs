@@ -653,12 +653,16 @@ public class GameManager : Singleton<GameManager> {
             } else if(ClientData.m_SelectedQuest.id == SaveDataManager.m_GameRestore.m_QuestID) {
                 if(ComManager.m_ServerBattleInfo.quest_status != (int)CommunicationRTD.QUEST_STATUS.QUEST_RETRY) {
                                 SaveDataManager.SaveFuncGameRestoreClear();
-                                Singleton<ComManager>.Instance.OrderQuest(ClientData.m_SelectedQuest.id, MainMenu.m_HelperData.user_id, SaveDataManager.m_GameRestore.m_QuestID);
+                                if(MainMenu.m_HelperData != null) {
+                                    Singleton<ComManager>.Instance.OrderQuest(ClientData.m_SelectedQuest.id, MainMenu.m_HelperData.user_id, SaveDataManager.m_GameRestore.m_QuestID);
+                                }
                 }
             } else {
                 SaveDataManager.SaveFuncGameRestoreClear();
                 // クエストスタートの通信開始
-                Singleton<ComManager>.Instance.OrderQuest(ClientData.m_SelectedQuest.id, MainMenu.m_HelperData.user_id, SaveDataManager.m_GameRestore.m_QuestID );
+                if(MainMenu.m_HelperData != null) {
+                    Singleton<ComManager>.Instance.OrderQuest(ClientData.m_SelectedQuest.id, MainMenu.m_HelperData.user_id, SaveDataManager.m_GameRestore.m_QuestID );
+                }
             }
         }
 
