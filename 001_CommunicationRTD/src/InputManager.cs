@@ -124,14 +124,14 @@ public class InputManager : Singleton<InputManager>
                             longPressedObjParentName = m_RaycastHit.collider.gameObject.transform.parent.name;
                         }
                         // Once set, the outer condition fails on later frames, so a long press
-                        // fires only once per hold and state resets on the next frame.
+                        // fires only once per hold and state resets once the pointer is released.
                         isLongPress = true;
                     }
                 }
             }
         }
         // 長押ししているとき.
-        else if ( longPressedObjName != null ) {
+        else if ( longPressedObjName != null && !Input.GetMouseButton(0) ) {
             // リセット.
             ResetLongPress();
         }
