@@ -511,6 +511,10 @@ public class Installer : UIBase
 					StartCoroutine(Singleton<ComManager>.Instance.GetUnits());
 					m_Mode = 80;
 				}
+				else
+				{
+					m_Mode = 70;
+				}
 			}
 			break;
 		case 80:
