@@ -210,8 +210,10 @@ public class LimitSkillManager : Singleton<LimitSkillManager>
 			if (!charaData.IsEnoughLimitPoint(selectedLevel))
 				return false;
 		}
+		else
+			return false;
 
-		// The points check is skipped when charaData is null, and then this line throws.
+		// The points check runs first, and a null charaData has already returned false here.
 		var asMaster = charaData.GetLSActiveSkill(selectedLevel);
 		if (asMaster == null)
 			return false;
