@@ -122,6 +122,7 @@ public class LoadTextureManager : Singleton<LoadTextureManager>
 
         // 読み込み完了までタイムオーバーになってから終了するまでループ
         yield return StartCoroutine(ComManager.Instance.CheckTimeOut(www, requestData.m_WaitTime));
+        this.isTimeOut = !www.isDone;
 
         // 取得出来てる場合は取得
         if (null != www && null == www.error && !this.isTimeOut) {
