@@ -245,6 +245,7 @@ public class MMEtcMenu : UIMenuCtrl
 		case 1000:
 			if(Singleton<ResidentManager>.Instance.isEffectEnd) {
 				SceneManager.ChangeScene(GlobalDefines.SCENE_INDEX.TITLE,false);
+				m_Mode = 1001;
 			}
 			break;
 		case 2000: // 最新情報ダイアログ
