@@ -215,13 +215,13 @@ public class MMExtraParty_list : UIMenuCtrl {
                             m_DetailFlag = true;
                             MMUnitDetail.SetUnitData(box.unit);
                             parentUI.SendMessage("UnitDetail");
+                            // The detail screen takes over from here, so this screen only waits for its
+                            // close request.
+                            m_Mode = 103;
                         }
                     }
                     // 背景のはずれ値等をセット
                     ResetButton();
-                    // The detail screen takes over from here, so this screen only waits for its
-                    // close request.
-                    m_Mode = 103;
                     break;
                 }
                 break;
@@ -543,10 +543,10 @@ public class MMExtraParty_list : UIMenuCtrl {
             iMinNum = i;
             for (int j = (i + 1); j < m_List_SubMemberData.Count; ++j)
             {
-                // This is a selection sort in descending member_id order, since the larger id
-                // wins. For ids 4 and 5 the unit with 5 gets number 1. Picks that are not in the
-                // party yet usually have member_id 0 and so sink to the end.
-                if (m_List_SubMemberData[iMinNum].member_id < m_List_SubMemberData[j].member_id)
+                // This is a selection sort in ascending member_id order, since the smaller id
+                // wins. For ids 4 and 5 the unit with 4 gets number 1. Picks that are not in the
+                // party yet usually have member_id 0 and are kept at the end.
+                if (m_List_SubMemberData[j].member_id != 0 && (m_List_SubMemberData[iMinNum].member_id == 0 || m_List_SubMemberData[j].member_id < m_List_SubMemberData[iMinNum].member_id))
                 {
                     iMinNum = j;
                 }
