@@ -361,7 +361,7 @@ public class MMFieldMap : UIMenuCtrl
 				// answer shows the icon again. Every other type is a reward, and its icon is
 				// hidden once it is claimed.
 				if (m_OnMapEventMaster.event_type == 1) {
-					if (m_MapEventDialog.GetButton() == 1) {
+					if (null != m_MapEventDialog && m_MapEventDialog.GetButton() == 1) {
 						nextMode = TO_QUESTLIST;
 						MainMenu.m_NowQuestCategory = MainMenu.QuestCategory.Category_Event;
 						UIFieldMap.PlayIconAlpha(false);
