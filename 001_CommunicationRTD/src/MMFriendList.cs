@@ -188,6 +188,7 @@ public class MMFriendList : UIMenuCtrl {
 
 		case 3:
 			if (UIMenuCtrl.m_CloseMenuCount == 0) {
+				m_LabelBoxNum.text = string.Empty + ClientData.m_Friends.Count.ToString() + "/" + ClientData.m_ComPlayerData.max_friend;
 				// With no friends the default layout is shown empty, help is cleared and the 1000
 				// chain shows the "no friends" dialog before going back to the friend menu.
 				if (ClientData.m_Friends == null || ClientData.m_Friends.Count == 0) {
