@@ -370,8 +370,8 @@ public class MMFriendSearch : UIMenuCtrl
 					CommunicationRTD.PROC_CODE jsonError = ComManager.GetReturnCode();
 					if(jsonError != CommunicationRTD.PROC_CODE.OK)
 					{
-						m_ReviewDialog = Dialog.Open1B("DLG_ERR_OK_ONLY", "BTN_OK", true);
-						m_Mode = 603;
+						m_Dialog = Dialog.Open1B("DLG_ERR_OK_ONLY", "BTN_OK", true);
+						m_Mode = 500;
 						break;
 					}
 					// The gift was granted, so the cached present time is set to its minimum value
@@ -395,8 +395,8 @@ public class MMFriendSearch : UIMenuCtrl
 			break;
 		case 603:
 			{
-				// Pressing Ok marks the review bonus as received. This step is also reached from
-				// the gift request error path in 600.
+				// Pressing Ok marks the review bonus as received. This step is reached only after
+				// the gift request in 600 has succeeded.
 				if(m_ReviewDialog)
 				{
 					if(m_ReviewDialog.button == DlgButton.Ok)
