@@ -761,6 +761,8 @@ public class MMGachaCommon : UIMenuCtrl
                             // Only the first unit of the first batch is shown for the single-book
                             // productions.
                             m_GotUnit = ClientData.m_GachaGetUnits[0].m_GetUnits[0];
+                            m_GetUnits = ClientData.m_GachaGetUnits[mb_GachaHit ? 1 : 0].m_GetUnits;
+                            m_nLoadIndex = 0;
                             int bundleId = AssetBundleLoader.GetAssetBundleID(ref m_GotUnit);
                             if (Singleton<AssetBundleLoader>.Instance.AssetBundleCheck(bundleId))
                             {
