@@ -113,9 +113,8 @@ public class MMHelpUnit : UIMenuCtrl
                     {
                         text = "HELP_MSG_EQUIP_ACCE";
                     }
-                    // The dialog opens whenever none is active, even if no row matched and text is
-                    // still null.
-                    if (this.m_Dialog == null)
+                    // The dialog opens only when none is active and a row matched.
+                    if (this.m_Dialog == null && text != null)
                     {
                         Singleton<SoundManager>.Instance.PlaySE(SoundManager.SEID.SEIDButtonOK);
                         this.m_Dialog = Dialog.Open1B(text, "BTN_OK", true);
