@@ -254,10 +254,9 @@ public class MMHelperRequest : UIMenuCtrl {
 			frdt.rank				= MainMenu.m_HelperData.rank;
 			frdt.last_play_date		= MainMenu.m_HelperData.last_play_date;
 			frdt.unit				= unit;
-			// Unlike the friend branch, unit_id and unit_level are read from the new UnitData
-			// before SetLevelData runs, not from the helper data.
-			frdt.unit_id			= unit.unit_id;
-			frdt.unit_level			= unit.level;
+			// As in the friend branch, unit_id and unit_level are read from the helper data.
+			frdt.unit_id			= MainMenu.m_HelperData.unit_id;
+			frdt.unit_level			= MainMenu.m_HelperData.unit_level;
 
 			frdt.unit.bonus_life	= MainMenu.m_HelperData.unit_bonus_life;
 			frdt.unit.bonus_attack	= MainMenu.m_HelperData.unit_bonus_attack;
