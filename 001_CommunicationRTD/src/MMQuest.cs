@@ -720,11 +720,13 @@ public class MMQuest : UIMenuCtrl
 
 					// ここに来てからのスタミナ足りない対策
 					int needStamina = UtilQuest.GetNeedStamina(MainMenu.m_SelectedQuest);
-					// If even full stamina cannot cover the cost, only a sound plays and the mode
-					// stays 700 until the next OK.
+					// If even full stamina cannot cover the cost, the shortage dialog is shown and
+					// the menu returns to quest selection.
 					if (needStamina > ClientData.m_ComPlayerData.max_action_point)
 					{
 						UIBase.PlaySE_SELECT();
+						Dialog.Open1B("DLG_STLACK", "BTN_OK", true);
+						m_Mode = MODE_NORMAL;
 					}
 					else if(needStamina > ClientData.m_ComPlayerData.action_point)
 					{
