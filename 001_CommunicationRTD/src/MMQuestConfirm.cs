@@ -678,6 +678,7 @@ public class MMQuestConfirm : UIMenuCtrl
 					{
 						MMUnitDetail.SetUnitData( m_SelectedPanel.unit );
 						parentUI.SendMessage( "UnitDetail" );
+						mb_ReturnUnitDetail = true;
 						m_Mode = 102;
 					}
 					else if( MainMenu.Instance.m_DialogUnitMenu.lastHitObjName == "Button_close" )

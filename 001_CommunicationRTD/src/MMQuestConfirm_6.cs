@@ -878,6 +878,7 @@ public class MMQuestConfirm_6 : UIMenuCtrl
 						// ユニット詳細
 						MMUnitDetail.SetUnitData(m_SelectedPanel.unit);
 						parentUI.SendMessage("UnitDetail");
+						mb_ReturnUnitDetail = true;
 						m_Mode = 102;
 					}
 					// 閉じる
