@@ -1678,7 +1678,7 @@ public class MMResult : UIMenuCtrl
     void SetupClientData()
     {
         int rank = 0;
-        int exp = ClientData.m_ComPlayerData.exp;
+        int exp = ClientData.m_ComPlayerData.exp_cur;
         int getExp = (int)m_NowResultData.m_GetExp;
         int expMax = ClientData.m_ComPlayerData.exp_next;
 
@@ -1689,14 +1689,15 @@ public class MMResult : UIMenuCtrl
         // the new maximum.
         while (getExp > 0)
         {
-            if (expMax <= getExp)
+            if (expMax <= exp + getExp)
             {
                 // カンストするとき.
                 curExpAdd = expMax - exp;
+                exp = 0;
 
                 // ランクあげ.
                 ClientData.m_ComPlayerData.rank ++;
-                ClientData.m_ComPlayerData.exp = 0;
+                ClientData.m_ComPlayerData.exp += curExpAdd;
 
                 expMax = ClientData.m_ComPlayerData.exp_next;
 
@@ -1721,7 +1722,7 @@ public class MMResult : UIMenuCtrl
             else
             {
                 // そのまま終了.
-                ClientData.m_ComPlayerData.exp = getExp;
+                ClientData.m_ComPlayerData.exp += getExp;
                 curExpAdd = getExp;
             }
 
