@@ -336,10 +336,10 @@ public class MMUnitAccessoryEquipBase : UIMenuCtrl
 		UIMenuCtrl.m_UnitListGroup = ULGroup.ACCE_EQUIP_BASE;
 
 		// Units may have been sold since the saved page was stored; clamp to the last page. With
-		// no units pageCount is 0 and this gives -1.
+		// no units pageCount is 0 and this stays on page 0.
 		if (m_NowPage >= pageCount)
 		{
-			m_NowPage = pageCount - 1;
+			m_NowPage = Mathf.Max(pageCount - 1, 0);
 
 			m_DragPanel.ResetPosition();
 			m_UnitList.SetDraggablePanelPosAndRange();

@@ -444,10 +444,10 @@ public class MMUnitEvoBase : UIMenuCtrl
 		// The unit count may have shrunk since the page was saved, for example after units were
 		// consumed by an evolution. With 45 units and 20 per page, pageCount is 3, so a saved page
 		// 5 is clamped to page 2 (shown as 3/3). With zero units pageCount is 0 and the page
-		// becomes -1.
+		// stays 0.
 		if (this.m_NowPage >= pageCount)
 		{
-			this.m_NowPage = pageCount - 1;
+			this.m_NowPage = Mathf.Max(pageCount - 1, 0);
 			this.m_DragPanel.ResetPosition();
 			this.m_UnitList.SetDraggablePanelPosAndRange();
 		}
