@@ -193,6 +193,8 @@ public class MMUnitPartyList : UIMenuCtrl
                 // クエストの管理に戻る処理、メッセージ表示等
                 if( QUEST_CONFIRM_MODE == true ){
                     isChangedParty = MMQuestConfirm.Instance.IsChangedParty();
+                }else if( QUEST_CONFIRM_MODE_6 == true ){
+                    isChangedParty = MMQuestConfirm_6.Instance.IsChangedParty();
                 } else {
                     isChangedParty = MMUnitPartyBase.Instance.IsChangedParty();
                 }
@@ -258,7 +260,7 @@ public class MMUnitPartyList : UIMenuCtrl
                     isChangedParty = MMUnitPartyBase.Instance.IsChangedParty();
                 }
                 // This check tests UNIT_PARTY_LIST where the matching check in mode 100 tests
-                // UNIT_PARTY. The two also differ in whether they look at MEMBER_6 state.
+                // UNIT_PARTY.
                 if(!MainMenu.Instance.Check_CurScene( UIMainMenu.MENU_MODE.UNIT_PARTY_LIST ) &&
                     !MainMenu.Instance.Check_CurScene( UIMainMenu.MENU_MODE.UNIT_DETAIL ) &&
                     isChangedParty  ){
