@@ -206,7 +206,7 @@ public class MMUnitSpComp : UIMenuCtrl
 
 				isClickGo=false;
 
-				int needCost=GetNeedCost();
+				int needCost=(null==m_BaseUnit) ? 0 : GetNeedCost();
 
 				// The money check comes before the null checks on the units, so with no material
 				// the cost is worked out from the base unit's current total bonus.
