@@ -240,7 +240,7 @@ public class MMUnitEvoList : UIMenuCtrl
 
 			if(closeRequest == true)
 			{
-				Close(true);
+				m_Mode = 1000;
 			}
 			
 			break;

@@ -327,7 +327,7 @@ public class MMUnitUnionList : UIMenuCtrl
 
                 if (closeRequest)
                 {
-                    Close(true);
+                    m_Mode = 1000;
                 }
                 break;
         }
