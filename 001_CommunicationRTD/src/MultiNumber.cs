@@ -19,9 +19,8 @@ public class MultiNumber : MonoBehaviour
 			// Fills sprites from the lowest digit up: index 0 shows ones, index 1 tens, and so on.
 			// Digits beyond sprites.Length are dropped.
 			n = v % 10;
-			// Without zeroFill every zero digit is hidden, inner ones included, so 105 shows as "1
-			// 5".
-			if (zeroFill || n > 0)
+			// Without zeroFill only leading zero digits are hidden, so 105 shows as "105".
+			if (zeroFill || v > 0)
 			{
 				sprites[i].enabled = true;
 			}
