@@ -57,6 +57,7 @@ public class PanelDeck: Singleton<PanelDeck>
         // style-1 and take num_02 from class num_01-1. With style=1, num=3, num_01=5, num_02=2,
         // sword gains 3 and heal loses 2. Both fields are 1-based, so 0 or a value above 5 indexes
         // out of range.
+        Array.Clear(m_Rate_Modifi, 0, m_Rate_Modifi.Length);
         Party.ForEachUnit(delegate(Character unit) {
 			if(unit.CharaData.m_PtMaster != null)
 			{
@@ -75,6 +76,8 @@ public class PanelDeck: Singleton<PanelDeck>
         {
             if (m_Rate_Base[i] != 0)
                 m_Rate_Final[i] = Mathf.Max(0, m_Rate_Base[i] + m_Rate_Modifi[i]);
+            else
+                m_Rate_Final[i] = 0;
         }
 
         // Must run after m_Rate_Final is filled, because the pool is built from it.
@@ -129,10 +132,11 @@ public class PanelDeck: Singleton<PanelDeck>
         }
         else
         {
+            m_Generater.Clear();
             m_Generater.Capacity = m_BoxSize;
         }
-        // New entries are appended without clearing, so calling InitDeck again adds to the
-        // previous pool and stacks its weights.
+        // The pool is cleared above, so calling InitDeck again rebuilds it from the current
+        // weights only.
         for (int i = 0; i < m_Rate_Final.Length; ++i)
         {
             for (int j = 0; j < m_Rate_Final[i]; ++j)
