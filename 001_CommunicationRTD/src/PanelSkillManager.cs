@@ -863,6 +863,7 @@ public sealed class PanelSkillManager : Singleton<PanelSkillManager> {
         // This requires at least two panels, and it only replaces the enemy's status damage when
         // the new value is stronger. A weaker curse is never applied over a stronger one.
         if (0 < (m_PanelUseNum - 1) 
+            && null != Singleton<BattleManager>.Instance.targetEnemy
             && Singleton<BattleManager>.Instance.targetEnemy.mStatusDamage < m_ExecTable.num)
         {
             Singleton<BattleManager>.Instance.SkillPanel.Open(SkillPanel.UI_TEXT.SP_EXEC);
