@@ -109,8 +109,7 @@ public struct PanelWay
             switch(next)
             {
             case WayType.WayTypeNone:
-                // The sign is applied only when an empty step ends the walk. A route using all 4
-                // steps returns the count without the sign.
+                // The sign is applied when an empty step ends the walk, or after all 4 steps.
                 cnum *= dir;
                 return;
 
@@ -130,5 +129,6 @@ public struct PanelWay
                 break;
             }
         }
+        cnum *= dir;
     }
 }
