@@ -527,6 +527,7 @@ public class ParticleManager : Singleton<ParticleManager>
 			foreach (ParticleSystem par in m_EffectEnemyAtk_Main) {
 				if(par.name == assign.m_MainAtkEffectName) {
 					isFind = true;
+					effecPar = par;
 					break;
 				}
 			}
@@ -555,6 +556,7 @@ public class ParticleManager : Singleton<ParticleManager>
 			foreach (ParticleSystem par in m_EffectEnemyAtk_Sub) {
 				if(par.name == assign.m_SubAtkEffectName) {
 					isFind = true;
+					effecPar_Sub = par;
 					break;
 				}
 			}
