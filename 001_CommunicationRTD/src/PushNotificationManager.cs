@@ -16,14 +16,20 @@ public class PushNotificationManager : Singleton<PushNotificationManager>
 			DontDestroyOnLoad(gameObject);
 		}
 
+#if UNITY_ANDROID && !UNITY_EDITOR
         m_plugin = new AndroidJavaClass("jp.co.acquire.PushNotification.PushManager");
 
         AndroidJavaObject instance = m_plugin.CallStatic<AndroidJavaObject>("getInstance");
         instance.Call<bool>("init");
+#endif
 	}
 
     public static string GetNotificationId()
     {
+        if (m_plugin == null)
+        {
+            return null;
+        }
         string devToken = m_plugin.CallStatic<string>("getNotificationId");
         return devToken;
     }
