@@ -1041,7 +1041,8 @@ public class ResidentManager : Singleton<ResidentManager> {
 			float diff_time = cur_time - pre_time;
 			// Real time is used rather than Time.deltaTime, so the timer keeps pace with the
 			// server even when the game runs slowly.
-			m_CountDownMillSec -= (int)( diff_time*1000 );
+			int diff_msec = (int)( diff_time*1000 );
+			m_CountDownMillSec -= diff_msec;
 			if( m_CountDownMillSec < 0 ){
 				// When the countdown drops below zero and whole days remain, one day is taken off
 				// and the count restarts at 24 hours. Otherwise it stays at zero, and this block
@@ -1053,7 +1054,8 @@ public class ResidentManager : Singleton<ResidentManager> {
 					m_CountDownMillSec = 0;
 				}
 			}
-			pre_time = cur_time;
+			// Only the whole milliseconds taken off are consumed; the remainder carries to the next frame.
+			pre_time += diff_msec / 1000.0f;
 		}
 	}
 
@@ -1403,8 +1405,8 @@ public class ResidentManager : Singleton<ResidentManager> {
 	public void CreateEventCutinTexture(Texture2D[] texs)
 	{
 
-		// When texs is null, the 10 default cut-ins below are loaded. saveUVRects has 10 entries,
-		// so the array passed in must hold 10 textures whose names are not null.
+		// When texs is null, the 10 default cut-ins below are loaded. Textures that are null (not
+		// found) are skipped.
 		string[] def_list = new string[10];
 		if( texs == null )
 		{
@@ -1428,6 +1430,7 @@ public class ResidentManager : Singleton<ResidentManager> {
 				texs[i] = CutinAssetBundleManager.GetTextureByMDBIconName(def_list[i], false);
 			}
 		}
+		texs = Array.FindAll( texs, t => t != null );
 		// カットインパック用テクスチャ
 		TextureFormat format = TextureFormat.DXT5;
 		// A new 1024x1024 DXT5 pack texture is made on every call.
