@@ -82,6 +82,20 @@ public sealed class RestlessnessManager : Singleton<RestlessnessManager>
 		if (m_DisquietingUI)
 			m_DisquietingUI.SetActive(true);
 		
+		m_EffectEnd = false;
+		if (m_Sprite != null)
+		{
+			for (int i = 0; i < m_Sprite.Length; i++)
+			{
+				if (null == m_Sprite[i])
+					continue;
+
+				Color col = m_Sprite[i].color;
+				col.a = 1.0f;
+				m_Sprite[i].color = col;
+			}
+		}
+		
 		if (m_ScreenMask)
 		{
 			m_ScreenMask.color = this.PanColor;	//盛り上がるように色を付ける
