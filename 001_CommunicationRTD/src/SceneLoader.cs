@@ -104,7 +104,10 @@ public class SceneLoader : MonoBehaviour
             }
         }
 
-        Destroy(gameObject);
+        if (!m_AutoLoadingAllScene)
+        {
+            Destroy(gameObject);
+        }
     }
 
     //##################################################
@@ -134,6 +137,10 @@ public class SceneLoader : MonoBehaviour
                     break;
             }
             m_IsLoaded = true;
+            if (ret != -1)
+            {
+                Destroy(gameObject);
+            }
         }
     }
 
@@ -148,6 +155,10 @@ public class SceneLoader : MonoBehaviour
             yield return 0;
         }
         LoadSceneAllAfter();		//!< 完了後の処理
+        if (this)
+        {
+            Destroy(gameObject);
+        }
     }
 
     /// <summary>
