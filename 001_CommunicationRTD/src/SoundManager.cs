@@ -565,6 +565,7 @@ public class SoundManager : Singleton<SoundManager> {
                 audioSource.Play();
                 // 音量固定
                 audioSource.volume = mb_SilentMode ? 0f: DEFAULT_BGM_VOLUME;
+                PlaySound = BGMID.BGMIDMax;
 				ClearFade(m_FadeParamBGM);
             }
 
