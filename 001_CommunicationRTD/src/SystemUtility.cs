@@ -97,12 +97,13 @@ public class SystemUtility : Singleton<SystemUtility>
 
 	public static TimeZoneInfo serverTimeZoneInfo {
 		get{
-			TimeZoneInfo sttzi = null;
+			TimeZoneInfo sttzi = SystemUtility.s_ServerTimeZone;
 			if( SystemUtility.s_ServerTimeZone == null ) {
 				string standardName = "(GMT-07:00)Pacific Daylight Time";
 				string shortName = "PDT";
 				TimeSpan baseOffset = new TimeSpan( -7, 0, 0 );
 				sttzi = TimeZoneInfo.CreateCustomTimeZone( shortName, baseOffset, standardName, shortName );
+				SystemUtility.s_ServerTimeZone = sttzi;
 			}
 			return sttzi;
 		}
