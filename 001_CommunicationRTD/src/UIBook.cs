@@ -23,8 +23,8 @@ public class UIBook : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Both icons start at alpha 0.3, and Update raises them to 1. Call this before InitSprite,
-	/// because InitSprite overwrites the class colour.
+	/// Both icons start at alpha 0.3, and Update raises them to 1. InitSprite may come before or
+	/// after this; it keeps the class alpha.
 	/// </summary>
 	public void Init()
 	{
@@ -128,8 +128,11 @@ public class UIBook : MonoBehaviour
 			break;
 		}
 
-		// The stored class colour now has alpha 1, so Update no longer changes either icon after
-		// this call.
+		// The stored class colour takes the element tint but keeps its current alpha, so Update
+		// continues to fade both icons in after this call.
+		float alpha = m_ClassColor.a;
 		m_ClassColor = m_Class.color;
+		m_ClassColor.a = alpha;
+		m_Class.color = m_ClassColor;
 	}
 }
