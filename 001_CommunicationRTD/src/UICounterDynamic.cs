@@ -50,7 +50,7 @@ public class UICounterDynamic : MonoBehaviour {
 			}
 		}else if(Sprites.Count != figure){  //桁数が減った
 			for(i = figure; i < Sprites.Count; ++i){
-				Destroy(Sprites[i]);
+				Destroy(Sprites[i].gameObject);
 			}
 			int count = Sprites.Count - figure;
 			// The list shrinks from the end, so the lowest digits keep their sprites.
