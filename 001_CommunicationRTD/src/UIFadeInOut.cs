@@ -19,7 +19,7 @@ public class UIFadeInOut : MonoBehaviour
             this.gameObject.GetComponent<Renderer>().enabled = true;
             this.gameObject.GetComponent<Renderer>().material.color = this.fadeColor.CurrentColor;
         }
-        else if (this.fadeColor.CurrentColor.a >= 1)
+        else if (this.fadeColor.CurrentColor.a <= 0)
         {
             this.gameObject.GetComponent<Renderer>().enabled = false;
         }
