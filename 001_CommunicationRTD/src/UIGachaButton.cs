@@ -34,7 +34,8 @@ public class UIGachaButton : MonoBehaviour
 		Color color = m_Sprite.color;
 		// bg_color is parsed as hex RGB; a zero or empty-colour value leaves the sprite's current
 		// colour.
-		int number = int.Parse( master.bg_color, System.Globalization.NumberStyles.HexNumber );
+		int number;
+		int.TryParse( master.bg_color, System.Globalization.NumberStyles.HexNumber, null, out number );
 		if( 0 < number )
 		{
 			float b = ( number & 0xFF ) / (float)0xFF;
