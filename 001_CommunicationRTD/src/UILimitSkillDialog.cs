@@ -203,11 +203,11 @@ public class UILimitSkillDialog : MonoBehaviour {
 			int len = Mathf.Min(3, m_DataSet.Length);
 			for (int i = 0; i < len; ++i) {
 				if (point1lv <= restPoint) {
-					m_DataSet[i].SetGauge(point1lv);
+					m_DataSet[i].SetGauge(100);
 					m_DataSet[i].SetButtonColored(true);
 				}
 				else {
-					m_DataSet[i].SetGauge(restPoint);
+					m_DataSet[i].SetGauge(restPoint * 100 / point1lv);
 					m_DataSet[i].SetButtonColored(false);
 				}
 				// Never goes below zero, so later levels get an empty gauge.
