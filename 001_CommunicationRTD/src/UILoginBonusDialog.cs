@@ -131,6 +131,10 @@ public class UILoginBonusDialog : MonoBehaviour {
 		
 		Init();
 
+		if (!IsOpen()) {
+			return;
+		}
+
 		if (MainMenu.Instance != null) {
 			MainMenu.Instance.SetTabActive(false);
 		}
