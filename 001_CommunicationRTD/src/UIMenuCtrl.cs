@@ -345,8 +345,8 @@ public class UIMenuCtrl : UIBase {
 		// The menu is hidden only if the close is still wanted. A reopen during the animation
 		// leaves it visible.
 		if( closeRequest == true ) {
-			SetActive( false );
 			closeRequest = false;
+			SetActive( false );
 		}
 	}
 
@@ -452,7 +452,7 @@ public class UIMenuCtrl : UIBase {
 	
 	protected void CheckScrollArea()
 	{
-		if ( m_ScrollPanel != null ) 
+		if ( m_ScrollPanel != null && m_ScrollBar != null ) 
 		{
 			// A bar size of about 1 means the content fits the view, so dragging and the bar are
 			// turned off. The 0.999 threshold absorbs float error.
