@@ -87,12 +87,11 @@ public class UIUnitInfo : MonoBehaviour {
 		}
 		UnitMaster master = unitData.master;
 
-		if (m_UnitName != null) {
-			// This line and the rarity switch below read the master before the null check on line
-			// 117, so a null master throws here.
+		if (m_UnitName != null && master != null) {
+			// The name and the rarity below are left as they were when the master is null.
 			m_UnitName.text = unitData.master.name;
 		}
-		if (m_UnitRarity != null)
+		if (m_UnitRarity != null && master != null)
 		{
 			switch (master.category)
 			{
@@ -130,7 +129,7 @@ public class UIUnitInfo : MonoBehaviour {
 				m_UnitIcon, master.icon_name);
 		}
 
-		if (m_UnitMaxLv != null) {
+		if (m_UnitMaxLv != null && master != null) {
 			m_UnitMaxLv.text = master.lv_max.ToString();
 		}
 		if (m_UnitCurrentLv != null) {
@@ -161,8 +160,8 @@ public class UIUnitInfo : MonoBehaviour {
 		SetDxBonus(ref m_UnitDxTotal, current, false, DxFormatType.Sign);
 
 		// 覚醒可能な残り回数
-		int max = master.bonus_limit_base + unitData.bonus_limit;
-		if (m_UnitDxMax != null) {
+		int max = (master != null) ? master.bonus_limit_base + unitData.bonus_limit : 0;
+		if (m_UnitDxMax != null && master != null) {
 			m_UnitDxMax.text = max.ToString();
 		}
 	}
