@@ -371,6 +371,7 @@ public class UnitPanel : LongPressButton {
 						if (MainMenu.Instance != null) {
 							if (MainMenu.Instance.m_MenuMode == UIMainMenu.MENU_MODE.QUEST_CONFIRM_6 ||
 								MMUnitPartyList.QUEST_CONFIRM_MODE_6) {
+								partyPosition.enabled = true;
 							} else {
 								partyPosition.enabled = false;
 								selectedPanel.enabled = false;
