@@ -69,7 +69,7 @@ public class WayModelManager : Singleton<WayModelManager>
 			obj.transform.parent = transform;
 			model = obj.GetComponent<WayModel>();
 			model.Init(wayType, cellx, celly, false);
-			wayList.Add(model);
+			wayList.Insert(0, model);
 		}
 		// Null when the prefab slot for this type is empty.
 		return model;
