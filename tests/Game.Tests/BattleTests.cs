@@ -53,6 +53,8 @@ namespace Game.Tests
 				h.Play("click:m_DialogReward/ButtonOK,click:m_HelpersDialog/ButtonOK,click:m_FriendsDialog/ButtonOK");
 				QuestScreens.Wait<MMFieldMap>(h, UIMainMenu.MENU_MODE.FIELD_MAP);
 				Assert.Contains("send_friend_request 1000", h.TakeServerLog());
+				// The request is kept on the player's side with the helper's unit.
+				Assert.Equal(MainMenu.m_HelperData.unit_id, ClientData.m_FriendsApply.Find(f => f.user_id == MainMenu.m_HelperData.user_id).unit_id);
 				// The first clear's reward, a quartz, and the quest's gains, on both sides.
 				JsonObject user = ServerUser(h);
 				Assert.Equal(quartz + 1, (int)user["free_paid_point"]);
