@@ -74,6 +74,45 @@ namespace Game.Tests
 			}
 		}
 
+		// A second saved party is formed on the party screen (a flick to its page, a unit for its first slot). On the quest
+		// confirm a flick turns back to the first party; a look at a member's detail and back keeps that change, so leaving
+		// for the helper list sends the party now chosen (form_units).
+		[Fact]
+		public void APartyFlickedToOnTheQuestConfirmIsSentOnLeavingAfterAMembersDetail()
+		{
+			using (GameHarness h = new GameHarness())
+			{
+				h.NewPlayer();
+				MasterDataRTD.UnitData unit = ClientData.m_PlayerUnits.Find(u => u.instance_id != ClientData.m_PartyInfo.GetLeaderInstanceID());
+				UnitKit.UnitMenu(h);
+				UnitKit.Open<MMUnitPartyBase>(h, "click:Button_01");
+				h.Play("flick:m_MultiPartySelector;-100,wait:10");
+				UnitKit.Open<MMUnitPartyList>(h, "click:unitIcon1,click:Button_sele_fav");
+				h.Play("click:" + UnitKit.Row(unit) + ",click:Button_sele_fav");
+				UnitKit.Open<MMUnitPartyBase>(h, "wait:1");
+				Assert.Equal(1, ClientData.m_PartyInfo.ActivePartyNum());
+				Assert.Equal(unit.instance_id, ClientData.m_PartyInfo.party[1].instanceIds[0]);
+
+				h.Play("click:m_TabColliders0,wait:60");
+				QuestScreens.OpenFrontier(h);
+				h.Play(QuestScreens.Row(h, 10001) + ",click:001/A");
+				QuestScreens.Wait<MMQuestConfirm>(h, UIMainMenu.MENU_MODE.QUEST_CONFIRM);
+				h.Play("flick:m_MultiPartySelector;100,wait:10");
+				Assert.Equal(0, ClientData.m_PartyInfo.ActivePartyNum());
+				h.TakeServerLog();
+
+				h.Play("click:unitIcon_01,click:Button_detail");
+				QuestScreens.Wait<MMUnitDetail>(h, UIMainMenu.MENU_MODE.UNIT_DETAIL);
+				h.Play("click:m_Bg");
+				QuestScreens.Wait<MMQuestConfirm>(h, UIMainMenu.MENU_MODE.QUEST_CONFIRM);
+				h.Play("click:m_BackButton");
+				QuestScreens.Wait<MMHelper>(h, UIMainMenu.MENU_MODE.SELECT_HELPER);
+				Assert.Equal(new List<string> { "form_units 1000" }, h.TakeServerLog());
+				JsonObject player;
+				Assert.Equal(0, (int)UnitKit.Held(h, out player)["party"]["active"]);
+			}
+		}
+
 		// Each run of the Green Meadow (3 action points) is ordered by its battle and retired from the battle menu; with fewer
 		// than 3 points left the list stops the quest with a dialog that offers the shop or another quest.
 		[Fact]
