@@ -317,11 +317,11 @@ public sealed class Dialog_EvoRootSelect : MonoBehaviour
 		this.m_LabelTotalBonus.text = unitData.GetTotalBonus().ToString();
 		this.m_LabelTotalBonus.color = GlobalDefines.UnitPanelInfo_Bonus;
 		this.m_LabelMaxBonus.text = unitData.GetMaxBonus().ToString();
-		int num = unitData.bonus_life;
-		if (num > 0)
+		int bonus = unitData.bonus_life;
+		if (bonus > 0)
 		{
 			// Bonuses are shown padded to width 2, e.g. 5 becomes "(+ 5)".
-			this.m_LabelHPBonus.text = string.Format("(+{0,2})", num);
+			this.m_LabelHPBonus.text = string.Format("(+{0,2})", bonus);
 			this.m_LabelHPBonus.enabled = true;
 			this.m_LabelHP.color = GlobalDefines.BonusParamColor;
 			this.m_LabelHPBonus.color = GlobalDefines.BonusParamColor;
@@ -332,10 +332,10 @@ public sealed class Dialog_EvoRootSelect : MonoBehaviour
 			this.m_LabelHP.color = GlobalDefines.DefaultParamColor;
 			this.m_LabelHPBonus.color = GlobalDefines.DefaultParamColor;
 		}
-		num = unitData.bonus_attack;
-		if (num > 0)
+		bonus = unitData.bonus_attack;
+		if (bonus > 0)
 		{
-			this.m_LabelAttackBonus.text = string.Format("(+{0,2})", num);
+			this.m_LabelAttackBonus.text = string.Format("(+{0,2})", bonus);
 			this.m_LabelAttackBonus.enabled = true;
 			this.m_LabelAttack.color = GlobalDefines.BonusParamColor;
 			this.m_LabelAttackBonus.color = GlobalDefines.BonusParamColor;
@@ -346,10 +346,10 @@ public sealed class Dialog_EvoRootSelect : MonoBehaviour
 			this.m_LabelAttack.color = GlobalDefines.DefaultParamColor;
 			this.m_LabelAttackBonus.color = GlobalDefines.DefaultParamColor;
 		}
-		num = unitData.bonus_heal;
-		if (num > 0)
+		bonus = unitData.bonus_heal;
+		if (bonus > 0)
 		{
-			this.m_LabelHealBonsu.text = string.Format("(+{0,2})", num);
+			this.m_LabelHealBonsu.text = string.Format("(+{0,2})", bonus);
 			this.m_LabelHealBonsu.enabled = true;
 			this.m_LabelHeal.color = GlobalDefines.BonusParamColor;
 			this.m_LabelHealBonsu.color = GlobalDefines.BonusParamColor;
@@ -360,11 +360,11 @@ public sealed class Dialog_EvoRootSelect : MonoBehaviour
 			this.m_LabelHeal.color = GlobalDefines.DefaultParamColor;
 			this.m_LabelHealBonsu.color = GlobalDefines.DefaultParamColor;
 		}
-		string text = null;
-		string text2 = null;
-		unitData.GetPartySkillNameDesc(ref text, ref text2);
-		this.m_LabelPartySkillName.text = text;
-		this.m_LabelPartySkillDetail.text = text2;
+		string skillName = null;
+		string skillDesc = null;
+		unitData.GetPartySkillNameDesc(ref skillName, ref skillDesc);
+		this.m_LabelPartySkillName.text = skillName;
+		this.m_LabelPartySkillDetail.text = skillDesc;
 		this.m_LabelActiveSkillName.text = string.Empty;
 		this.m_LabelActiveSkillDetail.text = string.Empty;
 		// Only one skill is shown. Panel skill comes first, then limit skill, then the active
@@ -372,75 +372,75 @@ public sealed class Dialog_EvoRootSelect : MonoBehaviour
 		if (unitData.panelSkill != null && unitData.panelSkill.type != MasterDataRTD.PanelSkillTarget.TYPE_NONE)
 		{
 			this.m_LabelSkillCategory.text = GameText.Get("RT_PanelSkill");
-			unitData.GetPanelSkillNameDesc(ref text, ref text2);
+			unitData.GetPanelSkillNameDesc(ref skillName, ref skillDesc);
 		}
 		else if (unitData.limitSkill != null && unitData.limitSkill.id != 0)
 		{
 			this.m_LabelSkillCategory.text = GameText.Get("RT_LimitSkill");
-			unitData.GetLimitSkillNameDesc(ref text, ref text2);
+			unitData.GetLimitSkillNameDesc(ref skillName, ref skillDesc);
 		}
 		else
 		{
-			string text3;
+			string soulText;
 			this.m_LabelSkillCategory.text = GameText.Get("RT_ActiveSkill");
-			unitData.GetActiveSkillNameDesc(ref text, ref text2);
+			unitData.GetActiveSkillNameDesc(ref skillName, ref skillDesc);
 			if (unitData.GetActiveSkillSoul() == 0)
 			{
-				text3 = " ";
+				soulText = " ";
 			}
 			else
 			{
-				text3 = "(" + GameText.Get("SKILL_SOUL") + unitData.GetActiveSkillSoul().ToString() + ")";
+				soulText = "(" + GameText.Get("SKILL_SOUL") + unitData.GetActiveSkillSoul().ToString() + ")";
 			}
-			text += text3;
+			skillName += soulText;
 		}
-		this.m_LabelActiveSkillName.text = text;
-		this.m_LabelActiveSkillDetail.text = text2;
-		string text4 = null;
+		this.m_LabelActiveSkillName.text = skillName;
+		this.m_LabelActiveSkillDetail.text = skillDesc;
+		string rarityText = null;
 		switch (unitData.master.category)
 		{
 		case 1:
-			text4 = GameText.Get("RR_01");
+			rarityText = GameText.Get("RR_01");
 			break;
 		case 2:
-			text4 = GameText.Get("RR_02");
+			rarityText = GameText.Get("RR_02");
 			break;
 		case 3:
-			text4 = GameText.Get("RR_03");
+			rarityText = GameText.Get("RR_03");
 			break;
 		case 4:
-			text4 = GameText.Get("RR_04");
+			rarityText = GameText.Get("RR_04");
 			break;
 		case 5:
-			text4 = GameText.Get("RR_05");
+			rarityText = GameText.Get("RR_05");
 			break;
 		case 6:
-			text4 = GameText.Get("RR_06");
+			rarityText = GameText.Get("RR_06");
 			break;
 		default:
-			text4 = GameText.Get("RR_UN");
+			rarityText = GameText.Get("RR_UN");
 			break;
 		}
-		this.m_LabelRare.text = text4;
+		this.m_LabelRare.text = rarityText;
 		// Sprite 0 shows the main attribute and sprite 1 the sub attribute; any further sprites
 		// repeat the main one. Code 0 or an unknown code hides the sprite.
 		for (int i = 0; i < this.m_SpriteAttributs.Length; i++)
 		{
-			int num2 = 0;
+			int attribute = 0;
 			this.m_SpriteAttributs[i].enabled = true;
 			switch (i)
 			{
 			case 0:
-				num2 = unitData.master.attribute;
+				attribute = unitData.master.attribute;
 				break;
 			case 1:
-				num2 = unitData.master.sub_a1;
+				attribute = unitData.master.sub_a1;
 				break;
 			default:
-				num2 = unitData.master.attribute;
+				attribute = unitData.master.attribute;
 				break;
 			}
-			switch (num2)
+			switch (attribute)
 			{
 			case 0:
 				this.m_SpriteAttributs[i].enabled = false;
