@@ -93,32 +93,32 @@ public sealed class Dialog_AccessoryEquip : MonoBehaviour
 		this.m_LabelAttack.text = this.m_UnitData.attack.ToString();
 		this.m_LabelHeal.text = this.m_UnitData.heal.ToString();
 		// Counts filled slots, since the accessories array can hold nulls for empty slots.
-		int num = 0;
+		int equippedCount = 0;
 		if (this.m_UnitData.accessories != null)
 		{
 			for (int i = 0; i < this.m_UnitData.accessories.Length; i++)
 			{
 				if (this.m_UnitData.accessories[i] != null)
 				{
-					num++;
+					equippedCount++;
 				}
 			}
 		}
-		this.m_LabelNowEquip.text = num.ToString();
+		this.m_LabelNowEquip.text = equippedCount.ToString();
 		this.m_LabelNowEquip.color = GlobalDefines.UnitPanelInfo_Bonus;
 		this.m_LabelMaxEquip.text = 6.ToString();
 		// The equipment effect is the current stat minus the base stat, e.g. hp 1200 and baseHP
 		// 1000 show "+200"; negative values keep their own minus sign and zero hides the label.
-		int num2 = this.m_UnitData.hp - this.m_UnitData.baseHP;
-		if (num2 != 0)
+		int equipEffect = this.m_UnitData.hp - this.m_UnitData.baseHP;
+		if (equipEffect != 0)
 		{
-			if (num2 > 0)
+			if (equipEffect > 0)
 			{
-				this.m_LabelHPEquip.text = "+" + num2.ToString();
+				this.m_LabelHPEquip.text = "+" + equipEffect.ToString();
 			}
 			else
 			{
-				this.m_LabelHPEquip.text = num2.ToString();
+				this.m_LabelHPEquip.text = equipEffect.ToString();
 			}
 			this.m_LabelHPEquip.enabled = true;
 			this.m_LabelHP.color = GlobalDefines.AccessoryEquipParamColor;
@@ -130,16 +130,16 @@ public sealed class Dialog_AccessoryEquip : MonoBehaviour
 			this.m_LabelHP.color = GlobalDefines.DefaultParamColor;
 			this.m_LabelHPEquip.color = GlobalDefines.DefaultParamColor;
 		}
-		num2 = this.m_UnitData.attack - this.m_UnitData.baseAttack;
-		if (num2 != 0)
+		equipEffect = this.m_UnitData.attack - this.m_UnitData.baseAttack;
+		if (equipEffect != 0)
 		{
-			if (num2 > 0)
+			if (equipEffect > 0)
 			{
-				this.m_LabelAttackEquip.text = "+" + num2.ToString();
+				this.m_LabelAttackEquip.text = "+" + equipEffect.ToString();
 			}
 			else
 			{
-				this.m_LabelAttackEquip.text = num2.ToString();
+				this.m_LabelAttackEquip.text = equipEffect.ToString();
 			}
 			this.m_LabelAttackEquip.enabled = true;
 			this.m_LabelAttack.color = GlobalDefines.AccessoryEquipParamColor;
@@ -151,16 +151,16 @@ public sealed class Dialog_AccessoryEquip : MonoBehaviour
 			this.m_LabelAttack.color = GlobalDefines.DefaultParamColor;
 			this.m_LabelAttackEquip.color = GlobalDefines.DefaultParamColor;
 		}
-		num2 = this.m_UnitData.heal - this.m_UnitData.baseHeal;
-		if (num2 != 0)
+		equipEffect = this.m_UnitData.heal - this.m_UnitData.baseHeal;
+		if (equipEffect != 0)
 		{
-			if (num2 > 0)
+			if (equipEffect > 0)
 			{
-				this.m_LabelHealEquip.text = "+" + num2.ToString();
+				this.m_LabelHealEquip.text = "+" + equipEffect.ToString();
 			}
 			else
 			{
-				this.m_LabelHealEquip.text = num2.ToString();
+				this.m_LabelHealEquip.text = equipEffect.ToString();
 			}
 			this.m_LabelHealEquip.enabled = true;
 			this.m_LabelHeal.color = GlobalDefines.AccessoryEquipParamColor;
@@ -176,11 +176,11 @@ public sealed class Dialog_AccessoryEquip : MonoBehaviour
 		Singleton<UnitIconManager>.Instance.SetUpUnitIconSprite(this.m_UnitIcon, iconSpriteName);
 		// Total of the three bonus values, e.g. 3 + 2 + 0 gives "+5"; zero or less hides the
 		// label.
-		int num3 = this.m_UnitData.bonus_life + this.m_UnitData.bonus_attack + this.m_UnitData.bonus_heal;
-		if (num3 > 0)
+		int totalBonus = this.m_UnitData.bonus_life + this.m_UnitData.bonus_attack + this.m_UnitData.bonus_heal;
+		if (totalBonus > 0)
 		{
 			this.m_LabelIconNowBonus.color = GlobalDefines.Color_UnitPanel_Delux;
-			this.m_LabelIconNowBonus.text = "+" + num3;
+			this.m_LabelIconNowBonus.text = "+" + totalBonus;
 			this.m_LabelIconNowBonus.enabled = true;
 		}
 		else
@@ -193,13 +193,13 @@ public sealed class Dialog_AccessoryEquip : MonoBehaviour
 		}
 		EquipAccessoryPanel equipAccessoryPanel = null;
 		Transform transform = null;
-		int num4 = 0;
+		int panelCount = 0;
 		// Six slots are always built. Slot 0 reuses the original button itself; later slots are
 		// cloned from it the first time and reused after that, so repeated calls never add more
 		// than six panels.
 		for (int j = 0; j < 6; j++)
 		{
-			bool flag = false;
+			bool isReused = false;
 			if (this.m_List.Count == 0)
 			{
 				transform = this.m_OriginalButton.transform;
@@ -214,7 +214,7 @@ public sealed class Dialog_AccessoryEquip : MonoBehaviour
 			else
 			{
 				transform = this.m_List[j].transform;
-				flag = true;
+				isReused = true;
 			}
 			equipAccessoryPanel = transform.GetComponentInChildren<EquipAccessoryPanel>();
 			// This indexes accessories[j] for j up to 5, so a non-null array must have at least
@@ -228,10 +228,10 @@ public sealed class Dialog_AccessoryEquip : MonoBehaviour
 				equipAccessoryPanel.SetData(this.m_UnitData.accessories[j]);
 			}
 			this.SetButton(equipAccessoryPanel);
-			num4++;
+			panelCount++;
 			// Only panels created in this pass are named by their list index and added, which
 			// keeps list order equal to slot order.
-			if (!flag)
+			if (!isReused)
 			{
 				transform.name = string.Format("{0:000}", this.m_List.Count);
 				this.m_List.Add(equipAccessoryPanel);
