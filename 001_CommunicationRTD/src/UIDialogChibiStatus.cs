@@ -106,10 +106,10 @@ public class UIDialogChibiStatus : UIDialogBase
 	/// </summary>
 	public void SetChibiStatus()
 	{
-		ushort num = 0;
-		bool flag = false;
+		ushort paramValue = 0;
+		bool isRising = false;
 		MasterDataRTD.Spirits paramClone = this.m_SelectedAI.GetParamClone();
-		float[] array = new float[5];
+		float[] ratios = new float[5];
 		// Indices 0 to 4 follow the graph corners, with personality on the UNIQUE corner. The
 		// switch order must match GraphText, GrowArrowItem and the pentagon's vertex order.
 		for (int i = 0; i < 5; i++)
@@ -117,35 +117,35 @@ public class UIDialogChibiStatus : UIDialogBase
 			switch (i)
 			{
 			case 0:
-				num = paramClone.energy;
-				flag = this.m_SelectedAI.IsRiseParam(ChibiAI.eSpiritsParam.ENERGY);
+				paramValue = paramClone.energy;
+				isRising = this.m_SelectedAI.IsRiseParam(ChibiAI.eSpiritsParam.ENERGY);
 				break;
 			case 1:
-				num = paramClone.intelli;
-				flag = this.m_SelectedAI.IsRiseParam(ChibiAI.eSpiritsParam.INTELLIGENCE);
+				paramValue = paramClone.intelli;
+				isRising = this.m_SelectedAI.IsRiseParam(ChibiAI.eSpiritsParam.INTELLIGENCE);
 				break;
 			case 2:
-				num = paramClone.luck;
-				flag = this.m_SelectedAI.IsRiseParam(ChibiAI.eSpiritsParam.LUCK);
+				paramValue = paramClone.luck;
+				isRising = this.m_SelectedAI.IsRiseParam(ChibiAI.eSpiritsParam.LUCK);
 				break;
 			case 3:
-				num = paramClone.guts;
-				flag = this.m_SelectedAI.IsRiseParam(ChibiAI.eSpiritsParam.GUTS);
+				paramValue = paramClone.guts;
+				isRising = this.m_SelectedAI.IsRiseParam(ChibiAI.eSpiritsParam.GUTS);
 				break;
 			case 4:
-				num = paramClone.personality;
-				flag = this.m_SelectedAI.IsRiseParam(ChibiAI.eSpiritsParam.PERSONALITY);
+				paramValue = paramClone.personality;
+				isRising = this.m_SelectedAI.IsRiseParam(ChibiAI.eSpiritsParam.PERSONALITY);
 				break;
 			}
 			// Each stat is scaled by the largest master max and capped at 1. For example, 150 with
 			// a max of 200 gives 0.75, and 250 gives 1. If m_ParamMax is still 0 the division
 			// gives infinity or NaN rather than throwing.
-			array[i] = (float)num / (float)this.m_ParamMax;
-			if (array[i] > 1f)
+			ratios[i] = (float)paramValue / (float)this.m_ParamMax;
+			if (ratios[i] > 1f)
 			{
-				array[i] = 1f;
+				ratios[i] = 1f;
 			}
-			MasterDataRTD.SpiritsParamMaster spiritsParamMasterNearRecord = ClientData.GetSpiritsParamMasterNearRecord(num);
+			MasterDataRTD.SpiritsParamMaster spiritsParamMasterNearRecord = ClientData.GetSpiritsParamMasterNearRecord(paramValue);
 			if (spiritsParamMasterNearRecord != null)
 			{
 				this.GraphText[i].text = spiritsParamMasterNearRecord.text;
@@ -153,17 +153,17 @@ public class UIDialogChibiStatus : UIDialogBase
 			// A spirit with no life left never shows rising arrows.
 			if (paramClone.life_time == 0u)
 			{
-				flag = false;
+				isRising = false;
 			}
 			if (this.GrowArrowItem.Length > i && this.GrowArrowItem[i] != null)
 			{
-				this.GrowArrowItem[i].SetActive(flag);
+				this.GrowArrowItem[i].SetActive(isRising);
 			}
 		}
 		this.m_Pentagon.SetVisible(true);
 		this.m_Pentagon.EditEdgeSize(this.GRAPH_OUT_SIZE);
 		this.m_Pentagon.EditPolygonColoor(this.GRAPH_COLOR, this.GRAPH_OUT_COLOR);
-		Vector2[] array2 = this.m_Pentagon.EditVertexDistance(array);
+		Vector2[] vertices = this.m_Pentagon.EditVertexDistance(ratios);
 		// Moves each corner marker along its min-to-max line by the same ratio as the graph
 		// vertex. Markers with no min/max pair stay where they are.
 		for (int j = 0; j < this.GraphItem.Length; j++)
@@ -171,22 +171,22 @@ public class UIDialogChibiStatus : UIDialogBase
 			if (j < this.GraphItemMaxPos.Length && j < this.GraphItemMinPos.Length)
 			{
 				Vector3 localPosition = this.GraphItem[j].transform.localPosition;
-				localPosition.x = Mathf.Lerp(this.GraphItemMinPos[j].x, this.GraphItemMaxPos[j].x, array[j]);
-				localPosition.y = Mathf.Lerp(this.GraphItemMinPos[j].y, this.GraphItemMaxPos[j].y, array[j]);
+				localPosition.x = Mathf.Lerp(this.GraphItemMinPos[j].x, this.GraphItemMaxPos[j].x, ratios[j]);
+				localPosition.y = Mathf.Lerp(this.GraphItemMinPos[j].y, this.GraphItemMaxPos[j].y, ratios[j]);
 				this.GraphItem[j].transform.localPosition = localPosition;
 			}
 		}
 		// Life is stored in seconds and shown as h:mm:ss. For example, 3725 becomes 1:02:05.
 		uint life_time = paramClone.life_time;
-		uint num2 = life_time / 60u;
-		uint num3 = num2 / 60u;
-		num2 %= 60u;
+		uint minutes = life_time / 60u;
+		uint hours = minutes / 60u;
+		minutes %= 60u;
 		life_time %= 60u;
-		this.m_Life.text = string.Format(GameText.Get("YT_DLG_STATUS_LIFE"), num3.ToString(), num2.ToString("D2"), life_time.ToString("D2"));
+		this.m_Life.text = string.Format(GameText.Get("YT_DLG_STATUS_LIFE"), hours.ToString(), minutes.ToString("D2"), life_time.ToString("D2"));
 		// Weight is stored in tenths, so 125 is shown as 12.5.
-		float num4 = paramClone.weight / 10f;
-		this.m_Weght.text = string.Format(GameText.Get("YT_DLG_STATUS_WEIGHT"), num4);
-		bool flag2 = false;
+		float weight = paramClone.weight / 10f;
+		this.m_Weght.text = string.Format(GameText.Get("YT_DLG_STATUS_WEIGHT"), weight);
+		bool justDied = false;
 		if (paramClone.life_time == 0u)
 		{
 			this.m_ActionInfo.text = GameText.Get("YT_DLG_STATUS_DEAD");
@@ -196,7 +196,7 @@ public class UIDialogChibiStatus : UIDialogBase
 			// the death.
 			if (this.m_OldLifeTime > 0u)
 			{
-				flag2 = true;
+				justDied = true;
 				this.m_OldLifeTime = paramClone.life_time;
 			}
 		}
@@ -207,9 +207,9 @@ public class UIDialogChibiStatus : UIDialogBase
 			if (spiritsActionMasterRecord != null)
 			{
 				uint action_sec = paramClone.action_sec;
-				ushort num5 = (ushort)(action_sec / 60u);
+				ushort actionMinutes = (ushort)(action_sec / 60u);
 				action_sec %= 60u;
-				this.m_ActionInfo.text = string.Format(GameText.Get("YT_DLG_STATUS_ACTION"), spiritsActionMasterRecord.action_name, num5.ToString(), action_sec.ToString("D2"));
+				this.m_ActionInfo.text = string.Format(GameText.Get("YT_DLG_STATUS_ACTION"), spiritsActionMasterRecord.action_name, actionMinutes.ToString(), action_sec.ToString("D2"));
 				this.m_ActionInfo.color = this.m_PlayActionInfoTextColor;
 				this.m_ActionInfoBack.color = this.m_PlayActionInfoBackColor;
 			}
@@ -229,13 +229,13 @@ public class UIDialogChibiStatus : UIDialogBase
 		}
 		// The harvest button and the action buttons are rebuilt only when the order, the sleep
 		// state or death changes. Doing it every frame is avoided.
-		if (this.m_SelectedAI.GetInstructAction() != this.m_OldInstructAction || this.m_SelectedAI.IsSleeping() != this.m_OldSleep || flag2)
+		if (this.m_SelectedAI.GetInstructAction() != this.m_OldInstructAction || this.m_SelectedAI.IsSleeping() != this.m_OldSleep || justDied)
 		{
 			this.m_OldInstructAction = this.m_SelectedAI.GetInstructAction();
 			this.m_OldSleep = this.m_SelectedAI.IsSleeping();
 			// While an order is active the harvest button stays hidden, unless the spirit has just
 			// died.
-			if (this.m_SelectedAI.GetInstructAction() != 0u && !flag2)
+			if (this.m_SelectedAI.GetInstructAction() != 0u && !justDied)
 			{
 				this.m_ChibiHarvestButton.SetActive(false);
 			}
