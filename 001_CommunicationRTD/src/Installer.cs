@@ -231,8 +231,8 @@ public class Installer : UIBase
 			{
 				// Only the last character's "out" animation is checked, which assumes all of them
 				// finish together.
-				int num = m_SelectChara.Length - 1;
-				if (!m_SelectChara[num].animation.isPlaying)
+				int lastIndex = m_SelectChara.Length - 1;
+				if (!m_SelectChara[lastIndex].animation.isPlaying)
 				{
 					m_SelectRoot.SetActive(false);
 				}
@@ -286,10 +286,10 @@ public class Installer : UIBase
 				// the previous choice stays highlighted.
 				m_Mode--;
 				m_SelectRoot.SetActive(true);
-				for (int num2 = 0; num2 < m_SelectChara.Length; num2++)
+				for (int charaIndex = 0; charaIndex < m_SelectChara.Length; charaIndex++)
 				{
-					m_SelectChara[num2].transform.localPosition = m_UnitDefaultPosition[num2];
-					m_SelectChara[num2].animation.Play(GlobalDefines.FIRST_UNIT_ANIM[num2] + "in");
+					m_SelectChara[charaIndex].transform.localPosition = m_UnitDefaultPosition[charaIndex];
+					m_SelectChara[charaIndex].animation.Play(GlobalDefines.FIRST_UNIT_ANIM[charaIndex] + "in");
 				}
 			}
 			break;
@@ -672,9 +672,9 @@ public class Installer : UIBase
 				m_SelectButton.gameObject.collider.enabled = true;
 				// The message key comes from the index, e.g. index 2 gives "INST_CHAR_2_500_NEW"
 				// or "INST_CHAR_2_500_OLD".
-				string text = GameText.Get(GetTutoMsgKey("INST_CHAR_" + m_SelectIndex.ToString() + "_500"));
-				text += GameText.Get(GetTutoMsgKey("INST_CHAR_CHECK_500"));
-				m_SelectDialog.Messages[0].text = text;
+				string charaMessage = GameText.Get(GetTutoMsgKey("INST_CHAR_" + m_SelectIndex.ToString() + "_500"));
+				charaMessage += GameText.Get(GetTutoMsgKey("INST_CHAR_CHECK_500"));
+				m_SelectDialog.Messages[0].text = charaMessage;
 				Installer.PlaySE_SELECT();
 			}
 		}
@@ -686,8 +686,8 @@ public class Installer : UIBase
 			}
 			m_SelectButton.enabled = false;
 			m_SelectButton.gameObject.collider.enabled = false;
-			string text2 = GameText.Get(GetTutoMsgKey("INST_CHAR_SELECT_500"));
-			m_SelectDialog.Messages[0].text = text2;
+			string selectMessage = GameText.Get(GetTutoMsgKey("INST_CHAR_SELECT_500"));
+			m_SelectDialog.Messages[0].text = selectMessage;
 		}
 	}
 
