@@ -3821,11 +3821,11 @@ public sealed class BattleManager : Singleton<BattleManager>
 					// Ten random swaps mix only part of the board order.
 					for(int i = 0 ; i < 10 ; i ++)
 					{
-						int num1 = UnityEngine.Random.Range(0 , randPopPanel.Length);
-						int num2 = UnityEngine.Random.Range(0 , randPopPanel.Length);
-						int SavePanel = randPopPanel[num1];
-						randPopPanel[num1] = randPopPanel[num2];
-						randPopPanel[num2] = SavePanel;
+						int indexA = UnityEngine.Random.Range(0 , randPopPanel.Length);
+						int indexB = UnityEngine.Random.Range(0 , randPopPanel.Length);
+						int SavePanel = randPopPanel[indexA];
+						randPopPanel[indexA] = randPopPanel[indexB];
+						randPopPanel[indexB] = SavePanel;
 					}
 					intervalTime = 0;
 					
