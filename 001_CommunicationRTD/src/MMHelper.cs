@@ -247,11 +247,11 @@ public class MMHelper : UIMenuCtrl
 				}
 				else if (this.lastHitObjName == "B")
 				{
-					UnitPanel componentInChildren = this.lastHitParentGO.GetComponentInChildren<UnitPanel>();
-					if (null != componentInChildren)
+					UnitPanel unitPanel = this.lastHitParentGO.GetComponentInChildren<UnitPanel>();
+					if (null != unitPanel)
 					{
-						componentInChildren.unit.isHelper = true;
-						MMUnitDetail.SetUnitData(componentInChildren.unit);
+						unitPanel.unit.isHelper = true;
+						MMUnitDetail.SetUnitData(unitPanel.unit);
 						this.parentUI.SendMessage("UnitDetail");
 						this.m_Mode++;
 					}
