@@ -158,8 +158,8 @@ public sealed class BattleChallengeData
 		case ECHALLENGE_TYPE.UNIT_ELEMENT:
 			for (int j = 0; j < Party.PartyUnit.Length; j++)
 			{
-				int num = ConvertClientToServer.ConvertAttribute(Party.PartyUnit[j].CharaData.GetMainAttribute(false));
-				if (num != challengeMaster.param_0)
+				int attribute = ConvertClientToServer.ConvertAttribute(Party.PartyUnit[j].CharaData.GetMainAttribute(false));
+				if (attribute != challengeMaster.param_0)
 				{
 					return false;
 				}
@@ -197,14 +197,14 @@ public sealed class BattleChallengeData
 			return false;
 		case ECHALLENGE_TYPE.LIMIT_A_SKILL:
 		{
-			int num2 = 0;
+			int totalUses = 0;
 			// Uses summed across all slots; with param_0 of 3 and counts 1, 2, 0 the total 3 still
 			// clears.
 			for (int k = 0; k < m_ChallengeData.ActiveSkillUseCount.Length; k++)
 			{
-				num2 += m_ChallengeData.ActiveSkillUseCount[k];
+				totalUses += m_ChallengeData.ActiveSkillUseCount[k];
 			}
-			if (num2 <= challengeMaster.param_0)
+			if (totalUses <= challengeMaster.param_0)
 			{
 				return true;
 			}
