@@ -28,8 +28,8 @@ namespace HelperMenu
 			this.m_UnitPanel.Setup(ClientData.CreateUnitFromHelper(helper), -1, false, false, false, UnitPanel.FUNC.DETAIL);
 			// Long press on the panel sends "UnitLong" to go, which is the menu object.
 			this.m_UnitPanel.ReadyButton(0, null, null, "UnitLong", go);
-			MultiNumber componentInChildren = trans.GetComponentInChildren<MultiNumber>();
-			componentInChildren.SetNumber(helper.rank);
+			MultiNumber rankNumber = trans.GetComponentInChildren<MultiNumber>();
+			rankNumber.SetNumber(helper.rank);
 			UILabel[] componentsInChildren = trans.GetComponentsInChildren<UILabel>();
 			for (int i = 0; i < componentsInChildren.Length; i++)
 			{
