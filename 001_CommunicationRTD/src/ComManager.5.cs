@@ -45,9 +45,9 @@ public partial class ComManager : Singleton<ComManager>
 		// becomes 4096. The code must end within the prefix and be the first key, or the parse
 		// fails.
 		string s = str.Substring(0, 16);
-		string[] array = s.Split(","[0]);
-		string[] array2 = array[0].Split(":"[0]);
-		if (array2.Length < 2 || !int.TryParse(array2[1], out result_code))
+		string[] prefixFields = s.Split(","[0]);
+		string[] codeParts = prefixFields[0].Split(":"[0]);
+		if (codeParts.Length < 2 || !int.TryParse(codeParts[1], out result_code))
 		{
 			// Unlike the length check above, an unreadable code is reported as ERROR, not RETRY.
 			m_LastError = CommunicationRTD.PROC_CODE.ERROR;
