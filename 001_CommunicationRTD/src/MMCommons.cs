@@ -4,7 +4,7 @@ using System.Collections;
 public static class MMCommons {
 
 	#region	define
-	public const int MM_MODE_INPUT_WAIT = (int)(100);
+	public const int MM_MODE_INPUT_WAIT = 100;
 
     public const int MM_MODE_LIMIT_SKILL_DETAIL = 11000;
 
