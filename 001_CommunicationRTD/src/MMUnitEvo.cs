@@ -410,7 +410,7 @@ public class MMUnitEvo : UIMenuCtrl
 				AddEvoUnit();
 				// Money is taken from the local copy only after the server call has finished
 				// without error, and it uses the cost worked out by the last EvoAnableCheck.
-				ClientData.m_ComPlayerData.game_money -= (int)m_EvoCost;
+				ClientData.m_ComPlayerData.game_money -= m_EvoCost;
 				MainMenu.Instance.m_PanelHeader.SendMessage("UpdateMoney");
 				++m_Mode;
 			}
