@@ -476,7 +476,7 @@ public class MMLogin : UIMenuCtrl
             if (ClientData.GetLoginBonusMaster() != null && m_LoginBonusCt == 0)
             {
                 int SequenceLoginDays = ClientData.m_ComPlayerData.sequence_login_days;
-                int AddDay = (int)SequenceLoginDays;
+                int AddDay = SequenceLoginDays;
 				// Streak days are clamped to 1..7 for the table lookup, e.g. 10 days uses the day
 				// 7 texts, while the message still shows the real count of 10.
 				if( AddDay <= 0 )
