@@ -207,7 +207,7 @@ public class Enemy : MonoBehaviour
 
 		for( int i = 0; i < labelNum; i++ ) {
 			MotionAssign.MotionLabel animLabel = (MotionAssign.MotionLabel)i;
-			AnimationName[(int)i] = animLabel.ToString();
+			AnimationName[i] = animLabel.ToString();
 		}
 	}
 
