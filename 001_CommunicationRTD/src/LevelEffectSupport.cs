@@ -32,9 +32,6 @@ public class LevelEffectSupport : MonoBehaviour
                 {
                     // リストに代入
                     m_FadeOutMeshList.Add(meshFilters[i].mesh);
-                    // Only the first matching child mesh is collected; later matches are never
-                    // faded.
-                    break;
                 }
             }
 

@@ -118,8 +118,10 @@ public class MMEtcMultiplaySearch : UIMenuCtrl
 					SaveDataManager.ClearLocalSaveData();
 					MainMenu.m_FirstDownload = false;
 
-					// The entered ID is written back to the keychain, which replaces the entry
-					// deleted when the request was sent.
+					// 入力されたIDはキーチェーンから削除しておく
+					LocalStorage.DeleteKeyChainItem(GlobalDefines.USERID_KEY);
+					// The entered ID is written to the keychain in place of the entry deleted
+					// above.
 					if (m_Label_InputID.text.Length > 0)
 					{
 						LocalStorage.SetKeyChainItem(GlobalDefines.USERID_KEY, m_Label_InputID.text, GlobalDefines.APP_NAME);
@@ -216,8 +218,6 @@ public class MMEtcMultiplaySearch : UIMenuCtrl
 					StartCoroutine(Singleton<ComManager>.Instance.MoveSaveData(userId, pass));
 					m_Dialog = Dialog.OpenConnecting();
 					
-					// 入力されたIDはキーチェーンから削除しておく
-					LocalStorage.DeleteKeyChainItem(GlobalDefines.USERID_KEY);
 					m_Mode = 5;
 				}
 				catch(System.Exception)

@@ -315,9 +315,11 @@ public class MMEtcPresent : UIMenuCtrl
 			// 受け取りメソッドの終了待ち
 			if (ComManager.IsEnd())
 			{
-				// The cache is updated only after the request ends. A present left selected after
-				// a claim stays pressable, so ResetPresentList clears the selection.
-				DeletePresentCache(m_Selected);
+				// The cache is updated only after the request ends, and only when the present was
+				// granted. A present left selected after a claim stays pressable, so
+				// ResetPresentList clears the selection.
+				if (ComManager.m_LastError == CommunicationRTD.PROC_CODE.OK)
+					DeletePresentCache(m_Selected);
 
 				// プレイヤーステータスの表示を書き直す
 				MainMenu.Instance.DisplayPlayerInfo();

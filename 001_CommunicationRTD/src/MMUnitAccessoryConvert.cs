@@ -367,13 +367,13 @@ public class MMUnitAccessoryConvert : UIMenuCtrl {
 
 		this.m_UnitList.UseOriginalButton(MMUnitList.USE_ORIGINAL_BUTTON.ORIGINAL_BUTTON_UNIT);
 
+		this.m_UnitList.ResetScrollAreaHeight();
 		if (ClientData.m_PlayerUnitsSort.Count > GlobalDefines.UnitList_UsePagingCount)
 			this.m_UnitList.UsePagingList(true);
 		else {
 			this.m_UnitList.UsePagingList(false);
 			this.m_NowPage = 0;
 		}
-		this.m_UnitList.ResetScrollAreaHeight();
 		m_SubMenuCtrl.SetActive( true );// 変換ダイアログ内でアクティブがkeepされているので、パーティリストのためにここでアクティブにしておく
 		m_UnitList.ChangeScrollAreaHeight(m_ShortenScrollAreaHeight * -1);
 

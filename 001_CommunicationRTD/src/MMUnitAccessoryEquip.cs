@@ -487,6 +487,7 @@ public class MMUnitAccessoryEquip : UIMenuCtrl
             iPageNum = 1;
         }
         m_AccessoryList.UseOriginalButton( MMUnitList.USE_ORIGINAL_BUTTON.ORIGINAL_BUTTON_ACCE );
+        m_AccessoryList.ResetScrollAreaHeight();
         if( ClientData.m_PlayerAcceSort.Count > GlobalDefines.UnitList_UsePagingCount )
         {
             m_AccessoryList.UsePagingList( true );
@@ -500,7 +501,6 @@ public class MMUnitAccessoryEquip : UIMenuCtrl
         MainMenu.Instance.SetActiveSort( false );
 
         // ＵＩの有る無しでScrollAreaの高さを変更
-        m_AccessoryList.ResetScrollAreaHeight();
         m_SubMenuCtrl.SetActive( true );
         m_AccessoryList.ChangeScrollAreaHeight( -m_ShortenScrollAreaHeight );
         m_DragPanel = m_AccessoryList.GetActiveDraggablePanel();

@@ -638,6 +638,9 @@ public class MMUnitAccessoryView : UIMenuCtrl
 
         m_AccessoryList.UseOriginalButton( MMUnitList.USE_ORIGINAL_BUTTON.ORIGINAL_BUTTON_ACCE );
 
+        // The height is reset before it is shortened, so repeated rebuilds do not shorten the area
+        // more each time.
+        m_AccessoryList.ResetScrollAreaHeight();        // The display area of the list will go back to the original
         if( ClientData.m_PlayerAcceSort.Count > GlobalDefines.UnitList_UsePagingCount )
         {
             m_AccessoryList.UsePagingList( true );
@@ -648,9 +651,6 @@ public class MMUnitAccessoryView : UIMenuCtrl
             m_NowPage = 0;
         }
 
-        // The height is reset before it is shortened, so repeated rebuilds do not shorten the area
-        // more each time.
-        m_AccessoryList.ResetScrollAreaHeight();        // The display area of the list will go back to the original
         m_SubMenuCtrl.SetActive( true );
         m_AccessoryList.ChangeScrollAreaHeight( -m_ShortenScrollAreaHeight );   // Scroll display area of the list is shortened
         m_DragPanel = m_AccessoryList.GetActiveDraggablePanel();                // Get the active drag panel

@@ -125,6 +125,9 @@ public class MMUnitList : UIMenuCtrl
 	{
 		base.Reset();
 		
+		// The height changes are undone before UsePagingList sets the collider's base size, so the
+		// undo does not change that size again.
+		ResetScrollAreaHeight();
 		// Replays the stored layout and button mode. Both setters skip the object toggles while
 		// this object is inactive, so they must run again once it is active.
 		UsePagingList( m_isPagingList );
@@ -137,7 +140,6 @@ public class MMUnitList : UIMenuCtrl
 		
 		m_CircleAnim = false;
 		
-		ResetScrollAreaHeight();
 		m_DialogSortType.Close();
 		m_DialogSortType.gameObject.SetActive( false );
 		SetSortButtonEnable( true );

@@ -319,12 +319,12 @@ public class MMUnitPartyBase : UIMenuCtrl
 						{
 							MMUnitDetail.SetUnitData(component.unit);
 							MainMenu.Instance.ChangeMenu(UIMainMenu.MENU_MODE.UNIT_DETAIL, false);
+							// Mode 102 only waits for the close request that the menu change to the
+							// detail screen produces.
+							m_Mode = 102;
 						}
 					}
 					ResetButton();
-					// Mode 102 only waits for the close request that the menu change to the detail
-					// screen produces.
-					m_Mode = 102;
 				}
 				else
 				{

@@ -29,8 +29,7 @@ public class OriginalButton : MonoBehaviour
 	public void SetDescription( string msg )
 	{
 		m_StrDesc.text = msg;
-		// Sets the text but keeps the label hidden; callers must enable it to show it.
-		m_StrDesc.enabled = false;
+		m_StrDesc.enabled = true;
 	}
 
 	public void SetButton( string msg )

@@ -403,7 +403,9 @@ public class SaveDataManager
 		for (int i = 0; i < codeArray.Length; i++) {
 			hashArray[i] = "0";
 			if(!m_MasterHash.TryGetValue((int)codeArray[i], out hashArray[i]))
-			{}
+			{
+				hashArray[i] = "0";
+			}
 		}
 
 		return hashArray;

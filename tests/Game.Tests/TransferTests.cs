@@ -97,6 +97,8 @@ namespace Game.Tests
 				Assert.Equal(new List<string> { "move_save_data 2501" }, h.TakeServerLog());
 				Assert.Equal(CommunicationRTD.PROC_CODE.MOVE_SAME_USER_ID, ComManager.m_LastError);
 				Assert.Equal(GameText.Get("ETC_MOVE_PASS_FAILD"), Shown());
+				// The device keeps its own user id in the keychain.
+				Assert.Equal(id.ToString(), LocalStorage.GetKeyChainItem(GlobalDefines.USERID_KEY, true));
 				// The form takes another try; the device keeps its data.
 				ShopSteps.Play(h, "click:DialogButton1/ButtonOK,click:MMEtcMultiplaySearch/m_Btn");
 				Assert.Equal(new List<string> { "move_save_data 2501" }, h.TakeServerLog());

@@ -150,6 +150,7 @@ namespace MsgPack
                         Pack(writer, pKey.GetValue(kvPair, null));
                         Pack(writer, pValue.GetValue(kvPair, null));
                     }
+                    return;
                 }
                 else
                 {
@@ -162,6 +163,9 @@ namespace MsgPack
                     return;
                 }
             }
+
+            // Any other type (a string or an object) throws, as an unsupported primitive does.
+            throw new NotSupportedException();
         }
 
         /// <summary>
