@@ -37,8 +37,8 @@ public static class MMCommons {
 	/// <param name="runCoroutineInstance">コルーチンを実行するインスタンス</param>
 	public static void		StartRedownloadMasterDB( MonoBehaviour runCoroutineInstance )
 	{
-		// Only RESTART starts a download, and the queue array is handed over with its one slot
-		// still empty.
+		// Only RESTART starts a download. The one-slot queue holds COMQ.MASTER, the enum's first
+		// value, so the master data is fetched.
 		var qs = new ComManager.COMQ[1];
 		var procCoroutine = RedownloadMasterDB(
 												runCoroutineInstance,

@@ -1640,7 +1640,7 @@ public class MMGachaCommon : UIMenuCtrl
 		}
 		else
 		{
-			// The one-slot queue array is handed to the reload coroutine, which fills it.
+			// The one-slot queue holds COMQ.MASTER, the enum's first value, for the reload coroutine.
 			ComManager.COMQ[] m_comq = new ComManager.COMQ[1];
 		
 			IEnumerator coroutine = MMCommons.RedownloadMasterDB(

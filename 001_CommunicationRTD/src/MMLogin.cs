@@ -90,7 +90,7 @@ public class MMLogin : UIMenuCtrl
             // マスターデータのダウンロードのみ
 		case 10:
 			ComManager.StartDownloadCoroutine();
-            // The queue is passed with one null slot; it is handed over as is.
+            // The one-slot queue holds COMQ.MASTER, the enum's first value.
             ComManager.COMQ[] queue = new ComManager.COMQ[1];
             StartCoroutine(ComManager.Instance.Coroutine_Download(queue, false));
 			m_dialog = Dialog.OpenLoading();
